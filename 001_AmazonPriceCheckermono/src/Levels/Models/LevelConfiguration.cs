@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+
+namespace AmazonPriceChecker_mono.Levels.Models
+{
+    /// <summary>
+    /// Badges must be set and sorted by ascending ScanCount before any lookup.
+    /// </summary>
+    public class LevelConfiguration
+    {
+        public static List<Badge> Badges { get; set; }
+
+        /// <summary>
+        /// Index of the last badge whose ScanCount is at most scanCount; e.g. thresholds 0,100,500
+        /// with 150 scans gives 1. Past the top threshold FindIndex returns -1, so the result is
+        /// -2.
+        /// </summary>
+        public static int GetBadgeIndexFromScan (int scanCount)
+        {
+            var bagde = Badges.FindIndex (s => s.ScanCount > scanCount);
+
+            return bagde -1;
+        }
+     
+
+        /// <summary>
+        /// Past the highest threshold, or below the first, the index is -1 and the indexer throws.
+        /// </summary>
+        public static LevelType GetLevelFromScan ( int scanCount )
+        {
+            var bagdeIndex = Badges.FindIndex(s => s.ScanCount > scanCount);
+            var badge = Badges [ bagdeIndex - 1 ];
+            return badge.LevelType;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+namespace CyvaNix.DataType
+{
+    class LicenseInvalidException : ApplicationException
+    {
+        public LicenseInvalidException()
+            : base()
+        {
+        }
+    }
+
+}
