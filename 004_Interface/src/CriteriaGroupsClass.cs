@@ -161,7 +161,7 @@ namespace Interface
                 enableNo[i] = false;
                 // Default no-rank price is 100.
                 no[i] = 100;
-                trigger[i] = (int)PricingTriggerType.Normal;
+                trigger[i] = (int)PricingTriggerType.LowestAll;
             }
             PreferenceClass.SetEnableNoRankArray(enableNo);
             PreferenceClass.SetNoRankPriceArray(no);

@@ -5,7 +5,6 @@ using System.Linq;
 using Java.Lang;
 using Android.Widget;
 using Android.Graphics;
-using static Android.Icu.Text.CaseMap;
 using Com.Syncfusion.Charts;
 using AColor = Android.Graphics.Color;
 

@@ -39,7 +39,7 @@ namespace Interface
                     Util.DeleteDirectory(StaticHolder.UnZipPath);
                 Directory.CreateDirectory(StaticHolder.UnZipPath);
                 
-                if (PreferenceClass.LoadBalance && PreferenceClass.CurrentCountry == AppCountryEnum.UK)
+                if (PreferenceClass.LoadBalance && PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.UnitedKingdom)
                     WorkerUnZipSevenZip();
                 else
                    WorkerUnZip();

@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Net;
 using Android.OS;
-using Android.Speech;
 using Android.Widget;
 using Interface.Models;
 using System;

@@ -53,7 +53,13 @@ namespace Interface
         [System.ComponentModel.Description("")]
         All,
         [System.ComponentModel.Description("")]
-        Max2
+        Max2,
+        /// <summary>
+        /// A second DVD media type that IsMedia counts as media. It comes after the markers so the
+        /// stored values above keep their numbers, and has no description so it is not listed.
+        /// </summary>
+        [System.ComponentModel.Description("")]
+        Dvd2
     }
 
     #region FBAItemOfferType

@@ -225,7 +225,7 @@ namespace Interface
             {
                 // With no explicit category, the description of the media type stands in.
                 if (String.IsNullOrEmpty(_category))
-                    return DescriptionAttr(_itemResult.Media2);
+                    return StaticHolder.DescriptionAttr(_itemResult.Media2);
 
                 return _category;
             }
@@ -241,7 +241,7 @@ namespace Interface
                 for (var i = 0; i < 70; ++i)
                 {
                     var ty = (MediaType2)i;
-                    var displayString = DescriptionAttr(ty);
+                    var displayString = StaticHolder.DescriptionAttr(ty);
                     var displayStringWithoutLastCharacter = displayString.Substring(0, displayString.Length - 1);
                     if (String.Compare(value, displayString, StringComparison.OrdinalIgnoreCase) == 0 ||
                         String.Compare(value, displayStringWithoutLastCharacter, StringComparison.OrdinalIgnoreCase) ==
@@ -433,7 +433,7 @@ namespace Interface
 
                 // The Category getter never returns empty while Media2 has a description, so this
                 // line is reached only when that description is empty too.
-                return _itemResult != null ? DescriptionAttr(_itemResult.Media2) : "NA";
+                return _itemResult != null ? StaticHolder.DescriptionAttr(_itemResult.Media2) : "NA";
             }
 
             set
@@ -1050,11 +1050,11 @@ namespace Interface
         public static bool IsMedia(MediaType mediaType)
         {
             return mediaType == MediaType.Book ||
-                   mediaType == MediaType.Dvd ||
-                   mediaType == MediaType.Cd ||
+                   mediaType == MediaType.DVD ||
+                   mediaType == MediaType.CD ||
                    mediaType == MediaType.Dvd2 ||
                    mediaType == MediaType.VideoGame ||
-                   mediaType == MediaType.Video;
+                   mediaType == MediaType.VHS;
         }
 
         /// <summary>

@@ -1588,7 +1588,7 @@ namespace Interface
             get
             {
                 // Any stored int is cast, even one that does not name a ColorTheme member.
-                return (ColorTheme)Enum.ToObject(typeof(ColorTheme), RetrieveInt(nameof(ColorTheme), (int)ColorTheme.Default));
+                return (ColorTheme)Enum.ToObject(typeof(ColorTheme), RetrieveInt(nameof(ColorTheme), (int)ColorTheme.Black));
             }
             set { Persist(nameof(ColorTheme), (int)value); }
         }
@@ -2070,7 +2070,7 @@ namespace Interface
         {
             get
             {
-                return (MediaType2)RetrieveInt(nameof(VoiceSearchCategory), (int)MediaType2.Book);
+                return (MediaType2)RetrieveInt(nameof(VoiceSearchCategory), (int)MediaType2.Books);
             }
             set { Persist(nameof(VoiceSearchCategory), (int)value); }
         }

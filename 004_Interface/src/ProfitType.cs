@@ -6,8 +6,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
-using Android.Text;
-using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;

@@ -20,10 +20,8 @@ using Android.Provider;
 using Android.Net;
 using Android.Content;
 using Interface.Models;
-using static Android.App.ActionBar;
 using System.Text;
 using Android.Telephony;
-using Android.Media;
 using Microsoft.AppCenter.Crashes;
 
 namespace Interface

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
-using Xamarin.Mono.Samples.MonoMobileFileBrowser;
 
 namespace Interface.Models
 {

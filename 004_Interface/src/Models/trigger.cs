@@ -8,10 +8,7 @@ using Newtonsoft.Json;
 using File = System.IO.File;
 using Exception = System.Exception;
 using String = System.String;
-using Integer = Java.Lang.Integer;
-using Boolean = Java.Lang.Boolean;
 using Math = System.Math;
-using Long = Java.Lang.Long;
 using Object = Java.Lang.Object;
 
 namespace Interface.Models

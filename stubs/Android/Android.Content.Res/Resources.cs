@@ -1,0 +1,102 @@
+// Stands in for Android.Content.Res.Resources and AssetManager: resource ids are looked up in the app's
+// generated Resource class (the assembly marked [ResourceDesigner(IsApplication = true)]); assets are the
+// files of the app's Assets folder, copied next to the app.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Android.Graphics.Drawables;
+using Android.Runtime;
+using Android.Util;
+
+namespace Android.Content.Res
+{
+    public class Resources : Java.Lang.Object
+    {
+        internal static readonly Resources Instance = new Resources();
+
+        public AssetManager Assets { get; } = new AssetManager();
+
+        /// <summary>The screen of the stand-in phone: 1080x1920 at xxhdpi.</summary>
+        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 3f, DensityDpi = 480 };
+
+        /// <summary>"package:type/name", or name with defType and defPackage; 0 when there is no such resource.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage)
+        {
+            var type = defType;
+            var colon = name.IndexOf(':');
+            if (colon >= 0)
+                name = name.Substring(colon + 1);
+            var slash = name.IndexOf('/');
+            if (slash >= 0)
+            {
+                type = name.Substring(0, slash);
+                name = name.Substring(slash + 1);
+            }
+
+            var field = ResourceClass(type)?.GetField(name, BindingFlags.Public | BindingFlags.Static);
+            return field != null && field.FieldType == typeof(int) ? (int)field.GetValue(null) : 0;
+        }
+
+        /// <summary>The drawable (or mipmap, or colour) with this id; an unknown id throws, as on Android.</summary>
+        public Drawable GetDrawable(int id)
+        {
+            foreach (var type in new[] { "drawable", "mipmap", "color" })
+            {
+                var field = ResourceClass(type)?.GetFields(BindingFlags.Public | BindingFlags.Static)
+                    .FirstOrDefault(f => f.FieldType == typeof(int) && (int)f.GetValue(null) == id);
+                if (field != null)
+                    return new Drawable { ResourceName = type + "/" + field.Name };
+            }
+            throw new NotFoundException($"Resource ID #0x{id:x}");
+        }
+
+        private static readonly string[][] NestedNames =
+        {
+            new[] { "drawable", "Drawable" }, new[] { "layout", "Layout" }, new[] { "id", "Id" }, new[] { "string", "String" },
+            new[] { "color", "Color" }, new[] { "raw", "Raw" }, new[] { "dimen", "Dimension" }, new[] { "anim", "Animation" },
+            new[] { "attr", "Attribute" }, new[] { "style", "Style" }, new[] { "mipmap", "Mipmap" }, new[] { "menu", "Menu" },
+            new[] { "xml", "Xml" }, new[] { "array", "Array" }, new[] { "bool", "Boolean" }, new[] { "integer", "Integer" },
+        };
+
+        private static Type ResourceClass(string type)
+        {
+            var nested = NestedNames.FirstOrDefault(n => n[0] == type)?[1];
+            if (nested == null)
+                return null;
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (assembly.IsDynamic)
+                    continue;
+                foreach (var designer in assembly.GetCustomAttributes<ResourceDesignerAttribute>().Where(a => a.IsApplication))
+                {
+                    var resource = assembly.GetType(designer.FullName);
+                    var found = resource?.GetNestedType(nested, BindingFlags.Public);
+                    if (found != null)
+                        return found;
+                }
+            }
+            return null;
+        }
+
+        public class NotFoundException : Exception
+        {
+            public NotFoundException(string message) : base(message)
+            {
+            }
+        }
+    }
+
+    public class AssetManager : Java.Lang.Object
+    {
+        /// <summary>Where the app's assets are: an Assets folder beside the app.</summary>
+        public static string AssetsFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Assets");
+
+        public Stream Open(string fileName) => File.OpenRead(Path.Combine(AssetsFolder, fileName));
+
+        public string[] List(string path) =>
+            Directory.Exists(Path.Combine(AssetsFolder, path))
+                ? Directory.GetFileSystemEntries(Path.Combine(AssetsFolder, path)).Select(Path.GetFileName).ToArray()
+                : new string[0];
+    }
+}
