@@ -15,9 +15,8 @@ namespace Interface {
             foreach (MediaType2 m in Enum.GetValues(typeof(MediaType2))) {
                 var d = StaticHolder.DescriptionAttr(m);
 
-                if (!string.IsNullOrEmpty(d)) {
-                    // Add throws on a repeated key, so two MediaType2 values sharing one
-                    // description make the first read of Types fail.
+                // Where two MediaType2 values share one description, the first one keeps it.
+                if (!string.IsNullOrEmpty(d) && !list.ContainsKey(d)) {
                     list.Add(d, m);
                 }
             }
