@@ -12,14 +12,11 @@ namespace Android.Content
 {
     public interface ISharedPreferences
     {
-        IDictionary<string, object> All { get; }
         bool Contains(string key);
         bool GetBoolean(string key, bool defValue);
         float GetFloat(string key, float defValue);
         int GetInt(string key, int defValue);
-        long GetLong(string key, long defValue);
         string GetString(string key, string defValue);
-        ICollection<string> GetStringSet(string key, ICollection<string> defValues);
         ISharedPreferencesEditor Edit();
     }
 
@@ -28,11 +25,8 @@ namespace Android.Content
         ISharedPreferencesEditor PutBoolean(string key, bool value);
         ISharedPreferencesEditor PutFloat(string key, float value);
         ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutLong(string key, long value);
         ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values);
         ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         bool Commit();
         void Apply();
     }
@@ -80,8 +74,6 @@ namespace Android.Content
             }
         }
 
-        public IDictionary<string, object> All => new Dictionary<string, object>(Values);
-
         public bool Contains(string key) => Values.ContainsKey(key);
 
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
@@ -90,11 +82,7 @@ namespace Android.Content
 
         public int GetInt(string key, int defValue) => Get(key, defValue);
 
-        public long GetLong(string key, long defValue) => Get(key, defValue);
-
         public string GetString(string key, string defValue) => Get(key, defValue);
-
-        public ICollection<string> GetStringSet(string key, ICollection<string> defValues) => Get(key, defValues);
 
         /// <summary>A value stored with another type throws, as Android's ClassCastException does.</summary>
         private T Get<T>(string key, T defValue)
@@ -108,11 +96,11 @@ namespace Android.Content
 
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
-        private void Write(Dictionary<string, object> changes, HashSet<string> removed, bool clear)
+        private void Write(Dictionary<string, object> changes, HashSet<string> removed)
         {
             lock (this)
             {
-                var current = clear ? new Dictionary<string, object>() : new Dictionary<string, object>(Values);
+                var current = new Dictionary<string, object>(Values);
                 foreach (var key in removed)
                     current.Remove(key);
                 foreach (var change in changes)
@@ -177,7 +165,6 @@ namespace Android.Content
             private readonly SharedPreferences owner;
             private readonly Dictionary<string, object> changes = new Dictionary<string, object>();
             private readonly HashSet<string> removed = new HashSet<string>();
-            private bool clear;
 
             public Editor(SharedPreferences owner)
             {
@@ -193,9 +180,7 @@ namespace Android.Content
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
             public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
             public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
-            public ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values) => Put(key, values == null ? null : new List<string>(values));
 
             public ISharedPreferencesEditor Remove(string key)
             {
@@ -203,15 +188,9 @@ namespace Android.Content
                 return this;
             }
 
-            public ISharedPreferencesEditor Clear()
-            {
-                clear = true;
-                return this;
-            }
-
             public bool Commit()
             {
-                owner.Write(changes, removed, clear);
+                owner.Write(changes, removed);
                 return true;
             }
 

@@ -31,50 +31,24 @@ namespace Android.Graphics
 
         public static Color Rgb(int red, int green, int blue) => new Color(red, green, blue);
 
-        public static Color Argb(int alpha, int red, int green, int blue) => new Color(red, green, blue, alpha);
-
-        public static int GetAlphaComponent(int color) => (color >> 24) & 0xFF;
         public static int GetRedComponent(int color) => (color >> 16) & 0xFF;
         public static int GetGreenComponent(int color) => (color >> 8) & 0xFF;
         public static int GetBlueComponent(int color) => color & 0xFF;
 
-        /// <summary>"#RRGGBB", "#AARRGGBB" or a colour name; anything else throws.</summary>
+        /// <summary>"#RRGGBB" or "#AARRGGBB"; anything else throws.</summary>
         public static Color ParseColor(string colorString)
         {
-            if (!string.IsNullOrEmpty(colorString) && colorString[0] == '#')
-            {
-                var value = long.Parse(colorString.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-                if (colorString.Length == 7)
-                    value |= 0xFF000000;
-                else if (colorString.Length != 9)
-                    throw new ArgumentException("Unknown color");
-                return new Color(unchecked((int)value));
-            }
-
-            switch (colorString?.ToLowerInvariant())
-            {
-                case "black": return Black;
-                case "white": return White;
-                case "gray": case "grey": return Gray;
-                case "red": return Red;
-                case "green": return Green;
-                case "blue": return Blue;
-                case "yellow": return Yellow;
-                case "transparent": return Transparent;
-                default: throw new ArgumentException("Unknown color");
-            }
+            if (string.IsNullOrEmpty(colorString) || colorString[0] != '#' || (colorString.Length != 7 && colorString.Length != 9))
+                throw new ArgumentException("Unknown color");
+            var value = long.Parse(colorString.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+            if (colorString.Length == 7)
+                value |= 0xFF000000;
+            return new Color(unchecked((int)value));
         }
 
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Gray => new Color(unchecked((int)0xFF888888));
-        public static Color DarkGray => new Color(unchecked((int)0xFF444444));
-        public static Color LightGray => new Color(unchecked((int)0xFFCCCCCC));
-        public static Color Red => new Color(unchecked((int)0xFFFF0000));
-        public static Color Green => new Color(unchecked((int)0xFF00FF00));
-        public static Color Blue => new Color(unchecked((int)0xFF0000FF));
-        public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
-        public static Color Transparent => new Color(0);
 
         public static implicit operator int(Color color) => color.ToArgb();
 

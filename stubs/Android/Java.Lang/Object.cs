@@ -18,8 +18,6 @@ namespace Java.Lang
 
         public IntPtr Handle { get; private set; }
 
-        public bool IsDisposed { get; private set; }
-
         public void Dispose()
         {
             Dispose(true);
@@ -28,7 +26,6 @@ namespace Java.Lang
 
         protected virtual void Dispose(bool disposing)
         {
-            IsDisposed = true;
             Handle = IntPtr.Zero;
         }
     }
