@@ -10,6 +10,7 @@ using System.Threading.Channels;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.WebUtilities;
 
 namespace Servers
 {
@@ -175,8 +176,11 @@ namespace Servers
         /// <summary>A hub invocation {H, M, A, I}: SM_PostNewMessage relays its one argument; the answer is {I} or {I, E}.</summary>
         private async Task Send(HttpContext ctx, Connection connection)
         {
-            var form = await ctx.Request.ReadFormAsync();
-            var invocation = JsonNode.Parse(form["data"].ToString())?.AsObject();
+            // The client posts "data=<invocation>" form-encoded, without naming a content type.
+            string body;
+            using (var reader = new System.IO.StreamReader(ctx.Request.Body))
+                body = await reader.ReadToEndAsync();
+            var invocation = JsonNode.Parse(QueryHelpers.ParseQuery(body)["data"].ToString())?.AsObject();
             var id = invocation?["I"]?.ToString() ?? "0";
             string hubName = (string)invocation?["H"], method = (string)invocation?["M"];
             var args = invocation?["A"] as JsonArray ?? new JsonArray();
