@@ -3,10 +3,10 @@
 // SM_PostNewMessage from a connection reaches the other connections of the same user name as CM_OnNewMessage.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading;
-using System.Threading.Channels;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -20,11 +20,14 @@ namespace Servers
         private const string Transport = "serverSentEvents";
         private static readonly TimeSpan KeepAliveTimeout = TimeSpan.FromSeconds(20);
         private static readonly TimeSpan DisconnectTimeout = TimeSpan.FromSeconds(30);
+        private const int MessagesKept = 1000;
 
         private sealed class Connection
         {
             public string Id, Token, Name, Device;
-            public readonly Channel<string> Outbox = Channel.CreateUnbounded<string>();
+            // The messages sent to this connection, by id, kept so that a reconnect gets what a dropped stream missed.
+            public readonly List<(long Id, string Json)> Messages = new List<(long, string)>();
+            public TaskCompletionSource<bool> NewMessage = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             public readonly CancellationTokenSource Aborted = new CancellationTokenSource();
             public CancellationTokenSource Stream;
             public long MessageId;
@@ -87,11 +90,12 @@ namespace Servers
                 var invocation = new JsonObject { ["H"] = HubName, ["M"] = "CM_OnNewMessage", ["A"] = new JsonArray(payload) };
                 lock (connection)
                 {
-                    connection.Outbox.Writer.TryWrite(new JsonObject
-                    {
-                        ["C"] = "s-" + connection.Id + "," + ++connection.MessageId,
-                        ["M"] = new JsonArray(invocation),
-                    }.ToJsonString());
+                    long id = ++connection.MessageId;
+                    connection.Messages.Add((id, new JsonObject { ["C"] = Cursor(connection, id), ["M"] = new JsonArray(invocation) }.ToJsonString()));
+                    if (connection.Messages.Count > MessagesKept)
+                        connection.Messages.RemoveAt(0);
+                    connection.NewMessage.TrySetResult(true);
+                    connection.NewMessage = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
                 }
                 count++;
             }
@@ -139,27 +143,29 @@ namespace Servers
             ctx.Response.Headers.CacheControl = "no-cache";
             try
             {
+                // A reconnect goes on after the last message the client saw; a new connection starts at the beginning.
+                string seen = ctx.Request.Query["messageId"];
+                long cursor = reconnect && long.TryParse(seen?.Substring(seen.LastIndexOf(',') + 1), out var last) ? last : 0;
                 await Event(ctx, "initialized");
                 if (!reconnect)
-                    await Event(ctx, new JsonObject { ["C"] = "s-" + connection.Id + "," + connection.MessageId, ["S"] = 1, ["M"] = new JsonArray() }.ToJsonString());
+                    await Event(ctx, new JsonObject { ["C"] = Cursor(connection, 0), ["S"] = 1, ["M"] = new JsonArray() }.ToJsonString());
                 var keepAlive = TimeSpan.FromTicks(KeepAliveTimeout.Ticks / 3);
                 while (!stream.IsCancellationRequested)
                 {
-                    using (var wait = CancellationTokenSource.CreateLinkedTokenSource(stream.Token))
+                    List<(long Id, string Json)> pending;
+                    Task newMessage;
+                    lock (connection)
                     {
-                        wait.CancelAfter(keepAlive);
-                        try
-                        {
-                            await connection.Outbox.Reader.WaitToReadAsync(wait.Token);
-                        }
-                        catch (OperationCanceledException) when (!stream.IsCancellationRequested)
-                        {
-                            await Event(ctx, "{}");
-                            continue;
-                        }
+                        pending = connection.Messages.Where(m => m.Id > cursor).ToList();
+                        newMessage = connection.NewMessage.Task;
                     }
-                    while (connection.Outbox.Reader.TryRead(out var message))
-                        await Event(ctx, message);
+                    foreach (var message in pending)
+                    {
+                        await Event(ctx, message.Json);
+                        cursor = message.Id;
+                    }
+                    if (pending.Count == 0 && await Task.WhenAny(newMessage, Task.Delay(keepAlive, stream.Token)) != newMessage)
+                        await Event(ctx, "{}");
                 }
             }
             catch (Exception e) when (e is OperationCanceledException || e is System.IO.IOException)
@@ -213,6 +219,8 @@ namespace Servers
             if (_connections.TryRemove(connection.Token, out _))
                 connection.Aborted.Cancel();
         }
+
+        private static string Cursor(Connection connection, long id) => "s-" + connection.Id + "," + id;
 
         private static async Task Event(HttpContext ctx, string data)
         {
