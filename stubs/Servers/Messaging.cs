@@ -1,5 +1,6 @@
 // Stands in for the messaging server's REST API (009 PelnelinAzureService, api/...): MF storage locations by
-// user name, kept in memory, behind Basic authentication with a catalogue account.
+// user name, kept in memory, behind Basic authentication. The client sends the service's own account, which the
+// code leaves as a placeholder, so any well-formed Basic credentials are taken.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,25 +60,22 @@ namespace Servers
             await Portal.Json(ctx, new JsonObject { ["Success"] = true, ["ErrorMessage"] = null });
         }
 
-        /// <summary>Basic credentials of an active catalogue account, else 401.</summary>
+        /// <summary>Well-formed Basic credentials ("user:password"), else 401.</summary>
         private static Task Authorized(HttpContext ctx, Func<HttpContext, Task> call)
         {
             string header = ctx.Request.Headers.Authorization;
-            JsonObject user = null;
+            bool basic = false;
             if (header != null && header.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
             {
                 try
                 {
-                    var pair = Encoding.ASCII.GetString(Convert.FromBase64String(header.Substring(6).Trim())).Split(':', 2);
-                    user = Catalog.FindUser(pair[0]);
-                    if (user != null && (pair.Length < 2 || (string)user["password"] != pair[1] || !((bool?)user["active"] ?? true)))
-                        user = null;
+                    basic = Encoding.ASCII.GetString(Convert.FromBase64String(header.Substring(6).Trim())).Contains(':');
                 }
                 catch (FormatException)
                 {
                 }
             }
-            if (user == null)
+            if (!basic)
             {
                 ctx.Response.Headers.WWWAuthenticate = "Basic";
                 return Portal.Json(ctx, new JsonObject { ["Success"] = false, ["ErrorMessage"] = Portal.DeniedText }, 401);
