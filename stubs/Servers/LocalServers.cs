@@ -32,6 +32,7 @@ namespace Servers
             builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
             var app = builder.Build();
             DiscoverService.Map(app);
+            DownloadService.Map(app);
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             return new LocalServers(app, address.TrimEnd('/'));

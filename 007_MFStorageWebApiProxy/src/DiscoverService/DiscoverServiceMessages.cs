@@ -848,5 +848,77 @@ namespace MFStorageWebApiProxy.DiscoverService {
             this.GetHostUrlsByTypeResult = GetHostUrlsByTypeResult;
         }
     }
+
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.2")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
+    public partial class GetDownloadDbUrlGeneric_USARequest {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetDownloadDbUrlGeneric_USA", Namespace="http://tempuri.org/", Order=0)]
+        public GetDownloadDbUrlGeneric_USARequestBody Body;
+        
+        public GetDownloadDbUrlGeneric_USARequest() {
+        }
+        
+        public GetDownloadDbUrlGeneric_USARequest(GetDownloadDbUrlGeneric_USARequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.2")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class GetDownloadDbUrlGeneric_USARequestBody {
+        
+        [System.Runtime.Serialization.DataMemberAttribute(Order=0)]
+        public byte dbVersion;
+        
+        [System.Runtime.Serialization.DataMemberAttribute(Order=1)]
+        public bool isLoadBalance;
+        
+        public GetDownloadDbUrlGeneric_USARequestBody() {
+        }
+        
+        public GetDownloadDbUrlGeneric_USARequestBody(byte dbVersion, bool isLoadBalance) {
+            this.dbVersion = dbVersion;
+            this.isLoadBalance = isLoadBalance;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.2")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.ServiceModel.MessageContractAttribute(IsWrapped=false)]
+    public partial class GetDownloadDbUrlGeneric_USAResponse {
+        
+        [System.ServiceModel.MessageBodyMemberAttribute(Name="GetDownloadDbUrlGeneric_USAResponse", Namespace="http://tempuri.org/", Order=0)]
+        public GetDownloadDbUrlGeneric_USAResponseBody Body;
+        
+        public GetDownloadDbUrlGeneric_USAResponse() {
+        }
+        
+        public GetDownloadDbUrlGeneric_USAResponse(GetDownloadDbUrlGeneric_USAResponseBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.2")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Runtime.Serialization.DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class GetDownloadDbUrlGeneric_USAResponseBody {
+        
+        [System.Runtime.Serialization.DataMemberAttribute(EmitDefaultValue=false, Order=0)]
+        public ServerUrl2[] GetDownloadDbUrlGeneric_USAResult;
+        
+        public GetDownloadDbUrlGeneric_USAResponseBody() {
+        }
+        
+        public GetDownloadDbUrlGeneric_USAResponseBody(ServerUrl2[] GetDownloadDbUrlGeneric_USAResult) {
+            this.GetDownloadDbUrlGeneric_USAResult = GetDownloadDbUrlGeneric_USAResult;
+        }
+    }
 }
 #pragma warning restore 1591

@@ -109,5 +109,13 @@ namespace MFStorageWebApiProxy.DiscoverService
         // CODEGEN: Generating message contract since the wrapper name (GetHostUrlsByTypeRequest) of message GetHostUrlsByTypeRequest does not match the default value (GetHostUrlsByType)
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetHostUrlsByType", ReplyAction="*")]
         System.Threading.Tasks.Task<GetHostUrlsByTypeResponse> GetHostUrlsByTypeAsync(GetHostUrlsByTypeRequest request);
+        
+        // CODEGEN: Generating message contract since the wrapper name (GetDownloadDbUrlGeneric_USARequest) of message GetDownloadDbUrlGeneric_USARequest does not match the default value (GetDownloadDbUrlGeneric_USA)
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDownloadDbUrlGeneric_USA", ReplyAction="*")]
+        GetDownloadDbUrlGeneric_USAResponse GetDownloadDbUrlGeneric_USA(GetDownloadDbUrlGeneric_USARequest request);
+        
+        // CODEGEN: Generating message contract since the wrapper name (GetDownloadDbUrlGeneric_USARequest) of message GetDownloadDbUrlGeneric_USARequest does not match the default value (GetDownloadDbUrlGeneric_USA)
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/GetDownloadDbUrlGeneric_USA", ReplyAction="*")]
+        System.Threading.Tasks.Task<GetDownloadDbUrlGeneric_USAResponse> GetDownloadDbUrlGeneric_USAAsync(GetDownloadDbUrlGeneric_USARequest request);
     }
 }

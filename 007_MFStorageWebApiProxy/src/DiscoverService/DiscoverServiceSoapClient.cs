@@ -336,6 +336,33 @@ namespace MFStorageWebApiProxy.DiscoverService {
             return ((DiscoverServiceSoap)(this)).GetHostUrlsByTypeAsync(inValue);
         }
         
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+        GetDownloadDbUrlGeneric_USAResponse DiscoverServiceSoap.GetDownloadDbUrlGeneric_USA(GetDownloadDbUrlGeneric_USARequest request) {
+            return base.Channel.GetDownloadDbUrlGeneric_USA(request);
+        }
+        
+        public ServerUrl2[] GetDownloadDbUrlGeneric_USA(byte dbVersion, bool isLoadBalance) {
+            GetDownloadDbUrlGeneric_USARequest inValue = new GetDownloadDbUrlGeneric_USARequest();
+            inValue.Body = new GetDownloadDbUrlGeneric_USARequestBody();
+            inValue.Body.dbVersion = dbVersion;
+            inValue.Body.isLoadBalance = isLoadBalance;
+            GetDownloadDbUrlGeneric_USAResponse retVal = ((DiscoverServiceSoap)(this)).GetDownloadDbUrlGeneric_USA(inValue);
+            return retVal.Body.GetDownloadDbUrlGeneric_USAResult;
+        }
+        
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+        System.Threading.Tasks.Task<GetDownloadDbUrlGeneric_USAResponse> DiscoverServiceSoap.GetDownloadDbUrlGeneric_USAAsync(GetDownloadDbUrlGeneric_USARequest request) {
+            return base.Channel.GetDownloadDbUrlGeneric_USAAsync(request);
+        }
+        
+        public System.Threading.Tasks.Task<GetDownloadDbUrlGeneric_USAResponse> GetDownloadDbUrlGeneric_USAAsync(byte dbVersion, bool isLoadBalance) {
+            GetDownloadDbUrlGeneric_USARequest inValue = new GetDownloadDbUrlGeneric_USARequest();
+            inValue.Body = new GetDownloadDbUrlGeneric_USARequestBody();
+            inValue.Body.dbVersion = dbVersion;
+            inValue.Body.isLoadBalance = isLoadBalance;
+            return ((DiscoverServiceSoap)(this)).GetDownloadDbUrlGeneric_USAAsync(inValue);
+        }
+        
         public virtual System.Threading.Tasks.Task OpenAsync() {
             return System.Threading.Tasks.Task.Factory.FromAsync(((System.ServiceModel.ICommunicationObject)(this)).BeginOpen(null, null), new System.Action<System.IAsyncResult>(((System.ServiceModel.ICommunicationObject)(this)).EndOpen));
         }

@@ -1,0 +1,95 @@
+// Stands in for the download service (LocalDbServiceV*/DownloadService.asmx): the licence check, which
+// always refuses, the database file lists, and the mirror list. SOAP 1.1 as the WCF proxy in
+// 003 com/telvanor/www/DownloadService.cs speaks it (XmlSerializer, out/ref values beside the Result).
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace Servers
+{
+    public static class DownloadService
+    {
+        /// <summary>The text the app turns into "check your user id and password" (ClassGetServerFile.cs).</summary>
+        public const string WrongAccountError = "Please go to \"License\" menu to input correct username and password";
+
+        /// <summary>The licence service's refusal.</summary>
+        public const string LicenceRefused = "This device is not licensed for the database download.";
+
+        public static void Map(WebApplication app)
+        {
+            app.Use(async (ctx, next) =>
+            {
+                if (!HttpMethods.IsPost(ctx.Request.Method) ||
+                    !ctx.Request.Path.Value.EndsWith("/DownloadService.asmx", StringComparison.OrdinalIgnoreCase))
+                {
+                    await next();
+                    return;
+                }
+                XDocument request;
+                using (var reader = new StreamReader(ctx.Request.Body))
+                    request = XDocument.Parse(await reader.ReadToEndAsync());
+                var operation = request.Root.Element(Soap.Envelope + "Body")?.Elements().FirstOrDefault();
+                XElement body;
+                try
+                {
+                    var name = operation?.Name.LocalName ?? throw new InvalidOperationException("empty SOAP body");
+                    body = new XElement(Soap.Tempuri + name + "Response", Answer(ctx, name, operation));
+                    ctx.Response.StatusCode = 200;
+                }
+                catch (Exception ex)
+                {
+                    body = new XElement(Soap.Envelope + "Fault",
+                        new XElement("faultcode", "soap:Server"), new XElement("faultstring", ex.Message));
+                    ctx.Response.StatusCode = 500;
+                }
+                ctx.Response.ContentType = "text/xml; charset=utf-8";
+                var doc = new XElement(Soap.Envelope + "Envelope",
+                    new XAttribute(XNamespace.Xmlns + "soap", Soap.Envelope), new XElement(Soap.Envelope + "Body", body));
+                await ctx.Response.WriteAsync(doc.ToString(SaveOptions.DisableFormatting));
+            });
+        }
+
+        /// <summary>The response element's children: the Result, then the out/ref values by name.</summary>
+        private static object[] Answer(HttpContext ctx, string operation, XElement request)
+        {
+            switch (operation)
+            {
+                case "CheckAndUpdateFbaScanLicense":
+                    // The licence server always refuses (DESIGN.md §5): no key is ever accepted or updated.
+                    return new object[] { Value(operation + "Result", false), Value("errorMsg", LicenceRefused), Value("isDeviceKeyUpdated", false) };
+                case "GetFileUrls_DataDownloader_91":
+                case "GetRegZipFileUrls_DataDownloader_91":
+                    return FileUrls(operation, request);
+                case "GetServerUrls2_RegZip":
+                    return new object[] { Value(operation + "Result", DiscoverService.DownloadUrls(Soap.BaseUrl(ctx))) };
+                default:
+                    throw new InvalidOperationException("unknown operation " + operation);
+            }
+        }
+
+        /// <summary>
+        /// The database files a signed-in account may fetch. No archive is served yet, so the list is empty;
+        /// a wrong user or password gets the error text the app checks.
+        /// </summary>
+        private static object[] FileUrls(string operation, XElement request)
+        {
+            var user = Catalog.FindUser(Soap.Arg(request, "userId"));
+            var signedIn = user != null && (string)user["password"] == Soap.Arg(request, "password");
+            return new object[]
+            {
+                Value(operation + "Result", signedIn),
+                Value("error", signedIn ? string.Empty : WrongAccountError),
+                new XElement(Soap.Tempuri + "fileInfo"),
+                Value("uniqueKey", signedIn ? Uri.EscapeDataString((string)user["userName"]) : string.Empty),
+                Value("licenseUrl", string.Empty),
+            };
+        }
+
+        private static XElement Value(string name, object content) =>
+            new XElement(Soap.Tempuri + name, content is bool b ? (b ? "true" : "false") : content);
+    }
+}
