@@ -33,6 +33,7 @@ namespace Servers
             var app = builder.Build();
             DiscoverService.Map(app);
             DownloadService.Map(app);
+            LiveQuery.Map(app);
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             return new LocalServers(app, address.TrimEnd('/'));
