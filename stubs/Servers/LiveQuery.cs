@@ -36,6 +36,13 @@ namespace Servers
                 "LiveChartInfo" => Chart(request, false),
                 "LiveCheckRestriction" => Restriction(request),
                 "LiveBuyBackInfo" => BuyBack(request),
+                "LiveBuyBackInfoPut" => PutBuyBack(request),
+                "SbybAddToCart" => AddToCart(request, SellBackYourBook),
+                "BooksRunAddToCart" => AddToCart(request, BooksRun),
+                "SbybCheckoutCart" => CheckoutCart(request, SellBackYourBook),
+                "BooksRunCheckoutCart" => CheckoutCart(request, BooksRun),
+                "ZFAddToCart" => ZiffitAdd(request),
+                "ZFCheckoutCart" => ZiffitCheckout(ctx, request),
                 "ExistingFbaScanLogin" => ExistingLogin(request),
                 "RegisterFbaScanAccount" => Register(request),
                 "UserScoutlyLogin" => SignIn(request, true),
@@ -313,6 +320,91 @@ namespace Servers
                 E("VendorOffers", item["buyback"].AsArray().OrderByDescending(q => (decimal)q["price"]).Select(q =>
                     E("BuyBackInfo", E("VendorCode", (int)q["vendor"]), E("QuotePrice", (decimal)q["price"]))))));
         }
+
+        /// <summary>Quotes the app gathered elsewhere join the item's quotes, replacing the same vendor's.</summary>
+        private static object PutBuyBack(XElement request)
+        {
+            var item = SignedIn(request) ? Find(Soap.Arg(request, "inputBarcode")).FirstOrDefault() : null;
+            if (item == null) return "false";
+            var quotes = item["buyback"].AsArray();
+            lock (quotes)
+            {
+                foreach (var offer in request.Descendants().Where(e => e.Name.LocalName == "BuyBackInfo"))
+                {
+                    var vendor = int.Parse(Soap.Arg(offer, "VendorCode"));
+                    var price = decimal.Parse(Soap.Arg(offer, "QuotePrice"), CultureInfo.InvariantCulture);
+                    foreach (var old in quotes.Where(q => (int)q["vendor"] == vendor).ToList()) quotes.Remove(old);
+                    quotes.Add(new JsonObject { ["vendor"] = vendor, ["price"] = price });
+                }
+            }
+            return "true";
+        }
+
+        // ---- buyback carts (vendor codes as the app's BsVendorEnum) ----
+
+        private const int SellBackYourBook = 25, BooksRun = 809, Ziffit = 836;
+
+        /// <summary>Open Ziffit carts by id: the accepted barcodes and prices.</summary>
+        private static readonly ConcurrentDictionary<string, List<(string Barcode, decimal Price)>> ZiffitCarts =
+            new ConcurrentDictionary<string, List<(string, decimal)>>();
+
+        /// <summary>The vendor's quote for a barcode, 0 when it does not buy it.</summary>
+        private static decimal Quote(string barcode, int vendor) =>
+            Find(barcode).SelectMany(i => i["buyback"].AsArray()).Where(q => (int)q["vendor"] == vendor)
+                .Select(q => (decimal)q["price"]).DefaultIfEmpty(0).Max();
+
+        /// <summary>The vendor confirms its quote for the book, or 0 and why not.</summary>
+        private static object AddToCart(XElement request, int vendor)
+        {
+            if (!SignedIn(request)) return ResultXml(false);
+            var price = Quote(Soap.Arg(request, "inputBarcode"), vendor);
+            return ResultXml(true).Concat(new object[]
+            {
+                price == 0 ? E("ErrorMessage", "The vendor is not buying this book.") : null,
+                E("CartData", E("CurrentConfirmedPrice", price)),
+            });
+        }
+
+        /// <summary>The books' confirmed total.</summary>
+        private static object CheckoutCart(XElement request, int vendor)
+        {
+            if (!SignedIn(request)) return ResultXml(false);
+            var total = request.Descendants().Where(e => e.Name.LocalName == "BuyBackCartItem")
+                .Sum(i => Quote(Soap.Arg(i, "Barcode"), vendor));
+            return ResultXml(true).Append(E("CartData", E("CurrentConfirmedPrice", total)));
+        }
+
+        /// <summary>Adds a book to a Ziffit cart (a new one when no id is given) when Ziffit quotes it.</summary>
+        private static object ZiffitAdd(XElement request)
+        {
+            if (!SignedIn(request)) return ResultXml(false);
+            var barcode = Soap.Arg(request, "inputBarcode");
+            var cartId = Soap.Arg(request, "cartId");
+            if (string.IsNullOrEmpty(cartId)) cartId = Guid.NewGuid().ToString("N");
+            var cart = ZiffitCarts.GetOrAdd(cartId, _ => new List<(string, decimal)>());
+            var price = Quote(barcode, Ziffit);
+            lock (cart)
+            {
+                if (price > 0) cart.Add((barcode, price));
+                return ResultXml(true).Append(ZiffitCart(cartId, cart, price > 0, null));
+            }
+        }
+
+        /// <summary>Closes a Ziffit cart and hands out its checkout page.</summary>
+        private static object ZiffitCheckout(Microsoft.AspNetCore.Http.HttpContext ctx, XElement request)
+        {
+            var cartId = Soap.Arg(request, "cartId") ?? string.Empty;
+            if (!SignedIn(request)) return ResultXml(false);
+            if (!ZiffitCarts.TryRemove(cartId, out var cart) || cart.Count == 0)
+                return ResultXml(false, "The cart is empty.");
+            return ResultXml(true).Append(ZiffitCart(cartId, cart, true, Soap.BaseUrl(ctx) + "/ziffit/checkout/" + cartId));
+        }
+
+        private static XElement ZiffitCart(string cartId, List<(string Barcode, decimal Price)> cart, bool accepted, string checkoutUrl) =>
+            E("CartData", E("CartId", cartId), E("IsLatestItemAccepted", accepted),
+                accepted ? null : E("ErrorMsg", "Ziffit is not buying this book."),
+                E("ItemsConfirmed", cart.Select(i => E("ZFCartItem", E("Barcode", i.Barcode), E("ConfirmedPrice", i.Price)))),
+                checkoutUrl == null ? null : E("CheckoutUrl", checkoutUrl));
 
         private static object InsertNotFound(XElement request)
         {
