@@ -35,6 +35,8 @@ namespace Servers
             Portal.Map(app);
             Messaging.Map(app);
             SignalRHub.Map(app);
+            DownloadService.Map(app);
+            LiveQuery.Map(app);
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             return new LocalServers(app, address.TrimEnd('/'));
