@@ -713,7 +713,7 @@ namespace AmazonPriceChecker_mono
 
         private void OpenLoginPage(MessageAppearEventArgs args)
         {
-            if (args.EndAction == PredefinedAction.GoToLoginPage)
+            if (args.EndAction == PredefinedAction.LaunchLogin)
             {
                 RunOnUiThread(() =>
                 {

@@ -6,6 +6,8 @@ namespace Interface
   public enum PredefinedAction
   {
     LaunchLogin = 0,
-    None = 1
+    None = 1,
+    Reload = 2,
+    Close = 3
   }
 }

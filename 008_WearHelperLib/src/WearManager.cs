@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Gms.Common;
-using Android.Gms.Common.Api.Internal;
 using Android.Gms.Common.Apis;
 
 using Android.Gms.Wearable;

@@ -1,8 +1,5 @@
 using System;
 
-using MineBex;
-
-using WebApiLib.PELNELIN.ParsedData;
 using WebApiLib.Requests;
 using WebApiLib.Response;
 

@@ -5,9 +5,9 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
+using Interface;
 using Newtonsoft.Json;
 
-using WebApiLib.PELNELIN.ParsedData;
 using WebApiLib.Requests;
 using WebApiLib.Response;
 
@@ -20,7 +20,7 @@ namespace WebApiLib
     public class PelnelinAzureService
     {
         public const string BaseUrl = "https://messaging-server.example/";
-        private static string AzureAPIUrlUrl = BaseUrl + "api/";
+        private static string AzureAPIUrlUrl => PreferenceClass.WithServerUrl(BaseUrl + "api/");
         private const string AddMfLocationResource = "mf/SaveMfLocations";
         private const string GetMfLocationResource = "Messaging/GetMfLocationList";
 

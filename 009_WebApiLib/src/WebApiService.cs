@@ -22,7 +22,7 @@ namespace WebApiLib
         {
             get
             {
-                return "https://www.portal.example/Portal/";
+                return PreferenceClass.WithServerUrl("https://www.portal.example/Portal/");
             }
         }
         private static string BaseApiUrl { get { return BaseUrl + "api/"; } }

@@ -130,7 +130,7 @@ namespace AmazonPriceChecker_mono.Utils
             var watchMessage = new WearIncomingMessage()
             {
                 Data = Serialize(productData),
-                Code = (int)MessageTypeCode.Decision
+                Code = (int)IncomingMessageType.ProductData
             };
 
             SendInternal(watchMessage);
@@ -160,7 +160,7 @@ namespace AmazonPriceChecker_mono.Utils
             var watchMessage = new WearIncomingMessage()
             {
                 Data = Serialize(data),
-                Code = (int)MessageTypeCode.Multiple
+                Code = (int)IncomingMessageType.MultipleResult
             };
 
             SendInternal(watchMessage);
@@ -171,7 +171,7 @@ namespace AmazonPriceChecker_mono.Utils
             var watchMessage = new WearIncomingMessage()
             {
                 Data = Serialize(data),
-                Code = (int)MessageTypeCode.Title
+                Code = (int)IncomingMessageType.TitleResult
             };
 
             SendInternal(watchMessage);

@@ -128,7 +128,7 @@ namespace WebApiLib.SignalR
                     { "name", _clientName ?? "" }
                 };
 
-                connection = new HubConnection(MESSAGING_SERVER_URL, queryString);
+                connection = new HubConnection(PreferenceClass.WithServerUrl(MESSAGING_SERVER_URL), queryString);
                 connection.Reconnecting += Connection_Reconnecting;
                 connection.Reconnected += Connection_Reconnected;
                 connection.Closed += OnConnectionClosed;

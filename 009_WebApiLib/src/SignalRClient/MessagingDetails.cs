@@ -21,7 +21,7 @@ namespace WebApiLib.SignalRClient
     public class TurbolisterMessagingDetails
     {
         public string Barcode { get; set; } = null;
-        public PingMessage PingMessage { get; set; } = null;
+        public PingMessage? PingMessage { get; set; } = null;
         public TurbolisterMessagingType MsgType { get; set; }
     }
 }

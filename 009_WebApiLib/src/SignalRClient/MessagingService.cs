@@ -57,7 +57,7 @@ namespace WebApiLib.SignalRClient
                     // Any other message type is ignored.
                     switch (messageDetails.MessageType)
                     {
-                        case WebApiLib.MessageType.TurbolisterMessaging:
+                        case MessageType.TurbolisterMessaging:
                             var turbolisterDetails = messageDetails.TurbolisterMobileMessages;
 
                             // Turbolister message types other than Pinging are ignored here.
@@ -79,7 +79,7 @@ namespace WebApiLib.SignalRClient
                                     break;
                             }
                             break;
-                        case WebApiLib.MessageType.PortalSync:
+                        case MessageType.PortalSync:
                             var portalMessageDetails = messageDetails.PortalMessaging;
 
                             OnNewPortalMessage?.Invoke(this, portalMessageDetails);
@@ -96,7 +96,7 @@ namespace WebApiLib.SignalRClient
         {
             string msg = JsonConvert.SerializeObject(new MessagingDetails()
             {
-                MessageType = WebApiLib.MessageType.TurbolisterMessaging,
+                MessageType = MessageType.TurbolisterMessaging,
                 TurbolisterMobileMessages = new TurbolisterMessagingDetails()
                 {
                     Barcode = barcode,

@@ -10,7 +10,7 @@ namespace AmazonPriceChecker_mono.BackupRestore.Modules
     /// </summary>
     public class ProfitTriggerBackup : BaseBackupManager<List<ProfitTriggerDataData>, ProfitTriggerBackup>
     {
-        protected override WebApiLib.RawDataTypeID DataType => WebApiLib.RawDataTypeID.ProfitTrigger;
+        protected override WebApiLib.RawDataTypeID DataType => WebApiLib.RawDataTypeID.ProfitTriggers;
 
         public override void RestoreFromDataObject()
         {

@@ -6,7 +6,7 @@ namespace AmazonPriceChecker_mono.BackupRestore.Modules
 {
     public class SalesRankColorBackup:BaseBackupManager<List<SalesRankColorData>, SalesRankColorBackup>
     {
-        protected override WebApiLib.RawDataTypeID DataType => WebApiLib.RawDataTypeID.SalesRankColor;
+        protected override WebApiLib.RawDataTypeID DataType => WebApiLib.RawDataTypeID.SalesRank;
 
         public override void RestoreFromDataObject()
         {

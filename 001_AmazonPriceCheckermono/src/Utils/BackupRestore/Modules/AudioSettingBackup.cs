@@ -9,7 +9,7 @@ namespace AmazonPriceChecker_mono.Utils.BackupRestore.Modules
     public class AudioSettingBackup : AmazonPriceChecker_mono.BackupRestore.Modules.BaseBackupManager<List<int>,AudioSettingBackup>
     {
 
-        protected override RawDataTypeID DataType { get => RawDataTypeID.audio; }
+        protected override RawDataTypeID DataType { get => RawDataTypeID.Audio; }
 
         /// <summary>
         /// Values that are not defined AudioFilesType members are replaced with 0, so the restored

@@ -7,7 +7,7 @@ namespace AmazonPriceChecker_mono.Utils.BackupRestore.Modules
     public class OtherDataBackup : AmazonPriceChecker_mono.BackupRestore.Modules.BaseBackupManager<GeneralSettings,OtherDataBackup>
     {
        
-        protected override RawDataTypeID DataType { get => RawDataTypeID.others; }
+        protected override RawDataTypeID DataType { get => RawDataTypeID.Other; }
         
         /// <summary>
         /// Raw integers are cast straight back to the enums, mirroring the int casts in
