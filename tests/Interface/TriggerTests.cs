@@ -50,6 +50,8 @@ namespace Tests
             document.AppendChild(root);
             document.Save(StaticHolder.ProfitTriggerFile);
             var sets = ProfitTriggerSetManager.Instance;
+            // Categories that other tests read are forgotten, so the legacy file is read.
+            TriggerManager.Instance.CategoryList.Clear();
             sets.SetList = null;
 
             var set = Assert.Single(sets.SetList);
