@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Web.Services;
 using Interface;
 using HostUrlClientSample;
 
@@ -170,7 +169,7 @@ namespace Download
                     }
                     var versionStr = PreferenceClass.NewDatabaseVersion ? "14.0.0.0" : "12.5.0.0";
                     var fileInfo = new com.telvanor.www.data_file_type[0];
-                    if (PreferenceClass.LoadBalance && PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.US)
+                    if (PreferenceClass.LoadBalance && PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.UnitedStates)
                     {
                         istGetFileUrlSucceed = _service.GetFileUrls_DataDownloader_91(_userId, _pass, _license,
                             versionStr, zipType, ref error, ref fileInfo, ref UniqueKey, ref LicenseUrl);

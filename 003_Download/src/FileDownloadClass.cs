@@ -591,7 +591,7 @@ namespace Download
                     }
 
 
-                    System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls13;
+                    System.Net.ServicePointManager.SecurityProtocol = (SecurityProtocolType)12288; // Tls13, which netstandard2.1 does not name
                     var request = DoCreateWebRequest(url, currentSize);
                     // This replaces the 60 s timeout set in DoCreateWebRequest, so connect and
                     // response must come within 5 s.

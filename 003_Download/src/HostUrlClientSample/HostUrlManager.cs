@@ -70,9 +70,9 @@ namespace HostUrlClientSample
 				try {
 					// Canada and UK take their own lists before the version is checked, so for
 					// those countries the requested version is ignored.
-					if (Interface.PreferenceClass.CurrentCountry == Interface.StaticHolder.SupportedCountry.CA) {
+					if (Interface.PreferenceClass.CurrentCountry == Interface.StaticHolder.SupportedCountry.Canada) {
 						_downloadUrls = webService.GetDownloadDbUrlV125CA ();
-					} else 	if (Interface.PreferenceClass.CurrentCountry == Interface.StaticHolder.SupportedCountry.UK) {
+					} else 	if (Interface.PreferenceClass.CurrentCountry == Interface.StaticHolder.SupportedCountry.UnitedKingdom) {
 						_downloadUrls = webService.GetDownloadDbUrlV125UK ();
 					} else if (version == DownloadVersion.V12) {
 						_downloadUrls = webService.GetDownloadDbUrlV12 ();
@@ -83,7 +83,7 @@ namespace HostUrlClientSample
 							Interface.PreferenceClass.LoadBalance = false;
 						}
 						if (Interface.PreferenceClass.LoadBalance &&
-						Interface.PreferenceClass.CurrentCountry == Interface.StaticHolder.SupportedCountry.Us) {
+						Interface.PreferenceClass.CurrentCountry == Interface.StaticHolder.SupportedCountry.UnitedStates) {
 							// The first argument is 2 when the new database version is on,
 							// otherwise 1.
 							_downloadUrls = webService.GetDownloadDbUrlGeneric_USA (Interface.PreferenceClass.NewDatabaseVersion ? (byte) 2 : (byte) 1, true);

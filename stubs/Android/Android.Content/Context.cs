@@ -19,6 +19,11 @@ namespace Android.Content
     {
         public const string ConnectivityService = "connectivity";
         public const string TelephonyService = "phone";
+        public const string DownloadService = "download";
+
+        /// <summary>The receivers registered so far, across the process, with the filters they were registered with.</summary>
+        private static readonly System.Collections.Generic.List<(BroadcastReceiver Receiver, IntentFilter Filter)> Receivers =
+            new System.Collections.Generic.List<(BroadcastReceiver, IntentFilter)>();
 
         protected Context()
         {
@@ -66,8 +71,36 @@ namespace Android.Content
             {
                 case ConnectivityService: return new Android.Net.ConnectivityManager();
                 case TelephonyService: return new Android.Telephony.TelephonyManager();
+                case DownloadService: return Android.App.DownloadManager.Instance;
                 default: return null;
             }
+        }
+
+        public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
+        {
+            lock (Receivers)
+                Receivers.Add((receiver, filter));
+            return null;
+        }
+
+        public virtual void UnregisterReceiver(BroadcastReceiver receiver)
+        {
+            lock (Receivers)
+            {
+                if (Receivers.RemoveAll(r => r.Receiver == receiver) == 0)
+                    throw new Java.Lang.IllegalArgumentException("Receiver not registered: " + receiver);
+            }
+        }
+
+        /// <summary>Hands the intent to every registered receiver whose filter has its action; until the stand-in
+        /// has a UI message queue, on the caller's thread.</summary>
+        public virtual void SendBroadcast(Intent intent)
+        {
+            (BroadcastReceiver Receiver, IntentFilter Filter)[] matching;
+            lock (Receivers)
+                matching = Receivers.FindAll(r => r.Filter.HasAction(intent.Action)).ToArray();
+            foreach (var (receiver, _) in matching)
+                receiver.OnReceive(this, intent);
         }
 
         private static Java.IO.File Folder(string path)
