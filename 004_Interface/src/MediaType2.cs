@@ -92,8 +92,12 @@ namespace Interface
     [Description("Hobby")] Hobby,
     [Description("Other")] Other,
     /// <summary>
-    /// Max stays last so it equals the count of real categories; new members go above it.
+    /// Max stays after the real categories so it equals their count; new categories go above it.
     /// </summary>
     [Description("All")] Max,
+    /// <summary>
+    /// Not a category: title search looks for paperbacks and hardcovers among books with it.
+    /// </summary>
+    [Description("Books")] Paperback,
   };
 }

@@ -219,7 +219,7 @@ namespace CyvaNix.Controller
                     {
                         try
                         {
-                            if (vendor == BsVendorEnum.SBYB)
+                            if (vendor == BsVendorEnum.SellBackYourBook)
                             {
                                 if (PreferenceClass.UseSBYBBulkAPI)
                                 {
@@ -319,7 +319,7 @@ namespace CyvaNix.Controller
                     return (false, addResult.ErrorMessage, checkoutURLs);
                 }
 
-                if (vendor == BsVendorEnum.SBYB)
+                if (vendor == BsVendorEnum.SellBackYourBook)
                 {
                     item.BuybackPrice = ((SbybCartResult)addResult).CartData.CurrentConfirmedPrice;
                     item.StillEligibleForBuyback = item.BuybackPrice != 0;
@@ -396,7 +396,7 @@ namespace CyvaNix.Controller
             var carts = currentItems
                 .Select(item => new BuyBackCartItem { Barcode = item.Barcode, OfferPrice = item.BuybackPrice }).ToArray();
 
-            if (vendor == BsVendorEnum.SBYB)
+            if (vendor == BsVendorEnum.SellBackYourBook)
             {
                 slice = 45;
                 sbybAFID = "YOUR_SBYB_AFFILIATE_ID";
@@ -443,7 +443,7 @@ namespace CyvaNix.Controller
 
                 if (!items.Any()) break;
 
-                if (vendor == BsVendorEnum.SBYB)
+                if (vendor == BsVendorEnum.SellBackYourBook)
                 {
                     var baseUrl = new StringBuilder("https://www.sellbackyourbook.com/allbookstores.php?isbn=");
                     var isFirst = true;
@@ -651,7 +651,7 @@ namespace CyvaNix.Controller
                         returnInfo = new ItemReturnInfo[1];
                         returnInfo[0] = new ItemReturnInfo
                         {
-                            Result = LookupReturnValue.OtherError,
+                            Result = LookupReturnValue.ProgramError,
                             OutputText = "Cancel Live Lookup"
                         };
                         break;
@@ -733,7 +733,7 @@ namespace CyvaNix.Controller
                     else
                     {
                         returnInfo = new ItemReturnInfo[1];
-                        returnInfo[0] = new ItemReturnInfo { InputBarcode = inputBarcode, Result = LookupReturnValue.OtherError };
+                        returnInfo[0] = new ItemReturnInfo { InputBarcode = inputBarcode, Result = LookupReturnValue.ProgramError };
                         if (st == null)
                         {
                             returnInfo[0].OutputText = "Failed Code: result(st) is null";
@@ -859,7 +859,7 @@ namespace CyvaNix.Controller
                         returnInfo[0] = new ItemReturnInfo
                         {
                             InputBarcode = inputBarcode,
-                            Result = LookupReturnValue.NotInDatabase,
+                            Result = LookupReturnValue.NotFound,
                             Found = false,
                             OutputText = "Not Found"
                         };
@@ -1835,7 +1835,7 @@ namespace CyvaNix.Controller
                     Service.Timeout = ServerTimeOut;
 
                     var mediaTypeString = StaticHolder.DescriptionAttr(mediaType2);
-                    if (mediaType2 == MediaType2.Dvd && (!title.ToLower().Contains("dvd") && !title.ToLower().Contains("blu-ray")))
+                    if (mediaType2 == MediaType2.DVD && (!title.ToLower().Contains("dvd") && !title.ToLower().Contains("blu-ray")))
                     {
                         title += " DVD";
                     }
@@ -1980,7 +1980,7 @@ namespace CyvaNix.Controller
                             ? itemReturnInfo.InputBarcode.Trim()
                             : itemReturnInfo.ASIN;
 
-                        if (itemReturnInfo.MediaType == MediaType.Books)
+                        if (itemReturnInfo.MediaType == MediaType.Book)
                         {
                             var temp = itemReturnInfo.InputBarcode.Trim();
                             if (temp.Length == 13)
@@ -2171,7 +2171,7 @@ namespace CyvaNix.Controller
             }
             if (result.IsAllowed)
             {
-                returnInfo.RestrictedItem = RestrictionType.NotRestricted;
+                returnInfo.RestrictedItem = RestrictionType.Allow;
             }
             else if (result.IsRetricted)
             {
@@ -2215,11 +2215,11 @@ namespace CyvaNix.Controller
                 {
                     isRestriction = isRestriction && restrictedOnNew;
                 }
-                returnInfo.RestrictedItem = isRestriction ? RestrictionType.TotalRestricted : RestrictionType.NotRestricted;
+                returnInfo.RestrictedItem = isRestriction ? RestrictionType.Restricted : RestrictionType.Allow;
             }
             else if (result.IsUnknown || result.IsMerchantIdNotFound || result.IsMwsAuthExpired)
             {
-                returnInfo.RestrictedItem = RestrictionType.UnknownOrMwsExceptions;
+                returnInfo.RestrictedItem = RestrictionType.Unknown;
             }
 
             if (result.IsMerchantIdNotFound || result.IsMwsAuthExpired || !string.IsNullOrEmpty(result.ErrorMessage))

@@ -179,10 +179,10 @@ namespace CyvaNix.PELNELIN
                         int LowPrice_New;
                         bool FBA_NewBucketEnabled;
                         encoderLib.Encode12UsedAnd3NewOffersClass.DecodeItemInfo5Used3New(IsMediaWeight, fbaData,
-                        LowestPriceNew, LowestPriceUsed,
-                        out LowPrice_FBA_UsedFee, out LowPrice_FBA_UsedStorageOneMonth, out LowPrice_FBA_UsedStorageTwelveMonths,
-                        out FBA_UsedConditionIsWorst, out FBA_AvgRank, out FBA_Weight, out FBA_NewBucketEnabled,
-                        out SaleCount, out AmazonSoldPrice, out LowPrice_Used, out LowPrice_New, out FBA_NewEnabled);
+                        lowestNewPrice: LowestPriceNew, lowestUsedPrice: LowestPriceUsed,
+                        fbaFee: out LowPrice_FBA_UsedFee, oneMonthStorageFee: out LowPrice_FBA_UsedStorageOneMonth, twelveMonthsStorageFee: out LowPrice_FBA_UsedStorageTwelveMonths,
+                        conditionOverwrite: out FBA_UsedConditionIsWorst, avgSalesRank: out FBA_AvgRank, weight: out FBA_Weight, usedBuyBoxCondition: out _,
+                        soldHistoryRate: out SaleCount, AmazonSoldPrice: out AmazonSoldPrice, usedBuyBoxPrice: out LowPrice_Used, newBuyBoxPrice: out LowPrice_New, isNewBuyBoxAzPrice: out FBA_NewEnabled);
 
                         // The non-premium decoder returns the buy box prices itself, in cents.
                         info.UsedBuyBoxPrice = LowPrice_Used / bonusDivide;

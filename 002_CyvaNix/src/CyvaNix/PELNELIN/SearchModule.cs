@@ -238,7 +238,7 @@ namespace CyvaNix.PELNELIN
             if (isbnOrUPC.Length < 9 || isbnOrUPC.Length > 13)
             {
                 retValue = new Interface.ItemResult();
-                retValue.Result = LookupReturnValue.NOT_BARCODE;
+                retValue.Result = LookupReturnValue.InvalidBarcode;
                 return retValue;
             }
 
@@ -251,7 +251,7 @@ namespace CyvaNix.PELNELIN
             catch
             {
                 retValue = new Interface.ItemResult();
-                retValue.Result = LookupReturnValue.NOT_BARCODE;
+                retValue.Result = LookupReturnValue.InvalidBarcode;
                 return retValue;
             }
 
@@ -319,7 +319,7 @@ namespace CyvaNix.PELNELIN
                     // negative means no offer and is shown as 0.
                     decimal divisor = new decimal(10);
                     // Without a value file the item has no price data. It is flagged
-                    // NOT_ALLOW_OFFER only when the data file is marked Reject; otherwise it stays
+                    // Reject only when the data file is marked Reject; otherwise it stays
                     // Found with empty prices.
                     if (!df.ValFileName.Equals(String.Empty))
                     {
@@ -389,7 +389,7 @@ namespace CyvaNix.PELNELIN
                         if (df.Reject == true)
                         {
                             retValue.Found = false;
-                            retValue.Result = LookupReturnValue.NOT_ALLOW_OFFER;
+                            retValue.Result = LookupReturnValue.Reject;
                         }
                     }
 
@@ -647,7 +647,7 @@ namespace CyvaNix.PELNELIN
             {
                 retValue = new Interface.ItemResult();
                 retValue.Found = false;
-                retValue.Result = LookupReturnValue.NOT_FOUND;
+                retValue.Result = LookupReturnValue.NotFound;
             }
 
             return retValue;
@@ -712,7 +712,7 @@ namespace CyvaNix.PELNELIN
             if (isbnOrUPC.Length < 9 || isbnOrUPC.Length > 13)
             {
                 retValue = new Interface.ItemResult();
-                retValue.Result = LookupReturnValue.NOT_BARCODE;
+                retValue.Result = LookupReturnValue.InvalidBarcode;
                 return retValue;
             }
 
@@ -725,7 +725,7 @@ namespace CyvaNix.PELNELIN
             catch
             {
                 retValue = new Interface.ItemResult();
-                retValue.Result = LookupReturnValue.NOT_BARCODE;
+                retValue.Result = LookupReturnValue.InvalidBarcode;
                 return retValue;
             }
 
@@ -861,7 +861,7 @@ namespace CyvaNix.PELNELIN
                         if (df.Reject == true)
                         {
                             retValue.Found = false;
-                            retValue.Result = LookupReturnValue.NOT_ALLOW_OFFER;
+                            retValue.Result = LookupReturnValue.Reject;
                         }
                     }
 
@@ -1071,7 +1071,7 @@ namespace CyvaNix.PELNELIN
             {
                 retValue = new Interface.ItemResult();
                 retValue.Found = false;
-                retValue.Result = LookupReturnValue.NOT_FOUND;
+                retValue.Result = LookupReturnValue.NotFound;
             }
 
             return retValue;

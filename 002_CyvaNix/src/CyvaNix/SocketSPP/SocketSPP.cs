@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Android.App;
-using Android.Bluetooth;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
