@@ -1,19 +1,22 @@
-// Stands in for Android.Net.Uri: a parsed address and its path (Wearable data items are named by wear://node/path).
+// Stands in for Android.Net.Uri: a parsed URI string, its scheme and path (Wearable data items are named by
+// wear://node/path).
 namespace Android.Net
 {
     public class Uri : Java.Lang.Object
     {
-        private readonly System.Uri _uri;
+        private readonly string text;
 
-        private Uri(System.Uri uri)
+        private Uri(string text)
         {
-            _uri = uri;
+            this.text = text;
         }
 
-        public static Uri Parse(string uriString) => new Uri(new System.Uri(uriString, System.UriKind.Absolute));
+        public static Uri Parse(string uriString) => new Uri(uriString);
 
-        public string Path => _uri.AbsolutePath;
+        public string Scheme => System.Uri.TryCreate(text, System.UriKind.Absolute, out var uri) ? uri.Scheme : null;
 
-        public override string ToString() => _uri.OriginalString;
+        public string Path => System.Uri.TryCreate(text, System.UriKind.Absolute, out var uri) ? uri.AbsolutePath : null;
+
+        public override string ToString() => text;
     }
 }
