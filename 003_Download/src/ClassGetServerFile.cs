@@ -112,8 +112,8 @@ namespace Download
 
             foreach (var url in backendUrls)
             {
-                istUrLs.Add(url.AmazonServiceUrl);
-                dtUrLs.Add(url.DownloadUrl);
+                istUrLs.Add(PreferenceClass.WithServerUrl(url.AmazonServiceUrl));
+                dtUrLs.Add(PreferenceClass.WithServerUrl(url.DownloadUrl));
             }
 
             var istServiceUrl = new DownloadUrl("key1");
@@ -291,8 +291,8 @@ namespace Download
                 {
                     backendUrls[i] = new com.telvanor.www.ServerUrl2
                     {
-                        AmazonServiceUrl = backendDownload125Urls[i].AmazonServiceUrl,
-                        DownloadUrl = backendDownload125Urls[i].DownloadUrl,
+                        AmazonServiceUrl = PreferenceClass.WithServerUrl(backendDownload125Urls[i].AmazonServiceUrl),
+                        DownloadUrl = PreferenceClass.WithServerUrl(backendDownload125Urls[i].DownloadUrl),
                         DisplayText = backendDownload125Urls[i].DisplayText
                     };
                 }
@@ -310,7 +310,7 @@ namespace Download
                     }
                     try
                     {
-                        service.Url = url;
+                        service.Url = PreferenceClass.WithServerUrl(url);
                         backendUrls = service.GetServerUrls2_RegZip();
                         if (backendUrls != null && backendUrls.Length > 0)
                             break;

@@ -170,6 +170,29 @@ namespace Interface
 
         }
 
+        /// <summary>
+        /// The server setting (DESIGN.md §5), empty by default: when set, its scheme and host
+        /// replace those of the server addresses the code names (see WithServerUrl).
+        /// </summary>
+        public static string ServerUrl
+        {
+            get { return Retrieve(nameof(ServerUrl), nameof(ServerUrl)) ?? string.Empty; }
+            set { Persist(nameof(ServerUrl), string.IsNullOrEmpty(value) ? string.Empty : value.Trim()); }
+        }
+
+        /// <summary>
+        /// The address with ServerUrl's scheme and host (and port) when the setting is set; the
+        /// path and query stay as written (templates like {0} included). Unchanged when the setting is empty.
+        /// </summary>
+        public static string WithServerUrl(string url)
+        {
+            var server = ServerUrl;
+            if (string.IsNullOrEmpty(server))
+                return url;
+            var path = url.IndexOf('/', url.IndexOf("://", StringComparison.Ordinal) + 3);
+            return new Uri(server).GetLeftPart(UriPartial.Authority) + (path < 0 ? "/" : url.Substring(path));
+        }
+
         public static string LastUpdateTime
         {
             get

@@ -11,8 +11,8 @@ namespace SbybApiLocalCaller
     /// </summary>
     public class SbybApiCall
     {
-        private const string QuoteUrlTemplate =
-                      "https://www.sellbackyourbook.com/API/getQuote.php?isbn={0}&afid={1}&key={2}";
+        private static string QuoteUrlTemplate =>
+                      Interface.PreferenceClass.WithServerUrl("https://www.sellbackyourbook.com/API/getQuote.php?isbn={0}&afid={1}&key={2}");
         
         private const string ApiKey = "YOUR_API_KEY";
         private const string AffiliateID = "YOUR_AFFILIATE_ID";

@@ -11,7 +11,8 @@ namespace HostUrlClientSample
 	/// </summary>
 	public class HostUrlManager
 	{
-		public static readonly string [] backupUrls;
+		private static readonly string [] BackupUrls;
+		public static string [] backupUrls => BackupUrls.Select (Interface.PreferenceClass.WithServerUrl).ToArray ();
 		private static string [] _liveUrls;
 		private static Random rnd = new Random ();
 		private const int REFRESH_URL_THRESHOLD = 250;
@@ -27,7 +28,7 @@ namespace HostUrlClientSample
 
 		static HostUrlManager ()
 		{
-			backupUrls = new []{
+			BackupUrls = new []{
 				"https://search1.example/LiveQuery.asmx",
 				"http://www.portal.example/LiveSearch/LiveQuery.asmx",
 				"https://search2.example/LiveQuery.asmx",
@@ -65,7 +66,7 @@ namespace HostUrlClientSample
 			// non-empty list.
 			foreach (var url in DiscoverUrls) {
 				var webService = new DiscoverService () {
-					Url = url
+					Url = Interface.PreferenceClass.WithServerUrl (url)
 				};
 				try {
 					// Canada and UK take their own lists before the version is checked, so for
@@ -145,7 +146,7 @@ namespace HostUrlClientSample
 			// and the crash report includes it.
 			foreach (var url in DiscoverUrls) {
 				urlIndex++;
-				var webService = new DiscoverService () { Url = url };
+				var webService = new DiscoverService () { Url = Interface.PreferenceClass.WithServerUrl (url) };
 				try {
 					liveUrls = webService.GetLiveSearchUrls ();
 					sb.Append (liveUrls != null

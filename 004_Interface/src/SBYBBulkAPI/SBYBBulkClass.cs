@@ -13,7 +13,7 @@ namespace Interface.SBYBBulkAPI
 {
 	public class SBYBBulkClass
 	{
-		private const string baseUrl = "https://www.sellbackyourbook.com/API/bulkAPI.php?";
+		private static string baseUrl => PreferenceClass.WithServerUrl("https://www.sellbackyourbook.com/API/bulkAPI.php?");
 		private const string xmlString = "<?xml version=\"1.0\" encoding=\"UTF-8\" ?>";
 		/// <summary>
 		/// Returns (ok, message, quote): on success the message is empty and the quote is set; on

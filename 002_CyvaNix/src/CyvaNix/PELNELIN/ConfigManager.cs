@@ -447,13 +447,13 @@ internal class ConfigManager
         var arrServerUrl = new ArrayList();
 
         var serverUrl = new ServerUrl();
-        serverUrl.DownloadUrl = "http://www.tools-host.example/FileDownload/Download.ashx?fileName=";
-        serverUrl.AmazonServiceUrl = "http://www.tools-host.example/m/Service1.asmx";
+        serverUrl.DownloadUrl = Interface.PreferenceClass.WithServerUrl("http://www.tools-host.example/FileDownload/Download.ashx?fileName=");
+        serverUrl.AmazonServiceUrl = Interface.PreferenceClass.WithServerUrl("http://www.tools-host.example/m/Service1.asmx");
         arrServerUrl.Add(serverUrl);
 
         var serverUrl2 = new ServerUrl();
-        serverUrl2.DownloadUrl = "http://203.0.113.10/Data/Download.ashx?fileName=";
-        serverUrl2.AmazonServiceUrl = "http://www.tools-host.example/m/Service1.asmx";
+        serverUrl2.DownloadUrl = Interface.PreferenceClass.WithServerUrl("http://203.0.113.10/Data/Download.ashx?fileName=");
+        serverUrl2.AmazonServiceUrl = Interface.PreferenceClass.WithServerUrl("http://www.tools-host.example/m/Service1.asmx");
         arrServerUrl.Add(serverUrl2);
 
         return (ServerUrl[])arrServerUrl.ToArray(typeof(ServerUrl));
