@@ -182,15 +182,15 @@ namespace Interface
 
         /// <summary>
         /// The address with ServerUrl's scheme and host (and port) when the setting is set; the
-        /// path and query stay. Unchanged when the setting is empty.
+        /// path and query stay as written (templates like {0} included). Unchanged when the setting is empty.
         /// </summary>
         public static string WithServerUrl(string url)
         {
             var server = ServerUrl;
             if (string.IsNullOrEmpty(server))
                 return url;
-            var target = new Uri(server);
-            return new UriBuilder(url) { Scheme = target.Scheme, Host = target.Host, Port = target.Port }.Uri.AbsoluteUri;
+            var path = url.IndexOf('/', url.IndexOf("://", StringComparison.Ordinal) + 3);
+            return new Uri(server).GetLeftPart(UriPartial.Authority) + (path < 0 ? "/" : url.Substring(path));
         }
 
         public static string LastUpdateTime
