@@ -51,6 +51,60 @@ namespace Android.Content.Res
             throw new NotFoundException($"Resource ID #0x{id:x}");
         }
 
+        /// <summary>The platform's own resources (Resources.System): the same table here.</summary>
+        public static Resources System => Instance;
+
+        public Configuration Configuration { get; } = new Configuration();
+
+        public string GetString(int id) =>
+            ResourceTable.GetString(id) ?? throw new NotFoundException($"String resource ID #0x{id:x}");
+
+        public string GetString(int id, params Java.Lang.Object[] formatArgs) => Java.Lang.JavaFormat.Format(GetString(id), formatArgs);
+
+        public Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
+
+        public string[] GetStringArray(int id) => ResourceTable.GetArray(id) ?? throw new NotFoundException($"Array resource ID #0x{id:x}");
+
+        public Java.Lang.ICharSequence[] GetTextArray(int id) => Java.Lang.CharSequence.ArrayFromStringArray(GetStringArray(id));
+
+        public int[] GetIntArray(int id) => GetStringArray(id).Select(int.Parse).ToArray();
+
+        public Android.Graphics.Color GetColor(int id) =>
+            ResourceTable.ParseColor(ResourceTable.GetRaw(id)) ?? throw new NotFoundException($"Color resource ID #0x{id:x}");
+
+        public Android.Graphics.Color GetColor(int id, Theme theme) => GetColor(id);
+
+        public ColorStateList GetColorStateList(int id) => ColorStateList.ValueOf(GetColor(id));
+
+        public Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
+
+        /// <summary>A dimension resource in pixels.</summary>
+        public float GetDimension(int id) => Android.Views.LayoutInflater.Dimension(ResourceTable.GetRaw(id), 0);
+
+        public int GetDimensionPixelSize(int id) => (int)GetDimension(id);
+
+        public int GetInteger(int id) => int.Parse(ResourceTable.GetRaw(id));
+
+        public bool GetBoolean(int id) => ResourceTable.GetRaw(id) == "true";
+
+        public Stream OpenRawResource(int id) =>
+            File.OpenRead(ResourceTable.FilePath(id) ?? throw new NotFoundException($"Resource ID #0x{id:x}"));
+
+        public string GetResourceEntryName(int id) => ResourceTable.NameOf(id) ?? throw new NotFoundException($"Resource ID #0x{id:x}");
+
+        public string GetResourceName(int id) => PackageNameFor(id) + ":" + (ResourceTable.TryGet(id, out var e) ? e.Type : "id") + "/" + GetResourceEntryName(id);
+
+        private static string PackageNameFor(int id) => (id >> 24) == 1 ? "android" : Android.App.Application.AppPackageName;
+
+        public class Theme : Java.Lang.Object
+        {
+            public bool ResolveAttribute(int resid, Android.Util.TypedValue outValue, bool resolveRefs) => false;
+
+            public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(null, attrs);
+
+            public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(set, attrs);
+        }
+
         private static readonly string[][] NestedNames =
         {
             new[] { "drawable", "Drawable" }, new[] { "layout", "Layout" }, new[] { "id", "Id" }, new[] { "string", "String" },

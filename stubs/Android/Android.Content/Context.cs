@@ -2,6 +2,7 @@
 // resources and system services. Everything lives under the device's data folder (Application.DataFolder).
 using System;
 using System.IO;
+using System.Linq;
 using Android.Content.Res;
 
 namespace Android.Content
@@ -15,7 +16,7 @@ namespace Android.Content
         MultiProcess = 4,
     }
 
-    public abstract class Context : Java.Lang.Object
+    public abstract partial class Context : Java.Lang.Object
     {
         public const string ConnectivityService = "connectivity";
         public const string TelephonyService = "phone";
@@ -66,9 +67,95 @@ namespace Android.Content
             {
                 case ConnectivityService: return new Android.Net.ConnectivityManager();
                 case TelephonyService: return new Android.Telephony.TelephonyManager();
-                default: return null;
+                default: return SystemServices.Get(name, this);
             }
         }
+
+        public virtual Java.Lang.Object GetSystemService(Java.Lang.Class serviceClass) => SystemServices.Get(serviceClass.Type, this);
+
+        public virtual Android.Content.PM.PackageManager PackageManager => Android.Content.PM.PackageManager.Instance;
+
+        public virtual Resources.Theme Theme => new Resources.Theme();
+
+        public virtual void SetTheme(int resid)
+        {
+        }
+
+        public string GetString(int resId) => Resources.GetString(resId);
+
+        public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
+
+        public Java.Lang.ICharSequence GetText(int resId) => Resources.GetText(resId);
+
+        public Android.Graphics.Color GetColor(int id) => Resources.GetColor(id);
+
+        public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
+
+        public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs) => new TypedArray(set, attrs);
+
+        public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(set, attrs);
+
+        public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(null, attrs);
+
+        /// <summary>Starts the activity the intent names (through the host, on the UI queue).</summary>
+        public virtual void StartActivity(Intent intent) => Android.App.ActivityHost.Launch(intent, null, -1);
+
+        public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
+
+        public virtual ComponentName StartService(Intent service) => Android.App.ActivityHost.StartService(service, this);
+
+        public virtual ComponentName StartForegroundService(Intent service) => StartService(service);
+
+        public virtual bool StopService(Intent service) => Android.App.ActivityHost.StopService(service);
+
+        public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags) => false;
+
+        public virtual void UnbindService(IServiceConnection conn)
+        {
+        }
+
+        public virtual void SendBroadcast(Intent intent) => BroadcastReceiver.Send(this, intent);
+
+        public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
+        {
+            BroadcastReceiver.Register(receiver, filter);
+            return null;
+        }
+
+        public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter, ReceiverFlags flags) => RegisterReceiver(receiver, filter);
+
+        public virtual void UnregisterReceiver(BroadcastReceiver receiver) => BroadcastReceiver.Unregister(receiver);
+
+        /// <summary>Permissions are granted on the stand-in phone.</summary>
+        public virtual Android.Content.PM.Permission CheckSelfPermission(string permission) => Android.Content.PM.Permission.Granted;
+
+        public virtual Android.Content.PM.Permission CheckCallingOrSelfPermission(string permission) => Android.Content.PM.Permission.Granted;
+
+        public virtual Java.IO.File ExternalCacheDir => Folder(Path.Combine(Android.OS.Environment.ExternalStorageDirectory.Path, "Android", "data", PackageName, "cache"));
+
+        public virtual Java.IO.File DataDir => Folder(AppDataDir);
+
+        public virtual Java.IO.File GetDir(string name, FileCreationMode mode) => Folder(Path.Combine(AppDataDir, "app_" + name));
+
+        public virtual Java.IO.File GetFileStreamPath(string name) => new Java.IO.File(Path.Combine(FilesDir.Path, name));
+
+        public virtual Java.IO.File GetDatabasePath(string name) => new Java.IO.File(Path.Combine(Folder(Path.Combine(AppDataDir, "databases")).Path, name));
+
+        public virtual Stream OpenFileOutput(string name, FileCreationMode mode) =>
+            new FileStream(Path.Combine(FilesDir.Path, name), (mode & FileCreationMode.Append) != 0 ? FileMode.Append : FileMode.Create);
+
+        public virtual Stream OpenFileInput(string name) => File.OpenRead(Path.Combine(FilesDir.Path, name));
+
+        public virtual bool DeleteFile(string name)
+        {
+            var path = Path.Combine(FilesDir.Path, name);
+            if (!File.Exists(path))
+                return false;
+            File.Delete(path);
+            return true;
+        }
+
+        public virtual string[] FileList() => Directory.GetFiles(FilesDir.Path).Select(Path.GetFileName).ToArray();
 
         private static Java.IO.File Folder(string path)
         {

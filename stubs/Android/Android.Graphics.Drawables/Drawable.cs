@@ -36,3 +36,17 @@ namespace Android.Graphics.Drawables
         protected override Drawable Copy() => new ColorDrawable(Color);
     }
 }
+
+namespace Android.Graphics.Drawables
+{
+    public class BitmapDrawable : Drawable
+    {
+        public BitmapDrawable(Bitmap bitmap) => Bitmap = bitmap;
+
+        public BitmapDrawable(Android.Content.Res.Resources res, Bitmap bitmap) => Bitmap = bitmap;
+
+        public Bitmap Bitmap { get; }
+
+        protected override Drawable Copy() => new BitmapDrawable(Bitmap);
+    }
+}

@@ -1,4 +1,5 @@
-// Stands in for Android.Runtime (Mono.Android): the JNI handle types the bound classes name, and the
+// Stands in for Android.Runtime (Mono.Android): the JNI handle types the bound classes name, the attributes
+// the code marks its classes and members with (Register, Preserve, GeneratedEnum), JavaCast, and the
 // attribute by which an application's generated Resource class is found.
 using System;
 
@@ -28,5 +29,41 @@ namespace Android.Runtime
         public string FullName { get; }
 
         public bool IsApplication { get; set; }
+    }
+
+    /// <summary>The Java name of a bound type or member; only recorded.</summary>
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
+    public sealed class RegisterAttribute : Attribute
+    {
+        public RegisterAttribute(string name)
+        {
+            Name = name;
+        }
+
+        public RegisterAttribute(string name, string signature, string connector) : this(name)
+        {
+        }
+
+        public string Name { get; }
+
+        public bool DoNotGenerateAcw { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.All)]
+    public sealed class PreserveAttribute : Attribute
+    {
+        public bool AllMembers { get; set; }
+        public bool Conditional { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
+    public sealed class GeneratedEnumAttribute : Attribute
+    {
+    }
+
+    public static class Extensions
+    {
+        /// <summary>Java's cast: here a .NET cast.</summary>
+        public static TResult JavaCast<TResult>(this IJavaObject instance) where TResult : class, IJavaObject => (TResult)(object)instance;
     }
 }

@@ -17,6 +17,8 @@ namespace Android
 
         public static partial class Id
         {
+            // android:id/content: the frame an activity's content view goes in.
+            public const int Content = 0x01020002;
             // android:id/list: the ListView a ListActivity shows.
             public const int List = 0x0102000a;
             // android:id/text1: the text of the one-text rows below.

@@ -28,5 +28,36 @@ namespace Java.Lang
         {
             Handle = IntPtr.Zero;
         }
+
+        public Class Class => new Class(GetType());
+
+        public static implicit operator Object(string value) => value == null ? null : new String(value);
+        public static implicit operator Object(int value) => new Integer(value);
+        public static implicit operator Object(long value) => new Long(value);
+        public static implicit operator Object(bool value) => new Boolean(value);
+        public static implicit operator Object(double value) => new Double(value);
+        public static implicit operator Object(float value) => new Float(value);
+
+        public static explicit operator string(Object value) => value?.ToString();
+        public static explicit operator int(Object value) => ((Integer)value).IntValue();
+        public static explicit operator long(Object value) => value is Long l ? l.LongValue() : ((Integer)value).IntValue();
+        public static explicit operator bool(Object value) => ((Boolean)value).BooleanValue();
+    }
+
+    /// <summary>A Java class: here the .NET type behind it.</summary>
+    public sealed class Class : Object
+    {
+        public Class(Type type)
+        {
+            Type = type;
+        }
+
+        public Type Type { get; }
+
+        public string Name => Type.FullName;
+
+        public string SimpleName => Type.Name;
+
+        public static Class FromType(Type type) => new Class(type);
     }
 }

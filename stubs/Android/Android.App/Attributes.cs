@@ -1,0 +1,125 @@
+// Stands in for the attributes Xamarin.Android turns into the manifest: [Activity], [Application],
+// [Service], [BroadcastReceiver], [IntentFilter], [MetaData], [UsesPermission]. The host finds the app's
+// activities (MainLauncher, Label, NoHistory, ...) and its application class by them.
+using System;
+using Android.Content.PM;
+using Android.Views;
+
+namespace Android.App
+{
+    public enum LaunchMode
+    {
+        Multiple = 0,
+        SingleTop = 1,
+        SingleTask = 2,
+        SingleInstance = 3,
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public bool MainLauncher { get; set; }
+        public string Name { get; set; }
+        public string Icon { get; set; }
+        public string RoundIcon { get; set; }
+        public string Theme { get; set; }
+        public bool Exported { get; set; }
+        public bool NoHistory { get; set; }
+        public bool Enabled { get; set; } = true;
+        public bool AlwaysRetainTaskState { get; set; }
+        public bool ExcludeFromRecents { get; set; }
+        public bool HardwareAccelerated { get; set; }
+        public bool ClearTaskOnLaunch { get; set; }
+        public bool FinishOnTaskLaunch { get; set; }
+        public bool Immersive { get; set; }
+        public bool ResizeableActivity { get; set; }
+        public bool StateNotNeeded { get; set; }
+        public string TaskAffinity { get; set; }
+        public string ParentActivity { get; set; }
+        public Type ParentActivityType { get; set; }
+        public LaunchMode LaunchMode { get; set; }
+        public ScreenOrientation ScreenOrientation { get; set; } = ScreenOrientation.Unspecified;
+        public ConfigChanges ConfigurationChanges { get; set; }
+        public SoftInput WindowSoftInputMode { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = false)]
+    public sealed class ApplicationAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public string Theme { get; set; }
+        public string Name { get; set; }
+        public bool AllowBackup { get; set; }
+        public bool Debuggable { get; set; }
+        public bool LargeHeap { get; set; }
+        public bool HardwareAccelerated { get; set; }
+        public bool UsesCleartextTraffic { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    public sealed class ServiceAttribute : Attribute
+    {
+        public string Name { get; set; }
+        public bool Exported { get; set; }
+        public bool Enabled { get; set; } = true;
+        public string Label { get; set; }
+        public string Permission { get; set; }
+        public string Process { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class UsesPermissionAttribute : Attribute
+    {
+        public UsesPermissionAttribute()
+        {
+        }
+
+        public UsesPermissionAttribute(string name) => Name = name;
+
+        public string Name { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class MetaDataAttribute : Attribute
+    {
+        public MetaDataAttribute(string name) => Name = name;
+
+        public string Name { get; }
+        public string Value { get; set; }
+        public string Resource { get; set; }
+    }
+}
+
+namespace Android.Content
+{
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions) => Actions = actions;
+
+        public string[] Actions { get; }
+        public string[] Categories { get; set; }
+        public string DataScheme { get; set; }
+        public string DataHost { get; set; }
+        public string DataPath { get; set; }
+        public string DataPathPrefix { get; set; }
+        public string DataMimeType { get; set; }
+        public string[] DataSchemes { get; set; }
+        public string Label { get; set; }
+        public string Icon { get; set; }
+        public int Priority { get; set; }
+        public bool AutoVerify { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    public sealed class BroadcastReceiverAttribute : Attribute
+    {
+        public string Name { get; set; }
+        public bool Enabled { get; set; } = true;
+        public bool Exported { get; set; }
+        public string Label { get; set; }
+        public string Permission { get; set; }
+    }
+}

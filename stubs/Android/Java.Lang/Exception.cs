@@ -1,0 +1,73 @@
+// Stands in for Java.Lang.Exception, Throwable and the runtime exceptions the app catches or throws:
+// plain .NET exceptions.
+using System;
+
+namespace Java.Lang
+{
+    public class Throwable : System.Exception
+    {
+        public Throwable()
+        {
+        }
+
+        public Throwable(string message) : base(message)
+        {
+        }
+
+        public Throwable(string message, System.Exception cause) : base(message, cause)
+        {
+        }
+
+        public string LocalizedMessage => Message;
+
+        public virtual void PrintStackTrace() => Console.Error.WriteLine(ToString());
+    }
+
+    public class Exception : Throwable
+    {
+        public Exception()
+        {
+        }
+
+        public Exception(string message) : base(message)
+        {
+        }
+
+        public Exception(string message, System.Exception cause) : base(message, cause)
+        {
+        }
+    }
+
+    public class RuntimeException : Exception
+    {
+        public RuntimeException()
+        {
+        }
+
+        public RuntimeException(string message) : base(message)
+        {
+        }
+    }
+
+    public class IllegalStateException : RuntimeException
+    {
+        public IllegalStateException()
+        {
+        }
+
+        public IllegalStateException(string message) : base(message)
+        {
+        }
+    }
+
+    public class IllegalArgumentException : RuntimeException
+    {
+        public IllegalArgumentException()
+        {
+        }
+
+        public IllegalArgumentException(string message) : base(message)
+        {
+        }
+    }
+}
