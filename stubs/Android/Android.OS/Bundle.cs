@@ -48,6 +48,8 @@ namespace Android.OS
         public void PutStringArray(string key, string[] value) => values[key] = value;
         public void PutStringArrayList(string key, IList<string> value) => values[key] = value;
         public void PutIntArray(string key, int[] value) => values[key] = value;
+        public void PutFloatArray(string key, float[] value) => values[key] = value;
+        public float[] GetFloatArray(string key) => Get(key) as float[];
         public void PutBundle(string key, Bundle value) => values[key] = value;
         public void PutSerializable(string key, Java.IO.ISerializable value) => values[key] = value;
         public void PutParcelable(string key, IParcelable value) => values[key] = value;
