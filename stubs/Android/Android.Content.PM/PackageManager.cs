@@ -11,6 +11,14 @@ namespace Android.Content.PM
         Granted = 0,
     }
 
+    public enum LaunchMode
+    {
+        Multiple = 0,
+        SingleTop = 1,
+        SingleTask = 2,
+        SingleInstance = 3,
+    }
+
     public enum ScreenOrientation
     {
         Unspecified = -1,

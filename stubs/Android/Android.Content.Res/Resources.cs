@@ -41,6 +41,9 @@ namespace Android.Content.Res
         /// <summary>The drawable (or mipmap, or colour) with this id; an unknown id throws, as on Android.</summary>
         public Drawable GetDrawable(int id)
         {
+            var fromXml = DrawableFromFile(id);
+            if (fromXml != null)
+                return fromXml;
             foreach (var type in new[] { "drawable", "mipmap", "color" })
             {
                 var field = ResourceClass(type)?.GetFields(BindingFlags.Public | BindingFlags.Static)
@@ -49,6 +52,35 @@ namespace Android.Content.Res
                     return new Drawable { ResourceName = type + "/" + field.Name };
             }
             throw new NotFoundException($"Resource ID #0x{id:x}");
+        }
+
+        /// <summary>A drawable from the app's drawable file: &lt;shape&gt; a GradientDrawable (with its solid colour),
+        /// &lt;selector&gt; a StateListDrawable, &lt;layer-list&gt; a LayerDrawable, a bitmap a BitmapDrawable.</summary>
+        private static Drawable DrawableFromFile(int id)
+        {
+            var path = ResourceTable.FilePath(id);
+            if (path == null || !ResourceTable.TryGet(id, out var entry))
+                return null;
+            var name = entry.Type + "/" + entry.Name;
+            if (!path.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
+                return new BitmapDrawable(Android.Graphics.Bitmap.CreateBitmap(1, 1, Android.Graphics.Bitmap.Config.Argb8888)) { ResourceName = name };
+            var root = global::System.Xml.Linq.XDocument.Load(path).Root;
+            switch (root?.Name.LocalName)
+            {
+                case "shape":
+                    var g = new GradientDrawable { ResourceName = name };
+                    var solid = root.Element("solid");
+                    var color = ResourceTable.ParseColor((string)solid?.Attribute(global::System.Xml.Linq.XName.Get("color", XmlAttributeSet.AndroidNs)));
+                    if (color.HasValue)
+                        g.SetColor(color.Value);
+                    return g;
+                case "selector":
+                    return new StateListDrawable { ResourceName = name };
+                case "layer-list":
+                    return new LayerDrawable(new Drawable[0]) { ResourceName = name };
+                default:
+                    return null;
+            }
         }
 
         /// <summary>The platform's own resources (Resources.System): the same table here.</summary>

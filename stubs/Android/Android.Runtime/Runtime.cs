@@ -67,3 +67,29 @@ namespace Android.Runtime
         public static TResult JavaCast<TResult>(this IJavaObject instance) where TResult : class, IJavaObject => (TResult)(object)instance;
     }
 }
+
+namespace Android.Runtime
+{
+    /// <summary>Stands in for Android.Runtime.AndroidEnvironment: unhandled exceptions the host catches on the UI
+    /// queue are raised to UnhandledExceptionRaiser handlers.</summary>
+    public static class AndroidEnvironment
+    {
+        public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
+
+        public static bool Raise(Exception e)
+        {
+            var args = new RaiseThrowableEventArgs(e);
+            UnhandledExceptionRaiser?.Invoke(null, args);
+            return args.Handled;
+        }
+    }
+
+    public class RaiseThrowableEventArgs : EventArgs
+    {
+        public RaiseThrowableEventArgs(Exception e) => Exception = e;
+
+        public Exception Exception { get; }
+
+        public bool Handled { get; set; }
+    }
+}

@@ -38,6 +38,15 @@ namespace Android.Views
             MetaState = metaState;
         }
 
+        public KeyEvent(long downTime, long eventTime, KeyEventActions action, Keycode code, int repeat, MetaKeyStates metaState,
+            int deviceId, int scancode, KeyEventFlags flags) : this(downTime, eventTime, action, code, repeat, metaState)
+        {
+            DeviceId = deviceId;
+            Flags = flags;
+        }
+
+        public KeyEventFlags Flags { get; }
+
         /// <summary>A key event that types the given text at once (Android's ACTION_MULTIPLE).</summary>
         public KeyEvent(long time, string characters, int deviceId, int flags) : this(KeyEventActions.Multiple, Keycode.Unknown)
         {
@@ -135,4 +144,18 @@ namespace Android.Views
             keyCode == Keycode.ShiftLeft || keyCode == Keycode.ShiftRight || keyCode == Keycode.AltLeft || keyCode == Keycode.AltRight
             || keyCode == Keycode.CtrlLeft || keyCode == Keycode.CtrlRight || keyCode == Keycode.Sym;
     }
+}
+
+namespace Android.Views
+{
+    [System.Flags]
+    public enum KeyEventFlags
+    {
+        WokeHere = 1,
+        SoftKeyboard = 2,
+        KeepTouchMode = 4,
+        FromSystem = 8,
+        EditorAction = 16,
+    }
+
 }

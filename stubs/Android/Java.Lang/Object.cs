@@ -59,5 +59,7 @@ namespace Java.Lang
         public string SimpleName => Type.Name;
 
         public static Class FromType(Type type) => new Class(type);
+
+        public Reflect.Field[] GetDeclaredFields() => new Reflect.Field[0];
     }
 }
