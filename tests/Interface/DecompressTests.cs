@@ -16,7 +16,7 @@ namespace Tests
             "N3q8ryccAAROy2aTfAAAAAAAAAAgAAAAAAAAAFstjPcAOByJValJ4yCwoxpPCpV+RynxY2+wgAAAgTMHrg/Pbu6MB8hDgIOBW/+sd2U/BaYBghtu7CWmabQnP+az7JIfXEFlBI0wmhHae6AsBwy5oHELljH/RiA5WdCzsc8hj9QQqsPQ4I6MlImw/h7KyQkT0vk+qc9EHUOPAAAAFwYXAQllAAcLAQABIwMBAQVdABAAAAx+CgEytT63AAA=";
 
         [Fact]
-        public async Task UnZipAsyncExtractsAZipAndA7zWithItsEvents()
+        public void UnZipAsyncExtractsAZipAndA7zWithItsEvents() => UiThread.Run(async () =>
         {
             var work = Path.Combine(Path.GetTempPath(), "unzip-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(work);
@@ -52,7 +52,7 @@ namespace Tests
             PreferenceClass.LoadBalance = false;
             PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.UnitedStates;
             Directory.Delete(work, true);
-        }
+        });
 
         private static async Task<(bool, string, List<int>)> Unzip(string file)
         {

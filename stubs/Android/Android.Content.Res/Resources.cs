@@ -41,6 +41,9 @@ namespace Android.Content.Res
         /// <summary>The drawable (or mipmap, or colour) with this id; an unknown id throws, as on Android.</summary>
         public Drawable GetDrawable(int id)
         {
+            var fromXml = DrawableFromFile(id);
+            if (fromXml != null)
+                return fromXml;
             foreach (var type in new[] { "drawable", "mipmap", "color" })
             {
                 var field = ResourceClass(type)?.GetFields(BindingFlags.Public | BindingFlags.Static)
@@ -49,6 +52,89 @@ namespace Android.Content.Res
                     return new Drawable { ResourceName = type + "/" + field.Name };
             }
             throw new NotFoundException($"Resource ID #0x{id:x}");
+        }
+
+        /// <summary>A drawable from the app's drawable file: &lt;shape&gt; a GradientDrawable (with its solid colour),
+        /// &lt;selector&gt; a StateListDrawable, &lt;layer-list&gt; a LayerDrawable, a bitmap a BitmapDrawable.</summary>
+        private static Drawable DrawableFromFile(int id)
+        {
+            var path = ResourceTable.FilePath(id);
+            if (path == null || !ResourceTable.TryGet(id, out var entry))
+                return null;
+            var name = entry.Type + "/" + entry.Name;
+            if (!path.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
+                return new BitmapDrawable(Android.Graphics.Bitmap.CreateBitmap(1, 1, Android.Graphics.Bitmap.Config.Argb8888)) { ResourceName = name };
+            var root = global::System.Xml.Linq.XDocument.Load(path).Root;
+            switch (root?.Name.LocalName)
+            {
+                case "shape":
+                    var g = new GradientDrawable { ResourceName = name };
+                    var solid = root.Element("solid");
+                    var color = ResourceTable.ParseColor((string)solid?.Attribute(global::System.Xml.Linq.XName.Get("color", XmlAttributeSet.AndroidNs)));
+                    if (color.HasValue)
+                        g.SetColor(color.Value);
+                    return g;
+                case "selector":
+                    return new StateListDrawable { ResourceName = name };
+                case "layer-list":
+                    return new LayerDrawable(new Drawable[0]) { ResourceName = name };
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>The platform's own resources (Resources.System): the same table here.</summary>
+        public static Resources System => Instance;
+
+        public Configuration Configuration { get; } = new Configuration();
+
+        public string GetString(int id) =>
+            ResourceTable.GetString(id) ?? throw new NotFoundException($"String resource ID #0x{id:x}");
+
+        public string GetString(int id, params Java.Lang.Object[] formatArgs) => Java.Lang.JavaFormat.Format(GetString(id), formatArgs);
+
+        public Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
+
+        public string[] GetStringArray(int id) => ResourceTable.GetArray(id) ?? throw new NotFoundException($"Array resource ID #0x{id:x}");
+
+        public Java.Lang.ICharSequence[] GetTextArray(int id) => Java.Lang.CharSequence.ArrayFromStringArray(GetStringArray(id));
+
+        public int[] GetIntArray(int id) => GetStringArray(id).Select(int.Parse).ToArray();
+
+        public Android.Graphics.Color GetColor(int id) =>
+            ResourceTable.ParseColor(ResourceTable.GetRaw(id)) ?? throw new NotFoundException($"Color resource ID #0x{id:x}");
+
+        public Android.Graphics.Color GetColor(int id, Theme theme) => GetColor(id);
+
+        public ColorStateList GetColorStateList(int id) => ColorStateList.ValueOf(GetColor(id));
+
+        public Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
+
+        /// <summary>A dimension resource in pixels.</summary>
+        public float GetDimension(int id) => Android.Views.LayoutInflater.Dimension(ResourceTable.GetRaw(id), 0);
+
+        public int GetDimensionPixelSize(int id) => (int)GetDimension(id);
+
+        public int GetInteger(int id) => int.Parse(ResourceTable.GetRaw(id));
+
+        public bool GetBoolean(int id) => ResourceTable.GetRaw(id) == "true";
+
+        public Stream OpenRawResource(int id) =>
+            File.OpenRead(ResourceTable.FilePath(id) ?? throw new NotFoundException($"Resource ID #0x{id:x}"));
+
+        public string GetResourceEntryName(int id) => ResourceTable.NameOf(id) ?? throw new NotFoundException($"Resource ID #0x{id:x}");
+
+        public string GetResourceName(int id) => PackageNameFor(id) + ":" + (ResourceTable.TryGet(id, out var e) ? e.Type : "id") + "/" + GetResourceEntryName(id);
+
+        private static string PackageNameFor(int id) => (id >> 24) == 1 ? "android" : Android.App.Application.AppPackageName;
+
+        public class Theme : Java.Lang.Object
+        {
+            public bool ResolveAttribute(int resid, Android.Util.TypedValue outValue, bool resolveRefs) => false;
+
+            public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(null, attrs);
+
+            public TypedArray ObtainStyledAttributes(Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(set, attrs);
         }
 
         private static readonly string[][] NestedNames =
