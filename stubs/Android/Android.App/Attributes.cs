@@ -34,6 +34,7 @@ namespace Android.App
         public ScreenOrientation ScreenOrientation { get; set; } = ScreenOrientation.Unspecified;
         public ConfigChanges ConfigurationChanges { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
+        public bool RequestLegacyExternalStorage { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = false)]

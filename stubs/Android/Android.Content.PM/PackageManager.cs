@@ -70,6 +70,7 @@ namespace Android.Content.PM
     public class PackageManager : Java.Lang.Object
     {
         public const string FeatureCamera = "android.hardware.camera";
+        public const string FeatureCameraFlash = "android.hardware.camera.flash";
         public const string FeatureBluetoothLe = "android.hardware.bluetooth_le";
 
         internal static readonly PackageManager Instance = new PackageManager();

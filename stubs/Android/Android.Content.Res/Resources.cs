@@ -93,11 +93,15 @@ namespace Android.Content.Res
 
         public string GetString(int id, params Java.Lang.Object[] formatArgs) => Java.Lang.JavaFormat.Format(GetString(id), formatArgs);
 
-        public Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
+        public string GetText(int id) => GetString(id);
+
+        public Java.Lang.ICharSequence GetTextFormatted(int id) => new Java.Lang.String(GetString(id));
 
         public string[] GetStringArray(int id) => ResourceTable.GetArray(id) ?? throw new NotFoundException($"Array resource ID #0x{id:x}");
 
-        public Java.Lang.ICharSequence[] GetTextArray(int id) => Java.Lang.CharSequence.ArrayFromStringArray(GetStringArray(id));
+        public string[] GetTextArray(int id) => GetStringArray(id);
+
+        public Java.Lang.ICharSequence[] GetTextArrayFormatted(int id) => Java.Lang.CharSequence.ArrayFromStringArray(GetStringArray(id));
 
         public int[] GetIntArray(int id) => GetStringArray(id).Select(int.Parse).ToArray();
 

@@ -84,6 +84,19 @@ namespace Android.Content
         }
 
         public bool HasPrimaryClip => PrimaryClip != null;
+
+        public ClipDescription PrimaryClipDescription => PrimaryClip == null ? null : new ClipDescription(PrimaryClip.Label);
+    }
+
+    public class ClipDescription : Java.Lang.Object
+    {
+        public const string MimetypeTextPlain = "text/plain";
+
+        public ClipDescription(string label) => Label = label;
+
+        public string Label { get; }
+
+        public bool HasMimeType(string mimeType) => mimeType == MimetypeTextPlain;
     }
 
     public class ClipData : Java.Lang.Object

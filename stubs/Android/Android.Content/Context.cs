@@ -85,7 +85,7 @@ namespace Android.Content
 
         public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
 
-        public Java.Lang.ICharSequence GetText(int resId) => Resources.GetText(resId);
+        public string GetText(int resId) => Resources.GetText(resId);
 
         public Android.Graphics.Color GetColor(int id) => Resources.GetColor(id);
 
@@ -115,6 +115,15 @@ namespace Android.Content
         }
 
         public virtual void SendBroadcast(Intent intent) => BroadcastReceiver.Send(this, intent);
+
+        /// <summary>An ordered broadcast: the registered receivers, then the result receiver (with no result data here).</summary>
+        public virtual void SendOrderedBroadcast(Intent intent, string receiverPermission, BroadcastReceiver resultReceiver, Android.OS.Handler scheduler,
+            Android.App.Result initialCode, string initialData, Android.OS.Bundle initialExtras)
+        {
+            BroadcastReceiver.Send(this, intent);
+            if (resultReceiver != null)
+                Android.OS.Looper.MainLooper.Enqueue(null, () => resultReceiver.OnReceive(this, intent), 0);
+        }
 
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
         {

@@ -18,6 +18,8 @@ namespace Android.Content
         ReorderToFront = 0x00020000,
         NoAnimation = 0x00010000,
         ClearTask = 0x00008000,
+        NewDocument = 0x00080000,
+        ClearWhenTaskReset = 0x00080000,
         GrantReadUriPermission = 0x00000001,
         GrantWriteUriPermission = 0x00000002,
     }

@@ -21,6 +21,8 @@ namespace Android.Gms.Vision
 
         public void SetProcessor(IProcessor p) => processor = p;
 
+        public virtual bool SetFocus(int id) => true;
+
         /// <summary>Detects in the frame and hands the detections to the processor.</summary>
         public void ReceiveFrame(Frame frame)
         {

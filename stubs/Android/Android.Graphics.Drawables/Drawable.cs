@@ -9,6 +9,24 @@ namespace Android.Graphics.Drawables
 
         public virtual ConstantState GetConstantState() => new ConstantState(this);
 
+        public virtual int IntrinsicWidth => -1;
+
+        public virtual int IntrinsicHeight => -1;
+
+        public Rect Bounds { get; private set; } = new Rect();
+
+        public void SetBounds(int left, int top, int right, int bottom) => Bounds = new Rect(left, top, right, bottom);
+
+        public virtual void Draw(Canvas canvas)
+        {
+        }
+
+        public virtual Drawable Mutate() => this;
+
+        public void SetColorFilter(Color color, PorterDuff.Mode mode)
+        {
+        }
+
         protected virtual Drawable Copy() => new Drawable { ResourceName = ResourceName };
 
         public class ConstantState : Java.Lang.Object

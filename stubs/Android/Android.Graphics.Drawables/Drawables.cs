@@ -87,6 +87,22 @@ namespace Android.Graphics.Drawables
         public int NumberOfLayers => Layers.Length;
 
         public Drawable GetDrawable(int index) => Layers[index];
+
+        public void SetLayerInset(int index, int l, int t, int r, int b)
+        {
+        }
+    }
+
+    /// <summary>A frame animation: keeps whether it runs.</summary>
+    public class AnimationDrawable : Drawable
+    {
+        public bool IsRunning { get; private set; }
+
+        public void Start() => IsRunning = true;
+
+        public void Stop() => IsRunning = false;
+
+        public bool OneShot { get; set; }
     }
 
     public class ShapeDrawable : Drawable

@@ -46,6 +46,23 @@ namespace Android.Graphics
             return new Color(unchecked((int)value));
         }
 
+        public static Color Argb(int alpha, int red, int green, int blue) => new Color(red, green, blue, alpha);
+
+        public static Color Transparent => new Color(0);
+        public static Color Red => new Color(unchecked((int)0xFFFF0000));
+        public static Color Blue => new Color(unchecked((int)0xFF0000FF));
+        public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
+        public static Color Orange => new Color(unchecked((int)0xFFFFA500));
+        public static Color Magenta => new Color(unchecked((int)0xFFFF00FF));
+        public static Color MediumVioletRed => new Color(unchecked((int)0xFFC71585));
+        public static Color Gold => new Color(unchecked((int)0xFFFFD700));
+        public static Color DarkGreen => new Color(unchecked((int)0xFF006400));
+        public static Color DarkGray => new Color(unchecked((int)0xFFA9A9A9));
+        public static Color LightGray => new Color(unchecked((int)0xFFD3D3D3));
+        public static Color Purple => new Color(unchecked((int)0xFF800080));
+        public static Color Pink => new Color(unchecked((int)0xFFFFC0CB));
+        public static Color LightPink => new Color(unchecked((int)0xFFFFB6C1));
+        public static Color Navy => new Color(unchecked((int)0xFF000080));
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Gray => new Color(unchecked((int)0xFF888888));

@@ -90,6 +90,8 @@ namespace Android.Graphics
             X = x;
             Y = y;
         }
+
+        public void Set(PointF p) => Set(p.X, p.Y);
     }
 
     public class Rect : Java.Lang.Object
@@ -303,6 +305,8 @@ namespace Android.Graphics
         {
         }
 
+        public PathEffect SetPathEffect(PathEffect effect) => effect;
+
         /// <summary>Text width at a fixed advance of 0.55 em a character (no fonts here).</summary>
         public float MeasureText(string text) => (text?.Length ?? 0) * TextSize * 0.55f;
 
@@ -321,6 +325,17 @@ namespace Android.Graphics
             Left = 0,
             Center = 1,
             Right = 2,
+        }
+    }
+
+    public class PathEffect : Java.Lang.Object
+    {
+    }
+
+    public class DashPathEffect : PathEffect
+    {
+        public DashPathEffect(float[] intervals, float phase)
+        {
         }
     }
 
@@ -464,6 +479,12 @@ namespace Android.Graphics
 
         public void SetPixel(int x, int y, Color color) => pixels[y * Width + x] = color.ToArgb();
 
+        public void SetPixels(int[] pixelsIn, int offset, int stride, int x, int y, int width, int height)
+        {
+            for (int row = 0; row < height; row++)
+                Array.Copy(pixelsIn, offset + row * stride, pixels, (y + row) * Width + x, width);
+        }
+
         public void GetPixels(int[] outPixels, int offset, int stride, int x, int y, int width, int height)
         {
             for (int row = 0; row < height; row++)
@@ -553,6 +574,20 @@ namespace Android.Graphics
         }
 
         public static Bitmap DecodeStream(Stream stream) => Bitmap.Read(stream);
+
+        /// <summary>With InJustDecodeBounds only the size is read into the options (and null returned).</summary>
+        public static Bitmap DecodeStream(Stream stream, Rect outPadding, Options opts)
+        {
+            var bitmap = Bitmap.Read(stream);
+            if (opts != null && bitmap != null)
+            {
+                opts.OutWidth = bitmap.Width;
+                opts.OutHeight = bitmap.Height;
+                if (opts.InJustDecodeBounds)
+                    return null;
+            }
+            return bitmap;
+        }
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length)
         {

@@ -38,6 +38,18 @@ namespace Android.Hardware
         {
         }
 
+        public class Size : Java.Lang.Object
+        {
+            public Size(int width, int height)
+            {
+                Width = width;
+                Height = height;
+            }
+
+            public int Width { get; }
+            public int Height { get; }
+        }
+
         public class CameraInfo : Java.Lang.Object
         {
             public CameraFacing Facing { get; set; }
@@ -52,6 +64,8 @@ namespace Android.Hardware
 
             public string FlashMode { get; set; } = FlashModeOff;
             public string FocusMode { get; set; }
+            public System.Collections.Generic.IList<Size> SupportedPreviewSizes { get; } = new[] { new Size(1280, 720), new Size(640, 480) };
+            public System.Collections.Generic.IList<Size> SupportedPictureSizes { get; } = new[] { new Size(1280, 720), new Size(640, 480) };
         }
     }
 }

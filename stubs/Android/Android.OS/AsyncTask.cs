@@ -14,6 +14,10 @@ namespace Android.OS
 
         protected abstract TResult RunInBackground(params TParams[] @params);
 
+        /// <summary>The Java-typed entry Xamarin binds; it hands on to RunInBackground.</summary>
+        protected virtual Java.Lang.Object DoInBackground(params Java.Lang.Object[] native_parms) =>
+            RunInBackground(System.Array.ConvertAll(native_parms ?? new Java.Lang.Object[0], p => (TParams)(object)p)) as Java.Lang.Object;
+
         protected virtual void OnPostExecute(TResult result)
         {
         }

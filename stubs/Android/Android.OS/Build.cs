@@ -5,9 +5,11 @@ namespace Android.OS
     {
         Base = 1,
         IceCreamSandwich = 14,
+        JellyBean = 16,
         JellyBeanMr2 = 18,
         Kitkat = 19,
         Lollipop = 21,
+        LollipopMr1 = 22,
         M = 23,
         N = 24,
         O = 26,

@@ -1,5 +1,5 @@
 // Stands in for Android.Util's small types: ComplexUnitType and TypedValue (unit conversion at the stand-in
-// screen's density), SparseBooleanArray and SparseArray, Size.
+// screen's density), SparseBooleanArray and SparseArray.
 using System.Collections.Generic;
 
 namespace Android.Util
@@ -64,18 +64,5 @@ namespace Android.Util
         public int KeyAt(int index) => new List<int>(values.Keys)[index];
 
         public Java.Lang.Object ValueAt(int index) => new List<Java.Lang.Object>(values.Values)[index];
-    }
-
-    public sealed class Size : Java.Lang.Object
-    {
-        public Size(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public int Width { get; }
-
-        public int Height { get; }
     }
 }

@@ -16,6 +16,8 @@ namespace Android.Views
     {
         None = 0,
         ShiftOn = 1,
+        ShiftLeftOn = 64,
+        ShiftRightOn = 128,
         AltOn = 2,
         CtrlOn = 4096,
     }

@@ -232,6 +232,19 @@ namespace Android.Views
         {
         }
 
+        public LayerType LayerType { get; private set; }
+
+        public void SetLayerType(LayerType layerType, Paint paint) => LayerType = layerType;
+
+        public bool GetLocalVisibleRect(Rect r)
+        {
+            r.Set(0, 0, Width, Height);
+            return IsShown;
+        }
+
+        /// <summary>Inflates the layout into root (as LayoutInflater.Inflate with attach).</summary>
+        public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
+
         public void PostInvalidate()
         {
         }
@@ -592,6 +605,13 @@ namespace Android.Views
             public static int GetSize(int measureSpec) => measureSpec & 0x3FFFFFFF;
             public static MeasureSpecMode GetMode(int measureSpec) => (MeasureSpecMode)(measureSpec & unchecked((int)0xC0000000));
         }
+    }
+
+    public enum LayerType
+    {
+        None = 0,
+        Software = 1,
+        Hardware = 2,
     }
 
     public enum MeasureSpecMode

@@ -32,6 +32,7 @@ namespace Android.Webkit
         Android.Net.Uri Url { get; }
         string Method { get; }
         bool IsForMainFrame { get; }
+        bool IsRedirect { get; }
     }
 
     public class WebView : ViewGroup
@@ -298,22 +299,22 @@ namespace Android.Webkit
         public string UserAgentString { get; set; }
         public CacheModes CacheMode { get; set; }
         public bool SupportZoom { get; private set; } = true;
-        public PluginState PluginState { get; private set; }
+        public PluginState Plugins { get; private set; }
 
         public void SetSupportZoom(bool support) => SupportZoom = support;
 
-        public void SetPluginState(PluginState state) => PluginState = state;
+        public void SetPluginState(PluginState state) => Plugins = state;
+
+        public enum PluginState
+        {
+            On = 0,
+            OnDemand = 1,
+            Off = 2,
+        }
 
         public void SetAppCacheEnabled(bool flag)
         {
         }
-    }
-
-    public enum PluginState
-    {
-        On = 0,
-        OnDemand = 1,
-        Off = 2,
     }
 
     public enum CacheModes

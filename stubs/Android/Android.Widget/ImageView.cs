@@ -25,6 +25,10 @@ namespace Android.Widget
         {
         }
 
+        public ImageView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs)
+        {
+        }
+
         protected ImageView(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
         {
         }

@@ -95,6 +95,10 @@ namespace Android.Widget
         {
         }
 
+        public LinearLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs)
+        {
+        }
+
         protected LinearLayout(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
         {
         }

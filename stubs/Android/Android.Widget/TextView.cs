@@ -238,6 +238,8 @@ namespace Android.Widget
 
         public int CompoundDrawablePadding { get; set; }
 
+        public ActionMode.ICallback CustomSelectionActionModeCallback { get; set; }
+
         public void AddTextChangedListener(ITextWatcher watcher) => watchers.Add(watcher);
 
         public void RemoveTextChangedListener(ITextWatcher watcher) => watchers.Remove(watcher);
@@ -453,6 +455,10 @@ namespace Android.Widget
         }
 
         public Button(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)
+        {
+        }
+
+        public Button(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs)
         {
         }
 

@@ -53,6 +53,7 @@ namespace Java.Lang
         public static int ParseInt(string s) => int.Parse(s, CultureInfo.InvariantCulture);
         public static string ToString(int i) => i.ToString(CultureInfo.InvariantCulture);
         public static Integer ValueOf(int i) => new Integer(i);
+        public static string ToHexString(int i) => i.ToString("x");
         public override string ToString() => value.ToString(CultureInfo.InvariantCulture);
         public override bool Equals(object obj) => obj is Integer i && i.value == value;
         public override int GetHashCode() => value;

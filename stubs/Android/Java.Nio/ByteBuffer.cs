@@ -19,6 +19,23 @@ namespace Java.Nio
 
         public byte[] ToArray() => Bytes;
 
-        public int Remaining() => Bytes.Length;
+        public int Remaining() => Bytes.Length - position;
+
+        private int position;
+
+        public ByteBuffer Rewind()
+        {
+            position = 0;
+            return this;
+        }
+
+        public int Limit() => Bytes.Length;
+
+        public ByteBuffer Get(byte[] dst)
+        {
+            System.Array.Copy(Bytes, position, dst, 0, dst.Length);
+            position += dst.Length;
+            return this;
+        }
     }
 }

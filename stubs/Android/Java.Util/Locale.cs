@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace Java.Util
 {
-    public sealed class Locale : Java.Lang.Object
+    public sealed class Locale : Java.Lang.Object, Java.IO.ISerializable
     {
         public Locale(string language, string country = "")
         {

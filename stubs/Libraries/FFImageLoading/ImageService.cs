@@ -34,10 +34,10 @@ namespace FFImageLoading
         }
     }
 
-    public static class TaskParameterExtensions
+    public static class TaskParameterLoader
     {
         /// <summary>Loads the image into the view: the error placeholder (or nothing) when every try fails.</summary>
-        public static void Into(this TaskParameter parameters, ImageView imageView)
+        public static void Into(TaskParameter parameters, ImageView imageView)
         {
             if (parameters.LoadingPlaceholderPath != null)
                 imageView.SetImageDrawable(new Drawable { ResourceName = parameters.LoadingPlaceholderPath });
@@ -118,6 +118,8 @@ namespace FFImageLoading.Work
             OnError = action;
             return this;
         }
+
+        public void Into(Android.Widget.ImageView imageView) => TaskParameterLoader.Into(this, imageView);
     }
 }
 

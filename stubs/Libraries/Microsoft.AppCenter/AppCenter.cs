@@ -24,6 +24,16 @@ namespace Microsoft.AppCenter.Crashes
         {
             Log.Error("AppCenterCrashes", exception?.GetType().Name + ": " + exception?.Message + AppCenterLog.Format(properties));
         }
+
+        /// <summary>The user's answer to sending crash reports: only logged, nothing is sent.</summary>
+        public static void NotifyUserConfirmation(UserConfirmation userConfirmation) => Log.Info("AppCenterCrashes", "confirmation " + userConfirmation);
+    }
+
+    public enum UserConfirmation
+    {
+        DontSend = 0,
+        Send = 1,
+        AlwaysSend = 2,
     }
 }
 
