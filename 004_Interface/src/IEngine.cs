@@ -47,16 +47,12 @@ namespace Interface
         void WriteLicenseFiles();
         List<VendorBuyBackType> ShowBuyBackOption(string inputBarcode, ref bool isThisIsbnProcessed);
         Task GetHistoryData(ItemReturnInfo item, bool onlyFromCache = false);
-        /// <summary>
-        /// The third tuple element is spelled fixutreID, and callers that use tuple names depend on
-        /// that spelling.
-        /// </summary>
-        Task<(bool allClear, string errorMessage, string fixutreID)> CheckRestriction(ItemReturnInfo returnInfo, 
+        Task<(bool success, string errorCode, string errorMessage)> CheckRestriction(ItemReturnInfo returnInfo, 
             string marketplace, string userId, string password, string deviceKey);
         bool ActivateUserProPlanSubscription(string userID, ref string errorMessage);
         bool TerminateUserProPlanSubscription(string userID, ref string errorMessage);
         bool UploadBuyBackInfoToServer(string inputBarcode, List<BuyBackModel> buyBackModels);
-        Task<(bool, string)> UserLogin(string userID, string password, string deviceKey);
+        Task<(bool status, string message)> UserLogin(string userID, string password, string deviceKey);
         Task<(bool, string)> UserLogout(string userID, string password);
         Task<(bool, string, List<string>)> CheckoutBuybackCartAsync(BsVendorEnum vendor, List<BuybackItem> ASINs, 
                 Action<bool, string, BuybackItem> statusUpdate);

@@ -188,7 +188,17 @@ namespace Interface
         RestrictedItem = 14,
         [System.ComponentModel.Description("SBYB Bulk")]
         SBYBBulk = 15,
-        Max = 16
+        Max = 16,
+        // The profit-trigger decisions (DataLog): a trigger accepted or rejected the item, no
+        // trigger is enabled, or the tapped price does not make a trigger's profit.
+        [System.ComponentModel.Description("Accept")]
+        AcceptLookupResult = 17,
+        [System.ComponentModel.Description("Reject")]
+        RejectLookupResult = 18,
+        [System.ComponentModel.Description("No Trigger")]
+        NoTriggerSelected = 19,
+        [System.ComponentModel.Description("Not Profitable")]
+        NotProfitable = 20
     }
 
     public enum ColorTheme

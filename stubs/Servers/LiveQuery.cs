@@ -51,6 +51,7 @@ namespace Servers
                 "TerminateUserLitePlanSubscription" or "TerminateUserProPlanSubscription" => Plan(false, "This account has no active plan."),
                 "RemoveUserPlan" => "This account has no active plan.",
                 "HasAcitveIosSubscription" => "false",
+                "GetLatestAppVersion" => (string)Catalog.Root["app"]?["latestVersion"],
                 "InsertNotFound" => InsertNotFound(request),
                 _ => throw new InvalidOperationException("unknown operation " + operation),
             });
@@ -286,7 +287,8 @@ namespace Servers
             var items = Catalog.Items.OfType<JsonObject>().ToList();
             if (items.Any(i => string.Equals((string)i["category"], mediaType, StringComparison.OrdinalIgnoreCase)))
                 items = items.Where(i => string.Equals((string)i["category"], mediaType, StringComparison.OrdinalIgnoreCase)).ToList();
-            var matches = !signedIn || words.Length == 0 ? new List<JsonObject>()
+            if (signedIn && words.Length == 0) return ResultXml(false, "Enter a title to search.");
+            var matches = !signedIn ? new List<JsonObject>()
                 : items.Where(i => words.All(w => ((string)i["title"]).Contains(w, StringComparison.OrdinalIgnoreCase))).ToList();
             return ResultXml(signedIn).Append(E("MatchedItems", matches.Select(i => E("MediaInfoType",
                 E("ASIN", (string)i["asin"]), E("Title", (string)i["title"]), E("SalesRank", (ulong)i["salesRank"]),

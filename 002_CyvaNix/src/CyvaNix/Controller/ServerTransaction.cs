@@ -2146,7 +2146,7 @@ namespace CyvaNix.Controller
                     return 30240;
             }
         }
-        public async Task<(bool isRestricted, string errorCode, string errorMessage)> CheckRestriction(ItemReturnInfo returnInfo, string marketCode, string userId, string password, string deviceId)
+        public async Task<(bool success, string errorCode, string errorMessage)> CheckRestriction(ItemReturnInfo returnInfo, string marketCode, string userId, string password, string deviceId)
         {
             var checkUsed = true;
             var checkNew = !ItemReturnInfo.IsMedia(returnInfo.MediaType);
@@ -2229,6 +2229,18 @@ namespace CyvaNix.Controller
                 return (false, errorCode, errorMessage);
             }
             return (true, string.Empty, string.Empty);
+        }
+        public string GetLatestVersion()
+        {
+            try
+            {
+                return Service.GetLatestAppVersion(ProgramID);
+            }
+            catch (Exception ex)
+            {
+                StaticHolder.ReportCrash("GetLatestVersion: " + Service.Url, ex);
+                return string.Empty;
+            }
         }
         public bool isActiveiOSSubscriber(string userID)
         {

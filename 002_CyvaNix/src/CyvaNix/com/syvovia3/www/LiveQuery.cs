@@ -99,6 +99,9 @@ namespace CyvaNix.com.syvovia3.www
 
         [OperationContract(Action = "http://tempuri.org/HasAcitveIosSubscription", ReplyAction = "*")]
         bool HasAcitveIosSubscription(string userId);
+
+        [OperationContract(Action = "http://tempuri.org/GetLatestAppVersion", ReplyAction = "*")]
+        string GetLatestAppVersion(byte programTypeId);
     }
 
     public class LiveQuery : LiveQuerySoap
@@ -205,6 +208,9 @@ namespace CyvaNix.com.syvovia3.www
             Call(c => c.RemoveUserPlan(userId, password, modifiedDate, signature));
 
         public bool HasAcitveIosSubscription(string userId) => Call(c => c.HasAcitveIosSubscription(userId));
+
+        /// <summary>The newest version of the program the service knows (DataLog.CheckForUpdate).</summary>
+        public string GetLatestAppVersion(byte programTypeId) => Call(c => c.GetLatestAppVersion(programTypeId));
 
         private T Call<T>(Func<LiveQuerySoap, T> call)
         {
