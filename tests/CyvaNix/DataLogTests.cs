@@ -95,6 +95,23 @@ namespace Tests.CyvaNix
         }
 
         [Fact]
+        public async Task The_amazon_price_keeps_its_value_where_the_decimal_separator_is_a_comma()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var info = Assert.Single(await LookupAsync("012345678905"));
+
+                Assert.Equal(19.49m, info.AmazonPriceNumber);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public async Task A_barcode_not_in_the_catalogue_comes_back_not_found()
         {
             var info = Assert.Single(await LookupAsync("0140449116"));

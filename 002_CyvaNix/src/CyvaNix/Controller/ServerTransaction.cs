@@ -1010,7 +1010,7 @@ namespace CyvaNix.Controller
                                 {
                                     returnInfo[i].AmazonPriceNumber =
                                         Convert.ToDecimal(returnInfo[i].AmazonPrice,
-                                            CultureInfo.InvariantCulture);
+                                            CultureInfo.CurrentCulture);
                                 }
                                 sb.Append("q");
                             }
@@ -1765,13 +1765,13 @@ namespace CyvaNix.Controller
             }
         }
 
-        private static bool GetAnotherServer(string[] liveUrls, int oldUrl, ref int newUrlIndex)
+        private bool GetAnotherServer(string[] liveUrls, int oldUrl, ref int newUrlIndex)
         {
             ++newUrlIndex;
 
             if (liveUrls == null || liveUrls.Length == 0)
             {
-                liveUrls = HostUrlManager.backupUrls;
+                liveUrls = _liveUrls = HostUrlManager.backupUrls;
             }
 
             if (newUrlIndex >= liveUrls.Length)
