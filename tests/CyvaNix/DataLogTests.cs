@@ -121,6 +121,19 @@ namespace Tests.CyvaNix
         }
 
         [Fact]
+        public async Task Barcodes_not_found_are_kept_and_sent_to_the_service_at_the_next_start()
+        {
+            var notFoundFile = System.IO.Path.Combine(StaticHolder.ApplicationPath, "isbn.txt");
+            await LookupAsync("0679720200");
+            for (var i = 0; i < 50 && !System.IO.File.Exists(notFoundFile); i++) await Task.Delay(100);
+
+            _engine.Init(null);
+
+            for (var i = 0; i < 100 && !Servers.LiveQuery.NotFound.Contains("0679720200"); i++) await Task.Delay(100);
+            Assert.Contains("0679720200", Servers.LiveQuery.NotFound);
+        }
+
+        [Fact]
         public async Task A_malformed_barcode_is_refused_without_a_lookup()
         {
             var live = false;
