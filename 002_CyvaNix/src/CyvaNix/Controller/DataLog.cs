@@ -73,7 +73,14 @@ namespace CyvaNix.Controller
             ItemReturnInfo local = null;
             if (operationMode != OperationModeType.LV && IsDatabasePresent())
             {
-                local = LocalLookup(upcInput, code);
+                try
+                {
+                    local = LocalLookup(upcInput, code);
+                }
+                catch (LicenseInvalidException)
+                {
+                    return new[] { ErrorInfo(upcInput, LookupReturnValue.InvalidLicense, "Invalid License") };
+                }
             }
 
             // DB never goes live; NF goes live when the database has no answer; MR also when the
