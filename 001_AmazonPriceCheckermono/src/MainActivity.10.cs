@@ -49,12 +49,6 @@ namespace AmazonPriceChecker_mono
     {
         #region declaration
 
-        ImageView _ivMulti => _iBook_Layout != null
-            ? _iBook_Layout.FindViewById<ImageView>(2131296786)
-            : null;
-
-        MultipleItemsHelper<MultipleTextResultAdapter> multipleTextResult;
-
         #endregion
 
         private void ToggleNumPadVisibility(bool selectAllText = true)

@@ -239,37 +239,6 @@ namespace AmazonPriceChecker_mono
             }
 
 
-            public async void OnClick(View v)
-            {
-
-                // Every click, including the scanner search, is ignored while the screen is
-                // blocked.
-                if (_ma.IsBlocked)
-                {
-                    return;
-                }
-                switch (v.Id)
-                {
-                    case Resource.Id.ivLockIcon:
-                        _ma.Vibrate();
-                        //Strat looking for BarCoCanner
-                        var (isSuccessful, returnMessage, myDeviceStringArrayList) = await _ma.SearchBLEPeripheral();
-
-                        // A failed search shows its message and no picker; the picker opens only
-                        // on success.
-                        if (isSuccessful != true)
-                        {
-                            _ma.ShowToast(returnMessage);
-                            return;
-                        }
-
-                        ShowBLEDevicesPicker(myDeviceStringArrayList);
-
-                        break;
-                }
-            }
-
-
             private void ShowBLEDevicesPicker(List<string> deviceList)
             {
 

@@ -225,6 +225,22 @@ namespace AmazonPriceChecker_mono
                             _ma.StartActivityForResult(new Intent(_ma, typeof(ProfitCalculationActivity)), RequestCodeForProfitBox);
                             break;
                         }
+                        case Resource.Id.ivLockIcon:
+                            _ma.Vibrate();
+                            //Strat looking for BarCoCanner
+                            var (isSuccessful, returnMessage, myDeviceStringArrayList) = await _ma.SearchBLEPeripheral();
+
+                            // A failed search shows its message and no picker; the picker opens only
+                            // on success.
+                            if (isSuccessful != true)
+                            {
+                                _ma.ShowToast(returnMessage);
+                                return;
+                            }
+
+                            ShowBLEDevicesPicker(myDeviceStringArrayList);
+
+                            break;
                         case Resource.Id.btnSettings:
 
                             // Request code 9 is matched in the result handler for the menu screen.

@@ -602,14 +602,6 @@ namespace AmazonPriceChecker_mono
             LaunchPopups();
         }
 
-        enum MainPopupType
-        {
-            RestrictionDialog,
-            WhatIsNew,
-            SMG,
-            HasUpdate
-        }
-
         /// <summary>
         /// popupTypeList is a stack, so popups come out in reverse push order: SMG, then WhatIsNew,
         /// then HasUpdate. Each call pops one entry. The next popup runs only when something calls

@@ -273,7 +273,7 @@ namespace AmazonPriceChecker_mono
         private bool secondShake = false;
         private bool isDrawn;
 
-        Stack<MainPopupType> popupTypeList = new Stack<MainPopupType>();
+        Stack<MainPopupType> popupTypeList;
 
         public bool TestChart;
         private bool isBarcodeInBottom;
