@@ -226,54 +226,54 @@ namespace AmazonPriceChecker_mono
                     return;
                 }
 
-                var spinnerTypeIndex = LookupReturnValue.ToneOfCamerScanRecognized;
+                var spinnerTypeIndex = LookupReturnValue.Buy;
 
                 switch (parent.Id)
                 {
                     case (Resource.Id.spCamScan):
-                        spinnerTypeIndex = LookupReturnValue.ToneOfCamerScanRecognized;
+                        spinnerTypeIndex = LookupReturnValue.Buy;
                         break;
                     case (Resource.Id.spInitScan):
-                        spinnerTypeIndex = LookupReturnValue.TextOfTextOfInitScan;
+                        spinnerTypeIndex = LookupReturnValue.FBABuy;
                         break;
                     case Resource.Id.spPSScan:
-                        spinnerTypeIndex = LookupReturnValue.TextOfPriceScanRecognized;
+                        spinnerTypeIndex = LookupReturnValue.Reject;
                         break;
                     case Resource.Id.spWave1Scan:
-                        spinnerTypeIndex = LookupReturnValue.Wave1Scan;
+                        spinnerTypeIndex = LookupReturnValue.NotFound;
                         break;
                     case Resource.Id.spWave2Scan:
-                        spinnerTypeIndex = LookupReturnValue.Wave2Scan;
+                        spinnerTypeIndex = LookupReturnValue.Multiple;
                         break;
                     case Resource.Id.spBNScan:
-                        spinnerTypeIndex = LookupReturnValue.BN1Scan;
+                        spinnerTypeIndex = LookupReturnValue.ProgramError;
                         break;
                     case Resource.Id.spBadProdScan:
-                        spinnerTypeIndex = LookupReturnValue.BadProductInfoScan;
+                        spinnerTypeIndex = LookupReturnValue.WatchListing;
                         break;
                     case Resource.Id.spZoomScan:
-                        spinnerTypeIndex = LookupReturnValue.CameraZoom;
+                        spinnerTypeIndex = LookupReturnValue.NoSellerListing;
                         break;
                     case Resource.Id.spFlashScan:
-                        spinnerTypeIndex = LookupReturnValue.FlashTurnOnScan;
+                        spinnerTypeIndex = LookupReturnValue.NoNewOffer;
                         break;
                     case Resource.Id.spVibrate2Scan:
-                        spinnerTypeIndex = LookupReturnValue.VibrateScan;
+                        spinnerTypeIndex = LookupReturnValue.NoUsedOffer;
                         break;
                     case Resource.Id.spInBoundScan:
-                        spinnerTypeIndex = LookupReturnValue.TextOfInBound;
+                        spinnerTypeIndex = LookupReturnValue.NoFBAOffer;
                         break;
                     case Resource.Id.spInPhaseScan:
-                        spinnerTypeIndex = LookupReturnValue.TextOfInPhase;
+                        spinnerTypeIndex = LookupReturnValue.NoNonFBAOffer;
                         break;
                     case Resource.Id.spRRScan:
-                        spinnerTypeIndex = LookupReturnValue.TextOfRatings;
+                        spinnerTypeIndex = LookupReturnValue.InvalidBarcode;
                         break;
                     case Resource.Id.spGoodProdScan:
-                        spinnerTypeIndex = LookupReturnValue.GoodProductInfoScan;
+                        spinnerTypeIndex = LookupReturnValue.InvalidLicense;
                         break;
                     case Resource.Id.spDelisted:
-                        spinnerTypeIndex = LookupReturnValue.Delisted;
+                        spinnerTypeIndex = LookupReturnValue.RestrictedItem;
                         break;
 
                 }

@@ -356,7 +356,7 @@ namespace AmazonPriceChecker_mono
                 // scroll to that item; request code 9 is shared by both cases.
                 imgGoBack.Click += (s, e) =>
                 {
-                    if (this.GoBackActivityType == GoBackActivityType.Favorite)
+                    if (this.GoBackActivityType == GoBackActivityType.HistoryList)
                     {
                         Intent intent = new Intent(this.ApplicationContext, typeof(HistoryAndFavorites));
                         intent.PutExtra("simpleBackButton", true);

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 using System.Linq;
 using ZXing;
 using AndroidX.AppCompat.Widget;
-using Extensions = AmazonPriceChecker_mono.Utils.Extensions;
+using Extensions = AmazonPriceChecker_mono.Extensions;
 
 namespace AmazonPriceChecker_mono
 {

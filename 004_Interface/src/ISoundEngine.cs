@@ -10,5 +10,10 @@ namespace Interface
         void PlaySound(LookupReturnValue invalidBarcode);
 
         void PlayVibrate();
+
+        /// <summary>
+        /// Plays a sound from the app's raw resources.
+        /// </summary>
+        void PlaySound(int rawResourceId);
     }
 }

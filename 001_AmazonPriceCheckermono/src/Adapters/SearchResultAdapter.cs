@@ -20,7 +20,7 @@ namespace AmazonPriceChecker_mono.Adapters
     {
         List<TitleSearchType> items;
 
-        public SearchResultAdapter(List<TitleSearchType> items, bool isMultiItemResult)
+        public SearchResultAdapter(List<TitleSearchType> items, bool isBarcodeSearch = false)
         {
             images = new List<string>
                 {
@@ -30,7 +30,7 @@ namespace AmazonPriceChecker_mono.Adapters
                                                                                   " https://m.media-amazon.com/images/I/41Hfv35OVJL._SL75_.jpg"
                 };
             this.items = items;
-            IsForMultiItemResult = isMultiItemResult;
+            IsForMultiItemResult = isBarcodeSearch;
             // Every construction clears all FFImageLoading caches, memory and disk, so each new
             // result list reloads its images from the network.
             FFImageLoading.ImageService.Instance.InvalidateCacheAsync(FFImageLoading.Cache.CacheType.All);

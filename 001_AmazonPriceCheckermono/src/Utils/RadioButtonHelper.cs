@@ -1,0 +1,37 @@
+using Android.Widget;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace AmazonPriceChecker_mono.Utils
+{
+    /// <summary>
+    /// Makes radio buttons that do not share a RadioGroup behave as one group: checking one
+    /// unchecks the others and reports the checked button's id.
+    /// </summary>
+    public class RadioButtonHelper
+    {
+        private readonly List<RadioButton> radioButtons;
+
+        public event EventHandler<int> RadioButtonChecked;
+
+        public RadioButtonHelper(IEnumerable<RadioButton> radioButtons)
+        {
+            this.radioButtons = radioButtons.Where(rb => rb != null).ToList();
+            foreach (var radioButton in this.radioButtons)
+                radioButton.CheckedChange += RadioButton_CheckedChange;
+        }
+
+        private void RadioButton_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
+        {
+            if (!e.IsChecked) return;
+            var checkedButton = (RadioButton)sender;
+            foreach (var radioButton in radioButtons)
+            {
+                if (radioButton != checkedButton && radioButton.Checked)
+                    radioButton.Checked = false;
+            }
+            RadioButtonChecked?.Invoke(this, checkedButton.Id);
+        }
+    }
+}
