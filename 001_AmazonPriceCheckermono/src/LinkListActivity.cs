@@ -149,7 +149,7 @@ namespace AmazonPriceChecker_mono
                     var toDelete = linkList[e.Position];
                     linkList.Remove(toDelete);
 
-                    CustomLinksHelper.SaveCustomLinks(linkList, updateSelectedLinkIndex: true);
+                    CustomLinksHelper.SaveCustomLinks(linkList);
 
                     var linksAfterRemove = CustomLinksHelper.GetLinkList();
 

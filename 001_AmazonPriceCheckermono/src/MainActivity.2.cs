@@ -303,7 +303,7 @@ namespace AmazonPriceChecker_mono
                 }
 
                 Android.Util.Log.Debug(StaticHolder.PerformanceLog, "Begin BirdHelper");
-                BarFeatureHelper = new Utils.BirdHelper(this);
+                BarFeatureHelper = new Utils.BirdHelper(this, true);
                 var birdView = BarFeatureHelper.BirdLayout;
                 RelativeLayout.LayoutParams birdParaLayer1 = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
                 var layout1 = FindViewById<RelativeLayout>(Resource.Id.relative1);

@@ -718,7 +718,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                                     }
 
 
-                                    buyBackScraper?.SetBuybackOfferOnUI(vendorsList, loadingBuyback: true);
+                                    buyBackScraper?.SetBuybackOfferOnUI(vendorsList, true);
                                 }
                                 catch (Exception ex)
                                 {
