@@ -1,7 +1,6 @@
 using System;
 using Android.Hardware;
 using System.Drawing;
-using System.Drawing.Imaging;
 namespace AmazonPriceChecker_mono.GoogleVision
 {
     public class ViewFinderInfo
