@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Web.Services;
 using Interface;
 using HostUrlClientSample;
 
@@ -113,8 +112,8 @@ namespace Download
 
             foreach (var url in backendUrls)
             {
-                istUrLs.Add(url.AmazonServiceUrl);
-                dtUrLs.Add(url.DownloadUrl);
+                istUrLs.Add(PreferenceClass.WithServerUrl(url.AmazonServiceUrl));
+                dtUrLs.Add(PreferenceClass.WithServerUrl(url.DownloadUrl));
             }
 
             var istServiceUrl = new DownloadUrl("key1");
@@ -170,7 +169,7 @@ namespace Download
                     }
                     var versionStr = PreferenceClass.NewDatabaseVersion ? "14.0.0.0" : "12.5.0.0";
                     var fileInfo = new com.telvanor.www.data_file_type[0];
-                    if (PreferenceClass.LoadBalance && PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.US)
+                    if (PreferenceClass.LoadBalance && PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.UnitedStates)
                     {
                         istGetFileUrlSucceed = _service.GetFileUrls_DataDownloader_91(_userId, _pass, _license,
                             versionStr, zipType, ref error, ref fileInfo, ref UniqueKey, ref LicenseUrl);
@@ -292,8 +291,8 @@ namespace Download
                 {
                     backendUrls[i] = new com.telvanor.www.ServerUrl2
                     {
-                        AmazonServiceUrl = backendDownload125Urls[i].AmazonServiceUrl,
-                        DownloadUrl = backendDownload125Urls[i].DownloadUrl,
+                        AmazonServiceUrl = PreferenceClass.WithServerUrl(backendDownload125Urls[i].AmazonServiceUrl),
+                        DownloadUrl = PreferenceClass.WithServerUrl(backendDownload125Urls[i].DownloadUrl),
                         DisplayText = backendDownload125Urls[i].DisplayText
                     };
                 }
@@ -311,7 +310,7 @@ namespace Download
                     }
                     try
                     {
-                        service.Url = url;
+                        service.Url = PreferenceClass.WithServerUrl(url);
                         backendUrls = service.GetServerUrls2_RegZip();
                         if (backendUrls != null && backendUrls.Length > 0)
                             break;

@@ -20,6 +20,7 @@ namespace Android.Content
     {
         public const string ConnectivityService = "connectivity";
         public const string TelephonyService = "phone";
+        public const string DownloadService = "download";
 
         protected Context()
         {
@@ -67,6 +68,7 @@ namespace Android.Content
             {
                 case ConnectivityService: return new Android.Net.ConnectivityManager();
                 case TelephonyService: return new Android.Telephony.TelephonyManager();
+                case DownloadService: return Android.App.DownloadManager.Instance;
                 default: return SystemServices.Get(name, this);
             }
         }

@@ -121,6 +121,15 @@ namespace Android.Content
             return this;
         }
 
+        /// <summary>An explicit target in another package; the stand-in starts only the app's own activities (by type).</summary>
+        public ComponentName TargetComponent { get; private set; }
+
+        public Intent SetComponent(ComponentName component)
+        {
+            TargetComponent = component;
+            return this;
+        }
+
         public Intent AddFlags(ActivityFlags flags)
         {
             Flags |= flags;
