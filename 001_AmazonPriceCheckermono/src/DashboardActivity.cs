@@ -7,7 +7,6 @@ using Android.Widget;
 using Android.Views;
 using Android.Content.PM;
 using Android.Content;
-using static AndroidLib.Helpers.IntentHelper;
 
 namespace AmazonPriceChecker_mono
 {

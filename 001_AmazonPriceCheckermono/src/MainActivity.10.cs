@@ -24,7 +24,6 @@ using Microsoft.AppCenter.Analytics;
 using Android;
 using AndroidX.AppCompat.App;
 using Bumptech.Glide;
-using GetDroidModel;
 using MFStorageTypes;
 using Object = System.Object;
 using Thread = System.Threading.Thread;
@@ -36,9 +35,6 @@ using AndroidX.Fragment.App;
 using Plugin.CurrentActivity;
 using static AmazonPriceChecker_mono.Utils.RestrictedItemHelper;
 using static System.String;
-using static AmazonPriceChecker_mono.Utils.EbayHelper;
-using static AmazonPriceChecker_mono.Utils.ScannerHelper;
-using Supercharge;
 using Size = Android.Util.Size;
 using WearHelperLib;
 using JavaObject = System.Object;
@@ -99,7 +95,7 @@ namespace AmazonPriceChecker_mono
 
         string LastSearchText { get; set; }
 
-        async void ShowTitleSearchResult(bool requireNewTitleSearch = true, bool fromScan = false, MediaType2 mediaType = MediaType2.All)
+        async void ShowTitleSearchResult(bool requireNewTitleSearch = true, bool fromScan = false, MediaType2 mediaType = MediaType2.Max)
         {
             WorkAroundForDispatchKeyEventBUGS();
 
@@ -300,7 +296,7 @@ namespace AmazonPriceChecker_mono
                     _txtBarCode.Text = item.ToString();
                     // Picking a scanned string replaces the field text and runs a price check with
                     // the current mode and mute setting.
-                    CheckPrice(PreferenceClass.OperationMode, true, MediaType2.All, PreferenceClass.ShouldMuteScannerPage);
+                    CheckPrice(PreferenceClass.OperationMode, true, MediaType2.Max, PreferenceClass.ShouldMuteScannerPage);
                 }
                 else
                 {

@@ -30,16 +30,12 @@ using AndroidX.ViewPager.Widget;
 
 using Android.Speech.Tts;
 
-using AndroidHUD;
 
-using AsyncAwaitBestPractices;
 
-using AmazonPriceChecker_mono.Adapter;
 using AmazonPriceChecker_mono.List;
 
 using CyvaNix;
 
-using Com.Polidea.Multiball;
 
 using Google.Android.Material.AppBar;
 
@@ -51,7 +47,6 @@ using MFStorageRestServiceClient;
 
 using Microsoft.AppCenter.Crashes;
 
-using MultiLanguageData;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -70,7 +65,6 @@ using Orientation = Android.Widget.Orientation;
 
 using Syncfusion.SfChart.Android;
 
-using Constants = Interface.Constants;
 using Exception = System.Exception;
 using Math = System.Math;
 using Uri = Android.Net.Uri;
@@ -335,7 +329,7 @@ namespace AmazonPriceChecker_mono
                                     _ma.customKeyboardHelper.Hide();
                                 }
 
-                                _ma.CheckPrice(PreferenceClass.OperationMode, needCalculatePrice, MediaType2.AUTO);
+                                _ma.CheckPrice(PreferenceClass.OperationMode, needCalculatePrice, MediaType2.Max);
                             }
                             catch (Exception exception)
                             {

@@ -113,7 +113,7 @@ namespace AmazonPriceChecker_mono
                         if (isLiveSearch)
                         {
                             var operation = OperationModeType.Automatic;
-                            CheckPrice(operation, false, MediaType2.Multiple, false);
+                            CheckPrice(operation, false, MediaType2.Max, false);
                         }
                         else
                         {
@@ -509,7 +509,7 @@ namespace AmazonPriceChecker_mono
             {
                 if (rbID == Resource.Id.rbAll)
                 {
-                    voiceSearchCategry = MediaType2.Multiple;
+                    voiceSearchCategry = MediaType2.Max;
                 }
                 else if (rbID == Resource.Id.rbBooks)
                 {
@@ -517,11 +517,11 @@ namespace AmazonPriceChecker_mono
                 }
                 else if (rbID == Resource.Id.rbVideo)
                 {
-                    voiceSearchCategry = MediaType2.Video;
+                    voiceSearchCategry = MediaType2.DVD;
                 }
                 else if (rbID == Resource.Id.rbGame)
                 {
-                    voiceSearchCategry = MediaType2.Game;
+                    voiceSearchCategry = MediaType2.VideoGames;
                 }
                 else if (rbID == Resource.Id.rbCD)
                 {
@@ -538,11 +538,11 @@ namespace AmazonPriceChecker_mono
             {
                 rbBooks.Checked = true;
             }
-            else if (voiceSearchCategry == MediaType2.Game)
+            else if (voiceSearchCategry == MediaType2.VideoGames)
             {
                 rbGame.Checked = true;
             }
-            else if (voiceSearchCategry == MediaType2.Video)
+            else if (voiceSearchCategry == MediaType2.DVD)
             {
                 rbVideo.Checked = true;
             }
@@ -774,7 +774,7 @@ namespace AmazonPriceChecker_mono
         /// identical scan is not counted as a repeat. Title searches and ASIN searches need a mode
         /// other than Off.
         /// </summary>
-        void CheckPrice(OperationModeType operationMode, bool titleSearch = false, MediaType2 mediaType = MediaType2.Multiple, bool muteSound = false)
+        void CheckPrice(OperationModeType operationMode, bool titleSearch = false, MediaType2 mediaType = MediaType2.Max, bool muteSound = false)
         {
             Android.Util.Log.Debug(StaticHolder.PerformanceLog, "Start CheckPrice ");
             PrepareForPriceResult();

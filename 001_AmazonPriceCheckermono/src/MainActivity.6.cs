@@ -33,7 +33,6 @@ using Android.Hardware;
 using Ping = System.Net.NetworkInformation.Ping;
 using Android.Graphics;
 using Interface;
-using Org.Xmlpull.V1;
 
 namespace AmazonPriceChecker_mono {
   public partial class MainActivity : AppCompatActivity, ISensorEventListener, ISpeechListenerHandler {

@@ -16,7 +16,6 @@ using Interface.Models;
 using System.Timers;
 using System.Runtime.CompilerServices;
 using Android.Util;
-using AmazonPriceChecker_mono.CustomControls;
 using FFImageLoading;
 using FFImageLoading.Config;
 using Interface;
@@ -459,7 +458,7 @@ namespace AmazonPriceChecker_mono
             // skipped entirely.
             if(HasTitleSearch)
             {
-                ShowTitleSearchResult(false, false, Interface.MediaType2.None);
+                ShowTitleSearchResult(false, false, Interface.MediaType2.Max);
                 return;
             }
             // Nothing is shown or sent to the wearable for zero or one result; the picker needs at

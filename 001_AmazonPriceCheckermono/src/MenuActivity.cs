@@ -8,7 +8,6 @@ using Android.Views;
 using System;
 using Android.Net;
 using static Interface.PreferenceClass;
-using SLCommonLib;
 using Android;
 using AmazonPriceChecker_mono.Activities;
 using Interface;

@@ -11,7 +11,6 @@ using AndroidX.AppCompat.App;
 using AmazonPriceChecker_mono.Activities;
 using AmazonPriceChecker_mono.DataGrid.MfLocation;
 using AmazonPriceChecker_mono.Utils;
-using CyvaNix.Utils;
 using MFStorageRestServiceClient;
 using MFStorageTypes;
 using MFStorageTypes.Response;

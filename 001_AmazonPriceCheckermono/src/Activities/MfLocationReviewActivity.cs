@@ -9,7 +9,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
-using CyvaNix.Utils;
 using AmazonPriceChecker_mono.DataGrid.MfLocation;
 using MFStorageRestServiceClient;
 using MFStorageTypes;

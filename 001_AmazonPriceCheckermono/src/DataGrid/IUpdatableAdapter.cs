@@ -4,7 +4,6 @@ using Android.Widget;
 using AmazonPriceChecker_mono.Activities;
 using Interface;
 using Interface.Models;
-using Interface.Utils;
 
 namespace AmazonPriceChecker_mono.DataGrid
 {

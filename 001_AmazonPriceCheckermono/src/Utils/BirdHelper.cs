@@ -1,6 +1,5 @@
 using System;
 
-using ASEManager;
 
 using Android.App;
 using Android.Content;
@@ -12,14 +11,11 @@ using Android.Widget;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 using Interface.Models;
-using AmazonPriceChecker_mono.Models.Persistence;
 using Android.Graphics.Drawables.Shapes;
 using Android.Content.Res;
-using Interface.Extentions;
 using AmazonPriceChecker_mono.Models;
 using AlertDialog = Android.App.AlertDialog;
 using SearchView = AndroidX.AppCompat.Widget.SearchView;
-using Xamarin.Interface.Activities;
 
 namespace AmazonPriceChecker_mono.Utils
 {

@@ -296,12 +296,4 @@ namespace AmazonPriceChecker_mono.Utils
     }
 
 
-    public enum AddonButtonType
-    {
-        DecimalPoint,
-        B_978,
-
-        B_ABC,
-        Unknown,
-    }
 }

@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
 using Interface;
 using Interface.Models;
-using Interface.Serializables;
-using Interface.Utils;
 
 namespace AmazonPriceChecker_mono.BackupRestore.Modules
 {

@@ -6,7 +6,6 @@ using Android.App;
 using Android.Content;
 using Interface;
 using AmazonPriceChecker_mono.Utils;
-using AmazonPriceChecker_mono.Services;
 using Java.Interop;
 using Java.Lang;
 using static Interface.StaticHolder;

@@ -215,7 +215,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
 
                 doTitleSearch = await Task.Run(() =>
                 {
-                    return _engine.TitleSearch(lastSearchText, MediaType2.None, out lastTitleSearchResult, out errorMsg);
+                    return _engine.TitleSearch(lastSearchText, MediaType2.Max, out lastTitleSearchResult, out errorMsg);
                 });
                 
                 HideLoading();
