@@ -185,6 +185,17 @@ namespace AmazonPriceChecker_mono
                         }
 
                     }
+                    else if (requestCode == RequestCodeForMultilineSearch)
+                    {
+                        // The text typed in the search box is looked up: a code as a code, other
+                        // text as a title search.
+                        var text = data?.GetStringExtra("text");
+                        if (!string.IsNullOrEmpty(text))
+                        {
+                            _txtBarCode.Text = text;
+                            CheckPrice(PreferenceClass.OperationMode, !StaticHolder.IsDigitsOnly(text) && !StaticHolder.IsASIN(text));
+                        }
+                    }
                     else if (requestCode == 5)
                     {
                         _mts = new TextToSpeech(this, _onClickTouchListener);
