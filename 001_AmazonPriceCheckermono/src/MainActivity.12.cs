@@ -30,16 +30,12 @@ using AndroidX.ViewPager.Widget;
 
 using Android.Speech.Tts;
 
-using AndroidHUD;
 
-using AsyncAwaitBestPractices;
 
-using AmazonPriceChecker_mono.Adapter;
 using AmazonPriceChecker_mono.List;
 
 using CyvaNix;
 
-using Com.Polidea.Multiball;
 
 using Google.Android.Material.AppBar;
 
@@ -51,7 +47,6 @@ using MFStorageRestServiceClient;
 
 using Microsoft.AppCenter.Crashes;
 
-using MultiLanguageData;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -70,7 +65,6 @@ using Orientation = Android.Widget.Orientation;
 
 using Syncfusion.SfChart.Android;
 
-using Constants = Interface.Constants;
 using Exception = System.Exception;
 using Math = System.Math;
 using Uri = Android.Net.Uri;
@@ -239,37 +233,6 @@ namespace AmazonPriceChecker_mono
             }
 
 
-            public async void OnClick(View v)
-            {
-
-                // Every click, including the scanner search, is ignored while the screen is
-                // blocked.
-                if (_ma.IsBlocked)
-                {
-                    return;
-                }
-                switch (v.Id)
-                {
-                    case Resource.Id.ivLockIcon:
-                        _ma.Vibrate();
-                        //Strat looking for BarCoCanner
-                        var (isSuccessful, returnMessage, myDeviceStringArrayList) = await _ma.SearchBLEPeripheral();
-
-                        // A failed search shows its message and no picker; the picker opens only
-                        // on success.
-                        if (isSuccessful != true)
-                        {
-                            _ma.ShowToast(returnMessage);
-                            return;
-                        }
-
-                        ShowBLEDevicesPicker(myDeviceStringArrayList);
-
-                        break;
-                }
-            }
-
-
             private void ShowBLEDevicesPicker(List<string> deviceList)
             {
 
@@ -366,7 +329,7 @@ namespace AmazonPriceChecker_mono
                                     _ma.customKeyboardHelper.Hide();
                                 }
 
-                                _ma.CheckPrice(PreferenceClass.OperationMode, needCalculatePrice, MediaType2.AUTO);
+                                _ma.CheckPrice(PreferenceClass.OperationMode, needCalculatePrice, MediaType2.Max);
                             }
                             catch (Exception exception)
                             {

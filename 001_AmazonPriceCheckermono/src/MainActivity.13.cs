@@ -27,9 +27,7 @@ using Android.Graphics;
 using Android.Provider;
 using Interface;
 using Android.Graphics.Drawables;
-using AndroidSeekBar;
 using Android.Preferences;
-using AmazonPriceChecker_mono.Helpers;
 using AndroidX.AppCompat.App;
 using TextView = Android.Widget.TextView;
 using Android.Webkit;
@@ -225,6 +223,22 @@ namespace AmazonPriceChecker_mono
                             _ma.StartActivityForResult(new Intent(_ma, typeof(ProfitCalculationActivity)), RequestCodeForProfitBox);
                             break;
                         }
+                        case Resource.Id.ivLockIcon:
+                            _ma.Vibrate();
+                            //Strat looking for BarCoCanner
+                            var (isSuccessful, returnMessage, myDeviceStringArrayList) = await _ma.SearchBLEPeripheral();
+
+                            // A failed search shows its message and no picker; the picker opens only
+                            // on success.
+                            if (isSuccessful != true)
+                            {
+                                _ma.ShowToast(returnMessage);
+                                return;
+                            }
+
+                            ShowBLEDevicesPicker(myDeviceStringArrayList);
+
+                            break;
                         case Resource.Id.btnSettings:
 
                             // Request code 9 is matched in the result handler for the menu screen.

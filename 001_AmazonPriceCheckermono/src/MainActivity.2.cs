@@ -303,7 +303,7 @@ namespace AmazonPriceChecker_mono
                 }
 
                 Android.Util.Log.Debug(StaticHolder.PerformanceLog, "Begin BirdHelper");
-                BarFeatureHelper = new Utils.BirdHelper(this);
+                BarFeatureHelper = new Utils.BirdHelper(this, true);
                 var birdView = BarFeatureHelper.BirdLayout;
                 RelativeLayout.LayoutParams birdParaLayer1 = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
                 var layout1 = FindViewById<RelativeLayout>(Resource.Id.relative1);
@@ -356,7 +356,7 @@ namespace AmazonPriceChecker_mono
                 // scroll to that item; request code 9 is shared by both cases.
                 imgGoBack.Click += (s, e) =>
                 {
-                    if (this.GoBackActivityType == GoBackActivityType.Favorite)
+                    if (this.GoBackActivityType == GoBackActivityType.HistoryList)
                     {
                         Intent intent = new Intent(this.ApplicationContext, typeof(HistoryAndFavorites));
                         intent.PutExtra("simpleBackButton", true);

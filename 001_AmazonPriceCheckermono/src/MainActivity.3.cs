@@ -14,14 +14,11 @@ using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using AmazonPriceChecker_mono.Logic.MFStorage;
 using AmazonPriceChecker_mono.Utils;
 using CyvaNix;
 using FFImageLoading;
 using Interface;
-using Interface.ASManager;
 using Interface.Models;
-using MFStorage.Domain;
 using Newtonsoft.Json;
 using OxyPlot.Xamarin.Android;
 using Plugin.BLE.Abstractions.EventArgs;
@@ -600,14 +597,6 @@ namespace AmazonPriceChecker_mono
             // per subscription and does not keep this activity referenced.
             WhatsNewActivity.WhatsClosed -= WhatsNewActivity_WhatsClosed;
             LaunchPopups();
-        }
-
-        enum MainPopupType
-        {
-            RestrictionDialog,
-            WhatIsNew,
-            SMG,
-            HasUpdate
         }
 
         /// <summary>

@@ -113,7 +113,7 @@ namespace AmazonPriceChecker_mono
                         if (isLiveSearch)
                         {
                             var operation = OperationModeType.Automatic;
-                            CheckPrice(operation, false, MediaType2.Multiple, false);
+                            CheckPrice(operation, false, MediaType2.Max, false);
                         }
                         else
                         {
@@ -184,6 +184,17 @@ namespace AmazonPriceChecker_mono
                             StartSearch(barcode, true, false);
                         }
 
+                    }
+                    else if (requestCode == RequestCodeForMultilineSearch)
+                    {
+                        // The text typed in the search box is looked up: a code as a code, other
+                        // text as a title search.
+                        var text = data?.GetStringExtra("text");
+                        if (!string.IsNullOrEmpty(text))
+                        {
+                            _txtBarCode.Text = text;
+                            CheckPrice(PreferenceClass.OperationMode, !StaticHolder.IsDigitsOnly(text) && !StaticHolder.IsASIN(text));
+                        }
                     }
                     else if (requestCode == 5)
                     {
@@ -509,7 +520,7 @@ namespace AmazonPriceChecker_mono
             {
                 if (rbID == Resource.Id.rbAll)
                 {
-                    voiceSearchCategry = MediaType2.Multiple;
+                    voiceSearchCategry = MediaType2.Max;
                 }
                 else if (rbID == Resource.Id.rbBooks)
                 {
@@ -517,11 +528,11 @@ namespace AmazonPriceChecker_mono
                 }
                 else if (rbID == Resource.Id.rbVideo)
                 {
-                    voiceSearchCategry = MediaType2.Video;
+                    voiceSearchCategry = MediaType2.DVD;
                 }
                 else if (rbID == Resource.Id.rbGame)
                 {
-                    voiceSearchCategry = MediaType2.Game;
+                    voiceSearchCategry = MediaType2.VideoGames;
                 }
                 else if (rbID == Resource.Id.rbCD)
                 {
@@ -538,11 +549,11 @@ namespace AmazonPriceChecker_mono
             {
                 rbBooks.Checked = true;
             }
-            else if (voiceSearchCategry == MediaType2.Game)
+            else if (voiceSearchCategry == MediaType2.VideoGames)
             {
                 rbGame.Checked = true;
             }
-            else if (voiceSearchCategry == MediaType2.Video)
+            else if (voiceSearchCategry == MediaType2.DVD)
             {
                 rbVideo.Checked = true;
             }
@@ -774,7 +785,7 @@ namespace AmazonPriceChecker_mono
         /// identical scan is not counted as a repeat. Title searches and ASIN searches need a mode
         /// other than Off.
         /// </summary>
-        void CheckPrice(OperationModeType operationMode, bool titleSearch = false, MediaType2 mediaType = MediaType2.Multiple, bool muteSound = false)
+        void CheckPrice(OperationModeType operationMode, bool titleSearch = false, MediaType2 mediaType = MediaType2.Max, bool muteSound = false)
         {
             Android.Util.Log.Debug(StaticHolder.PerformanceLog, "Start CheckPrice ");
             PrepareForPriceResult();
