@@ -17,7 +17,6 @@ using WebApiLib;
 using System.IO;
 using Java.IO;
 using Plugin.CurrentActivity;
-using Android.Nfc;
 using AmazonPriceChecker_mono.Utils;
 using Android.Views;
 using static Android.Telephony.PhoneNumberUtils;

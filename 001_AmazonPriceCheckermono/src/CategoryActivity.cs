@@ -6,7 +6,6 @@ using Interface.Models;
 using System.Collections.Generic;
 using System;
 using Android.Views;
-using Android.Locations;
 
 #pragma warning disable 618
 

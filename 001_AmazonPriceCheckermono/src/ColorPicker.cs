@@ -1,4 +1,3 @@
-using Android.Appwidget;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables.Shapes;

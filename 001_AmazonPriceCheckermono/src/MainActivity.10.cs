@@ -8,7 +8,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.Hardware;
-using Android.Net.Wifi;
 using Android.OS;
 using Android.Text;
 using Android.Text.Style;
@@ -35,7 +34,6 @@ using AndroidX.Fragment.App;
 using Plugin.CurrentActivity;
 using static AmazonPriceChecker_mono.Utils.RestrictedItemHelper;
 using static System.String;
-using Size = Android.Util.Size;
 using WearHelperLib;
 using JavaObject = System.Object;
 

@@ -22,7 +22,6 @@ using CyvaNix;
 using Android.Graphics;
 using AmazonPriceChecker_mono.Utils;
 using AmazonPriceChecker_mono.List;
-using Google.Android.Material.Slider;
 using Interface;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -32,10 +31,7 @@ using AndroidX.AppCompat.App;
 using Android.InputMethodServices;
 using Android.Hardware;
 using Xamarin.Essentials;
-using static AndroidX.Core.View.PointerIconCompat;
 using Console = System.Console;
-using Google.Android.Material.FloatingActionButton;
-using Google.Android.Material.Appbar;
 using static Android.Provider.Settings;
 using Android.Speech;
 using Android.Provider;
@@ -43,14 +39,11 @@ using static Android.Views.View;
 using Android.Gms.Vision.Barcodes;
 using Newtonsoft.Json.Linq;
 using OxyPlot.Xamarin.Android;
-using Android.Annotation;
 using Android.Graphics.Drawables;
 using AndroidX.AppCompat.Widget;
 using Rect = Android.Graphics.Rect;
 
 
-using Google.Android.Material.BottomNavigation;
-using Google.Android.Material.BottomSheet;
 
 
 using Plugin.StoreReview;

@@ -9,7 +9,6 @@ using Android.Content.PM;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Hardware;
-using Android.Opengl;
 using Android.OS;
 using Android.Provider;
 using Android.Runtime;
@@ -24,7 +23,6 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.Core.Content;
 using AndroidX.Fragment.App;
-using AndroidX.Lifecycle;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.ViewPager.Widget;
 
@@ -37,7 +35,6 @@ using AmazonPriceChecker_mono.List;
 using CyvaNix;
 
 
-using Google.Android.Material.AppBar;
 
 using Interface;
 
@@ -63,14 +60,12 @@ using static Android.Provider.Settings;
 
 using Orientation = Android.Widget.Orientation;
 
-using Syncfusion.SfChart.Android;
 
 using Exception = System.Exception;
 using Math = System.Math;
 using Uri = Android.Net.Uri;
 
 using Switch = AndroidX.AppCompat.Widget.SwitchCompat;
-using DataPoint = Syncfusion.SfChart.Android.DataPoint;
 using Entry = Android.Content.ClipData.Item;
 using View = Android.Views.View;
 

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using AmazonPriceChecker_mono.Utils;
 using AndroidX.AppCompat.App;
-using Google.Zxing;
 using HtmlAgilityPack;
 using Interface.Models;
 using Java.Util;
@@ -26,9 +25,7 @@ using Interface;
 using Java.Interop;
 using Android.Graphics;
 using Android.Text.Util;
-using Java.Util.Stream;
 using HtmlAgilityPack.CssSelectors.NetCore;
-using Plugin.BLE.Extensions;
 
 namespace AmazonPriceChecker_mono
 {

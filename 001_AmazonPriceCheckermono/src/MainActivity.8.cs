@@ -19,7 +19,6 @@ using Android.Util;
 using FFImageLoading;
 using FFImageLoading.Config;
 using Interface;
-using Math = Java.Lang.Math;
 
 namespace AmazonPriceChecker_mono
 {

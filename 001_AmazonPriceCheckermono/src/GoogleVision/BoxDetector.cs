@@ -4,7 +4,6 @@ using Android.Gms.Vision;
 using Android.Graphics;
 using Android.Util;
 using Firebase.ML.Vision;
-using Firebase.ML.Vision.Barcode;
 using Firebase.ML.Vision.Common;
 using Java.Lang;
 using Java.Nio;

@@ -2,7 +2,6 @@ using System;
 using Android.Graphics;
 using Google.ZXing;
 using Google.ZXing.Common;
-using Google.ZXing.QrCode;
 using Java.Util;
 
 namespace AmazonPriceChecker_mono.MFHelper

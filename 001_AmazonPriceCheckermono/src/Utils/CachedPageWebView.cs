@@ -7,7 +7,6 @@ using Android.Webkit;
 using Android.Graphics;
 using Android.App;
 using Android.Graphics.Drawables;
-using Android.Preferences;
 using Interface;
 
 namespace AmazonPriceChecker_mono.Utils

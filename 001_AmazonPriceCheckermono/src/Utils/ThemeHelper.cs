@@ -1,6 +1,5 @@
 using System;
 
-using Android.Appwidget;
 using Android.App;
 using Android.Media;
 using Android.OS;
@@ -14,7 +13,6 @@ using AndroidX.Core.Graphics;
 using Android.Content;
 using Android.Content.Res;
 using AndroidX.Core.Content;
-using AndroidX.Core.Content.Res;
 using AmazonPriceChecker_mono;
 using Interface.Models;
 using AmazonPriceChecker_mono.Models;

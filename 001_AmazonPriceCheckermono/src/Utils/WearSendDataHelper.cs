@@ -8,7 +8,6 @@ using WearHelperLib;
 using AmazonPriceChecker_mono.Activities;
 using static WearHelperLib.Extensions;
 using Java.Lang;
-using static Android.Renderscripts.ScriptIntrinsicLUT;
 
 namespace AmazonPriceChecker_mono.Utils
 {
