@@ -109,35 +109,35 @@ namespace AmazonPriceChecker_mono
             var helper = new RadioButtonHelper(radioButtons);
             helper.RadioButtonChecked += (s, rbID) => {
                 if (rbID == Resource.Id.rbUs) {
-                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.US;
+                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.UnitedStates;
                 } else if (rbID == Resource.Id.rbCanada) {
-                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.CANADA;
+                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.Canada;
                 } else if (rbID == Resource.Id.rbUk) {
-                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.UK;
+                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.UnitedKingdom;
                 } else if (rbID == Resource.Id.rbSpain) {
-                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.SPAIN;
+                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.Spain;
                 } else if (rbID == Resource.Id.rbFrance) {
-                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.FRANCE;
+                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.France;
                 } else if (rbID == Resource.Id.rbItaly) {
-                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.ITALY;
+                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.Italy;
                 } else if (rbID == Resource.Id.rbGermany) {
-                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.GERMANY;
+                    PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.Germany;
                 }
                 MainActivity.HasCountryChanges = true;
             };
-            if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.US) {
+            if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.UnitedStates) {
                 helper.SelectRadioButton(Resource.Id.rbUs);
-            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.CANADA) {
+            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.Canada) {
                 helper.SelectRadioButton(Resource.Id.rbCanada);
-            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.UK) {
+            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.UnitedKingdom) {
                 helper.SelectRadioButton(Resource.Id.rbUk);
-            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.SPAIN) {
+            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.Spain) {
                 helper.SelectRadioButton(Resource.Id.rbSpain);
-            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.FRANCE) {
+            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.France) {
                 helper.SelectRadioButton(Resource.Id.rbFrance);
-            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.ITALY) {
+            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.Italy) {
                 helper.SelectRadioButton(Resource.Id.rbItaly);
-            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.GERMANY) {
+            } else if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.Germany) {
                 helper.SelectRadioButton(Resource.Id.rbGermany);
             }
 

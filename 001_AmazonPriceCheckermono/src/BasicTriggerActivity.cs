@@ -108,7 +108,7 @@ namespace AmazonPriceChecker_mono
             /// </summary>
             public void OnItemSelected(AdapterView parent, View view, int position, long id)
             {
-                var tab = LookupReturnValue.IdfAudio;
+                var tab = LookupReturnValue.Buy;
                 var item = _activity.spinnerValues[position].Value;
                 StaticHolder.SoundEngine.PlaySound(item);
                 _activity._audioArray [(int) tab] = (int)item;

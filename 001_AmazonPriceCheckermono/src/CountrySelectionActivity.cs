@@ -90,17 +90,17 @@ namespace AmazonPriceChecker_mono
             btnSave.Click += delegate
             {
                 // USA is the fallback when no country button is checked.
-                var selectedCountry = SupportedCountry.USA;
+                var selectedCountry = SupportedCountry.UnitedStates;
                 if (rbCanada.Checked == true)
-                    selectedCountry = SupportedCountry.CA;
+                    selectedCountry = SupportedCountry.Canada;
                 else if (rbFrance.Checked)
-                    selectedCountry = SupportedCountry.FR;
+                    selectedCountry = SupportedCountry.France;
                 else if (rbGermany.Checked == true)
-                    selectedCountry = SupportedCountry.DE;
+                    selectedCountry = SupportedCountry.Germany;
                 else if (rbUK.Checked == true)
-                    selectedCountry = SupportedCountry.UK;
+                    selectedCountry = SupportedCountry.UnitedKingdom;
                 else if (rbUsa.Checked == true)
-                    selectedCountry = SupportedCountry.USA;
+                    selectedCountry = SupportedCountry.UnitedStates;
 
                 if (PreferenceClass.CurrentCountry != selectedCountry)
                 {
@@ -111,15 +111,15 @@ namespace AmazonPriceChecker_mono
                 }
 
                 // Delivery back is the fallback when no mode button is checked.
-                OperationModeType operationType = OperationModeType.DeliveryBack;
+                OperationModeType operationType = OperationModeType.DB;
                 if (chbDB.Checked == true)
-                    operationType = OperationModeType.DeliveryBack;
+                    operationType = OperationModeType.DB;
                 else if (chbLV.Checked == true)
-                    operationType = OperationModeType.Liquidation;
+                    operationType = OperationModeType.LV;
                 else if (chbMR.Checked == true)
-                    operationType = OperationModeType.MultipleRetailers;
+                    operationType = OperationModeType.MR;
                 else if (chbNF.Checked == true)
-                    operationType = OperationModeType.NoFees;
+                    operationType = OperationModeType.NF;
 
                 PreferenceClass.OperationMode = operationType;
 
@@ -185,27 +185,27 @@ namespace AmazonPriceChecker_mono
             // All buttons are cleared first so that an unknown saved country leaves none checked
             // and no remembered button.
             UncheckCountry();
-            if (PreferenceClass.CurrentCountry == SupportedCountry.USA)
+            if (PreferenceClass.CurrentCountry == SupportedCountry.UnitedStates)
             {
                 rbUsa.Checked = true;
                 prviousRb = rbUsa;
             }
-            else if (PreferenceClass.CurrentCountry == SupportedCountry.CA)
+            else if (PreferenceClass.CurrentCountry == SupportedCountry.Canada)
             {
                 rbCanada.Checked = true;
                 prviousRb = rbCanada;
             }
-            else if (PreferenceClass.CurrentCountry == SupportedCountry.UK)
+            else if (PreferenceClass.CurrentCountry == SupportedCountry.UnitedKingdom)
             {
                 rbUK.Checked = true;
                 prviousRb = rbUK;
             }
-            else if (PreferenceClass.CurrentCountry == SupportedCountry.DE)
+            else if (PreferenceClass.CurrentCountry == SupportedCountry.Germany)
             {
                 rbGermany.Checked = true;
                 prviousRb = rbGermany;
             }
-            else if (PreferenceClass.CurrentCountry == SupportedCountry.FR)
+            else if (PreferenceClass.CurrentCountry == SupportedCountry.France)
             {
                 rbFrance.Checked = true;
                 prviousRb = rbFrance;
@@ -217,22 +217,22 @@ namespace AmazonPriceChecker_mono
             // An unknown saved mode leaves every mode button unchecked.
             UncheckOperationMode();
 
-            if (PreferenceClass.OperationMode == OperationModeType.DeliveryBack)
+            if (PreferenceClass.OperationMode == OperationModeType.DB)
             {
                 chbDB.Checked = true;
                 previousChb = chbDB;
             }
-            else if (PreferenceClass.OperationMode == OperationModeType.Liquidation)
+            else if (PreferenceClass.OperationMode == OperationModeType.LV)
             {
                 chbLV.Checked = true;
                 previousChb = chbLV;
             }
-            else if (PreferenceClass.OperationMode == OperationModeType.MultipleRetailers)
+            else if (PreferenceClass.OperationMode == OperationModeType.MR)
             {
                 chbMR.Checked = true;
                 previousChb = chbMR;
             }
-            else if (PreferenceClass.OperationMode == OperationModeType.NoFees)
+            else if (PreferenceClass.OperationMode == OperationModeType.NF)
             {
                 chbNF.Checked = true;
                 previousChb = chbNF;

@@ -493,7 +493,7 @@ namespace AmazonPriceChecker_mono
 
             // A restricted item triggers a live restriction check; an unrestricted one opens the
             // listing page to request approval.
-            if (StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].RestrictedItem != RestrictionType.NotRestricted)
+            if (StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].RestrictedItem != RestrictionType.Allow)
             {
                 await CheckRestrictionAsync();
             }

@@ -75,7 +75,7 @@ namespace AmazonPriceChecker_mono
         ViewStates _prevUpdateVisibility = ViewStates.Invisible;
         ViewStates _prevBuyState = ViewStates.Invisible;
         readonly SalesRankGraphUtil util = new SalesRankGraphUtil();
-        StaticHolder.SupportedCountry _previousCountryFlagDisplayed = StaticHolder.SupportedCountry.JAPAN;
+        StaticHolder.SupportedCountry _previousCountryFlagDisplayed = StaticHolder.SupportedCountry.None;
         #endregion
 
 

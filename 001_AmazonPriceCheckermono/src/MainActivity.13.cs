@@ -274,7 +274,7 @@ namespace AmazonPriceChecker_mono
                                     }
                                     // Manual entry always uses live search, whatever the stored
                                     // operation mode is.
-                                    _ma?.CheckPrice(OperationModeType.LiveSearch, isTitle);
+                                    _ma?.CheckPrice(OperationModeType.LV, isTitle);
 
                                 }
                                 catch (System.Exception ex)

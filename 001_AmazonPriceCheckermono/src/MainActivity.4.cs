@@ -65,7 +65,7 @@ namespace AmazonPriceChecker_mono {
                 // A history chart is loaded only after a live search, or in Live/AutoScan mode
                 // when the first result is one of the listed profitable, passed or
                 // network-exception outcomes. Other results leave the chart closed.
-                if (StaticHolder.JustDidLiveSearch || ((PreferenceClass.OperationMode == OperationModeType.Live || PreferenceClass.OperationMode == OperationModeType.AutoScan) && (StaticHolder.ReturnInfos [0].Result == LookupReturnValue.Profitable || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ProfitablePassedAdvancedTrigger || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ProfitablePassedBasicTrigger || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ScriptPassed || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ProfitablePassedLock || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.NetworkException))) {
+                if (StaticHolder.JustDidLiveSearch || ((PreferenceClass.OperationMode == OperationModeType.LV || PreferenceClass.OperationMode == OperationModeType.MR) && (StaticHolder.ReturnInfos [0].Result == LookupReturnValue.AcceptLookupResult || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ProfitablePassedAdvancedTrigger || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.Buy || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ScriptPassed || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ProfitablePassedLock || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.NetworkError))) {
 
                     // History is fetched on a pool thread so the network call does not block the
                     // UI. All view work is sent back through RunOnUiThread.
@@ -467,7 +467,7 @@ namespace AmazonPriceChecker_mono {
                     SetHiddenIcon(StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].Result);
                 } else {
                     // No results gives NONE, which hides both icons.
-                    SetHiddenIcon(LookupReturnValue.NONE);
+                    SetHiddenIcon(LookupReturnValue.Unknown);
                 }
             } else {
                 layoutHidden.Visibility = ViewStates.Gone;
@@ -536,7 +536,7 @@ namespace AmazonPriceChecker_mono {
             var checkIcon = FindViewById<ImageView>(Resource.Id.icon_hidden);
             var xMarkIcon = FindViewById<ImageView>(Resource.Id.xicon_hidden);
             switch (lookupReturnValue) {
-                case LookupReturnValue.Profitable:
+                case LookupReturnValue.AcceptLookupResult:
                 case LookupReturnValue.ProfitablePassedAdvancedTrigger:
                 case LookupReturnValue.ScriptPassed:
                     checkIcon.Visibility = ViewStates.Invisible;

@@ -112,7 +112,7 @@ namespace AmazonPriceChecker_mono
                         var isLiveSearch = data.GetBooleanExtra("LIVE_SEARCH_COMMAND", false);
                         if (isLiveSearch)
                         {
-                            var operation = OperationModeType.Automatic;
+                            var operation = OperationModeType.LV;
                             CheckPrice(operation, false, MediaType2.Max, false);
                         }
                         else
@@ -361,7 +361,7 @@ namespace AmazonPriceChecker_mono
                             // automatic mode, 1 s otherwise.
                             if (StaticHolder.TestCount > 1)
                             {
-                                if (PreferenceClass.OperationMode == OperationModeType.Automatic)
+                                if (PreferenceClass.OperationMode == OperationModeType.LV)
                                 {
                                     await Task.Delay(6000);
                                 }
@@ -728,7 +728,7 @@ namespace AmazonPriceChecker_mono
                 }
                 _voiceRecogResult.Text = result;
                 _txtBarCode.Text = result;
-                StaticHolder.SoundEngine.PlaySound(AudioFilesType.BEEP);
+                StaticHolder.SoundEngine.PlaySound(AudioFilesType.Beep);
                 if (!string.IsNullOrEmpty(result))
                 {
                     googleVoiceFeature.IsRecognitionSessionActive = false;
@@ -804,7 +804,7 @@ namespace AmazonPriceChecker_mono
             Console.WriteLine("asin search: {0} title search: {1}", scancodeSearch, titleSearch);
             if (titleSearch)
             {
-                if (operationMode == OperationModeType.Off)
+                if (operationMode == OperationModeType.DB)
                 {
                     this.ShowAlert("", "Title search requires NF mode: Menu -> Operating Mode -> NF", () => { });
                     return;
@@ -815,7 +815,7 @@ namespace AmazonPriceChecker_mono
                 });
                 return;
             }
-            else if (scancodeSearch && operationMode == OperationModeType.Off)
+            else if (scancodeSearch && operationMode == OperationModeType.DB)
             {
                 this.ShowAlert(string.Empty, "Amazon ASIN search requires NF mode: Please change at Menu -> Operating Mode -> NF (Live on Not Foound)", () => { });
                 return;
@@ -845,7 +845,7 @@ namespace AmazonPriceChecker_mono
                         // Every other action type stops here without a new lookup.
                         if (PreferenceClass.PerformCustomLiveSearch)
                         {
-                            operationMode = OperationModeType.Automatic;//2-028
+                            operationMode = OperationModeType.LV;//2-028
                                                                                         //searching all countries 
 
                         }
@@ -858,7 +858,7 @@ namespace AmazonPriceChecker_mono
                     ScanningSameBarcodeTimes = 0;
                 }
 
-                if (operationMode == OperationModeType.Automatic)
+                if (operationMode == OperationModeType.LV)
                 {
                     StartLiveSearchButtonFlashing();
                 }

@@ -60,7 +60,7 @@ namespace AmazonPriceChecker_mono {
       // Both conditions must also hold: the restricted feature is on, and the result came from a
       // live lookup or the input is an ISBN.
       var rlt = useISBN && PreferenceClass.UseRestrictedFeature &&
-                (returnInfo.LiveOrLocalSearch == OperateModeType.LiveLookup || Util.DoVerifyIsbn(ref item));
+                (returnInfo.LiveOrLocalSearch == OperateModeType.Live || Util.DoVerifyIsbn(ref item));
       return rlt;
     }
 
@@ -171,8 +171,8 @@ namespace AmazonPriceChecker_mono {
       Android.Util.Log.Debug(StaticHolder.PerformanceLog, "Start SetDecisionTextAndBackground ");
       // The decision is shown for found items, for any mode other than the two data modes, or
       // right after a live search.
-      if (returnInfo.Found || ((PreferenceClass.OperationMode != OperationModeType.AmazonData &&
-                                PreferenceClass.OperationMode != OperationModeType.OfferListing) ||
+      if (returnInfo.Found || ((PreferenceClass.OperationMode != OperationModeType.NF &&
+                                PreferenceClass.OperationMode != OperationModeType.MR) ||
                                StaticHolder.JustDidLiveSearch)) {
         SetDecisionTextAndBackground(returnInfo);
       }
@@ -388,7 +388,7 @@ namespace AmazonPriceChecker_mono {
       // A watch-list item plays the favourite sound and skips every trigger sound.
       if (!muteFromCameraScanning && StaticHolder.HistoryManager.IsFavorite(Barcode)) {
 
-        StaticHolder.SoundEngine.PlaySound(LookupReturnValue.Favorite);
+        StaticHolder.SoundEngine.PlaySound(LookupReturnValue.WatchListing);
 
       }
       else if (PreferenceClass.ShowIndication) {
@@ -493,7 +493,7 @@ namespace AmazonPriceChecker_mono {
               currentItem.BuyBackVendorList != null && currentItem.BuyBackVendorList.Count > 0
               || PreferenceClass.ShowBuyBack)
           {
-            if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.US ||
+            if (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.UnitedStates ||
                 PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.GoLocal) {
               //check first in ALL vendors checker
               List<BuyBackModel> vendorsList = null;
@@ -700,7 +700,7 @@ namespace AmazonPriceChecker_mono {
         // A special-buy restriction replaces the main text with the buy wording and lets the
         // header be tapped.
         if (returnInfo.RestrictedItem == RestrictionType.SpecialBuy) {
-          _txtBuy.Text = Util.DisplayBuyDecisionTextAndRestrictionResult(LookupReturnValue.BuyItem, returnInfo);
+          _txtBuy.Text = Util.DisplayBuyDecisionTextAndRestrictionResult(LookupReturnValue.Buy, returnInfo);
           CanTapBuyHeader = true;
         }
       }
@@ -715,7 +715,7 @@ namespace AmazonPriceChecker_mono {
       // text and background.
       if (StaticHolder.HistoryManager.IsFavorite(Barcode)) {
         _txtBuy.Text = _txtBuyInFastFBA.Text = "Watch List";
-        SetDecisionBackgroundColor(LookupReturnValue.Favorite);
+        SetDecisionBackgroundColor(LookupReturnValue.WatchListing);
       }
       Android.Util.Log.Debug(StaticHolder.PerformanceLog, $"Exit SetDecisionTextAndBackground ");
     }
@@ -723,7 +723,7 @@ namespace AmazonPriceChecker_mono {
     private void CheckGeneralRestrictionOnThisItem(ItemReturnInfo returnInfo) {
       // The icon is only changed when no specific restriction type was decided. Other types keep
       // whatever is already set.
-      if (returnInfo.RestrictedItem == RestrictionType.NotRestricted ||
+      if (returnInfo.RestrictedItem == RestrictionType.Allow ||
           returnInfo.RestrictedItem == RestrictionType.Unknown) {
         if (returnInfo.ItemResult.RestrictedItem) {
           imgRestricted.Visibility = bottomRestrictedImage.Visibility = ViewStates.Visible;

@@ -65,7 +65,7 @@ namespace AmazonPriceChecker_mono
                     // own colour.
                     if (returnInfo.Result == LookupReturnValue.PROFIT_TEST)
                     {
-                        SetDecisionBackgroundColor(AppColor.GetColor(AppColor.AppColorType.BAD));
+                        SetDecisionBackgroundColor(AppColor.GetColor(AppColor.AppColorType.Red));
                     }
                     else
                     {
@@ -76,7 +76,7 @@ namespace AmazonPriceChecker_mono
                 {
                     // With indication turned off the decision area is left neutral, whatever the
                     // trigger decided.
-                    _decisionLayout.SetBackgroundColor(AppColor.GetColor(AppColor.AppColorType.NORMAL));
+                    _decisionLayout.SetBackgroundColor(AppColor.GetColor(AppColor.AppColorType.White));
                     ChangeDecisionTextColor();
                 }
             }
@@ -224,30 +224,30 @@ namespace AmazonPriceChecker_mono
         /// </summary>
         private void HighlightTargetPriceBasedOnProfitTrigger(ProfitTrigger trigger, ProfitTriggerTargetOffer targetOffer, ItemReturnInfo returnInfo)
         {
-            if (trigger == null || targetOffer == null || targetOffer.OfferType == ProfitTriggerTargetOfferType.Empty)
+            if (trigger == null || targetOffer == null || targetOffer.OfferType == ProfitTriggerTargetOfferType.Unknown)
             {
                 return;
             }
-            if (targetOffer.OfferType == ProfitTriggerTargetOfferType.BuyBoxUsed)
+            if (targetOffer.OfferType == ProfitTriggerTargetOfferType.IsUsedBb)
             {
-                LastSelectedItemType = ItemOfferType.BuyBoxUsed;
-                LastSelectedFbaType = FBAItemOfferType.used;
+                LastSelectedItemType = ItemOfferType.UsedBB;
+                LastSelectedFbaType = FBAItemOfferType.Used;
                 // Negative sentinel indexes mark a buy-box or Amazon price cell that lives outside
                 // the offer table, so they can never be mistaken for a table row.
                 SelectedCellIndexToHighlight = -333;
                 HighlightBackground(PreferenceClass.DisplayTitleOnTop ? _tvUsedBuyBox : _bottomUsedBuyBox);
             }
-            else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.BuyBoxNew)
+            else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.IsNewBb)
             {
-                LastSelectedItemType = ItemOfferType.BuyBoxNew;
-                LastSelectedFbaType = FBAItemOfferType.newoffer;
+                LastSelectedItemType = ItemOfferType.NewBB;
+                LastSelectedFbaType = FBAItemOfferType.New;
                 SelectedCellIndexToHighlight = -444;
                 HighlightBackground(PreferenceClass.DisplayTitleOnTop ? _tvNewBuyBox : _bottomNewBuyBox);
             }
-            else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.AmazonPrice)
+            else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.IsAmazon)
             {
-                LastSelectedItemType = ItemOfferType.AmazonOffer;
-                LastSelectedFbaType = FBAItemOfferType.newoffer;
+                LastSelectedItemType = ItemOfferType.Amazon;
+                LastSelectedFbaType = FBAItemOfferType.New;
                 SelectedCellIndexToHighlight = -555;
                 HighlightBackground(PreferenceClass.DisplayTitleOnTop ? _tvAmazonPrice : _bottomAmazonPrice);
             }
@@ -255,10 +255,10 @@ namespace AmazonPriceChecker_mono
             {
                 var selectOfferColumn = 0;
                 TextView highlightView;
-                if (targetOffer.OfferType == ProfitTriggerTargetOfferType.MergedUsed4Column)
+                if (targetOffer.OfferType == ProfitTriggerTargetOfferType.IsUsedOffer)
                 {
-                    LastSelectedItemType = ItemOfferType.Mf1;
-                    LastSelectedFbaType = FBAItemOfferType.empty;
+                    LastSelectedItemType = ItemOfferType.Used;
+                    LastSelectedFbaType = FBAItemOfferType.None;
                     SelectedCellIndexToHighlight = targetOffer.OfferIndex;
                     if (SelectedCellIndexToHighlight < 0)
                     {
@@ -282,10 +282,10 @@ namespace AmazonPriceChecker_mono
                         selectOfferColumn = 0;
                     }
                 }
-                else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.MergedNew4Column)
+                else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.IsNewOffer)
                 {
-                    LastSelectedItemType = ItemOfferType.Mf2;
-                    LastSelectedFbaType = FBAItemOfferType.empty;
+                    LastSelectedItemType = ItemOfferType.New;
+                    LastSelectedFbaType = FBAItemOfferType.None;
                     SelectedCellIndexToHighlight = targetOffer.OfferIndex;
                     if (SelectedCellIndexToHighlight < 0)
                     {
@@ -300,7 +300,7 @@ namespace AmazonPriceChecker_mono
                         selectOfferColumn = 3;
                     }
                 }
-                else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.SeparateUsedOffer)
+                else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.IsFBA)
                 {
                     List<OfferType> usedOffers;
                     if (trigger.IgnoreNewFBAOffers)
@@ -340,7 +340,7 @@ namespace AmazonPriceChecker_mono
                     // offer instead of failing.
                     var sOfferused = usedOffers[targetOffer.OfferIndex];
 
-                    LastSelectedItemType = ItemOfferType.Mf0;
+                    LastSelectedItemType = ItemOfferType.FBA;
 
                     if (PreferenceClass.IsThreeColumn)
                     {
@@ -368,7 +368,7 @@ namespace AmazonPriceChecker_mono
                                 StaticHolder.ReportCrash($"SelectedCellIndexToHighlight is negative {SelectedCellIndexToHighlight}", new IndexOutOfRangeException(), nameof(HighlightTargetPriceBasedOnProfitTrigger));
                             }
                             selectOfferColumn = 1;
-                            LastSelectedFbaType = FBAItemOfferType.used;
+                            LastSelectedFbaType = FBAItemOfferType.Used;
                         }
                         else
                         {
@@ -382,7 +382,7 @@ namespace AmazonPriceChecker_mono
                                 StaticHolder.ReportCrash($"{trigger.CheckMinMFPrice}; {trigger.IgnoreNewFBAOffers}; {trigger.FBAOfferIndex}; {trigger.UsedOfferIndex};{trigger.NewOfferIndex}; {trigger.UseUsedOffer};{targetOffer.Price}; {targetOffer.OfferIndex}; {targetOffer.OfferType}", new IndexOutOfRangeException($"SelectedCellIndexToHighlight is negative {SelectedCellIndexToHighlight}"), nameof(HighlightTargetPriceBasedOnProfitTrigger));
                             }
                             selectOfferColumn = 2;
-                            LastSelectedFbaType = FBAItemOfferType.newoffer;
+                            LastSelectedFbaType = FBAItemOfferType.New;
                         }
                     }
                 }
@@ -405,7 +405,7 @@ namespace AmazonPriceChecker_mono
 
             // Always true here, since an Empty offer type returned at the top; the else branch
             // does not run from this method.
-            if (targetOffer.OfferType != ProfitTriggerTargetOfferType.Empty)
+            if (targetOffer.OfferType != ProfitTriggerTargetOfferType.Unknown)
             {
                 profitValue = targetOffer.Profit;
                 DisplayProfit(profitValue);
@@ -425,7 +425,7 @@ namespace AmazonPriceChecker_mono
 
             var targetOffer = new ProfitTriggerTargetOffer();
 
-            targetOffer.OfferType = ProfitTriggerTargetOfferType.MergedUsed4Column;
+            targetOffer.OfferType = ProfitTriggerTargetOfferType.IsUsedOffer;
             targetOffer.Price = 34;
             targetOffer.Profit = new ProfitType();
             targetOffer.Profit.Value = "10.0";
@@ -594,29 +594,29 @@ namespace AmazonPriceChecker_mono
             // then FBA new, then merged new, each from row 0; the first non-zero price wins.
             if (targetPrice == 0)
             {
-                LastSelectedItemType = ItemOfferType.Mf1;
-                LastSelectedFbaType = FBAItemOfferType.empty;
+                LastSelectedItemType = ItemOfferType.Used;
+                LastSelectedFbaType = FBAItemOfferType.None;
                 profitValue = StaticHolder.GetProfit(LastSelectedItemType, index, LastSelectedFbaType, out targetPrice, out anErrMsg);
             }
             if (targetPrice == 0)
             {
 
-                LastSelectedItemType = ItemOfferType.Mf0;
-                LastSelectedFbaType = FBAItemOfferType.used;
+                LastSelectedItemType = ItemOfferType.FBA;
+                LastSelectedFbaType = FBAItemOfferType.Used;
                 profitValue = StaticHolder.GetProfit(LastSelectedItemType, index, LastSelectedFbaType, out targetPrice, out anErrMsg);
             }
             if (targetPrice == 0)
             {
 
-                LastSelectedItemType = ItemOfferType.Mf0;
-                LastSelectedFbaType = FBAItemOfferType.newoffer;
+                LastSelectedItemType = ItemOfferType.FBA;
+                LastSelectedFbaType = FBAItemOfferType.New;
                 profitValue = StaticHolder.GetProfit(LastSelectedItemType, index, LastSelectedFbaType, out targetPrice, out anErrMsg);
             }
             if (targetPrice == 0)
             {
 
-                LastSelectedItemType = ItemOfferType.Mf2;
-                LastSelectedFbaType = FBAItemOfferType.empty;
+                LastSelectedItemType = ItemOfferType.New;
+                LastSelectedFbaType = FBAItemOfferType.None;
                 profitValue = StaticHolder.GetProfit(LastSelectedItemType, index, LastSelectedFbaType, out targetPrice, out anErrMsg);
             }
 
@@ -667,20 +667,20 @@ namespace AmazonPriceChecker_mono
             {
                 switch (LastSelectedItemType)
                 {
-                    case ItemOfferType.Mf0:
+                    case ItemOfferType.FBA:
                         selectOfferColumn = PreferenceClass.FBAColumnPosition;
                         break;
-                    case ItemOfferType.Mf1:
+                    case ItemOfferType.Used:
                         selectOfferColumn = PreferenceClass.USEDColumnPosition;
                         break;
-                    case ItemOfferType.Mf2:
+                    case ItemOfferType.New:
                         selectOfferColumn = PreferenceClass.NEWColumnPosition;
                         break;
-                    case ItemOfferType.BuyBoxUsed:
+                    case ItemOfferType.UsedBB:
                         return PreferenceClass.DisplayTitleOnTop ? _tvUsedBuyBox : _bottomUsedBuyBox;
-                    case ItemOfferType.BuyBoxNew:
+                    case ItemOfferType.NewBB:
                         return PreferenceClass.DisplayTitleOnTop ? _tvNewBuyBox : _bottomNewBuyBox;
-                    case ItemOfferType.AmazonOffer:
+                    case ItemOfferType.Amazon:
                         return PreferenceClass.DisplayTitleOnTop ? _tvAmazonPrice : _bottomAmazonPrice;
 
                 }
@@ -689,8 +689,8 @@ namespace AmazonPriceChecker_mono
             {
                 switch (LastSelectedItemType)
                 {
-                    case ItemOfferType.Mf0: //fba
-                        if (LastSelectedFbaType == FBAItemOfferType.used)
+                    case ItemOfferType.FBA: //fba
+                        if (LastSelectedFbaType == FBAItemOfferType.Used)
                         {
                             selectOfferColumn = 1;
                         }
@@ -699,18 +699,18 @@ namespace AmazonPriceChecker_mono
                             selectOfferColumn = 2;
                         }
                         break;
-                    case ItemOfferType.Mf1://mf
+                    case ItemOfferType.Used://mf
                         selectOfferColumn = 0;
                         break;
-                    case ItemOfferType.Mf2: //mf new
+                    case ItemOfferType.New: //mf new
                         selectOfferColumn = 3;
 
                         break;
-                    case ItemOfferType.BuyBoxUsed:
+                    case ItemOfferType.UsedBB:
                         return PreferenceClass.DisplayTitleOnTop ? _tvUsedBuyBox : _bottomUsedBuyBox;
-                    case ItemOfferType.BuyBoxNew:
+                    case ItemOfferType.NewBB:
                         return PreferenceClass.DisplayTitleOnTop ? _tvNewBuyBox : _bottomNewBuyBox;
-                    case ItemOfferType.AmazonOffer:
+                    case ItemOfferType.Amazon:
                         return PreferenceClass.DisplayTitleOnTop ? _tvAmazonPrice : _bottomAmazonPrice;
 
                 }
@@ -762,9 +762,9 @@ namespace AmazonPriceChecker_mono
 
         private void ChangeDecisionTextColor()
         {
-            _txtBuy.SetTextColor(Interface.Models.AppColor.GetColor(AppColor.AppColorType.WARNING));
-            tvFBAProfit.SetTextColor(Interface.Models.AppColor.GetColor(AppColor.AppColorType.WARNING));
-            _tvHighlightPrice.SetTextColor(Interface.Models.AppColor.GetColor(AppColor.AppColorType.WARNING));
+            _txtBuy.SetTextColor(Interface.Models.AppColor.GetColor(AppColor.AppColorType.Orange));
+            tvFBAProfit.SetTextColor(Interface.Models.AppColor.GetColor(AppColor.AppColorType.Orange));
+            _tvHighlightPrice.SetTextColor(Interface.Models.AppColor.GetColor(AppColor.AppColorType.Orange));
         }
 
         private void SetDecisionBackgroundColor(Android.Graphics.Color decision)

@@ -34,7 +34,7 @@ namespace AmazonPriceChecker_mono
             if (Interface.Util.IsItemasBuy(result))
             {
                 decisionColor = AppColor.GetColor(PreferenceClass.ShowIndication
-                    ? AppColor.AppColorType.TempLightGreen
+                    ? AppColor.AppColorType.LightGreen
                     : AppColor.AppColorType.DarkGreen);
                 ChangeDecisionTextColor();
             }
@@ -42,8 +42,8 @@ namespace AmazonPriceChecker_mono
             {
                 switch (result)
                 {
-                    case LookupReturnValue.None:
-                        decisionColor = AppColor.GetColor(AppColor.AppColorType.TempLightRed);
+                    case LookupReturnValue.Unknown:
+                        decisionColor = AppColor.GetColor(AppColor.AppColorType.Pink);
                         break;
                     case LookupReturnValue.Reject:
                         var colorString = !string.IsNullOrEmpty(PreferenceClass.RejectColor)
@@ -60,7 +60,7 @@ namespace AmazonPriceChecker_mono
                         decisionColor = Color.Magenta;
                         break;
                     case LookupReturnValue.CheckTrifecta:
-                        decisionColor = AppColor.GetColor(AppColor.AppColorType.TextColor);
+                        decisionColor = AppColor.GetColor(AppColor.AppColorType.MainText);
                         break;
                     case LookupReturnValue.CheckRock:
                         decisionColor = Color.LightPink;

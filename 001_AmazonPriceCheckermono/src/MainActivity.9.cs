@@ -565,22 +565,22 @@ namespace AmazonPriceChecker_mono
 			// priced, and a negative marker records which label is selected.
 			if (sender == _tvUsedBuyBox || sender == _bottomUsedBuyBox)
 			{
-				itemOfferType = ItemOfferType.BuyBoxUsed;
-				fbaType = FBAItemOfferType.NonFBA;
+				itemOfferType = ItemOfferType.UsedBB;
+				fbaType = FBAItemOfferType.MFNMarketPlace;
 				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
 				SelectedCellIndexToHighlight = -33;
 			}
 			else if (sender == _tvNewBuyBox || sender == _bottomNewBuyBox)
 			{
-				itemOfferType = ItemOfferType.BuyBoxNew;
-				fbaType = FBAItemOfferType.AmazonFulfilled;
+				itemOfferType = ItemOfferType.NewBB;
+				fbaType = FBAItemOfferType.FBA;
 				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
 				SelectedCellIndexToHighlight = -44;
 			}
 			else if (sender == _tvAmazonPrice || sender == _bottomAmazonPrice)
 			{
-				itemOfferType = ItemOfferType.AmazonPrice;
-				fbaType = FBAItemOfferType.AmazonFulfilled;
+				itemOfferType = ItemOfferType.Amazon;
+				fbaType = FBAItemOfferType.FBA;
 				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
 				SelectedCellIndexToHighlight = -55;
 
@@ -629,23 +629,23 @@ namespace AmazonPriceChecker_mono
 				// other column keeps the FBA default.
 				if (index == 0)
 				{
-					return ItemOfferType.NewCurrentPrice;
+					return ItemOfferType.New;
 				}
 				else if (index == 1 || index == 2)
 				{
 					if (index == 1)
 					{
-						fbaType = FBAItemOfferType.NonFBA;
+						fbaType = FBAItemOfferType.MFNMarketPlace;
 					}
 					else
 					{
 						fbaType = FBAItemOfferType.FBA;
 					}
-					return ItemOfferType.UsedCurrent;
+					return ItemOfferType.Used;
 				}
 				else
 				{
-					return ItemOfferType.NewCurrent;
+					return ItemOfferType.New;
 				}
 			}
 		}

@@ -594,15 +594,15 @@ namespace AmazonPriceChecker_mono
             // An item not yet checked but flagged restricted plays nothing here. This early return
             // means the NotChecked branch of the restricted test below can never play the
             // restricted sound.
-            if (selectedInfo.RestrictedItem == RestrictionType.NotChecked && selectedInfo.ItemResult.RestrictedItem)
+            if (selectedInfo.RestrictedItem == RestrictionType.NotCheckYet && selectedInfo.ItemResult.RestrictedItem)
                 return;
 
             // Restricted status takes priority over buy, trigger and other result sounds. Only the
             // restricted sound is played.
             if (selectedInfo.RestrictedItem == RestrictionType.AlwaysRestricted
-                || (selectedInfo.RestrictedItem == RestrictionType.NotChecked || selectedInfo.RestrictedItem == RestrictionType.Restricted) && selectedInfo.ItemResult.RestrictedItem)
+                || (selectedInfo.RestrictedItem == RestrictionType.NotCheckYet || selectedInfo.RestrictedItem == RestrictionType.Restricted) && selectedInfo.ItemResult.RestrictedItem)
             {
-                StaticHolder.SoundEngine.PlaySound(LookupReturnValue.Restricted);
+                StaticHolder.SoundEngine.PlaySound(LookupReturnValue.RestrictedItem);
                 return;
             }
 

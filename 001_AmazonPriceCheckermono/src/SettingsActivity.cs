@@ -194,7 +194,7 @@ namespace AmazonPriceChecker_mono
                     _scanner.Check(Resource.Id.cbUnableToUnderstand);
                     break;
 
-                case ScannerTypeEnum.Camera:
+                case ScannerTypeEnum.Zxing:
                     _scanner.Check(Resource.Id.RBCamera);
                     break;
             }
@@ -320,7 +320,7 @@ namespace AmazonPriceChecker_mono
             switch (nChecked)
             {
                 case Resource.Id.RBCamera:
-                    _scannerType = ScannerTypeEnum.Camera;
+                    _scannerType = ScannerTypeEnum.Zxing;
                     break;
 
                 case Resource.Id.cbUnableToUnderstand:

@@ -34,9 +34,9 @@ namespace AmazonPriceChecker_mono
 
 		private void Init()
 		{
-			// Fourteen slots, indexed by the PricingTriggerType value cast to int. Any type whose
-			// value is 14 or more would throw here.
-			_rbTriggerTypes = new RadioButton[14];
+			// One slot per PricingTriggerType value up to the last detector, indexed by the value
+			// cast to int.
+			_rbTriggerTypes = new RadioButton[(int)PricingTriggerType.MOCK_TWO + 1];
 		}
 
 		protected override void OnCreate(Bundle bundle)

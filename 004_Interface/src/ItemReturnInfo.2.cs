@@ -15,7 +15,12 @@ namespace Interface
         [System.ComponentModel.Description("New BB")]
         NewBB,
         [System.ComponentModel.Description("Amazon")]
-        Amazon
+        Amazon,
+        // The scanner page's list-price and buy-box cells; no description, so they are no column choice.
+        [System.ComponentModel.Description("")]
+        ListPrice,
+        [System.ComponentModel.Description("")]
+        BuyBox
     }
 
     public enum DisplayItemOfferType
@@ -70,7 +75,11 @@ namespace Interface
     {
         None = 0,
         Used = 1,
-        New = 2
+        New = 2,
+        // How a highlighted offer is fulfilled on the scanner page: by Amazon, by the merchant, or either.
+        FBA = 3,
+        MFNMarketPlace = 4,
+        Both = 5
     }
     #endregion
     
@@ -141,7 +150,10 @@ namespace Interface
         /// Max marks the end of the list, and a count taken from it includes every sound above it.
         /// </summary>
         [System.ComponentModel.Description("")]
-        Max
+        Max,
+        // The voice-command prompt; no description, so it is not offered as a sound choice.
+        [System.ComponentModel.Description("")]
+        Voice
     }
 
     /// <summary>
@@ -198,7 +210,53 @@ namespace Interface
         [System.ComponentModel.Description("No Trigger")]
         NoTriggerSelected = 19,
         [System.ComponentModel.Description("Not Profitable")]
-        NotProfitable = 20
+        NotProfitable = 20,
+        // Outcomes the app's screens name that the list above had no member for (the sound-only
+        // names MagicWand, EmptyName and Buttons have no audio slot).
+        [System.ComponentModel.Description("Accept (bad fee)")]
+        QualifyWithBadFee = 21,
+        [System.ComponentModel.Description("Accept (Amazon trigger 0)")]
+        QualifiedByAmazonTriggerZero = 22,
+        [System.ComponentModel.Description("")]
+        MagicWand = 23,
+        [System.ComponentModel.Description("Accept with price drop")]
+        AcceptWithPriceDrop = 24,
+        [System.ComponentModel.Description("")]
+        EmptyName = 25,
+        [System.ComponentModel.Description("")]
+        Buttons = 26,
+        [System.ComponentModel.Description("Not Loaded")]
+        NotLoaded = 27,
+        [System.ComponentModel.Description("Advanced Trigger Accept")]
+        ProfitablePassedAdvancedTrigger = 28,
+        [System.ComponentModel.Description("Script Accept")]
+        ScriptPassed = 29,
+        [System.ComponentModel.Description("Lock Accept")]
+        ProfitablePassedLock = 30,
+        [System.ComponentModel.Description("Buyback Found")]
+        FoundBuyBackViaBarcode = 31,
+        [System.ComponentModel.Description("Filtered by Trigger")]
+        FilteredByTrigger = 32,
+        [System.ComponentModel.Description("Lookup Locked")]
+        LockLookup = 33,
+        [System.ComponentModel.Description("Network Error")]
+        NetworkError = 34,
+        [System.ComponentModel.Description("Parsing Error")]
+        ParsingError = 35,
+        [System.ComponentModel.Description("Server Busy")]
+        IsServerBusyServiceUnavailable = 36,
+        [System.ComponentModel.Description("Risky")]
+        RISKY = 37,
+        [System.ComponentModel.Description("Profit Test")]
+        PROFIT_TEST = 38,
+        [System.ComponentModel.Description("Not Amazon")]
+        NotAmazon = 39,
+        [System.ComponentModel.Description("Check Trifecta")]
+        CheckTrifecta = 40,
+        [System.ComponentModel.Description("Check Rock")]
+        CheckRock = 41,
+        [System.ComponentModel.Description("Check Amazon")]
+        CheckAmazon = 42
     }
 
     public enum ColorTheme

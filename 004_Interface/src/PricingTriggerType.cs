@@ -54,6 +54,31 @@ namespace Interface
     /// The empty description marks Max as a bound for loops or arrays, not a selectable trigger.
     /// </summary>
     [Description("")]
-    Max = LowestFBAProfit + 1
+    Max = LowestFBAProfit + 1,
+
+    // What starts a lookup on the trigger screen (TriggerActivity): detectors and sensors, not
+    // prices, so they come after Max with no description and are not listed as price triggers.
+    [Description("")]
+    IMAGE_PRICE_TAG_DETECTOR = 15,
+    [Description("")]
+    IMAGE_UPC_DETECTOR = 16,
+    [Description("")]
+    VIBRATION_SENSOR = 17,
+    [Description("")]
+    MIC_LOUD_NOISE = 18,
+    [Description("")]
+    PIEZO_SENSOR = 19,
+    [Description("")]
+    LIGHT_SENSOR = 20,
+    [Description("")]
+    MOTION_SENSOR = 21,
+    [Description("")]
+    CAPACITIANCE_SENSOR = 22,
+    [Description("")]
+    BUTTON_TEST = 23,
+    [Description("")]
+    MOCK_ONE = 24,
+    [Description("")]
+    MOCK_TWO = 25
   }
 }

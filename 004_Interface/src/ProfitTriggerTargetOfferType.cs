@@ -20,6 +20,10 @@ namespace Interface
     [Description("new offer")]
     IsNewOffer = 5,
     [Description("FBA")]
-    IsFBA = 6
+    IsFBA = 6,
+    [Description("list price")]
+    ListPrice = 7,
+    [Description("buy box")]
+    BuyBox = 8
   }
 }

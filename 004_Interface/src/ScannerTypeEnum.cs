@@ -6,6 +6,8 @@ namespace Interface
   public enum ScannerTypeEnum
   {
     Zxing = 0,
-    Redlaser = 1
+    Redlaser = 1,
+    // No camera scanner: barcodes are typed or come from a hardware scanner.
+    UnAbile = 2
   }
 }

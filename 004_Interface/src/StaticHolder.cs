@@ -117,6 +117,9 @@ namespace Interface
             Spain,
             [Description("None")]
             None,
+            // A regional marketplace served like the US one.
+            [Description("GoLocal")]
+            GoLocal,
         }
 
         public static readonly string[] AmazonCountryString = new string[] { "US", "CA", "GB", "FR", "DE", "IT", "ES", "JP" };

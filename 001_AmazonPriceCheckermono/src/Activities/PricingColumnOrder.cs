@@ -220,9 +220,9 @@ namespace AmazonPriceChecker_mono.Activities
             if ((PreferenceClass.FirstColumnItemOfferType == 0) &&
                 (PreferenceClass.SecondColumnItemOfferType == 1) &&
                 (PreferenceClass.ThirdColumnItemOfferType == 2) &&
-                (PreferenceClass.FirstColumnCellTextColor == (int)Interface.Models.AppColor.AppColorType.BlueViolet) &&
-                (PreferenceClass.SecondColumnCellTextColor == (int)Interface.Models.AppColor.AppColorType.DarkCyan) &&
-                (PreferenceClass.ThirdColumnCellTextColor == (int)Interface.Models.AppColor.AppColorType.ForestGreen))
+                (PreferenceClass.FirstColumnCellTextColor == (int)Interface.Models.AppColor.AppColorType.Gold) &&
+                (PreferenceClass.SecondColumnCellTextColor == (int)Interface.Models.AppColor.AppColorType.Gold) &&
+                (PreferenceClass.ThirdColumnCellTextColor == (int)Interface.Models.AppColor.AppColorType.Gold))
             {
                 PreferenceClass.UseColumnDefaultOrder = true;
             }

@@ -167,7 +167,7 @@ namespace AmazonPriceChecker_mono.Adapters
                     return;
                 }
 
-                SetCountry(Interface.StaticHolder.SupportedCountry.canada, s, e);
+                SetCountry(Interface.StaticHolder.SupportedCountry.Canada, s, e);
             };
 
             rbFrance.CheckedChange += (s, e) =>
@@ -177,7 +177,7 @@ namespace AmazonPriceChecker_mono.Adapters
                     return;
                 }
 
-                SetCountry(Interface.StaticHolder.SupportedCountry.france, s, e);
+                SetCountry(Interface.StaticHolder.SupportedCountry.France, s, e);
             };
 
             rbGermany.CheckedChange += (s, e) =>
@@ -187,7 +187,7 @@ namespace AmazonPriceChecker_mono.Adapters
                     return;
                 }
 
-                SetCountry(Interface.StaticHolder.SupportedCountry.germany, s, e);
+                SetCountry(Interface.StaticHolder.SupportedCountry.Germany, s, e);
             };
 
             rbUK.CheckedChange += (s, e) =>
@@ -197,7 +197,7 @@ namespace AmazonPriceChecker_mono.Adapters
                     return;
                 }
 
-                SetCountry(Interface.StaticHolder.SupportedCountry.uk, s, e);
+                SetCountry(Interface.StaticHolder.SupportedCountry.UnitedKingdom, s, e);
             };
 
             rbUsa.CheckedChange += (s, e) =>
@@ -207,7 +207,7 @@ namespace AmazonPriceChecker_mono.Adapters
                     return;
                 }
 
-                SetCountry(Interface.StaticHolder.SupportedCountry.usa, s, e);
+                SetCountry(Interface.StaticHolder.SupportedCountry.UnitedStates, s, e);
             };
 
             spCustomUrls.ItemSelected += (s, e) =>

@@ -70,23 +70,23 @@ namespace AmazonPriceChecker_mono.Adapters
 
             // An unmatched country checks no button, and a recycled holder can keep an earlier
             // check.
-            if (country == StaticHolder.SupportedCountry.USA)
+            if (country == StaticHolder.SupportedCountry.UnitedStates)
             {
                 customHolder.rbUsa.Checked = true;
             }
-            else if (country == StaticHolder.SupportedCountry.UK)
+            else if (country == StaticHolder.SupportedCountry.UnitedKingdom)
             {
                 customHolder.rbUK.Checked = true;
             }
-            else if (country == StaticHolder.SupportedCountry.FRANCE)
+            else if (country == StaticHolder.SupportedCountry.France)
             {
                 customHolder.rbFrance.Checked = true;
             }
-            else if (country == StaticHolder.SupportedCountry.GERMANY)
+            else if (country == StaticHolder.SupportedCountry.Germany)
             {
                 customHolder.rbGermany.Checked = true;
             }
-            else if (country == StaticHolder.SupportedCountry.CANADA)
+            else if (country == StaticHolder.SupportedCountry.Canada)
             {
                 customHolder.rbCanada.Checked = true;
             }

@@ -345,10 +345,10 @@ namespace AmazonPriceChecker_mono.Utils
             {
                 case Interface.BirdViewMetricsRating.Excellent: return new Color(0, 102, 0);
                 case Interface.BirdViewMetricsRating.Good: return new Color(76, 166, 76);
-                case Interface.BirdViewMetricsRating.Average: return new Color(178, 115, 0); //FFB27300
-                case Interface.BirdViewMetricsRating.Poor: return new Color(219, 112, 147); //FFDB7093
-                case Interface.BirdViewMetricsRating.Bad: return new Color(128, 0, 0);
-                case Interface.BirdViewMetricsRating.NotAvailable: return new Color(255, 255, 255);
+                case Interface.BirdViewMetricsRating.Neutral: return new Color(178, 115, 0); //FFB27300
+                case Interface.BirdViewMetricsRating.Bad: return new Color(219, 112, 147); //FFDB7093
+                case Interface.BirdViewMetricsRating.VeryBad: return new Color(128, 0, 0);
+                case Interface.BirdViewMetricsRating.Unknown: return new Color(255, 255, 255);
                 default: return new Color(255, 255, 255);
             }
         }
@@ -362,10 +362,10 @@ namespace AmazonPriceChecker_mono.Utils
             {
                 case Interface.BirdViewMetricsRating.Excellent: return 1.0f;
                 case Interface.BirdViewMetricsRating.Good: return 0.8f;
-                case Interface.BirdViewMetricsRating.Average: return 0.6f;
-                case Interface.BirdViewMetricsRating.Poor: return 0.4f;
-                case Interface.BirdViewMetricsRating.Bad: return 0.25f;
-                case Interface.BirdViewMetricsRating.NotAvailable: return 0f;
+                case Interface.BirdViewMetricsRating.Neutral: return 0.6f;
+                case Interface.BirdViewMetricsRating.Bad: return 0.4f;
+                case Interface.BirdViewMetricsRating.VeryBad: return 0.25f;
+                case Interface.BirdViewMetricsRating.Unknown: return 0f;
                 default: return 0f;
             }
         }
@@ -379,10 +379,10 @@ namespace AmazonPriceChecker_mono.Utils
             {
                 case Interface.BirdViewMetricsRating.Excellent: return Resource.Drawable.circle_key_e;
                 case Interface.BirdViewMetricsRating.Good: return Resource.Drawable.circle_key_e;
-                case Interface.BirdViewMetricsRating.Average: return Resource.Drawable.circle_key_g;
-                case Interface.BirdViewMetricsRating.Poor: return Resource.Drawable.circle_key_p;
+                case Interface.BirdViewMetricsRating.Neutral: return Resource.Drawable.circle_key_g;
                 case Interface.BirdViewMetricsRating.Bad: return Resource.Drawable.circle_key_p;
-                case Interface.BirdViewMetricsRating.NotAvailable: return Resource.Drawable.circle_grey;
+                case Interface.BirdViewMetricsRating.VeryBad: return Resource.Drawable.circle_key_p;
+                case Interface.BirdViewMetricsRating.Unknown: return Resource.Drawable.circle_grey;
                 default: return Resource.Drawable.circle_grey;
             }
         }

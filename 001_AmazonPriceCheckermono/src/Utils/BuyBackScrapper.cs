@@ -248,8 +248,8 @@ namespace AmazonPriceChecker_mono.Utils
                     {
                         if (PreferenceClass.UseSBYBBulkAPI)
                         {
-                            buyBackBlockUI.Block.SetBackgroundColor(AppColor.GetColor(AppColor.AppColorType.SBYB));
-                            buyBackBlockUI.LabelName.SetBackgroundColor(AppColor.GetColor(AppColor.AppColorType.SBYB));
+                            buyBackBlockUI.Block.SetBackgroundColor(AppColor.GetColor(AppColor.AppColorType.SkyBlue));
+                            buyBackBlockUI.LabelName.SetBackgroundColor(AppColor.GetColor(AppColor.AppColorType.SkyBlue));
                             continue;
                         }
 

@@ -117,15 +117,15 @@ namespace AmazonPriceChecker_mono.Utils
 
         public static ColorStateList CreateColoredRadioButton(Color color)
         {
-            var customizeColor = Interface.Models.AppColor.GetColor(AppColor.AppColorType.Customize);
-            var titColor = Interface.Models.AppColor.GetColor(AppColor.AppColorType.TitColor);
-            var baseColor = Interface.Models.AppColor.GetColor(AppColor.AppColorType.BaseColor);
+            var customizeColor = Interface.Models.AppColor.GetColor(AppColor.AppColorType.Whie10Darken);
+            var titColor = Interface.Models.AppColor.GetColor(AppColor.AppColorType.MainText);
+            var baseColor = Interface.Models.AppColor.GetColor(AppColor.AppColorType.MainBG);
 
             // If the chosen colour equals one of the three app colours, light grey is used instead
             // for the checked state.
             if (customizeColor == color || titColor == color || baseColor == color)
             {
-                var lightGrey = Interface.Models.AppColor.GetColor(AppColor.AppColorType.LightGrey);
+                var lightGrey = Interface.Models.AppColor.GetColor(AppColor.AppColorType.LightGray);
                 color = lightGrey;
             }
 

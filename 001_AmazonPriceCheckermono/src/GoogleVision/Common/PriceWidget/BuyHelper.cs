@@ -30,7 +30,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                     {
                         // Only these three results can reach BuyItem; every other result leaves
                         // the buy list unchanged.
-                        case LookupReturnValue.Qualify:
+                        case LookupReturnValue.AcceptLookupResult:
                         case LookupReturnValue.QualifyWithBadFee:
                         case LookupReturnValue.QualifiedByAmazonTriggerZero:
                             if (PreferenceClass.AutoAddToBuyList)

@@ -42,7 +42,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
         {
             // The icon's visibility changes only for General or Both restriction types; for any
             // other type it keeps its previous state.
-            if (returnInfo.RestrictedItem == RestrictionType.Both || returnInfo.RestrictedItem == RestrictionType.General)
+            if (returnInfo.RestrictedItem == RestrictionType.Both || returnInfo.RestrictedItem == RestrictionType.Restricted)
             {
                 this.imgRestricted.Visibility = returnInfo.ItemResult.RestrictedItem ? ViewStates.Visible : ViewStates.Gone;
             }
@@ -75,7 +75,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 {
                     // Only Qualify shows the trigger's own accept message; other results fall back
                     // to the decision text.
-                    if (returnInfo.Result == LookupReturnValue.Qualify)
+                    if (returnInfo.Result == LookupReturnValue.AcceptLookupResult)
                     {
                         _txtBuy.Text = Util.DisplayTriggerAcceptMsgAndRestrictionResult(itemResult.TriggerUsed.Info, returnInfo);
                     }
@@ -84,7 +84,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                         _txtBuy.Text = Util.DisplayBuyDecisionTextAndRestrictionResult(returnInfo.Result, returnInfo);
                     }
                 }
-                else if (returnInfo.Result == LookupReturnValue.NoTrigger)
+                else if (returnInfo.Result == LookupReturnValue.NoTriggerSelected)
                 {
                     _txtBuy.Text = "No Trigger";
                 }
@@ -97,7 +97,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 // branches above chose.
                 if (returnInfo.RestrictedItem == RestrictionType.BrandSpecial)
                 {
-                    _txtBuy.Text = Util.DisplayBuyDecisionTextAndRestrictionResult(LookupReturnValue.BrandSpecialRestricted, returnInfo);
+                    _txtBuy.Text = Util.DisplayBuyDecisionTextAndRestrictionResult(LookupReturnValue.RestrictedItem, returnInfo);
                 }
             }
 
@@ -124,7 +124,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
         {
             if (returnInfo.RestrictedItem == RestrictionType.BrandSpecial)
             {
-                this.SetDecisionBackgroundColor(LookupReturnValue.BrandSpecialRestricted);
+                this.SetDecisionBackgroundColor(LookupReturnValue.RestrictedItem);
                 return;
             }
             else if (Util.AdvTriggerIsNullOrReject(returnInfo.ItemResult))
@@ -163,7 +163,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                         color = AppColor.GetColor(rejectColorType);
                         break;
 
-                    case LookupReturnValue.NoTrigger:
+                    case LookupReturnValue.NoTriggerSelected:
                         color = AppColor.GetColor(AppColor.AppColorType.Orange);
                         break;
 
@@ -171,11 +171,11 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                         color = AppColor.GetColor(AppColor.AppColorType.Gray);
                         break;
 
-                    case LookupReturnValue.Error:
+                    case LookupReturnValue.ProgramError:
                         color = Color.Magenta;
                         break;
 
-                    case LookupReturnValue.BrandSpecialRestricted:
+                    case LookupReturnValue.RestrictedItem:
                         color = Color.Pink;
                         break;
 

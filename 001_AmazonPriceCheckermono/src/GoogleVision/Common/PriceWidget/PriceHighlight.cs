@@ -349,7 +349,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
             {
                 if (index == 0)
                 {
-                    return ItemOfferType.MFN;
+                    return ItemOfferType.Used;
                 }
                 else if (index == 1 || index == 2)
                 {
@@ -366,11 +366,11 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 }
                 else if (index == 3) //NEW
                 {
-                    return ItemOfferType.NEW;
+                    return ItemOfferType.New;
                 }
             }
 
-            return ItemOfferType.NEW;
+            return ItemOfferType.New;
         }
 
         /// <summary>
@@ -507,7 +507,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
         public void HighlightTargetPriceBasedOnProfitTrigger(ProfitTrigger trigger,
             ProfitTriggerTargetOffer targetOffer, ItemReturnInfo returnInfo, List<TableRow> _trArray)
         {
-            if (trigger == null || targetOffer == null || targetOffer.OfferType == ProfitTriggerTargetOfferType.None)
+            if (trigger == null || targetOffer == null || targetOffer.OfferType == ProfitTriggerTargetOfferType.Unknown)
                 return;
             int colIndex = 0;
             if (targetOffer.OfferType == ProfitTriggerTargetOfferType.ListPrice)
@@ -524,7 +524,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 SelectedCellIndexToHighlight = -3;
                 HighlightBackground(tvNewBuyBox, Resource.Drawable.custom_edit_text);
             }
-            else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.Amazon)
+            else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.IsAmazon)
             {
                 LastSelectedItemType = ItemOfferType.Amazon;
                 LastSelectedFbaType = FBAItemOfferType.MFNMarketPlace;
@@ -533,23 +533,23 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
             }
             else
             {
-                if (targetOffer.OfferType == ProfitTriggerTargetOfferType.FBA)
+                if (targetOffer.OfferType == ProfitTriggerTargetOfferType.IsFBA)
                 {
-                    LastSelectedItemType = ItemOfferType.MFN;
+                    LastSelectedItemType = ItemOfferType.Used;
                     LastSelectedFbaType = FBAItemOfferType.Both;
                     SelectedCellIndexToHighlight = targetOffer.OfferIndex;
                     // Three columns: column 1. Four columns: column 0.
                     colIndex = PreferenceClass.IsThreeColumn ? 1 : 0;
                 }
-                else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.FBMUsed)
+                else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.IsUsedOffer)
                 {
-                    LastSelectedItemType = ItemOfferType.NEW;
+                    LastSelectedItemType = ItemOfferType.New;
                     LastSelectedFbaType = FBAItemOfferType.Both;
                     SelectedCellIndexToHighlight = targetOffer.OfferIndex;
                     // Three columns: column 2. Four columns: column 3.
                     colIndex = PreferenceClass.IsThreeColumn ? 2 : 3;
                 }
-                else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.FBMNew)
+                else if (targetOffer.OfferType == ProfitTriggerTargetOfferType.IsNewOffer)
                 {
                     IEnumerable<OfferType> temp;
                     if (trigger.IgnoreNewFBAOffers)
@@ -618,7 +618,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 }
             }
 
-            if (targetOffer.OfferType != ProfitTriggerTargetOfferType.None)
+            if (targetOffer.OfferType != ProfitTriggerTargetOfferType.Unknown)
             {
                 profitValue = targetOffer.Profit;
                 bool backupDisplayFBAVsMFProfit = PreferenceClass.DisplayFBAVsMFProfit;
@@ -677,7 +677,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
             // afterwards.
             if (targetPrice == decimal.Zero)
             {
-                LastSelectedItemType = ItemOfferType.MFN;
+                LastSelectedItemType = ItemOfferType.Used;
                 indexToUse = 0;
                 profitValue = StaticHolder.GetProfit(LastSelectedItemType, indexToUse, LastSelectedFbaType, out targetPrice,
                     out outputText, isChangeProfitTypeForColumns: true);
@@ -700,7 +700,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
 
             if (targetPrice == decimal.Zero)
             {
-                LastSelectedItemType = ItemOfferType.NEW;
+                LastSelectedItemType = ItemOfferType.New;
                 LastSelectedFbaType = FBAItemOfferType.Both;
                 profitValue = StaticHolder.GetProfit(LastSelectedItemType, indexToUse, LastSelectedFbaType, out targetPrice,
                     out outputText, isChangeProfitTypeForColumns: true);
@@ -780,11 +780,11 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                         selectOfferColumn = PreferenceClass.FBAColumnPosition;
                         break;
 
-                    case ItemOfferType.MFN:
+                    case ItemOfferType.Used:
                         selectOfferColumn = PreferenceClass.USEDColumnPosition;
                         break;
 
-                    case ItemOfferType.NEW:
+                    case ItemOfferType.New:
                         selectOfferColumn = PreferenceClass.NEWColumnPosition;
                         break;
 
@@ -810,11 +810,11 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                         selectOfferColumn = LastSelectedFbaType == FBAItemOfferType.FBA ? 1 : 2;
                         break;
 
-                    case ItemOfferType.MFN:
+                    case ItemOfferType.Used:
                         selectOfferColumn = 0;
                         break;
 
-                    case ItemOfferType.NEW:
+                    case ItemOfferType.New:
                         selectOfferColumn = 3;
                         break;
 

@@ -340,7 +340,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                     _itemreturninfos[0] = new ItemReturnInfo()
                     {
                         InputBarcode = StaticHolder.UpcInput,
-                        Result = LookupReturnValue.dbError,
+                        Result = LookupReturnValue.ProgramError,
                         OutputText = "Program Error"
                     };
                 }
@@ -354,11 +354,11 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
             {
                 // Only in the scanner operation modes, a no-internet error gets a hint appended
                 // that suggests the database-only mode.
-                if (_itemreturninfos[0].Result == LookupReturnValue.dbError)
+                if (_itemreturninfos[0].Result == LookupReturnValue.ProgramError)
                 {
-                    if (PreferenceClass.OperationMode == OperationModeType.Scanner
-                        || PreferenceClass.OperationMode == OperationModeType.BTOnlyScanner
-                        || PreferenceClass.OperationMode == OperationModeType.AVScanBT)
+                    if (PreferenceClass.OperationMode == OperationModeType.NF
+                        || PreferenceClass.OperationMode == OperationModeType.MR
+                        || PreferenceClass.OperationMode == OperationModeType.LV)
                     {
                         if (_itemreturninfos[0].OutputText.Contains(StaticHolder.NoInternetErrorMsg))
                         {
@@ -506,7 +506,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 Task task1 = DisplayBuyBackResult();
                 listTasks.Add(task1);
 
-                if (!string.IsNullOrEmpty(returnInfo.ASIN) && returnInfo.Result == LookupReturnValue.Success && PreferenceClass.CheckRestrictionOnAccept)
+                if (!string.IsNullOrEmpty(returnInfo.ASIN) && returnInfo.Result == LookupReturnValue.AcceptLookupResult && PreferenceClass.CheckRestrictionOnAccept)
                 {
                     try
                     {
@@ -594,7 +594,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
 
                     // A Restricted result overrides the lookup decision colour. Otherwise the
                     // item's own Result decides the colour.
-                    headerHelper?.SetDecisionBackgroundColor(StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].RestrictedItem == RestrictionType.Restricted ? LookupReturnValue.Restricted : StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].Result);
+                    headerHelper?.SetDecisionBackgroundColor(StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].RestrictedItem == RestrictionType.Restricted ? LookupReturnValue.RestrictedItem : StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].Result);
                     OnResult?.Invoke(this, returnInfo);
                 });
             }
@@ -672,7 +672,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
             try
             {
                 if (((PreferenceClass.ShowBuyBackInDB && currentItem.BuyBackVendorList != null && currentItem.BuyBackVendorList.Count > 0) || PreferenceClass.ShowBuyBack)  //Get all available vendors buyback
-                && (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.Us || PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.Uk))
+                && (PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.UnitedStates || PreferenceClass.CurrentCountry == StaticHolder.SupportedCountry.UnitedKingdom))
                 {
                     List<BuyBackModel> vendorsList = null;
 
@@ -697,7 +697,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                                 // decisions, and only when some vendor pays more than the purchase
                                 // cost. For example, a best offer of 5.00 against a cost of 3.00
                                 // plays it.
-                                bool lowerRank = decisionResult == LookupReturnValue.Purchase || decisionResult == LookupReturnValue.AcceptWithPriceDrop;
+                                bool lowerRank = decisionResult == LookupReturnValue.Buy || decisionResult == LookupReturnValue.AcceptWithPriceDrop;
 
                                 if (!mute && lowerRank && maxBuyBack > PreferenceClass.PurchaseCost)
                                 {

@@ -90,7 +90,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                             }
                             return c;
                         }
-                        return AppColor.GetColor(AppColor.AppColorType.DARK_BLUE);
+                        return AppColor.GetColor(AppColor.AppColorType.Navy);
                     }
                 }
             }
@@ -100,7 +100,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
             {
                 return (Color)lastColor;
             }
-            return AppColor.GetColor(AppColor.AppColorType.DARK_BLUE);
+            return AppColor.GetColor(AppColor.AppColorType.Navy);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
             // Favourites always play the favourite sound, even when indication is off.
             if (StaticHolder.HistoryManager.IsFavorite(Barcode))
             {
-                StaticHolder.SoundEngine.PlaySound(LookupReturnValue.Favorite);
+                StaticHolder.SoundEngine.PlaySound(LookupReturnValue.WatchListing);
             }
             else if (PreferenceClass.ShowIndication) //We want to do sound and vibration only when show indication is ON
             {
@@ -47,7 +47,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                         StaticHolder.SelectedWhichResultToDisplay = 0;
                     }
 
-                    if (StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].Result == LookupReturnValue.Restricted && !string.IsNullOrEmpty(StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].OutputText))
+                    if (StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].Result == LookupReturnValue.RestrictedItem && !string.IsNullOrEmpty(StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].OutputText))
                     {
                         DoAudioNotification(returnInfo);
                     }
@@ -90,7 +90,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 // && binds tighter than ||, so Both matches alone. RestrictedItem and Manual also
                 // need ItemResult.RestrictedItem, which the early return above has already made
                 // false.
-                if (returnInfo.RestrictedItem == RestrictionType.Both || (returnInfo.RestrictedItem == RestrictionType.RestrictedItem || returnInfo.RestrictedItem == RestrictionType.Manual) && returnInfo.ItemResult.RestrictedItem)
+                if (returnInfo.RestrictedItem == RestrictionType.Both || (returnInfo.RestrictedItem == RestrictionType.Restricted || returnInfo.RestrictedItem == RestrictionType.Manual) && returnInfo.ItemResult.RestrictedItem)
                 {
                     StaticHolder.SoundEngine.PlaySound(LookupReturnValue.Buttons);
                 }

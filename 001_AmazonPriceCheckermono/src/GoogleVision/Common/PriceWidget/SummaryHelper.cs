@@ -12,9 +12,9 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
         /// </summary>
         public static void Calculate(ItemReturnInfo returnInfo)
         {
-            if (returnInfo.Result == LookupReturnValue.Success ||
+            if (returnInfo.Result == LookupReturnValue.AcceptLookupResult ||
                 returnInfo.Result == LookupReturnValue.NotLoaded ||
-                returnInfo.Result == LookupReturnValue.Triggered)
+                returnInfo.Result == LookupReturnValue.AcceptLookupResult)
             {
                 lock (PreferenceClass.AcceptBarcodesInThisTrip)
                 {
