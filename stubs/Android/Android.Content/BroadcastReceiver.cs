@@ -12,6 +12,22 @@ namespace Android.Content
 
         public abstract void OnReceive(Context context, Intent intent);
 
+        /// <summary>The result of an ordered broadcast, as the broadcast set it and earlier receivers changed it.</summary>
+        public Android.App.Result ResultCode { get; set; }
+
+        public string ResultData { get; set; }
+
+        private Android.OS.Bundle resultExtras;
+
+        public Android.OS.Bundle GetResultExtras(bool makeMap)
+        {
+            if (resultExtras == null && makeMap)
+                resultExtras = new Android.OS.Bundle();
+            return resultExtras;
+        }
+
+        public void SetResultExtras(Android.OS.Bundle extras) => resultExtras = extras;
+
         internal static void Register(BroadcastReceiver receiver, IntentFilter filter)
         {
             lock (Registered)

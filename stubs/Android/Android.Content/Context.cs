@@ -118,13 +118,18 @@ namespace Android.Content
 
         public virtual void SendBroadcast(Intent intent) => BroadcastReceiver.Send(this, intent);
 
-        /// <summary>An ordered broadcast: the registered receivers, then the result receiver (with no result data here).</summary>
+        /// <summary>An ordered broadcast: the registered receivers, then the result receiver with the initial result.</summary>
         public virtual void SendOrderedBroadcast(Intent intent, string receiverPermission, BroadcastReceiver resultReceiver, Android.OS.Handler scheduler,
             Android.App.Result initialCode, string initialData, Android.OS.Bundle initialExtras)
         {
             BroadcastReceiver.Send(this, intent);
             if (resultReceiver != null)
+            {
+                resultReceiver.ResultCode = initialCode;
+                resultReceiver.ResultData = initialData;
+                resultReceiver.SetResultExtras(initialExtras);
                 Android.OS.Looper.MainLooper.Enqueue(null, () => resultReceiver.OnReceive(this, intent), 0);
+            }
         }
 
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)

@@ -24,7 +24,7 @@ namespace Android.Gms.Vision
         public virtual bool SetFocus(int id) => true;
 
         /// <summary>Detects in the frame and hands the detections to the processor.</summary>
-        public void ReceiveFrame(Frame frame)
+        public virtual void ReceiveFrame(Frame frame)
         {
             var items = Detect(frame);
             processor?.ReceiveDetections(new Detections(items, frame.GetMetadata()));
@@ -198,6 +198,8 @@ namespace Android.Gms.Vision
                 source.CameraFacing = facing;
                 return this;
             }
+
+            public Builder SetFacing(Android.Gms.Vision.CameraFacing facing) => SetFacing((int)facing);
 
             public Builder SetRequestedPreviewSize(int width, int height)
             {

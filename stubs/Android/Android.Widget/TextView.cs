@@ -214,8 +214,8 @@ namespace Android.Widget
 
         internal void Select(int start, int end)
         {
-            SelectionStart = Math.Max(0, Math.Min(start, Text.Length));
-            SelectionEnd = Math.Max(0, Math.Min(end, Text.Length));
+            SelectionStart = System.Math.Max(0, System.Math.Min(start, Text.Length));
+            SelectionEnd = System.Math.Max(0, System.Math.Min(end, Text.Length));
         }
 
         public Drawable[] GetCompoundDrawables() => compound;

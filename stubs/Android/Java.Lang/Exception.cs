@@ -1,4 +1,4 @@
-// Stands in for Java.Lang.Exception, Throwable and the runtime exceptions the app catches or throws:
+// Stands in for Java.Lang.Exception, Throwable, Error and the runtime exceptions the app catches or throws:
 // plain .NET exceptions.
 using System;
 
@@ -67,6 +67,83 @@ namespace Java.Lang
         }
 
         public IllegalArgumentException(string message) : base(message)
+        {
+        }
+    }
+
+    public class NullPointerException : RuntimeException
+    {
+        public NullPointerException()
+        {
+        }
+
+        public NullPointerException(string message) : base(message)
+        {
+        }
+    }
+
+    public class IndexOutOfBoundsException : RuntimeException
+    {
+        public IndexOutOfBoundsException()
+        {
+        }
+
+        public IndexOutOfBoundsException(string message) : base(message)
+        {
+        }
+    }
+
+    public class ArrayIndexOutOfBoundsException : IndexOutOfBoundsException
+    {
+        public ArrayIndexOutOfBoundsException()
+        {
+        }
+
+        public ArrayIndexOutOfBoundsException(string message) : base(message)
+        {
+        }
+    }
+
+    public class ReflectiveOperationException : Exception
+    {
+        public ReflectiveOperationException()
+        {
+        }
+
+        public ReflectiveOperationException(string message) : base(message)
+        {
+        }
+    }
+
+    public class IllegalAccessException : ReflectiveOperationException
+    {
+        public IllegalAccessException()
+        {
+        }
+
+        public IllegalAccessException(string message) : base(message)
+        {
+        }
+    }
+
+    public class Error : Throwable
+    {
+        public Error()
+        {
+        }
+
+        public Error(string message) : base(message)
+        {
+        }
+    }
+
+    public class OutOfMemoryError : Error
+    {
+        public OutOfMemoryError()
+        {
+        }
+
+        public OutOfMemoryError(string message) : base(message)
         {
         }
     }

@@ -37,5 +37,14 @@ namespace Java.Nio
             position += dst.Length;
             return this;
         }
+
+        public ByteBuffer Get(byte[] dst, int offset, int length)
+        {
+            if (length > Remaining())
+                throw new BufferUnderflowException();
+            System.Array.Copy(Bytes, position, dst, offset, length);
+            position += length;
+            return this;
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Stands in for HtmlAgilityPack.CssSelectors.NetCore: QuerySelector / QuerySelectorAll over the real
 // HtmlAgilityPack DOM, for the selector forms the callers use: compound selectors (tag, .class, #id, in any
 // mix) joined by whitespace (descendant) or '>' (child), as CSS reads them. A node's query searches below it.
+// GetClassList gives a node's class names.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,10 @@ namespace HtmlAgilityPack.CssSelectors.NetCore
         public static HtmlNode QuerySelector(this HtmlDocument document, string cssSelector) => document.DocumentNode.QuerySelector(cssSelector);
 
         public static IList<HtmlNode> QuerySelectorAll(this HtmlDocument document, string cssSelector) => document.DocumentNode.QuerySelectorAll(cssSelector);
+
+        /// <summary>The node's class names (its class attribute split on white space).</summary>
+        public static IList<string> GetClassList(this HtmlNode node) =>
+            node.GetAttributeValue("class", string.Empty).Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
         public static HtmlNode QuerySelector(this HtmlNode node, string cssSelector) => node.QuerySelectorAll(cssSelector).FirstOrDefault();
 

@@ -39,6 +39,18 @@ namespace Microsoft.AppCenter.Crashes
 
 namespace Microsoft.AppCenter
 {
+    /// <summary>Starting the SDK records the services started; nothing is sent.</summary>
+    public static class AppCenter
+    {
+        public static bool Configured { get; private set; }
+
+        public static void Start(string appSecret, params Type[] services)
+        {
+            Configured = true;
+            Log.Info("AppCenter", "started " + string.Join(", ", services.Select(s => s.Name)));
+        }
+    }
+
     internal static class AppCenterLog
     {
         internal static string Format(IDictionary<string, string> properties) =>
