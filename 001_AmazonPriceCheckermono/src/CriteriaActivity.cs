@@ -156,7 +156,7 @@ namespace AmazonPriceChecker_mono
                 spinner.Adapter = rankAdapter;
             }
 
-            var pricingTriggers = new ArrayAdapter(this, Resource.Layout.item_trigger, Interface.PricingTriggerTypeExtension.PricingArray);
+            var pricingTriggers = new ArrayAdapter(this, Resource.Layout.item_trigger, Interface.PricingTriggerTypeExtension.PricingArray as System.Collections.IList);
             pricingTriggers.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
             _spinnerTriggerPricing.Adapter = pricingTriggers;
 

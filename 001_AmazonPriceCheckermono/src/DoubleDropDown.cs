@@ -79,6 +79,15 @@ namespace AmazonPriceChecker_mono
             }
         }
 
+        /// <summary>
+        /// One list only: the first spinner shows it at Selection1; the second spinner and the
+        /// sign are hidden.
+        /// </summary>
+        public void LoadData(List<string> data, int Selection1 = 0)
+        {
+            LoadData(data, null, Selection1, 0, true);
+        }
+
         public void LoadData(List<string> data1, List<string> data2, int selection1, int selection2, bool singleMode = false)
         {
             // A null list leaves that spinner's adapter, selection and handler as they were.

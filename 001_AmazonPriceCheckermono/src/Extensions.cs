@@ -91,6 +91,36 @@ namespace AmazonPriceChecker_mono
         /// <summary>
         /// Hands an e-mail to the phone's mail app, with the file behind attachment when given.
         /// </summary>
+        /// <summary>
+        /// Opens the address in the phone's browser, whatever the internal-browser setting.
+        /// </summary>
+        public static void OpenWebBrowser(this Activity act, string url)
+        {
+            act.OpenUrl(url, string.Empty, forceToExternalBrowser: true);
+        }
+
+        /// <summary>
+        /// Keeps the field's input class and asks the keyboard for no suggestions; only the
+        /// keyboard type changes, not which characters the field accepts.
+        /// </summary>
+        public static void SetNewInputType(this EditText editText)
+        {
+            editText?.SetRawInputType(editText.InputType | Android.Text.InputTypes.TextFlagNoSuggestions);
+        }
+
+        public static void SetNewInputType(this Activity act, EditText editText)
+        {
+            editText.SetNewInputType();
+        }
+
+        /// <summary>
+        /// The value's display text (its Description).
+        /// </summary>
+        public static string GetAttributeValue<TEnum>(this Context context, TEnum value) where TEnum : struct
+        {
+            return value.DescriptionAttr();
+        }
+
         public static void SendEmail(this Activity act, string address, string body, string subject, Android.Net.Uri attachment = null)
         {
             var intent = new Intent(Intent.ActionSend);
@@ -137,9 +167,22 @@ namespace AmazonPriceChecker_mono
             return timer;
         }
 
-        public static Timer InvokeAfterMin(this Activity act, double minutes, Action action)
+        /// <summary>
+        /// As InvokeAfterSec, in minutes; with onUiThread false the action runs on the timer's
+        /// thread.
+        /// </summary>
+        public static Timer InvokeAfterMin(this Activity act, double minutes, Action action, bool onUiThread = true)
         {
-            return act.InvokeAfterSec(minutes * 60, action);
+            if (onUiThread)
+                return act.InvokeAfterSec(minutes * 60, action);
+            var timer = new Timer(minutes * 60 * 1000) { AutoReset = false };
+            timer.Elapsed += (s, e) =>
+            {
+                timer.Dispose();
+                action();
+            };
+            timer.Start();
+            return timer;
         }
 
         /// <summary>

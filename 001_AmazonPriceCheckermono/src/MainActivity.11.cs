@@ -417,7 +417,7 @@ namespace AmazonPriceChecker_mono
             _voiceSearch = FindViewById<ImageView>(Resource.Id.vr_SearchFromVoiceRecognition);
             _voiceRecogResult = FindViewById<TextView>(Resource.Id.vr_VoiceRecognitionResults);
 
-            _voiceInstantSearch=FindViewById<Switch>(Resource.Id.vr_InstantSearchTracker);
+            _voiceInstantSearch=FindViewById<Android.Widget.Switch>(Resource.Id.vr_InstantSearchTracker);
             
             gifImageView = FindViewById<ImageView>(Resource.Id.progressBarLoadingProcess);
           

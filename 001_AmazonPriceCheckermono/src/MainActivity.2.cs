@@ -115,8 +115,7 @@ namespace AmazonPriceChecker_mono
                             OpenLoginPage(args);
                             invalidUserAlertDisplayed = false;
                         },
-                        asAlert: false
-                        , cancelCallback: () =>
+                        closeMethod: () =>
                         {
                             if (!okClicked)
                             {
@@ -134,7 +133,7 @@ namespace AmazonPriceChecker_mono
             // as it stands.
             customLink = new AmazonPriceChecker_mono.Utils.CustomLinksHelper(
             this,
-            openInHiddenMode: (url, title) =>
+            onSelectedLinkUrl: (url, title) =>
             {
                 try
                 {

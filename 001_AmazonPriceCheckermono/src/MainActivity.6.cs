@@ -441,7 +441,7 @@ namespace AmazonPriceChecker_mono {
         if (PreferenceClass.UseSBYBBulkAPI) {
           try {
             var (isSuccess, errorMsg, quote) =
-              await SBYBBulkAPI.SBYBBulkClass.SBYBBulkCheckAsync(currentItem.InputBarcode,
+              await Interface.SBYBBulkAPI.SBYBBulkClass.SBYBBulkCheckAsync(currentItem.InputBarcode,
                 PreferenceClass.SBYBEmail);
 
             // A failed quote shows its error message and leaves the existing vendor list

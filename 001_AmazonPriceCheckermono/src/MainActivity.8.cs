@@ -19,6 +19,7 @@ using Android.Util;
 using FFImageLoading;
 using FFImageLoading.Config;
 using Interface;
+using WearHelperLib;
 
 namespace AmazonPriceChecker_mono
 {

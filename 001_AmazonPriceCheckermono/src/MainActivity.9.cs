@@ -567,21 +567,21 @@ namespace AmazonPriceChecker_mono
 			{
 				itemOfferType = ItemOfferType.UsedBB;
 				fbaType = FBAItemOfferType.MFNMarketPlace;
-				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
+				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, isUsingFBAProfitCalculation: useFBACalculation);
 				SelectedCellIndexToHighlight = -33;
 			}
 			else if (sender == _tvNewBuyBox || sender == _bottomNewBuyBox)
 			{
 				itemOfferType = ItemOfferType.NewBB;
 				fbaType = FBAItemOfferType.FBA;
-				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
+				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, isUsingFBAProfitCalculation: useFBACalculation);
 				SelectedCellIndexToHighlight = -44;
 			}
 			else if (sender == _tvAmazonPrice || sender == _bottomAmazonPrice)
 			{
 				itemOfferType = ItemOfferType.Amazon;
 				fbaType = FBAItemOfferType.FBA;
-				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
+				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, isUsingFBAProfitCalculation: useFBACalculation);
 				SelectedCellIndexToHighlight = -55;
 
 			}
@@ -595,7 +595,7 @@ namespace AmazonPriceChecker_mono
 				{
 					StaticHolder.ReportCrash($"SelectedCellIndexToHighlight is negative {SelectedCellIndexToHighlight}", new IndexOutOfRangeException());
 				}
-				profitValue = StaticHolder.GetProfit(itemOfferType, SelectedCellIndexToHighlight, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
+				profitValue = StaticHolder.GetProfit(itemOfferType, SelectedCellIndexToHighlight, fbaType, out targetPrice, out _, isUsingFBAProfitCalculation: useFBACalculation);
 			}
 			DisplayProfit(profitValue);
 			_tvHighlightPrice.Text = targetPrice != 0 ? $"{StaticHolder.CurrencySymbol}{targetPrice}" : string.Empty;

@@ -22,6 +22,7 @@ using Android.Media;
 using OxyPlot.Xamarin.Android;
 using AndroidX.ViewPager.Widget;
 using static Interface.StaticHolder;
+using Log = Android.Util.Log;
 using Android.Speech.Tts;
 
 namespace AmazonPriceChecker_mono

@@ -49,7 +49,7 @@ namespace Interface
             return new string(val);
         }
 
-        public static string GetAnnotation(PricingTriggerType type)
+        public static string GetAnnotation(this PricingTriggerType type)
         {
             // Values outside 0..13 get an empty label before the switch is reached.
             if ((int)type < 0 || (int)type >= 14) return string.Empty;

@@ -1230,6 +1230,12 @@ namespace Interface
 
         public static IHistoryManager HistoryManager => Interface.HistoryManager.Instance;
 
+        /// <summary>A crash report naming the module (or method) it comes from.</summary>
+        public static void ReportCrash(string errorCode, Exception exception, string logMod, [CallerLineNumber] int callingFileLineNumber = 0)
+        {
+            ReportCrash(errorCode, exception, callingFileLineNumber, logMod);
+        }
+
         /// <summary>
         /// Sends the exception with user, scanned code and caller details. Any failure while
         /// reporting is swallowed, so reporting can never crash the caller.
@@ -1520,7 +1526,7 @@ namespace Interface
                                            FBAItemOfferType fbaItemType, 
                                            out decimal targetPrice, 
                                            out string errorMsg, 
-                                           bool shortDisplay, 
+                                           bool shortDisplay = false, 
                                            decimal? manualPrice = null, 
                                            bool? isUsingFBAProfitCalculation = null,
                                            [CallerLineNumber] int lineNumber = 0, 

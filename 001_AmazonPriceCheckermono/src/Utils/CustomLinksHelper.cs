@@ -306,7 +306,7 @@ namespace AmazonPriceChecker_mono.Utils
             }
             catch (Exception excc2)
             {
-                StaticHolder.ReportCrash($"inputNumber = {tmpInput} OpenLinkUrl = {linkIndex} country = {PreferenceClass.CurrentCountry}", excc: excc2);
+                StaticHolder.ReportCrash($"inputNumber = {tmpInput} OpenLinkUrl = {linkIndex} country = {PreferenceClass.CurrentCountry}", exception: excc2);
             }
 
             try
@@ -316,7 +316,7 @@ namespace AmazonPriceChecker_mono.Utils
             }
             catch (Exception excc3)
             {
-                StaticHolder.ReportCrash($"OpenLinkUrl = {linkIndex}", excc: excc3);
+                StaticHolder.ReportCrash($"OpenLinkUrl = {linkIndex}", exception: excc3);
             }
 
             try

@@ -21,6 +21,8 @@ namespace AmazonPriceChecker_mono.Utils
         private ListView listView;
         private Dialog dialog;
         private Action<int, string> onSelected;
+        private Action onCancel;
+        private string caller = string.Empty;
         private string title = string.Empty;
 
         public bool isDisplayed { get; private set; }
@@ -45,9 +47,17 @@ namespace AmazonPriceChecker_mono.Utils
                 act.RunOnUiThread(() => tvTitle.Text = this.title);
         }
 
-        public void DisplayResult(T adapter, Action<int, string> onSelected)
+        /// <summary>
+        /// Shows the adapter's items; a pick goes to onSelected, Cancel to onSelected with -1 and
+        /// then to onCancel. The caller's line and member name go into the callback's report text.
+        /// </summary>
+        public void DisplayResult(T adapter, Action<int, string> onSelected, Action onCancel = null,
+            [System.Runtime.CompilerServices.CallerLineNumber] int lineNumber = 0,
+            [System.Runtime.CompilerServices.CallerMemberName] string callerMemberName = "")
         {
             this.onSelected = onSelected;
+            this.onCancel = onCancel;
+            caller = $"{callerMemberName}:{lineNumber}";
             act.RunOnUiThread(() =>
             {
                 EnsureView();
@@ -85,6 +95,7 @@ namespace AmazonPriceChecker_mono.Utils
         public void TvCancelMultipleResultsScreen_Click(object sender, EventArgs e)
         {
             Select(-1);
+            onCancel?.Invoke();
         }
 
         private void EnsureView()
@@ -106,7 +117,7 @@ namespace AmazonPriceChecker_mono.Utils
         {
             var count = listView?.Adapter?.Count ?? 0;
             // The callers put this text into their reports when an index does not fit their list.
-            var extraMsg = $"titleSearch={titleSearch} barcodeSearch={barcodeSearch} count={count}";
+            var extraMsg = $"{caller} titleSearch={titleSearch} barcodeSearch={barcodeSearch} count={count}";
             onSelected?.Invoke(index, extraMsg);
         }
     }

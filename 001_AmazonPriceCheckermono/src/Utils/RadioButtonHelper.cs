@@ -22,9 +22,29 @@ namespace AmazonPriceChecker_mono.Utils
                 radioButton.CheckedChange += RadioButton_CheckedChange;
         }
 
+        private bool selecting;
+
+        /// <summary>
+        /// Checks the button with this id (and unchecks the others) without reporting it: the
+        /// screen shows a choice already made.
+        /// </summary>
+        public void SelectRadioButton(int id)
+        {
+            selecting = true;
+            try
+            {
+                foreach (var radioButton in radioButtons)
+                    radioButton.Checked = radioButton.Id == id;
+            }
+            finally
+            {
+                selecting = false;
+            }
+        }
+
         private void RadioButton_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
-            if (!e.IsChecked) return;
+            if (!e.IsChecked || selecting) return;
             var checkedButton = (RadioButton)sender;
             foreach (var radioButton in radioButtons)
             {

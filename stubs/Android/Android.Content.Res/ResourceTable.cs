@@ -20,6 +20,7 @@ namespace Android.Content.Res
         /// <summary>Android's own layouts the app names (Android.Resource.Layout) and their XML inside this assembly.</summary>
         private static readonly Dictionary<int, string> FrameworkLayouts = new Dictionary<int, string>
         {
+            { Android.Resource.Layout.SimpleListItem1, "simple_list_item_1" },
             { Android.Resource.Layout.SimpleListItemChecked, "simple_list_item_checked" },
             { Android.Resource.Layout.SimpleSpinnerItem, "simple_spinner_item" },
             { Android.Resource.Layout.SimpleSpinnerDropDownItem, "simple_spinner_dropdown_item" },

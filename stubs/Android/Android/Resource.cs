@@ -27,6 +27,8 @@ namespace Android
 
         public static partial class Layout
         {
+            // simple_list_item_1
+            public const int SimpleListItem1 = 0x01090003;
             // simple_list_item_checked
             public const int SimpleListItemChecked = 0x01090005;
             // simple_spinner_item

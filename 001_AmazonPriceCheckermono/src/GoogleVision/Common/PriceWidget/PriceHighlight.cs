@@ -393,7 +393,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
             string backupLookupResultText = StaticHolder.ReturnInfos[Interface.StaticHolder.SelectedWhichResultToDisplay].OutputText;
 
             RootTriggerModel returnedTriggerValue; 
-            engine.CheckProfitTriggerWithTargetProfit(returnInfo.MediaType, returnInfo, targetPrice, profit, out returnedTriggerValue, forceToUseFBAProfitCalculation: PreferenceClass.DisplayAmazonFulfilled);
+            engine.CheckProfitTriggerWithTargetProfit(returnInfo.MediaType, returnInfo, targetPrice, profit, out returnedTriggerValue, isUsingFBAProfitCalculation: PreferenceClass.DisplayAmazonFulfilled);
             if (PreferenceClass.ShowIndication && headerHelper != null)
             {
                 // The NotProfitable check reads returnInfo.Result after the trigger check, so the
@@ -452,7 +452,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                     RootTriggerModel returnedTriggerValue;
                     // Same save, check and restore as in HighlightTablePrice, but applied to the
                     // entry chosen by SelectedWhichResultToDisplay.
-                    engine.CheckProfitTriggerWithTargetProfit(StaticHolder.ReturnInfos[Interface.StaticHolder.SelectedWhichResultToDisplay].MediaType, StaticHolder.ReturnInfos[Interface.StaticHolder.SelectedWhichResultToDisplay], targetPrice, profit, out returnedTriggerValue, forceToUseFBAProfitCalculation: PreferenceClass.DisplayAmazonFulfilled);
+                    engine.CheckProfitTriggerWithTargetProfit(StaticHolder.ReturnInfos[Interface.StaticHolder.SelectedWhichResultToDisplay].MediaType, StaticHolder.ReturnInfos[Interface.StaticHolder.SelectedWhichResultToDisplay], targetPrice, profit, out returnedTriggerValue, isUsingFBAProfitCalculation: PreferenceClass.DisplayAmazonFulfilled);
                     if (PreferenceClass.ShowIndication)
                     {
                         if (headerHelper != null)
@@ -665,7 +665,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
             string outputText;
             decimal targetPrice;
             profitValue = StaticHolder.GetProfit(LastSelectedItemType, indexToUse, LastSelectedFbaType, out targetPrice,
-                out outputText, isChangeProfitTypeForColumns: true);
+                out outputText, shortDisplay: true);
 
             //Hack for touch to profit when displaying trigger values that aren't the selectedItemtype
             ItemOfferType backupLastSelectedItemType = LastSelectedItemType;
@@ -680,7 +680,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 LastSelectedItemType = ItemOfferType.Used;
                 indexToUse = 0;
                 profitValue = StaticHolder.GetProfit(LastSelectedItemType, indexToUse, LastSelectedFbaType, out targetPrice,
-                    out outputText, isChangeProfitTypeForColumns: true);
+                    out outputText, shortDisplay: true);
             }
 
             if (targetPrice == decimal.Zero)
@@ -688,14 +688,14 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 LastSelectedItemType = ItemOfferType.FBA;
                 LastSelectedFbaType = FBAItemOfferType.FBA;
                 profitValue = StaticHolder.GetProfit(LastSelectedItemType, indexToUse, LastSelectedFbaType, out targetPrice,
-                    out outputText, isChangeProfitTypeForColumns: true);
+                    out outputText, shortDisplay: true);
             }
 
             if (targetPrice == decimal.Zero)
             {
                 LastSelectedFbaType = FBAItemOfferType.MFNMarketPlace;
                 profitValue = StaticHolder.GetProfit(LastSelectedItemType, indexToUse, LastSelectedFbaType, out targetPrice,
-                    out outputText, isChangeProfitTypeForColumns: true);
+                    out outputText, shortDisplay: true);
             }
 
             if (targetPrice == decimal.Zero)
@@ -703,7 +703,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 LastSelectedItemType = ItemOfferType.New;
                 LastSelectedFbaType = FBAItemOfferType.Both;
                 profitValue = StaticHolder.GetProfit(LastSelectedItemType, indexToUse, LastSelectedFbaType, out targetPrice,
-                    out outputText, isChangeProfitTypeForColumns: true);
+                    out outputText, shortDisplay: true);
             }
 
             _tvProfit.Text = profitValue.FBAProfitDisplay;
