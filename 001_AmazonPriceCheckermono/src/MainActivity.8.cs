@@ -20,6 +20,7 @@ using FFImageLoading;
 using FFImageLoading.Config;
 using Interface;
 using WearHelperLib;
+using AmazonPriceChecker_mono.Utils;
 
 namespace AmazonPriceChecker_mono
 {
