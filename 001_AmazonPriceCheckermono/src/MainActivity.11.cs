@@ -22,7 +22,6 @@ using CyvaNix;
 using Android.Graphics;
 using AmazonPriceChecker_mono.Utils;
 using AmazonPriceChecker_mono.List;
-using Google.Android.Material.Slider;
 using Interface;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
@@ -32,10 +31,7 @@ using AndroidX.AppCompat.App;
 using Android.InputMethodServices;
 using Android.Hardware;
 using Xamarin.Essentials;
-using static AndroidX.Core.View.PointerIconCompat;
 using Console = System.Console;
-using Google.Android.Material.FloatingActionButton;
-using Google.Android.Material.Appbar;
 using static Android.Provider.Settings;
 using Android.Speech;
 using Android.Provider;
@@ -43,14 +39,11 @@ using static Android.Views.View;
 using Android.Gms.Vision.Barcodes;
 using Newtonsoft.Json.Linq;
 using OxyPlot.Xamarin.Android;
-using Android.Annotation;
 using Android.Graphics.Drawables;
 using AndroidX.AppCompat.Widget;
 using Rect = Android.Graphics.Rect;
 
 
-using Google.Android.Material.BottomNavigation;
-using Google.Android.Material.BottomSheet;
 
 
 using Plugin.StoreReview;
@@ -82,7 +75,7 @@ namespace AmazonPriceChecker_mono
         ViewStates _prevUpdateVisibility = ViewStates.Invisible;
         ViewStates _prevBuyState = ViewStates.Invisible;
         readonly SalesRankGraphUtil util = new SalesRankGraphUtil();
-        StaticHolder.SupportedCountry _previousCountryFlagDisplayed = StaticHolder.SupportedCountry.JAPAN;
+        StaticHolder.SupportedCountry _previousCountryFlagDisplayed = StaticHolder.SupportedCountry.None;
         #endregion
 
 
@@ -424,7 +417,7 @@ namespace AmazonPriceChecker_mono
             _voiceSearch = FindViewById<ImageView>(Resource.Id.vr_SearchFromVoiceRecognition);
             _voiceRecogResult = FindViewById<TextView>(Resource.Id.vr_VoiceRecognitionResults);
 
-            _voiceInstantSearch=FindViewById<Switch>(Resource.Id.vr_InstantSearchTracker);
+            _voiceInstantSearch=FindViewById<Android.Widget.Switch>(Resource.Id.vr_InstantSearchTracker);
             
             gifImageView = FindViewById<ImageView>(Resource.Id.progressBarLoadingProcess);
           

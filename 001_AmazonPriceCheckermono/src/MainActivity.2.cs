@@ -16,15 +16,12 @@ using Android.Hardware;
 using Android.Provider;
 using Android.Graphics;
 using AndroidX.AppCompat.App;
-using Android.Interface.Utils;
 using Interface.Models;
-using Android.Gms.Samples.Vision.Barcodereader;
 using Xamarin.Essentials;
 using FFImageLoading.Views;
 using Firebase;
 using HtmlAgilityPack;
 using WearHelperLib;
-using Android.Service.Voice;
 using Plugin.CurrentActivity;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter;
@@ -118,8 +115,7 @@ namespace AmazonPriceChecker_mono
                             OpenLoginPage(args);
                             invalidUserAlertDisplayed = false;
                         },
-                        asAlert: false
-                        , cancelCallback: () =>
+                        closeMethod: () =>
                         {
                             if (!okClicked)
                             {
@@ -137,7 +133,7 @@ namespace AmazonPriceChecker_mono
             // as it stands.
             customLink = new AmazonPriceChecker_mono.Utils.CustomLinksHelper(
             this,
-            openInHiddenMode: (url, title) =>
+            onSelectedLinkUrl: (url, title) =>
             {
                 try
                 {

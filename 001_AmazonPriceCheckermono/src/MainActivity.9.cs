@@ -565,23 +565,23 @@ namespace AmazonPriceChecker_mono
 			// priced, and a negative marker records which label is selected.
 			if (sender == _tvUsedBuyBox || sender == _bottomUsedBuyBox)
 			{
-				itemOfferType = ItemOfferType.BuyBoxUsed;
-				fbaType = FBAItemOfferType.NonFBA;
-				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
+				itemOfferType = ItemOfferType.UsedBB;
+				fbaType = FBAItemOfferType.MFNMarketPlace;
+				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, isUsingFBAProfitCalculation: useFBACalculation);
 				SelectedCellIndexToHighlight = -33;
 			}
 			else if (sender == _tvNewBuyBox || sender == _bottomNewBuyBox)
 			{
-				itemOfferType = ItemOfferType.BuyBoxNew;
-				fbaType = FBAItemOfferType.AmazonFulfilled;
-				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
+				itemOfferType = ItemOfferType.NewBB;
+				fbaType = FBAItemOfferType.FBA;
+				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, isUsingFBAProfitCalculation: useFBACalculation);
 				SelectedCellIndexToHighlight = -44;
 			}
 			else if (sender == _tvAmazonPrice || sender == _bottomAmazonPrice)
 			{
-				itemOfferType = ItemOfferType.AmazonPrice;
-				fbaType = FBAItemOfferType.AmazonFulfilled;
-				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
+				itemOfferType = ItemOfferType.Amazon;
+				fbaType = FBAItemOfferType.FBA;
+				profitValue = StaticHolder.GetProfit(itemOfferType, 0, fbaType, out targetPrice, out _, isUsingFBAProfitCalculation: useFBACalculation);
 				SelectedCellIndexToHighlight = -55;
 
 			}
@@ -595,7 +595,7 @@ namespace AmazonPriceChecker_mono
 				{
 					StaticHolder.ReportCrash($"SelectedCellIndexToHighlight is negative {SelectedCellIndexToHighlight}", new IndexOutOfRangeException());
 				}
-				profitValue = StaticHolder.GetProfit(itemOfferType, SelectedCellIndexToHighlight, fbaType, out targetPrice, out _, useFBACalculation: useFBACalculation);
+				profitValue = StaticHolder.GetProfit(itemOfferType, SelectedCellIndexToHighlight, fbaType, out targetPrice, out _, isUsingFBAProfitCalculation: useFBACalculation);
 			}
 			DisplayProfit(profitValue);
 			_tvHighlightPrice.Text = targetPrice != 0 ? $"{StaticHolder.CurrencySymbol}{targetPrice}" : string.Empty;
@@ -629,23 +629,23 @@ namespace AmazonPriceChecker_mono
 				// other column keeps the FBA default.
 				if (index == 0)
 				{
-					return ItemOfferType.NewCurrentPrice;
+					return ItemOfferType.New;
 				}
 				else if (index == 1 || index == 2)
 				{
 					if (index == 1)
 					{
-						fbaType = FBAItemOfferType.NonFBA;
+						fbaType = FBAItemOfferType.MFNMarketPlace;
 					}
 					else
 					{
 						fbaType = FBAItemOfferType.FBA;
 					}
-					return ItemOfferType.UsedCurrent;
+					return ItemOfferType.Used;
 				}
 				else
 				{
-					return ItemOfferType.NewCurrent;
+					return ItemOfferType.New;
 				}
 			}
 		}
