@@ -648,8 +648,10 @@ namespace Download
                             using (var reader = new BinaryReader(responseStream))
                             {
                                 // Each read may block for up to 10 s before failing as a
-                                // WebException, so the caller moves to another mirror.
-                                responseStream.ReadTimeout = 10000;
+                                // WebException, so the caller moves to another mirror. A stream
+                                // without read timeouts (.NET's HttpWebResponse) keeps the request's.
+                                if (responseStream.CanTimeout)
+                                    responseStream.ReadTimeout = 10000;
 
                                 int bytesRead;
 

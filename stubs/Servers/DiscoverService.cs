@@ -29,11 +29,9 @@ namespace Servers
             });
         }
 
-        /// <summary>The download mirrors: this server's download service and data file paths.</summary>
-        public static XElement[] DownloadUrls(string baseUrl) => new[]
-        {
-            ServerUrl2(baseUrl + "/LocalDbServiceV125/DownloadService.asmx", baseUrl + "/Data125/{0}/WebDownload/{1}", "V12.5 local"),
-        };
+        /// <summary>The download mirrors: this server's download service and its two data file paths.</summary>
+        public static XElement[] DownloadUrls(string baseUrl) => PriceDatabase.MirrorPaths.Select((path, i) =>
+            ServerUrl2(baseUrl + "/LocalDbServiceV125/DownloadService.asmx", baseUrl + path, "V12.5 local " + (i + 1))).ToArray();
 
         private static XElement ServerUrl2(string serviceUrl, string downloadUrl, string displayText) =>
             new XElement(Soap.Tempuri + "ServerUrl2",

@@ -1,7 +1,8 @@
 // Stands in for the download service (LocalDbServiceV*/DownloadService.asmx): the licence check, which
-// always refuses, the database file lists, and the mirror list. SOAP 1.1 as the WCF proxy in
+// always refuses, the database file lists (the archives of PriceDatabase), and the mirror list. SOAP 1.1 as the WCF proxy in
 // 003 com/telvanor/www/DownloadService.cs speaks it (XmlSerializer, out/ref values beside the Result).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -19,8 +20,12 @@ namespace Servers
         /// <summary>The licence service's refusal.</summary>
         public const string LicenceRefused = "This device is not licensed for the database download.";
 
+        /// <summary>The answer to a request for a database version other than the one built here.</summary>
+        public const string OldVersionError = "Only the version 14 database is built here: turn on the new database version.";
+
         public static void Map(WebApplication app)
         {
+            PriceDatabase.Map(app);
             app.Use(async (ctx, next) =>
             {
                 if (!HttpMethods.IsPost(ctx.Request.Method) ||
@@ -63,7 +68,7 @@ namespace Servers
                     return new object[] { Value(operation + "Result", false), Value("errorMsg", LicenceRefused), Value("isDeviceKeyUpdated", false) };
                 case "GetFileUrls_DataDownloader_91":
                 case "GetRegZipFileUrls_DataDownloader_91":
-                    return FileUrls(operation, request);
+                    return FileUrls(ctx, operation, request);
                 case "GetServerUrls2_RegZip":
                     return new object[] { Value(operation + "Result", DiscoverService.DownloadUrls(Soap.BaseUrl(ctx))) };
                 default:
@@ -72,20 +77,26 @@ namespace Servers
         }
 
         /// <summary>
-        /// The database files a signed-in account may fetch. No archive is served yet, so the list is empty;
-        /// a wrong user or password gets the error text the app checks.
+        /// The database archives a signed-in account may fetch for the kinds of data it asks for (zipType), their
+        /// sizes, its key in the mirrors' paths and the licence archive's address (on the first mirror). Only the
+        /// version-14 database is built; a wrong user or password gets the error text the app checks.
         /// </summary>
-        private static object[] FileUrls(string operation, XElement request)
+        private static object[] FileUrls(HttpContext ctx, string operation, XElement request)
         {
             var user = Catalog.FindUser(Soap.Arg(request, "userId"));
             var signedIn = user != null && (string)user["password"] == Soap.Arg(request, "password");
+            var served = Soap.Arg(request, "version") == PriceDatabase.Version;
+            var key = signedIn ? Uri.EscapeDataString((string)user["userName"]) : string.Empty;
+            var files = signedIn && served ? PriceDatabase.ArchivesFor(int.Parse(Soap.Arg(request, "zipType"))).ToList() : new List<string>();
             return new object[]
             {
-                Value(operation + "Result", signedIn),
-                Value("error", signedIn ? string.Empty : WrongAccountError),
-                new XElement(Soap.Tempuri + "fileInfo"),
-                Value("uniqueKey", signedIn ? Uri.EscapeDataString((string)user["userName"]) : string.Empty),
-                Value("licenseUrl", string.Empty),
+                Value(operation + "Result", signedIn && served),
+                Value("error", !signedIn ? WrongAccountError : served ? string.Empty : OldVersionError),
+                new XElement(Soap.Tempuri + "fileInfo", files.Select(f => new XElement(Soap.Tempuri + "data_file_type",
+                    Value("m_file_name", f), Value("m_file_size", PriceDatabase.Archives[f].Length)))),
+                Value("uniqueKey", key),
+                Value("licenseUrl", signedIn && served
+                    ? Soap.BaseUrl(ctx) + string.Format(PriceDatabase.MirrorPaths[0], key, PriceDatabase.LicenseArchive) : string.Empty),
             };
         }
 

@@ -21,7 +21,7 @@ namespace Tests.MFStorage
             var client = Client();
 
             Assert.Equal(new[] { _servers.BaseUrl + "/LiveQuery.asmx" }, client.GetLiveSearchUrls());
-            var download = Assert.Single(client.GetDownloadDbUrlV125());
+            var download = client.GetDownloadDbUrlV125()[0];
             Assert.StartsWith(_servers.BaseUrl + "/", download.AmazonServiceUrl);
             Assert.EndsWith("/DownloadService.asmx", download.AmazonServiceUrl);
             Assert.Equal(_servers.BaseUrl + "/Data125/{0}/WebDownload/{1}", download.DownloadUrl);

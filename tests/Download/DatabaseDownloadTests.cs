@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Download;
+using Interface;
+using Servers;
+using Xunit;
+
+namespace Tests.Download
+{
+    /// <summary>
+    /// The price database's download (003) and unpacking (004) against the local download service and mirrors.
+    /// The licence server refuses every device, so the download proper is run from just behind that check,
+    /// the way DownloadEngine goes on once the check lets it: file list, then the downloader.
+    /// </summary>
+    [Collection("device")]
+    public class DatabaseDownloadTests : IClassFixture<ServerFixture>
+    {
+        private readonly ServerFixture _servers;
+
+        public DatabaseDownloadTests(ServerFixture servers)
+        {
+            _servers = servers;
+            PreferenceClass.ServerUrl = servers.BaseUrl;
+            PreferenceClass.UserID = "seller@example.com";
+            PreferenceClass.Password = "secret1";
+            PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.UnitedStates;
+            PreferenceClass.NewDatabaseVersion = true;
+            PreferenceClass.BackgroundDownload = false;
+        }
+
+        private static Task<T> Within<T>(TaskCompletionSource<T> done, int seconds = 90) =>
+            Task.WhenAny(done.Task, Task.Delay(TimeSpan.FromSeconds(seconds))).ContinueWith(t =>
+            {
+                Assert.Same(done.Task, t.Result);
+                return done.Task.Result;
+            });
+
+        [Fact]
+        public async Task DownloadFiles_ends_with_the_licence_servers_refusal_and_fetches_nothing()
+        {
+            Util.DeleteDirectory(StaticHolder.TmpDownloadPath);
+            var engine = new DownloadEngine();
+            var done = new TaskCompletionSource<(bool, string)>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var status = new List<string>();
+            engine.EvtDownloadStatus += status.Add;
+            engine.EvtDownloadProgress += (current, total, msg, kbps, minutes, seconds) => { };
+            engine.EvtDownloadComplete += (ok, text) => done.TrySetResult((ok, text));
+
+            // The device key held is not this device's, so the licence server is asked about the change.
+            engine.DownloadFiles(PreferenceClass.UserID, PreferenceClass.Password, "another-device", true, true, true);
+
+            var (success, message) = await Within(done);
+            Assert.False(success);
+            Assert.Equal(DownloadService.LicenceRefused, message);
+            Assert.Empty(status);
+            Assert.Empty(Directory.GetFiles(StaticHolder.TmpDownloadPath));
+        }
+
+        [Fact]
+        public async Task The_archives_download_and_a_cut_transfer_resumes_on_the_next_mirror()
+        {
+            var names = await DownloadAsync(_servers, cut: "media.zip");
+
+            Assert.Equal(new[] { PriceDatabase.LicenseArchive, "media.zip", "nonmedia.zip", "title.zip" }, names.Files);
+            foreach (var file in names.Files)
+                Assert.Equal(PriceDatabase.Archives[file], File.ReadAllBytes(Path.Combine(StaticHolder.TmpDownloadPath, file)));
+            // media.zip was cut after 1000 bytes on the first mirror; the rest came from the second with a Range request.
+            Assert.Contains(names.Status, s => s.StartsWith("Continue to download media.zip"));
+            Assert.StartsWith(_servers.BaseUrl + "/Data125b/", PreferenceClass.Lasturl);
+        }
+
+        [Fact]
+        public async Task The_file_list_is_refused_to_a_wrong_password()
+        {
+            var files = new ClassGetServerFile();
+            var done = new TaskCompletionSource<(bool, string)>(TaskCreationOptions.RunContinuationsAsynchronously);
+            files.EvtGetServerFileInfo += (ok, output, urls) => done.TrySetResult((ok, output));
+
+            files.GetServerFileInfo(PreferenceClass.UserID, "wrong", "device-1", true);
+
+            var (success, message) = await Within(done);
+            Assert.False(success);
+            Assert.StartsWith("We can not verify your account.", message);
+            Assert.Empty(files.ServerFileNameArray);
+        }
+
+        [Fact]
+        public async Task Decompress_unpacks_the_downloaded_archives_into_the_data_folder()
+        {
+            var download = await DownloadAsync(_servers);
+
+            var (ok, message) = await UnpackAsync(download.Files);
+
+            Assert.True(ok, message);
+            Assert.True(File.Exists(Path.Combine(StaticHolder.DataPath, "Config.xml")));
+            Assert.True(File.Exists(Path.Combine(StaticHolder.DataPath, "books_isbn.key")));
+            Assert.True(File.Exists(Path.Combine(StaticHolder.DataPath, "toys_upc.val")));
+            Assert.True(File.Exists(Path.Combine(StaticHolder.DataPath, "title_t240.dat")));
+            Assert.False(Directory.Exists(StaticHolder.UnZipPath));
+        }
+
+        /// <summary>
+        /// What DownloadEngine does once the licence check has let it on: the file list from the download service,
+        /// then every archive through the downloader into the temporary download folder.
+        /// </summary>
+        internal static async Task<(List<string> Files, List<string> Status)> DownloadAsync(ServerFixture servers, string cut = null)
+        {
+            PreferenceClass.ServerUrl = servers.BaseUrl;
+            PreferenceClass.Lasturl = string.Empty;
+            var serverFile = new ClassGetServerFile();
+            var listed = new TaskCompletionSource<string[]>(TaskCreationOptions.RunContinuationsAsynchronously);
+            serverFile.EvtGetServerFileInfo += (ok, output, urls) =>
+            {
+                if (ok) listed.TrySetResult(urls);
+                else listed.TrySetException(new Exception(output));
+            };
+            serverFile.GetServerFileInfo(PreferenceClass.UserID, PreferenceClass.Password, "device-1", true);
+            var mirrors = await Within(listed);
+
+            var names = serverFile.ServerFileNameArray.Cast<string>().ToList();
+            var downloader = new FileDownloader();
+            var status = new List<string>();
+            var done = new TaskCompletionSource<(bool, string)>(TaskCreationOptions.RunContinuationsAsynchronously);
+            downloader.EvtDownloadStatus += msg => { lock (status) status.Add(msg); };
+            downloader.EvtDownloadProgress += (current, total, msg, kbps, minutes, seconds) => { };
+            downloader.EvtDownloadComplete += (ok, text) => done.TrySetResult((ok, text));
+            downloader.SetUrlFile(mirrors, StaticHolder.TmpDownloadPath, names,
+                serverFile.ServerFileSizeArray.Cast<long>(), serverFile.UniqueKey, serverFile.LicenseUrl);
+            Util.DeleteDirectory(StaticHolder.TmpDownloadPath);
+            Directory.CreateDirectory(StaticHolder.TmpDownloadPath);
+            if (cut != null)
+                PriceDatabase.CutNextTransfer(cut, 1000);
+            downloader.Download();
+
+            var (success, message) = await Within(done);
+            Assert.True(success, message);
+            return (names.Select(n => n.Contains("://") ? Path.GetFileName(new Uri(n).LocalPath) : n).ToList(), status);
+        }
+
+        /// <summary>Decompress over the downloaded archives, as the app unpacks a finished download.</summary>
+        internal static async Task<(bool, string)> UnpackAsync(IEnumerable<string> files)
+        {
+            var decompress = new Decompress(files.Select(f => Path.Combine(StaticHolder.TmpDownloadPath, f)).ToArray());
+            var done = new TaskCompletionSource<(bool, string)>(TaskCreationOptions.RunContinuationsAsynchronously);
+            decompress.EvtUnzipFinished += (ok, message) => done.TrySetResult((ok, message));
+            await decompress.UnZipAsync();
+            return await Within(done);
+        }
+    }
+}
