@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -14,10 +15,11 @@ namespace Tests.CyvaNix
     /// Lookups in the downloaded database (002 LocalSearch over the files Config.xml describes), checked against
     /// what the live service answers for the same item. Each test downloads and unpacks the database first.
     /// The version-14 database is searched from memory by default (SearchModule.UseMemoryForSearch follows
-    /// NewDatabaseVersion), a path that does not read the licence files; the search from disk reads them.
+    /// NewDatabaseVersion), a path that does not read the licence files (the search from disk, which does,
+    /// is in DataLogDatabaseTests).
     /// </summary>
     [Collection("device")]
-    public class LocalSearchTests : IClassFixture<ServerFixture>
+    public class LocalSearchTests : IClassFixture<ServerFixture>, IDisposable
     {
         private const string Book = "0306406152";
         private readonly ServerFixture _servers;
@@ -33,12 +35,19 @@ namespace Tests.CyvaNix
             PreferenceClass.BackgroundDownload = false;
         }
 
-        private async Task<LocalSearch> DownloadedDatabaseAsync(bool inMemory = true)
+        /// <summary>The device is left without a database, searched as it starts (from memory for version 14).</summary>
+        public void Dispose()
+        {
+            Util.DeleteDirectory(StaticHolder.DataPath);
+            SearchModule.UseMemoryForSearch = PreferenceClass.NewDatabaseVersion;
+        }
+
+        private async Task<LocalSearch> DownloadedDatabaseAsync()
         {
             var download = await DatabaseDownloadTests.DownloadAsync(_servers);
             var (ok, message) = await DatabaseDownloadTests.UnpackAsync(download.Files);
             Assert.True(ok, message);
-            SearchModule.UseMemoryForSearch = inMemory;
+            SearchModule.UseMemoryForSearch = true;
             var search = new LocalSearch(StaticHolder.DataPath);
             search.ResetCounter();
             return search;
@@ -100,16 +109,6 @@ namespace Tests.CyvaNix
             Assert.InRange(set.m_used_price[0], 38.0f, 39.5f);
             Assert.InRange(set.m_sales_rank, 96000u, 101000u);
             Assert.Empty(search.SearchTitle("zebra"));
-        }
-
-        [Fact]
-        public async Task From_disk_the_search_refuses_licence_files_not_made_for_this_device()
-        {
-            var search = await DownloadedDatabaseAsync(inMemory: false);
-            foreach (var key in Directory.GetFiles(StaticHolder.DataPath, "*.key"))
-                File.WriteAllBytes(Path.ChangeExtension(key, ".lic"), new byte[16]);
-
-            Assert.Throws<LicenseInvalidException>(() => search.Search(Book));
         }
     }
 }

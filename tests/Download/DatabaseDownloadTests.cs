@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using CyvaNix.PELNELIN;
 using Download;
 using Interface;
 using Servers;
@@ -16,7 +19,7 @@ namespace Tests.Download
     /// the way DownloadEngine goes on once the check lets it: file list, then the downloader.
     /// </summary>
     [Collection("device")]
-    public class DatabaseDownloadTests : IClassFixture<ServerFixture>
+    public class DatabaseDownloadTests : IClassFixture<ServerFixture>, IDisposable
     {
         private readonly ServerFixture _servers;
 
@@ -29,6 +32,13 @@ namespace Tests.Download
             PreferenceClass.CurrentCountry = StaticHolder.SupportedCountry.UnitedStates;
             PreferenceClass.NewDatabaseVersion = true;
             PreferenceClass.BackgroundDownload = false;
+        }
+
+        /// <summary>The device is left without a database, searched as it starts (from memory for version 14).</summary>
+        public void Dispose()
+        {
+            Util.DeleteDirectory(StaticHolder.DataPath);
+            SearchModule.UseMemoryForSearch = PreferenceClass.NewDatabaseVersion;
         }
 
         private static Task<T> Within<T>(TaskCompletionSource<T> done, int seconds = 90) =>
@@ -104,40 +114,73 @@ namespace Tests.Download
 
         /// <summary>
         /// What DownloadEngine does once the licence check has let it on: the file list from the download service,
-        /// then every archive through the downloader into the temporary download folder.
+        /// then every archive through the downloader into the temporary download folder. Both start on a UI thread,
+        /// as from the app's screen, so their workers report back there in order.
         /// </summary>
         internal static async Task<(List<string> Files, List<string> Status)> DownloadAsync(ServerFixture servers, string cut = null)
         {
             PreferenceClass.ServerUrl = servers.BaseUrl;
             PreferenceClass.Lasturl = string.Empty;
             var serverFile = new ClassGetServerFile();
-            var listed = new TaskCompletionSource<string[]>(TaskCreationOptions.RunContinuationsAsynchronously);
-            serverFile.EvtGetServerFileInfo += (ok, output, urls) =>
+            var mirrors = await OnUiThread<string[]>(listed =>
             {
-                if (ok) listed.TrySetResult(urls);
-                else listed.TrySetException(new Exception(output));
-            };
-            serverFile.GetServerFileInfo(PreferenceClass.UserID, PreferenceClass.Password, "device-1", true);
-            var mirrors = await Within(listed);
+                serverFile.EvtGetServerFileInfo += (ok, output, urls) =>
+                {
+                    if (ok) listed.TrySetResult(urls);
+                    else listed.TrySetException(new Exception(output));
+                };
+                serverFile.GetServerFileInfo(PreferenceClass.UserID, PreferenceClass.Password, "device-1", true);
+            });
 
             var names = serverFile.ServerFileNameArray.Cast<string>().ToList();
-            var downloader = new FileDownloader();
             var status = new List<string>();
-            var done = new TaskCompletionSource<(bool, string)>(TaskCreationOptions.RunContinuationsAsynchronously);
-            downloader.EvtDownloadStatus += msg => { lock (status) status.Add(msg); };
-            downloader.EvtDownloadProgress += (current, total, msg, kbps, minutes, seconds) => { };
-            downloader.EvtDownloadComplete += (ok, text) => done.TrySetResult((ok, text));
-            downloader.SetUrlFile(mirrors, StaticHolder.TmpDownloadPath, names,
-                serverFile.ServerFileSizeArray.Cast<long>(), serverFile.UniqueKey, serverFile.LicenseUrl);
-            Util.DeleteDirectory(StaticHolder.TmpDownloadPath);
-            Directory.CreateDirectory(StaticHolder.TmpDownloadPath);
-            if (cut != null)
-                PriceDatabase.CutNextTransfer(cut, 1000);
-            downloader.Download();
-
-            var (success, message) = await Within(done);
+            var (success, message) = await OnUiThread<(bool, string)>(done =>
+            {
+                var downloader = new FileDownloader();
+                downloader.EvtDownloadStatus += status.Add;
+                downloader.EvtDownloadProgress += (current, total, msg, kbps, minutes, seconds) => { };
+                downloader.EvtDownloadComplete += (ok, text) => done.TrySetResult((ok, text));
+                downloader.SetUrlFile(mirrors, StaticHolder.TmpDownloadPath, names,
+                    serverFile.ServerFileSizeArray.Cast<long>(), serverFile.UniqueKey, serverFile.LicenseUrl);
+                Util.DeleteDirectory(StaticHolder.TmpDownloadPath);
+                Directory.CreateDirectory(StaticHolder.TmpDownloadPath);
+                if (cut != null)
+                    PriceDatabase.CutNextTransfer(cut, 1000);
+                downloader.Download();
+            });
             Assert.True(success, message);
             return (names.Select(n => n.Contains("://") ? Path.GetFileName(new Uri(n).LocalPath) : n).ToList(), status);
+        }
+
+        /// <summary>
+        /// Runs start on a thread of its own whose synchronization context runs what is posted to it in order, one at
+        /// a time, as a phone's UI thread does (the stand-in's main looper is left to the app's host).
+        /// </summary>
+        private static async Task<T> OnUiThread<T>(Action<TaskCompletionSource<T>> start)
+        {
+            var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            using (var ui = new OrderedContext())
+            {
+                ui.Post(_ => start(done), null);
+                return await Within(done);
+            }
+        }
+
+        private sealed class OrderedContext : SynchronizationContext, IDisposable
+        {
+            private readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue =
+                new BlockingCollection<(SendOrPostCallback, object)>();
+
+            public OrderedContext() => new Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+                    callback(state);
+            }) { IsBackground = true }.Start();
+
+            public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+
+            public void Dispose() => _queue.CompleteAdding();
         }
 
         /// <summary>Decompress over the downloaded archives, as the app unpacks a finished download.</summary>
