@@ -35,7 +35,7 @@ namespace Servers
 
         // Used conditions as the value records hold them (2 bits); ConfigManager.ConditionTexts in this order.
         private static readonly string[] Conditions = { "LN", "VG", "G", "A" };
-        private static readonly string[] MediaCategories = { "Books", "DVD", "CD", "VHS", "Software", "VideoGames" };
+        private static readonly string[] MediaCategories = { "Books", "DVD", "CD", "VHS", "VideoGames" };
         private const int TitleMin = 20, TitleMax = 80, TitleStep = 20, AuthorSize = 20, TitleValSize = 8;
 
         private static readonly Lazy<Dictionary<string, byte[]>> _archives = new Lazy<Dictionary<string, byte[]>>(BuildArchives);

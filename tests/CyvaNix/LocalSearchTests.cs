@@ -95,6 +95,15 @@ namespace Tests.CyvaNix
         }
 
         [Fact]
+        public async Task An_item_on_the_restricted_list_is_marked_restricted()
+        {
+            var search = await DownloadedDatabaseAsync();
+
+            Assert.True(search.Search("042100005264").RestrictedItem);
+            Assert.False(search.Search("012345678905").RestrictedItem);
+        }
+
+        [Fact]
         public async Task A_title_search_finds_the_items_whose_titles_begin_with_the_words()
         {
             var search = await DownloadedDatabaseAsync();
