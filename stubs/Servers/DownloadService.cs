@@ -1,6 +1,6 @@
 // Stands in for the download service (LocalDbServiceV*/DownloadService.asmx): the licence check, which
-// always refuses, the database file lists (the archives of PriceDatabase), and the mirror list. SOAP 1.1 as the WCF proxy in
-// 003 com/telvanor/www/DownloadService.cs speaks it (XmlSerializer, out/ref values beside the Result).
+// always refuses, the database file lists (PriceDatabase's archives), and the mirror list. SOAP 1.1 as the
+// WCF proxy in 003 com/telvanor/www/DownloadService.cs speaks it (XmlSerializer, out/ref values beside the Result).
 using System;
 using System.Collections.Generic;
 using System.IO;
