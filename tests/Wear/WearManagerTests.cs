@@ -30,7 +30,7 @@ namespace Tests.Wear
         }
 
         [Fact]
-        public void A_message_from_the_watch_is_raised_on_the_phone()
+        public void A_message_from_the_watch_is_raised_on_the_phone() => UiThread.Run(() =>
         {
             var manager = new WearManager(new Activity());
             Msg received = null;
@@ -39,11 +39,13 @@ namespace Tests.Wear
 
             var xml = new Msg { Key = WearManager.SELECTED_RESULT, Message = "2:" }.Serialize();
             PairedWatch.SendMessage("MsgKey", Encoding.ASCII.GetBytes(xml));
+            Android.OS.Looper.MainLooper.Pump(20, 2000);
 
             Assert.NotNull(received);
             Assert.Equal(WearManager.SELECTED_RESULT, received.Key);
             Assert.Equal("2:", received.Message);
             manager.Stop();
-        }
+            return Task.CompletedTask;
+        });
     }
 }
