@@ -73,7 +73,9 @@ namespace MFStorageRestServiceClient
                 using (var response = Http.SendAsync(message).GetAwaiter().GetResult())
                 {
                     var json = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-                    if (!response.IsSuccessStatusCode)
+                    // An error answered with the response's JSON (IsSuccessful false, ErrorMsgFriendly) is handed on
+                    // as the response, as the callers read it.
+                    if (!response.IsSuccessStatusCode && response.Content.Headers.ContentType?.MediaType != "application/json")
                         throw new HttpRequestException($"{operation}: {(int)response.StatusCode} {response.ReasonPhrase} {json}");
                     return JsonConvert.DeserializeObject<TResponse>(json);
                 }

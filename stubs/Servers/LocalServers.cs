@@ -37,6 +37,7 @@ namespace Servers
             SignalRHub.Map(app);
             DownloadService.Map(app);
             LiveQuery.Map(app);
+            MfStorage.Map(app);
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             return new LocalServers(app, address.TrimEnd('/'));
