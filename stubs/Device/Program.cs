@@ -1,0 +1,276 @@
+// Stands in for the phone (DESIGN.md §4): the host that starts the app (its [Application] class, then its launcher
+// activity), runs its UI thread, shows its screen as text and hands it the user's input. One command a line on
+// standard input; the screen is printed after each:
+//   dotnet run --project stubs/Device -- [--data <folder>] [--servers]
+//   screen | tap <id> | type <id> <text> | key <keycode> | scan <digits> | item <list-id> <n> | dialog <button text>
+//   back | menu <item> | start <ActivityName> [extra=value ...] | say <phrase> | camera <text>
+//   pref <file> <key> <value> | quit
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using AmazonPriceChecker_mono;
+using Android.App;
+using Android.Graphics.Drawables;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using Interface;
+using Servers;
+
+namespace Device
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string data = null;
+            var servers = false;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data" && i + 1 < args.Length)
+                    data = args[++i];
+                else if (args[i] == "--servers")
+                    servers = true;
+            }
+            Application.DataFolder = Path.GetFullPath(data ?? Path.Combine(RepoRoot(), ".device"));
+            LocalServers local = null;
+            if (servers)
+            {
+                // The app's server setting is stored before the app starts, as a phone keeps it across runs.
+                local = LocalServers.StartAsync().GetAwaiter().GetResult();
+                PreferenceClass.ApplicationContext = Application.Context;
+                PreferenceClass.ServerUrl = local.BaseUrl;
+                Console.WriteLine("servers: " + local.BaseUrl);
+            }
+            Looper.UnhandledException = ex => Console.WriteLine("! " + ex);
+
+            ActivityHost.StartApp(typeof(MainApplication).Assembly);
+            ActivityHost.StartLauncher();
+            Settle();
+            PrintScreen();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                    continue;
+                Console.WriteLine("> " + line);
+                if (line == "quit")
+                    break;
+                try
+                {
+                    Run(line);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("! " + ex.Message);
+                }
+                Settle();
+                PrintScreen();
+            }
+            local?.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            return 0;
+        }
+
+        private static string RepoRoot()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                if (File.Exists(Path.Combine(dir.FullName, "AmazonPriceChecker_mono.sln")))
+                    return dir.FullName;
+            }
+            return Directory.GetCurrentDirectory();
+        }
+
+        private static void Run(string line)
+        {
+            var parts = line.Split(' ', 2);
+            var arg = parts.Length > 1 ? parts[1].Trim() : "";
+            var words = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            switch (parts[0])
+            {
+                case "screen":
+                    break;
+                case "tap":
+                    ActivityHost.Tap(View(arg));
+                    break;
+                case "type":
+                    ActivityHost.TypeText(View(words.FirstOrDefault()), words.Length > 0 ? arg.Substring(words[0].Length).Trim() : "");
+                    break;
+                case "key":
+                    ActivityHost.Key(Enum.Parse<Keycode>(arg, true));
+                    break;
+                case "scan":
+                    ActivityHost.KeyText(arg);
+                    break;
+                case "item":
+                    if (!(View(words[0]) is AdapterView list) || !ActivityHost.ClickItem(list, int.Parse(words[1])))
+                        Console.WriteLine("! no item " + arg);
+                    break;
+                case "dialog":
+                    if (!ActivityHost.PressDialogButton(arg) && !(int.TryParse(arg, out var n) && ActivityHost.PressDialogItem(n)))
+                        Console.WriteLine("! no dialog button " + arg);
+                    break;
+                case "back":
+                    ActivityHost.Back();
+                    break;
+                case "menu":
+                    if (!ActivityHost.Menu(arg))
+                        Console.WriteLine("! no menu item " + arg);
+                    break;
+                case "start":
+                    ActivityHost.StartActivity(words[0], words.Skip(1).Select(w => w.Split('=', 2))
+                        .ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : ""));
+                    break;
+                case "say":
+                    if (!Android.Speech.SpeechRecognizer.Say(arg))
+                        Console.WriteLine("! nothing listens");
+                    break;
+                case "camera":
+                    if (!Android.Gms.Vision.CameraSource.SupplyFrameText(arg))
+                        Console.WriteLine("! no camera runs");
+                    break;
+                case "pref":
+                    SetPreference(words[0], words[1], string.Join(" ", words.Skip(2)));
+                    break;
+                default:
+                    Console.WriteLine("! unknown command " + parts[0]);
+                    break;
+            }
+        }
+
+        private static View View(string id) => ActivityHost.FindView(id) ?? throw new ArgumentException("no view " + id + " on the screen");
+
+        /// <summary>Stores a value as the type already stored under the key; a new key takes true/false as a flag, digits as a number.</summary>
+        private static void SetPreference(string file, string key, string value)
+        {
+            var prefs = Application.Context.GetSharedPreferences(file, Android.Content.FileCreationMode.Private);
+            var editor = prefs.Edit();
+            bool Is<T>(Func<T> get)
+            {
+                try
+                {
+                    get();
+                    return true;
+                }
+                catch (InvalidCastException)
+                {
+                    return false;
+                }
+            }
+            var known = prefs.Contains(key);
+            if ((known ? Is(() => prefs.GetBoolean(key, false)) : value == "true" || value == "false"))
+                editor.PutBoolean(key, bool.Parse(value));
+            else if (known ? Is(() => prefs.GetInt(key, 0)) : int.TryParse(value, out _))
+                editor.PutInt(key, int.Parse(value));
+            else if (known && Is(() => prefs.GetFloat(key, 0)))
+                editor.PutFloat(key, float.Parse(value, System.Globalization.CultureInfo.InvariantCulture));
+            else
+                editor.PutString(key, value);
+            editor.Commit();
+        }
+
+        /// <summary>
+        /// Runs the UI thread until the app is idle: nothing run on it and no thread-pool thread busy for a while
+        /// (a lookup's server call, a background save), at most a minute.
+        /// </summary>
+        private static void Settle()
+        {
+            var clock = Stopwatch.StartNew();
+            var quietSince = 0L;
+            while (clock.ElapsedMilliseconds < 60000)
+            {
+                ThreadPool.GetAvailableThreads(out var free, out _);
+                ThreadPool.GetMaxThreads(out var max, out _);
+                if (Looper.MainLooper.PumpFor(20) > 0 || free < max)
+                    quietSince = clock.ElapsedMilliseconds;
+                else if (clock.ElapsedMilliseconds - quietSince >= 300)
+                    break;
+            }
+        }
+
+        private static void PrintScreen()
+        {
+            var activity = ActivityHost.Current;
+            Console.WriteLine("== " + (activity?.GetType().Name ?? "(no activity)"));
+            if (activity != null)
+                Print(activity.Window.DecorView);
+            foreach (var dialog in ActivityHost.Dialogs)
+            {
+                var alert = dialog as AlertDialog;
+                Console.WriteLine("-- dialog " + Quote(dialog.Title) + (alert?.Message != null ? " " + Quote(alert.Message) : "")
+                                  + (alert != null ? string.Concat(alert.ButtonTexts.Select(b => " [" + b + "]")) : ""));
+                if (alert != null)
+                    foreach (var (text, i) in alert.ItemTexts.Select((t, i) => (t, i)))
+                        Console.WriteLine("   " + i + ": " + text);
+                Print(dialog.Window.DecorView);
+            }
+            foreach (var popup in ActivityHost.Popups)
+            {
+                if (popup is PopupMenu menu)
+                    Console.WriteLine("-- menu " + string.Join(" | ", ((Android.Views.Menu)menu.Menu).Items.Where(i => i.IsVisible).Select(i => i.TitleFormatted)));
+                else if (popup is PopupWindow window && window.ContentView != null)
+                {
+                    Console.WriteLine("-- popup");
+                    Print(window.ContentView);
+                }
+            }
+            foreach (var toast in ActivityHost.TakeToasts())
+                Console.WriteLine("-- toast " + Quote(toast));
+        }
+
+        /// <summary>The visible views that have an id or show text, one a line; a table row as one line of its cells.</summary>
+        private static void Print(View view)
+        {
+            if (view.Visibility != ViewStates.Visible)
+                return;
+            var id = ActivityHost.IdName(view);
+            var line = new List<string> { id ?? "-", view.GetType().Name };
+            if (view is TableRow row)
+            {
+                var cells = Enumerable.Range(0, row.ChildCount).Select(row.GetChildAt).Where(c => c.Visibility == ViewStates.Visible).Select(Text);
+                Console.WriteLine(string.Join(" ", line) + " | " + string.Join(" | ", cells));
+                return;
+            }
+            if (view is TextView text && !string.IsNullOrEmpty(text.Text))
+                line.Add(Quote(text.Text));
+            else if (view is TextView hinted && !string.IsNullOrEmpty(hinted.Hint))
+                line.Add("hint " + Quote(hinted.Hint));
+            if (view is ICheckable checkable)
+                line.Add(checkable.Checked ? "[x]" : "[ ]");
+            if (!view.Enabled)
+                line.Add("disabled");
+            if (view.Background is ColorDrawable colour)
+                line.Add("bg=#" + colour.Color.ToArgb().ToString("X8"));
+            var group = view as ViewGroup;
+            if (view is AdapterView list)
+            {
+                list.EnsureItemViews();
+                Console.WriteLine(string.Join(" ", line) + " (" + list.Count + " items)");
+                for (int i = 0; i < list.Count; i++)
+                    Console.WriteLine("   " + i + ": " + (list.GetChildAt(i) is View item ? Text(item) : list.GetItemAtPosition(i)?.ToString()));
+                return;
+            }
+            if (group == null ? id != null || line.Count > 2 : id != null && line.Count > 2)
+                Console.WriteLine(string.Join(" ", line));
+            for (int i = 0; i < (group?.ChildCount ?? 0); i++)
+                Print(group.GetChildAt(i));
+        }
+
+        /// <summary>The texts a view shows, its own or its children's.</summary>
+        private static string Text(View view)
+        {
+            if (view is TextView t)
+                return t.Text;
+            if (view is ViewGroup g)
+                return string.Join(" ", Enumerable.Range(0, g.ChildCount).Select(g.GetChildAt)
+                    .Where(c => c.Visibility == ViewStates.Visible).Select(Text).Where(s => s.Length > 0));
+            return "";
+        }
+
+        private static string Quote(string s) => s == null ? "\"\"" : "\"" + s.Replace("\n", "\\n") + "\"";
+    }
+}
