@@ -450,6 +450,7 @@ namespace AmazonPriceChecker_mono
             tvNewLayout.SetOnClickListener(_onClickTableHeader);
 
             _txtBarCode.CustomSelectionActionModeCallback = new ActionModeCallback(this);
+            _txtBarCode.SetOnKeyListener(_onClickTouchListener);
 
             _viewCogs.SetOnTouchListener(_onClickTouchListener);
 

@@ -239,7 +239,7 @@ namespace AmazonPriceChecker_mono
                             ShowBLEDevicesPicker(myDeviceStringArrayList);
 
                             break;
-                        case Resource.Id.btnSettings:
+                        case Resource.Id.ivMenu:
 
                             // Request code 9 is matched in the result handler for the menu screen.
                             _ma.StartActivityForResult(new Intent(_ma, typeof(MenuActivity)), 9);
@@ -248,7 +248,7 @@ namespace AmazonPriceChecker_mono
                         case Resource.Id.btnRefreshBarCode2:
                             _ma.StartScanning();
                             break;
-                        case Resource.Id.btnGo:
+                        case Resource.Id.btn_Go:
 
                             // Whitespace-only input is ignored.
                             if (!string.IsNullOrEmpty(_txtBarCode.Text.Trim()))
@@ -308,7 +308,7 @@ namespace AmazonPriceChecker_mono
                             });
                             break;
                         }
-                        case Resource.Id.btnLog:
+                        case Resource.Id.btn_dashboard:
                         _ma.StartActivityForResult(typeof(DashboardActivity), RequestForDashboard);
                         break;
                         case Resource.Id.llPriceInfo:
@@ -350,7 +350,7 @@ namespace AmazonPriceChecker_mono
                             }
                             break;
 
-                        case Resource.Id.btnKeepa:
+                        case Resource.Id.btn_keepa:
 
                             // The selected index is used unchecked here. It relies on the clamp
                             // done when the profit screen opens or on whoever sets
@@ -372,7 +372,7 @@ namespace AmazonPriceChecker_mono
                             }
 
                             break;
-                        case Resource.Id.btnEbay:
+                        case Resource.Id.btn_ebay:
 
                             // The outer check separates two cases: no lookup done yet ("enter a
                             // number") and a lookup that returned no ASIN ("live search").
@@ -398,7 +398,7 @@ namespace AmazonPriceChecker_mono
                                 Toast.MakeText(_ma, "Please enter a number first", ToastLength.Short).Show();
                             }
                             break;
-                        case Resource.Id.btnBookScouter:
+                        case Resource.Id.btn_bookScouter:
 
                             if (StaticHolder.ReturnInfos != null && StaticHolder.ReturnInfos.Length != 0 && !string.IsNullOrEmpty(StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].ASIN) && _ma._itemReturnInfo != null)
                             {
@@ -414,7 +414,7 @@ namespace AmazonPriceChecker_mono
                             }
                             break;
 
-                        case Resource.Id.btnCaptureBarcode:
+                        case Resource.Id.btnCapture:
 
                             const string permission = Android.Manifest.Permission.Camera;
 
@@ -431,7 +431,7 @@ namespace AmazonPriceChecker_mono
                             var scannerIntent = new Intent(_ma, typeof(ScannerActivity));
                             _ma.StartActivityForResult(scannerIntent, RequestCodeForBarcodeScanner);
                             break;
-                        case Resource.Id.btnCustomLink:
+                        case Resource.Id.ivSelectedLink:
 
                             // When the current common-link slot equals RequestCodeForBasicTrigger,
                             // this button works as the Bluetooth scanner connect/disconnect toggle
@@ -501,7 +501,7 @@ namespace AmazonPriceChecker_mono
                             _ma.customLink.OpenCurrentLinkUrl(_ma.Barcode, _ma.GetProductTitle());
 
                             break;
-                        case Resource.Id.btnAmznUpdate:
+                        case Resource.Id.btn_update:
                             // The store app is tried first through the market: scheme. If no
                             // activity can handle it, the browser Play Store page is opened
                             // instead. The update badge is hidden before the attempt, so it stays
@@ -517,7 +517,7 @@ namespace AmazonPriceChecker_mono
                                 _ma.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("http://play.google.com/store/apps/details?id=" + appPackageName)));
                             }
                             break;
-                        case Resource.Id.btnSources:
+                        case Resource.Id.btn_link:
                         {
                             // Both a finished lookup and a non-empty barcode are required before
                             // the link list is shown.
@@ -543,7 +543,7 @@ namespace AmazonPriceChecker_mono
                             if (_ma._itemReturnInfo != null && !string.IsNullOrEmpty(_ma._itemReturnInfo.ASIN))
                                 OpenUrl(StaticHolder.GetAmazonProductPage(_ma._itemReturnInfo.ASIN), "Product Page");
                             break;
-                        case Resource.Id.btnGoogleVoice:
+                        case Resource.Id.btn_google_voice:
                             // This only warns. The permission check and start still go ahead on
                             // devices reported as not supported.
                             if (!_ma.googleVoiceFeature.IsAvailable)
