@@ -8,7 +8,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.Hardware;
-using Android.Net.Wifi;
 using Android.OS;
 using Android.Text;
 using Android.Text.Style;
@@ -35,7 +34,6 @@ using AndroidX.Fragment.App;
 using Plugin.CurrentActivity;
 using static AmazonPriceChecker_mono.Utils.RestrictedItemHelper;
 using static System.String;
-using Size = Android.Util.Size;
 using WearHelperLib;
 using JavaObject = System.Object;
 
@@ -496,7 +494,7 @@ namespace AmazonPriceChecker_mono
 
             // A restricted item triggers a live restriction check; an unrestricted one opens the
             // listing page to request approval.
-            if (StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].RestrictedItem != RestrictionType.NotRestricted)
+            if (StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].RestrictedItem != RestrictionType.Allow)
             {
                 await CheckRestrictionAsync();
             }

@@ -6,13 +6,10 @@ using AmazonPriceChecker_mono.Utils;
 using Android.OS;
 using Android.Content;
 using Android.Gms.Common;
-using Android.Net.Wifi;
-using Android.Icu.Util;
 using Android.Runtime;
 using Android.Text;
 using Android.Util;
 using Android.Widget;
-using Android.Service.Notification;
 using Android.Content.PM;
 using AmazonPriceChecker_mono.GoogleVision;
 using Android.Hardware;
@@ -20,14 +17,12 @@ using Android.Speech;
 
 using Android.Speech.Tts;
 using AmazonPriceChecker_mono;
-using Android.Opengl;
 using Android.Views.InputMethods;
 using Android.Media;
 using Android.Graphics;
 using Android.Provider;
 using Interface;
 using Android.Graphics.Drawables;
-using Android.Preferences;
 using AndroidX.AppCompat.App;
 using TextView = Android.Widget.TextView;
 using Android.Webkit;
@@ -279,7 +274,7 @@ namespace AmazonPriceChecker_mono
                                     }
                                     // Manual entry always uses live search, whatever the stored
                                     // operation mode is.
-                                    _ma?.CheckPrice(OperationModeType.LiveSearch, isTitle);
+                                    _ma?.CheckPrice(OperationModeType.LV, isTitle);
 
                                 }
                                 catch (System.Exception ex)

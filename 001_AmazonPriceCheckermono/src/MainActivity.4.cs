@@ -24,27 +24,22 @@ using Java.Lang;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using AndroidX.ViewPager.Widget;
-using Google.Android.Material.Button;
 using Xamarin.Essentials;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using Interface.Models;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Crashes;
-using Google.Android.Material.AppBar;
 using OxyPlot;
 using OxyPlot.Xamarin.Android;
 using Plugin.CurrentActivity;
 using OxyPlot.Series;
 using OxyPlot.Axes;
 using Plugin.StoreReview;
-using WebApiLib.Models;
 using Util = Interface.Util;
 using Newtonsoft.Json;
 using Android.Media;
 using static Android.Views.View;
-using Android.Hardware.Camera2;
-using FFImageLoading.Helpers.Exif;
 using WebApiLib;
 using Xamarin.Essentials;
 using Uri = Android.Net.Uri;
@@ -70,7 +65,7 @@ namespace AmazonPriceChecker_mono {
                 // A history chart is loaded only after a live search, or in Live/AutoScan mode
                 // when the first result is one of the listed profitable, passed or
                 // network-exception outcomes. Other results leave the chart closed.
-                if (StaticHolder.JustDidLiveSearch || ((PreferenceClass.OperationMode == OperationModeType.Live || PreferenceClass.OperationMode == OperationModeType.AutoScan) && (StaticHolder.ReturnInfos [0].Result == LookupReturnValue.Profitable || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ProfitablePassedAdvancedTrigger || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ProfitablePassedBasicTrigger || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ScriptPassed || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ProfitablePassedLock || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.NetworkException))) {
+                if (StaticHolder.JustDidLiveSearch || ((PreferenceClass.OperationMode == OperationModeType.LV || PreferenceClass.OperationMode == OperationModeType.MR) && (StaticHolder.ReturnInfos [0].Result == LookupReturnValue.AcceptLookupResult || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ProfitablePassedAdvancedTrigger || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.Buy || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ScriptPassed || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.ProfitablePassedLock || StaticHolder.ReturnInfos [0].Result == LookupReturnValue.NetworkError))) {
 
                     // History is fetched on a pool thread so the network call does not block the
                     // UI. All view work is sent back through RunOnUiThread.
@@ -472,7 +467,7 @@ namespace AmazonPriceChecker_mono {
                     SetHiddenIcon(StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].Result);
                 } else {
                     // No results gives NONE, which hides both icons.
-                    SetHiddenIcon(LookupReturnValue.NONE);
+                    SetHiddenIcon(LookupReturnValue.Unknown);
                 }
             } else {
                 layoutHidden.Visibility = ViewStates.Gone;
@@ -541,7 +536,7 @@ namespace AmazonPriceChecker_mono {
             var checkIcon = FindViewById<ImageView>(Resource.Id.icon_hidden);
             var xMarkIcon = FindViewById<ImageView>(Resource.Id.xicon_hidden);
             switch (lookupReturnValue) {
-                case LookupReturnValue.Profitable:
+                case LookupReturnValue.AcceptLookupResult:
                 case LookupReturnValue.ProfitablePassedAdvancedTrigger:
                 case LookupReturnValue.ScriptPassed:
                     checkIcon.Visibility = ViewStates.Invisible;

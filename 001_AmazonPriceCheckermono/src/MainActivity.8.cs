@@ -19,7 +19,6 @@ using Android.Util;
 using FFImageLoading;
 using FFImageLoading.Config;
 using Interface;
-using Math = Java.Lang.Math;
 
 namespace AmazonPriceChecker_mono
 {
@@ -35,7 +34,7 @@ namespace AmazonPriceChecker_mono
             if (Interface.Util.IsItemasBuy(result))
             {
                 decisionColor = AppColor.GetColor(PreferenceClass.ShowIndication
-                    ? AppColor.AppColorType.TempLightGreen
+                    ? AppColor.AppColorType.LightGreen
                     : AppColor.AppColorType.DarkGreen);
                 ChangeDecisionTextColor();
             }
@@ -43,8 +42,8 @@ namespace AmazonPriceChecker_mono
             {
                 switch (result)
                 {
-                    case LookupReturnValue.None:
-                        decisionColor = AppColor.GetColor(AppColor.AppColorType.TempLightRed);
+                    case LookupReturnValue.Unknown:
+                        decisionColor = AppColor.GetColor(AppColor.AppColorType.Pink);
                         break;
                     case LookupReturnValue.Reject:
                         var colorString = !string.IsNullOrEmpty(PreferenceClass.RejectColor)
@@ -61,7 +60,7 @@ namespace AmazonPriceChecker_mono
                         decisionColor = Color.Magenta;
                         break;
                     case LookupReturnValue.CheckTrifecta:
-                        decisionColor = AppColor.GetColor(AppColor.AppColorType.TextColor);
+                        decisionColor = AppColor.GetColor(AppColor.AppColorType.MainText);
                         break;
                     case LookupReturnValue.CheckRock:
                         decisionColor = Color.LightPink;
