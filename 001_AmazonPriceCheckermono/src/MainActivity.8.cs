@@ -19,6 +19,8 @@ using Android.Util;
 using FFImageLoading;
 using FFImageLoading.Config;
 using Interface;
+using WearHelperLib;
+using AmazonPriceChecker_mono.Utils;
 
 namespace AmazonPriceChecker_mono
 {
