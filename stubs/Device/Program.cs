@@ -24,8 +24,12 @@ namespace Device
 {
     public static class Program
     {
+        /// <summary>The screen goes to standard output; what the app itself writes there goes to standard error, with its log.</summary>
+        private static readonly TextWriter Screen = Console.Out;
+
         public static int Main(string[] args)
         {
+            Console.SetOut(Console.Error);
             string data = null;
             var servers = false;
             for (int i = 0; i < args.Length; i++)
@@ -43,9 +47,9 @@ namespace Device
                 local = LocalServers.StartAsync().GetAwaiter().GetResult();
                 PreferenceClass.ApplicationContext = Application.Context;
                 PreferenceClass.ServerUrl = local.BaseUrl;
-                Console.WriteLine("servers: " + local.BaseUrl);
+                Screen.WriteLine("servers: " + local.BaseUrl);
             }
-            Looper.UnhandledException = ex => Console.WriteLine("! " + ex);
+            Looper.UnhandledException = ex => Screen.WriteLine("! " + ex);
 
             ActivityHost.StartApp(typeof(MainApplication).Assembly);
             ActivityHost.StartLauncher();
@@ -57,7 +61,7 @@ namespace Device
                 line = line.Trim();
                 if (line.Length == 0 || line.StartsWith("#"))
                     continue;
-                Console.WriteLine("> " + line);
+                Screen.WriteLine("> " + line);
                 if (line == "quit")
                     break;
                 try
@@ -66,12 +70,13 @@ namespace Device
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("! " + ex.Message);
+                    Screen.WriteLine("! " + ex.Message);
                 }
                 Settle();
                 PrintScreen();
             }
-            local?.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            // The phone is switched off: the app's threads and the servers end with the process.
+            System.Environment.Exit(0);
             return 0;
         }
 
@@ -108,18 +113,18 @@ namespace Device
                     break;
                 case "item":
                     if (!(View(words[0]) is AdapterView list) || !ActivityHost.ClickItem(list, int.Parse(words[1])))
-                        Console.WriteLine("! no item " + arg);
+                        Screen.WriteLine("! no item " + arg);
                     break;
                 case "dialog":
                     if (!ActivityHost.PressDialogButton(arg) && !(int.TryParse(arg, out var n) && ActivityHost.PressDialogItem(n)))
-                        Console.WriteLine("! no dialog button " + arg);
+                        Screen.WriteLine("! no dialog button " + arg);
                     break;
                 case "back":
                     ActivityHost.Back();
                     break;
                 case "menu":
                     if (!ActivityHost.Menu(arg))
-                        Console.WriteLine("! no menu item " + arg);
+                        Screen.WriteLine("! no menu item " + arg);
                     break;
                 case "start":
                     ActivityHost.StartActivity(words[0], words.Skip(1).Select(w => w.Split('=', 2))
@@ -127,17 +132,17 @@ namespace Device
                     break;
                 case "say":
                     if (!Android.Speech.SpeechRecognizer.Say(arg))
-                        Console.WriteLine("! nothing listens");
+                        Screen.WriteLine("! nothing listens");
                     break;
                 case "camera":
                     if (!Android.Gms.Vision.CameraSource.SupplyFrameText(arg))
-                        Console.WriteLine("! no camera runs");
+                        Screen.WriteLine("! no camera runs");
                     break;
                 case "pref":
                     SetPreference(words[0], words[1], string.Join(" ", words.Skip(2)));
                     break;
                 default:
-                    Console.WriteLine("! unknown command " + parts[0]);
+                    Screen.WriteLine("! unknown command " + parts[0]);
                     break;
             }
         }
@@ -195,31 +200,31 @@ namespace Device
         private static void PrintScreen()
         {
             var activity = ActivityHost.Current;
-            Console.WriteLine("== " + (activity?.GetType().Name ?? "(no activity)"));
+            Screen.WriteLine("== " + (activity?.GetType().Name ?? "(no activity)"));
             if (activity != null)
                 Print(activity.Window.DecorView);
             foreach (var dialog in ActivityHost.Dialogs)
             {
                 var alert = dialog as AlertDialog;
-                Console.WriteLine("-- dialog " + Quote(dialog.Title) + (alert?.Message != null ? " " + Quote(alert.Message) : "")
+                Screen.WriteLine("-- dialog " + Quote(dialog.Title) + (alert?.Message != null ? " " + Quote(alert.Message) : "")
                                   + (alert != null ? string.Concat(alert.ButtonTexts.Select(b => " [" + b + "]")) : ""));
                 if (alert != null)
                     foreach (var (text, i) in alert.ItemTexts.Select((t, i) => (t, i)))
-                        Console.WriteLine("   " + i + ": " + text);
+                        Screen.WriteLine("   " + i + ": " + text);
                 Print(dialog.Window.DecorView);
             }
             foreach (var popup in ActivityHost.Popups)
             {
                 if (popup is PopupMenu menu)
-                    Console.WriteLine("-- menu " + string.Join(" | ", ((Android.Views.Menu)menu.Menu).Items.Where(i => i.IsVisible).Select(i => i.TitleFormatted)));
+                    Screen.WriteLine("-- menu " + string.Join(" | ", ((Android.Views.Menu)menu.Menu).Items.Where(i => i.IsVisible).Select(i => i.TitleFormatted)));
                 else if (popup is PopupWindow window && window.ContentView != null)
                 {
-                    Console.WriteLine("-- popup");
+                    Screen.WriteLine("-- popup");
                     Print(window.ContentView);
                 }
             }
             foreach (var toast in ActivityHost.TakeToasts())
-                Console.WriteLine("-- toast " + Quote(toast));
+                Screen.WriteLine("-- toast " + Quote(toast));
         }
 
         /// <summary>The visible views that have an id or show text, one a line; a table row as one line of its cells.</summary>
@@ -232,7 +237,7 @@ namespace Device
             if (view is TableRow row)
             {
                 var cells = Enumerable.Range(0, row.ChildCount).Select(row.GetChildAt).Where(c => c.Visibility == ViewStates.Visible).Select(Text);
-                Console.WriteLine(string.Join(" ", line) + " | " + string.Join(" | ", cells));
+                Screen.WriteLine(string.Join(" ", line) + " | " + string.Join(" | ", cells));
                 return;
             }
             if (view is TextView text && !string.IsNullOrEmpty(text.Text))
@@ -249,13 +254,13 @@ namespace Device
             if (view is AdapterView list)
             {
                 list.EnsureItemViews();
-                Console.WriteLine(string.Join(" ", line) + " (" + list.Count + " items)");
+                Screen.WriteLine(string.Join(" ", line) + " (" + list.Count + " items)");
                 for (int i = 0; i < list.Count; i++)
-                    Console.WriteLine("   " + i + ": " + (list.GetChildAt(i) is View item ? Text(item) : list.GetItemAtPosition(i)?.ToString()));
+                    Screen.WriteLine("   " + i + ": " + (list.GetChildAt(i) is View item ? Text(item) : list.GetItemAtPosition(i)?.ToString()));
                 return;
             }
             if (group == null ? id != null || line.Count > 2 : id != null && line.Count > 2)
-                Console.WriteLine(string.Join(" ", line));
+                Screen.WriteLine(string.Join(" ", line));
             for (int i = 0; i < (group?.ChildCount ?? 0); i++)
                 Print(group.GetChildAt(i));
         }

@@ -55,7 +55,7 @@ namespace Android.Content.Res
         }
 
         /// <summary>A drawable from the app's drawable file: &lt;shape&gt; a GradientDrawable (with its solid colour),
-        /// &lt;selector&gt; a StateListDrawable, &lt;layer-list&gt; a LayerDrawable, a bitmap a BitmapDrawable.</summary>
+        /// &lt;selector&gt; a StateListDrawable, &lt;layer-list&gt; a LayerDrawable, &lt;animation-list&gt; an AnimationDrawable, a bitmap a BitmapDrawable.</summary>
         private static Drawable DrawableFromFile(int id)
         {
             var path = ResourceTable.FilePath(id);
@@ -78,6 +78,8 @@ namespace Android.Content.Res
                     return new StateListDrawable { ResourceName = name };
                 case "layer-list":
                     return new LayerDrawable(new Drawable[0]) { ResourceName = name };
+                case "animation-list":
+                    return new AnimationDrawable { ResourceName = name };
                 default:
                     return null;
             }

@@ -85,7 +85,7 @@ namespace Android.Widget
             if (src != 0)
             {
                 ImageResource = src;
-                Drawable = new Drawable { ResourceName = xml.Android("src").TrimStart('@') };
+                Drawable = Context.Resources.GetDrawable(src);
             }
         }
 

@@ -7,7 +7,18 @@ namespace AmazonPriceChecker_mono.Levels.Models
     /// </summary>
     public class LevelConfiguration
     {
-        public static List<Badge> Badges { get; set; }
+        /// <summary>One badge a level, in rank order; the first thresholds are the ones the comment below names.</summary>
+        public static List<Badge> Badges { get; set; } = new List<Badge>
+        {
+            new Badge { LevelType = LevelType.Rookie, ScanCount = 0 },
+            new Badge { LevelType = LevelType.Copper, ScanCount = 100 },
+            new Badge { LevelType = LevelType.Bronze, ScanCount = 500 },
+            new Badge { LevelType = LevelType.Silver, ScanCount = 1000 },
+            new Badge { LevelType = LevelType.Gold, ScanCount = 5000 },
+            new Badge { LevelType = LevelType.Platinum, ScanCount = 10000 },
+            new Badge { LevelType = LevelType.Diamond, ScanCount = 50000 },
+            new Badge { LevelType = LevelType.Onyx, ScanCount = 100000 },
+        };
 
         /// <summary>
         /// Index of the last badge whose ScanCount is at most scanCount; e.g. thresholds 0,100,500
