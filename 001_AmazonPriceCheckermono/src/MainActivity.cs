@@ -298,11 +298,11 @@ namespace AmazonPriceChecker_mono
         private TextView _targetLabel;
         private bool _alreadyLoadStockImage;
         private TableLayout _tableLayout;
-        private static TextView[,] _scoutScreenOffersTable;
+        private static TextView[,] _scoutScreenOffersTable = new TextView[NumberOfPriceToDisplay, 4];
         private RelativeLayout _table;
         private LinearLayout _scrollViewTableRow;
         private TableLayout _dynamicTable;
-        private static List<TextView> PriceCellLocations;
+        private static List<TextView> PriceCellLocations = new List<TextView>();
         private static ItemOfferType _lastSelectedItemType;
         private Drawable _drawable;
         private List<TitleSearchType> LastTitleSearchResult;

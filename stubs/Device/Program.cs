@@ -25,10 +25,11 @@ namespace Device
     public static class Program
     {
         /// <summary>The screen goes to standard output; what the app itself writes there goes to standard error, with its log.</summary>
-        private static readonly TextWriter Screen = Console.Out;
+        private static TextWriter Screen;
 
         public static int Main(string[] args)
         {
+            Screen = Console.Out;
             Console.SetOut(Console.Error);
             string data = null;
             var servers = false;
@@ -236,7 +237,9 @@ namespace Device
             var line = new List<string> { id ?? "-", view.GetType().Name };
             if (view is TableRow row)
             {
-                var cells = Enumerable.Range(0, row.ChildCount).Select(row.GetChildAt).Where(c => c.Visibility == ViewStates.Visible).Select(Text);
+                var cells = Enumerable.Range(0, row.ChildCount).Select(row.GetChildAt).Where(c => c.Visibility == ViewStates.Visible).Select(Text).ToList();
+                if (cells.All(string.IsNullOrEmpty))
+                    return;
                 Screen.WriteLine(string.Join(" ", line) + " | " + string.Join(" | ", cells));
                 return;
             }
