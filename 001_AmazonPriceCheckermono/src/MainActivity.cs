@@ -135,7 +135,7 @@ namespace AmazonPriceChecker_mono
         int _originalLockY;
         public const string NA = "--";
 
-        private static readonly View[] _cogsButtonArray;
+        private static readonly View[] _cogsButtonArray = new View[RequestCodeForProfitBox];
 
         Button dismissPriceButtons;
         private CheckBox cogsVoice;
@@ -223,7 +223,7 @@ namespace AmazonPriceChecker_mono
         private TextView _voiceRecogResult;
         private ImageView gifImageView;
         private Switch _voiceInstantSearch;
-        private static readonly View[] Mykeys;
+        private static readonly View[] Mykeys = new View[RequestCodeForAdvancedTrigger + 1];
 
         private SpeechListener _speechListener;
         private Button _btnSearchText;
@@ -298,11 +298,11 @@ namespace AmazonPriceChecker_mono
         private TextView _targetLabel;
         private bool _alreadyLoadStockImage;
         private TableLayout _tableLayout;
-        private static TextView[,] _scoutScreenOffersTable;
+        private static TextView[,] _scoutScreenOffersTable = new TextView[NumberOfPriceToDisplay, 4];
         private RelativeLayout _table;
         private LinearLayout _scrollViewTableRow;
         private TableLayout _dynamicTable;
-        private static List<TextView> PriceCellLocations;
+        private static List<TextView> PriceCellLocations = new List<TextView>();
         private static ItemOfferType _lastSelectedItemType;
         private Drawable _drawable;
         private List<TitleSearchType> LastTitleSearchResult;
