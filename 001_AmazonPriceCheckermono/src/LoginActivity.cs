@@ -132,7 +132,6 @@ namespace AmazonPriceChecker_mono
         {
             PreferenceClass.UserID = txtUser.Text?.Trim();
             PreferenceClass.Password = txtPassword.Text?.Trim();
-            PreferenceClass.IsLogIn = true;
 
             Task.Run(() =>
             {

@@ -279,7 +279,7 @@ namespace AmazonPriceChecker_mono
 
                             // Enter and Search first close any multiple-results screen, so the new
                             // lookup shows a single result.
-                            _ma?.multiItemHelper.TvCancelMultipleResultsScreen_Click(this, null);
+                            _ma?.multiItemHelper?.TvCancelMultipleResultsScreen_Click(this, null);
 
                             _ma._btnGo.RequestFocus();
 

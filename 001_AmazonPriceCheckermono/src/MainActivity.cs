@@ -281,7 +281,14 @@ namespace AmazonPriceChecker_mono
         private ImageView imgFlag;
         private bool isGestureForFlagAdded;
         private TextToSpeech _mts;
-        private static Dictionary<SupportedCountry, string> countryFlags;
+        // The flag of each country is named as the account screen's flag views are.
+        private static Dictionary<SupportedCountry, string> countryFlags = new Dictionary<SupportedCountry, string>
+        {
+            { SupportedCountry.UnitedStates, "us_flag" }, { SupportedCountry.Canada, "canada_flag" },
+            { SupportedCountry.UnitedKingdom, "uk_flag" }, { SupportedCountry.France, "france_flag" },
+            { SupportedCountry.Germany, "germany_flag" }, { SupportedCountry.Italy, "italy_flag" },
+            { SupportedCountry.Spain, "spain_flag" }, { SupportedCountry.None, "" }, { SupportedCountry.GoLocal, "us_flag" },
+        };
         private bool scannerIsRunning = false;
         private ArrayList timeSpentArray = new ArrayList();
         private ArrayList originTimeSpentArray = new ArrayList();

@@ -72,6 +72,7 @@ namespace Device
                 catch (Exception ex)
                 {
                     Screen.WriteLine("! " + ex.Message);
+                    Console.Error.WriteLine(ex);
                 }
                 Settle();
                 PrintScreen();

@@ -51,7 +51,7 @@ namespace Android.Content.Res
                 if (byId != null)
                     return;
                 var ids = new Dictionary<int, (string, string, string)>();
-                var names = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                var names = new Dictionary<string, int>();
                 var map = Path.Combine(Folder, "resources.txt");
                 if (File.Exists(map))
                 {
@@ -98,7 +98,10 @@ namespace Android.Content.Res
                     return FrameworkId(type, name.Substring(colon + 1));
                 name = name.Substring(colon + 1);
             }
-            return byName.TryGetValue(type + "/" + name, out var id) ? id : 0;
+            // Ids differing only in case are distinct (mainLayout, mainlayout); file names are lower-cased, so a
+            // name without an exact match is looked up ignoring case.
+            return byName.TryGetValue(type + "/" + name, out var id) ? id
+                : byName.FirstOrDefault(e => string.Equals(e.Key, type + "/" + name, StringComparison.OrdinalIgnoreCase)).Value;
         }
 
         private static int FrameworkId(string type, string name)

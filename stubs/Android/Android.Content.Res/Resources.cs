@@ -156,9 +156,10 @@ namespace Android.Content.Res
             var nested = NestedNames.FirstOrDefault(n => n[0] == type)?[1];
             if (nested == null)
                 return null;
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            // The started app's Resource class first (another assembly loaded beside it may have one too).
+            foreach (var assembly in new[] { Android.App.ActivityHost.AppAssembly }.Concat(AppDomain.CurrentDomain.GetAssemblies()))
             {
-                if (assembly.IsDynamic)
+                if (assembly == null || assembly.IsDynamic)
                     continue;
                 foreach (var designer in assembly.GetCustomAttributes<ResourceDesignerAttribute>().Where(a => a.IsApplication))
                 {

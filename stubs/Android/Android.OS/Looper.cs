@@ -37,9 +37,11 @@ namespace Android.OS
 
         public static Looper MyLooper() => mainLooper != null && mainLooper.Thread == Thread.CurrentThread ? mainLooper : null;
 
-        /// <summary>Makes the calling thread the UI thread.</summary>
+        /// <summary>Makes the calling thread the UI thread (it keeps its looper and queue when it already is).</summary>
         public static void PrepareMainLooper()
         {
+            if (mainLooper != null && mainLooper.IsCurrentThread)
+                return;
             mainLooper = new Looper(Thread.CurrentThread);
             SynchronizationContext.SetSynchronizationContext(new UiSynchronizationContext(mainLooper));
         }

@@ -461,12 +461,22 @@ namespace Android.Views
             return e.Action == KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : OnKeyUp(e.KeyCode, e);
         }
 
-        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) => false;
+        // Enter presses a clickable view on its way down and clicks it on the way up, when the down reached it too.
+        private bool keyPressed;
+
+        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
+        {
+            keyPressed = (keyCode == Keycode.Enter || keyCode == Keycode.DpadCenter) && (Clickable || HasOnClickListeners);
+            return keyPressed;
+        }
 
         public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e)
         {
-            if ((keyCode == Keycode.Enter || keyCode == Keycode.DpadCenter) && (Clickable || HasOnClickListeners))
+            if ((keyCode == Keycode.Enter || keyCode == Keycode.DpadCenter) && keyPressed)
+            {
+                keyPressed = false;
                 return PerformClick();
+            }
             return false;
         }
 
