@@ -182,7 +182,7 @@ namespace Tests.App
                 Assert.Equal("4.98 (A)", ((TextView)((TableRow)((TableLayout)View("mainTableLayout")).GetChildAt(0)).GetChildAt(0)).Text);
                 Assert.Equal("6.49", Text("txtUsedBuyBox"));
                 Assert.Equal("85K/62K", Text("txt_saleRank"));
-                Assert.Equal("-0.35", Text("tv_Profit"));
+                Assert.Equal("-0.35", Text("tvBirdProfit"));
                 Assert.Equal("Reject", Decision());
                 Assert.Equal(TriggerColour(), DecisionColour());
                 await UntilAsync(() => File.Exists(StaticHolder.HistoryFile) && File.ReadAllText(StaticHolder.HistoryFile).Contains($"ItemNumber=\"{Book}\""));
