@@ -178,7 +178,8 @@ namespace Tests.App
 
                 ActivityHost.TypeText(View("textbox"), Book);
                 ActivityHost.Tap(View("btn_Go"));
-                await UntilAsync(() => Text("txt_title").StartsWith("Field Guide to Sample Data"));
+                // The display is filled in steps: wait for its last parts.
+                await UntilAsync(() => Text("txt_title").StartsWith("Field Guide to Sample Data") && Text("txt_saleRank") != "" && Text("tvBirdProfit") != "" && Decision() != "");
                 Assert.Equal("4.98 (A)", ((TextView)((TableRow)((TableLayout)View("mainTableLayout")).GetChildAt(0)).GetChildAt(0)).Text);
                 Assert.Equal("6.49", Text("txtUsedBuyBox"));
                 Assert.Equal("85K/62K", Text("txt_saleRank"));
@@ -189,14 +190,12 @@ namespace Tests.App
 
                 ActivityHost.TypeText(View("textbox"), Toy);
                 ActivityHost.Key(Keycode.Enter);
-                await UntilAsync(() => Text("txt_title") == "Brand Name Wooden Puzzle Box");
-                Assert.Equal("Accept", Decision());
+                await UntilAsync(() => Text("txt_title") == "Brand Name Wooden Puzzle Box" && Decision() == "Accept");
                 Assert.Equal(TriggerColour(), DecisionColour());
 
                 ActivityHost.TypeText(View("textbox"), "9780000000002");
                 ActivityHost.Tap(View("btn_Go"));
-                await UntilAsync(() => Decision() == "Not Found");
-                Assert.Equal("", Text("txt_title"));
+                await UntilAsync(() => Decision() == "Not Found" && Text("txt_title") == "");
 
                 ActivityHost.TypeText(View("textbox"), "");
                 ActivityHost.Tap(View("btn_Go"));
@@ -214,9 +213,8 @@ namespace Tests.App
                 await SignInAsync();
 
                 ActivityHost.KeyText(Toy);
-                await UntilAsync(() => Text("txt_title") == "Brand Name Wooden Puzzle Box");
+                await UntilAsync(() => Text("txt_title") == "Brand Name Wooden Puzzle Box" && Decision() == "Accept");
                 Assert.Equal(Toy, Text("textbox"));
-                Assert.Equal("Accept", Decision());
             });
         }
     }
