@@ -85,6 +85,7 @@ namespace AmazonPriceChecker_mono
                 else
                 {
                     this.ShowAlert(message, "Login Error");
+                    btnLogin.Enabled = true;
                 }
             });
         }

@@ -144,6 +144,7 @@ namespace Tests.App
                 Assert.Equal(Servers.LiveQuery.InvalidAccountMessage, error.Message);
                 Assert.True(ActivityHost.PressDialogButton("OK"));
                 Assert.IsType<LoginActivity>(ActivityHost.Current);
+                Assert.True(View("btnLogin").Enabled);
                 Assert.False(PreferenceClass.IsLogIn);
 
                 // Not signed in: the app starts on the sign-in screen again.
