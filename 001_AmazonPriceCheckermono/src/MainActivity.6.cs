@@ -107,7 +107,7 @@ namespace AmazonPriceChecker_mono {
             // The buyback sound only plays when the item itself was rejected or had no trigger,
             // but some vendor pays more than the purchase cost. Example: a cost of 1.00 and a best
             // offer of 1.50 plays the sound.
-            shouldPlayBuybackSound = (returnInfo.Result == LookupReturnValue.RejectLookupResult ||
+            shouldPlayBuybackSound = (returnInfo.Result == LookupReturnValue.Reject ||
                                       returnInfo.Result == LookupReturnValue.NoTriggerSelected) &&
                                       highestprice > PreferenceClass.PurchaseCost;
 
@@ -133,7 +133,7 @@ namespace AmazonPriceChecker_mono {
               // This overwrites the lookup result with the profit-box code, and the decision
               // display further down picks it up.
               returnInfo.Result = (LookupReturnValue)RequestCodeForProfitBox;
-            } else if (returnInfo.Result == LookupReturnValue.RejectLookupResult ||
+            } else if (returnInfo.Result == LookupReturnValue.Reject ||
                        returnInfo.Result == LookupReturnValue.NoTriggerSelected) {
               // Without a usable profit figure, a rejected or untriggered item still becomes a
               // profit box when the bulk offer beats the purchase cost.
@@ -336,7 +336,7 @@ namespace AmazonPriceChecker_mono {
           }
 
           break;
-        case LookupReturnValue.RejectLookupResult:
+        case LookupReturnValue.Reject:
         case LookupReturnValue.LockLookup:
         case LookupReturnValue.NetworkError:
         case LookupReturnValue.ParsingError:
@@ -392,7 +392,7 @@ namespace AmazonPriceChecker_mono {
 
       }
       else if (PreferenceClass.ShowIndication) {
-        if (itemresult.TriggerUsed == null || returnInfo.Result == LookupReturnValue.RejectLookupResult) {
+        if (itemresult.TriggerUsed == null || returnInfo.Result == LookupReturnValue.Reject) {
           if (!muteFromCameraScanning && !StaticHolder.HistoryManager.IsFavorite(Barcode)) {
             DoAudioNotification("DoAudioSound");
           }

@@ -201,12 +201,10 @@ namespace Interface
         [System.ComponentModel.Description("SBYB Bulk")]
         SBYBBulk = 15,
         Max = 16,
-        // The profit-trigger decisions (DataLog): a trigger accepted or rejected the item, no
-        // trigger is enabled, or the tapped price does not make a trigger's profit.
+        // The profit-trigger decisions (DataLog): a trigger accepted the item (a trigger's reject is
+        // Reject), no trigger is enabled, or the tapped price does not make a trigger's profit.
         [System.ComponentModel.Description("Accept")]
         AcceptLookupResult = 17,
-        [System.ComponentModel.Description("Reject")]
-        RejectLookupResult = 18,
         [System.ComponentModel.Description("No Trigger")]
         NoTriggerSelected = 19,
         [System.ComponentModel.Description("Not Profitable")]

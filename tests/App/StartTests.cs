@@ -186,7 +186,7 @@ namespace Tests.App
                 Assert.Equal("85K/62K", Text("txt_saleRank"));
                 Assert.Equal("-0.35", Text("tvBirdProfit"));
                 Assert.Equal("Reject", Decision());
-                Assert.Equal(TriggerColour(), DecisionColour());
+                Assert.Equal(AppColor.GetColor(AppColor.AppColorType.DarkRed).ToArgb(), DecisionColour());
                 await UntilAsync(() => File.Exists(StaticHolder.HistoryFile) && File.ReadAllText(StaticHolder.HistoryFile).Contains($"ItemNumber=\"{Book}\""));
 
                 ActivityHost.TypeText(View("textbox"), Toy);

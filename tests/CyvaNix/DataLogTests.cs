@@ -76,7 +76,7 @@ namespace Tests.CyvaNix
             Assert.Equal(50000ul, trigger.SaleRank);
             Assert.Equal(ProfitTriggerTargetOfferType.IsUsedBb, info.ItemResult.TargetOffer.OfferType);
             Assert.Equal(6.49m, info.ItemResult.TargetOffer.Price);
-            Assert.Equal(LookupReturnValue.RejectLookupResult, info.Result);
+            Assert.Equal(LookupReturnValue.Reject, info.Result);
         }
 
         [Fact]

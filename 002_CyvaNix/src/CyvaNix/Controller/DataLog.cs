@@ -218,15 +218,15 @@ namespace CyvaNix.Controller
                 info.ItemResult.TargetOffer = target;
                 if (target == null)
                 {
-                    info.Result = LookupReturnValue.RejectLookupResult;
+                    info.Result = LookupReturnValue.Reject;
                     return;
                 }
                 var profit = Profit(info, target.Price, trigger.UseFBAFormulaForProfit || PreferenceClass.DisplayAmazonFulfilled, out var profitType);
                 target.Profit = profitType;
-                info.Result = profit >= trigger.Profit ? LookupReturnValue.AcceptLookupResult : LookupReturnValue.RejectLookupResult;
+                info.Result = profit >= trigger.Profit ? LookupReturnValue.AcceptLookupResult : LookupReturnValue.Reject;
                 return;
             }
-            info.Result = LookupReturnValue.RejectLookupResult;
+            info.Result = LookupReturnValue.Reject;
         }
 
         public void CheckProfitTriggerWithTargetProfit(MediaType media, ItemReturnInfo returnInfo,
