@@ -4,20 +4,8 @@ using Android.App;
 using Interface;
 using Xunit;
 
-// The app's generated Resource class that part 004 looks its drawables up in (the app itself is not built here):
-// the one drawable its trigger categories name.
-[assembly: Android.Runtime.ResourceDesigner("Tests.AppResource", IsApplication = true)]
-
 namespace Tests
 {
-    public partial class AppResource
-    {
-        public partial class Drawable
-        {
-            public const int icon114 = 0x7f020001;
-        }
-    }
-
     /// <summary>
     /// The phone's storage in a temporary folder, with the app's context and main screen set as the
     /// app sets them. Part 004 keeps its paths and singletons in static state, so every test that
@@ -31,6 +19,8 @@ namespace Tests
             Application.DataFolder = DataFolder;
             PreferenceClass.ApplicationContext = Application.Context;
             StaticHolder.MainUI = new Activity();
+            // Part 004 looks its drawables up in the app's generated Resource class: load the app beside it.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(AmazonPriceChecker_mono.Resource).TypeHandle);
         }
 
         public string DataFolder { get; }
