@@ -16,112 +16,13 @@ using Xunit;
 
 namespace Tests.App
 {
-    /// <summary>
-    /// The app started as the phone (stubs/Device) starts it: the local servers in-process with the server setting
-    /// stored first, the device collection's phone storage (part 004 keeps its paths in static state) signed out,
-    /// the [Application] class and the launcher on a pumped UI thread; the screen driven by view ids.
-    /// </summary>
+    /// <summary>The start: sign-in, the restart, a barcode's lookup by Go, Enter and a wedge scanner.</summary>
     [Collection("device")]
-    public class StartTests : IClassFixture<ServerFixture>, IDisposable
+    public class StartTests : PhoneTest
     {
-        private const string Book = "0306406152";
-        private const string Toy = "042100005264";
-        private readonly ServerFixture _servers;
-        private readonly string _folder;
-        private readonly List<Exception> _crashes = new List<Exception>();
-
-        public StartTests(ServerFixture servers, DeviceFixture device)
+        public StartTests(ServerFixture servers, DeviceFixture device) : base(servers, device)
         {
-            _servers = servers;
-            _folder = device.DataFolder;
-            Application.DataFolder = _folder;
-            PreferenceClass.ApplicationContext = Application.Context;
-            PreferenceClass.IsLogIn = false;
-            PreferenceClass.UserID = PreferenceClass.Password = "";
         }
-
-        public void Dispose()
-        {
-            ActivityHost.Reset();
-            Looper.UnhandledException = null;
-            TriggerManager.Instance.CategoryList.Clear();
-            PreferenceClass.ApplicationContext = Application.Context;
-        }
-
-        /// <summary>Runs the body on the phone's UI thread; a crash of the app's UI work fails the test.</summary>
-        private void OnPhone(Func<Task> body)
-        {
-            UiThread.Run(body, 180000);
-            Assert.Empty(_crashes);
-        }
-
-        /// <summary>Starts the app on this phone's storage (again, for a restart) and waits for its first screen.</summary>
-        private async Task<Activity> LaunchAsync()
-        {
-            ActivityHost.Reset();
-            Application.DataFolder = _folder;
-            PreferenceClass.ApplicationContext = Application.Context;
-            PreferenceClass.ServerUrl = _servers.BaseUrl;
-            Looper.UnhandledException = _crashes.Add;
-            ActivityHost.StartApp(typeof(MainApplication).Assembly);
-            ActivityHost.StartLauncher();
-            await UntilAsync(() => ActivityHost.Current != null && !(ActivityHost.Current is SplashActivity));
-            return ActivityHost.Current;
-        }
-
-        private static async Task UntilAsync(Func<bool> done, int seconds = 60)
-        {
-            var clock = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < seconds, "the screen did not get there in time");
-                await Task.Delay(20);
-            }
-        }
-
-        /// <summary>The view with this id that the screen shows (a layout included twice holds an id twice), else the first.</summary>
-        private static View View(string id)
-        {
-            var first = ActivityHost.FindView(id) ?? throw new Xunit.Sdk.XunitException("no view " + id);
-            return Shown(ActivityHost.TopView, first.Id) ?? first;
-        }
-
-        private static View Shown(View view, int id)
-        {
-            if (view.Id == id && view.IsShown)
-                return view;
-            for (int i = 0; view is ViewGroup group && i < group.ChildCount; i++)
-            {
-                var found = Shown(group.GetChildAt(i), id);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
-        private static string Text(string id) => ((TextView)View(id)).Text;
-
-        private static async Task<AlertDialog> AlertAsync()
-        {
-            await UntilAsync(() => ActivityHost.Dialogs.OfType<AlertDialog>().Any());
-            return ActivityHost.Dialogs.OfType<AlertDialog>().Last();
-        }
-
-        private async Task SignInAsync()
-        {
-            Assert.IsType<LoginActivity>(await LaunchAsync());
-            ActivityHost.TypeText(View("txtUser"), "seller@example.com");
-            ActivityHost.TypeText(View("txtPassword"), "secret1");
-            ActivityHost.Tap(View("btnLogin"));
-            await UntilAsync(() => ActivityHost.Current is MainActivity);
-        }
-
-        private static string Decision() => Text("textView_Buy").Trim();
-
-        private static int DecisionColour() => ((Android.Graphics.Drawables.ColorDrawable)View("layoutIsBuyable").Background).Color.ToArgb();
-
-        /// <summary>The colour of the trigger that decided the item shown.</summary>
-        private static int TriggerColour() => StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay].ItemResult.TriggerUsed.Color.ToArgb();
 
         [Fact]
         public void Sign_in_shows_the_codes_alert_for_no_user_the_servers_error_for_a_wrong_password_then_opens_the_main_screen()
