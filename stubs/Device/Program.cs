@@ -3,7 +3,7 @@
 // standard input; the screen is printed after each:
 //   dotnet run --project stubs/Device -- [--data <folder>] [--servers]
 //   screen | tap <id> | type <id> <text> | key <keycode> | scan <digits> | item <list-id> <n> | dialog <button text>
-//   back | menu <item> | start <ActivityName> [extra=value ...] | say <phrase> | camera <text>
+//   hold <list-id> <n> | back | menu <item> | start <ActivityName> [extra=value ...] | say <phrase> | camera <text>
 //   pref <file> <key> <value> | quit
 using System;
 using System.Collections.Generic;
@@ -117,6 +117,10 @@ namespace Device
                     if (!(View(words[0]) is AdapterView list) || !ActivityHost.ClickItem(list, int.Parse(words[1])))
                         Screen.WriteLine("! no item " + arg);
                     break;
+                case "hold":
+                    if (!(View(words[0]) is AdapterView held) || !ActivityHost.HoldItem(held, int.Parse(words[1])))
+                        Screen.WriteLine("! no item held " + arg);
+                    break;
                 case "dialog":
                     if (!ActivityHost.PressDialogButton(arg) && !(int.TryParse(arg, out var n) && ActivityHost.PressDialogItem(n)))
                         Screen.WriteLine("! no dialog button " + arg);
@@ -227,12 +231,18 @@ namespace Device
             }
             foreach (var toast in ActivityHost.TakeToasts())
                 Screen.WriteLine("-- toast " + Quote(toast));
+            foreach (var intent in ActivityHost.OutsideIntents.Skip(outsideShown))
+                Screen.WriteLine("-- outside " + intent.Action + " " + intent.DataString);
+            outsideShown = ActivityHost.OutsideIntents.Count;
         }
+
+        private static int outsideShown;
 
         /// <summary>The visible views that have an id or show text, one a line; a table row as one line of its cells.</summary>
         private static void Print(View view)
         {
-            if (view.Visibility != ViewStates.Visible)
+            // A view moved a whole screen to the side (a sliding panel put away) is off the screen.
+            if (view.Visibility != ViewStates.Visible || Math.Abs(view.TranslationX) >= Android.Content.Res.Resources.System.DisplayMetrics.WidthPixels)
                 return;
             var id = ActivityHost.IdName(view);
             var line = new List<string> { id ?? "-", view.GetType().Name };
@@ -248,6 +258,10 @@ namespace Device
                 line.Add(Quote(text.Text));
             else if (view is TextView hinted && !string.IsNullOrEmpty(hinted.Hint))
                 line.Add("hint " + Quote(hinted.Hint));
+            if (view is ImageView image && image.Drawable?.ResourceName != null)
+                line.Add("src=" + image.Drawable.ResourceName.Substring(image.Drawable.ResourceName.LastIndexOf('/') + 1));
+            if (view is Android.Webkit.WebView web && web.Url != null)
+                line.Add(web.Url + " " + Quote(web.Title));
             if (view is ICheckable checkable)
                 line.Add(checkable.Checked ? "[x]" : "[ ]");
             if (!view.Enabled)

@@ -5,7 +5,7 @@
 //   ActivityHost.StartActivity("Name", extras)  what `am start` does; StartLauncher() the MainLauncher activity
 //   ActivityHost.Pump()                         run the UI queue until it is idle
 //   Current, Stack, Dialogs, Popups, TakeToasts()
-//   FindView("idName"), Tap(view), TypeText(view, text), Key(Keycode), ClickItem(list, n), PressDialogButton(text),
+//   FindView("idName"), Tap(view), TypeText(view, text), Key(Keycode), ClickItem(list, n), HoldItem(list, n), PressDialogButton(text),
 //   PressDialogItem(n), Back(), Menu(title)
 using System;
 using System.Collections.Generic;
@@ -522,6 +522,13 @@ namespace Android.App
             }
             var view = list.GetChildAt(position);
             return list.PerformItemClick(view, position, list.GetItemIdAtPosition(position));
+        }
+
+        /// <summary>A long press on the item at the position; false when there is none or nothing handles it.</summary>
+        public static bool HoldItem(AdapterView list, int position)
+        {
+            list.EnsureItemViews();
+            return position >= 0 && position < list.Count && list.PerformItemLongClick(list.GetChildAt(position), position, list.GetItemIdAtPosition(position));
         }
 
         /// <summary>The back key: closes the top popup or dialog, else goes to the activity.</summary>
