@@ -534,7 +534,7 @@ namespace AmazonPriceChecker_mono
                         case Resource.Id.btnRefresh:
                             Go();
                             break;
-                        case Resource.Id.imgListItemImage:
+                        case Resource.Id.productImageView:
                             if (_ma._itemReturnInfo != null && !string.IsNullOrEmpty(_ma._itemReturnInfo.ASIN))
                                 OpenUrl(StaticHolder.GetAmazonProductPage(_ma._itemReturnInfo.ASIN), "Product Page");
                             break;
