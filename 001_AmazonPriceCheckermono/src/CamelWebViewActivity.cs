@@ -74,14 +74,14 @@ namespace AmazonPriceChecker_mono
                         // Same URL as UrlForCamelWebPage: the current country's site prefix with
                         // asin appended.
                         string camelWebPage = Interface.StaticHolder.CamelSite((int)Interface.PreferenceClass.CurrentCountry) + asin;
-                        _webView.LoadUrl(camelWebPage);
+                        _webView.LoadUrl(Interface.PreferenceClass.WithServerUrl(camelWebPage));
                     }
                 }
 
                 if (Intent.HasExtra("url"))
                 {
                     string url = Intent.Extras.GetString("url");
-                    _webView.LoadUrl(url);
+                    _webView.LoadUrl(Interface.PreferenceClass.WithServerUrl(url));
                 }
 
             }

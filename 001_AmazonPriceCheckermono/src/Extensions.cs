@@ -63,7 +63,8 @@ namespace AmazonPriceChecker_mono
         }
 
         /// <summary>
-        /// Opens the page in the app's browser screen, or in the phone's browser when the
+        /// Opens the page in the app's browser screen (CamelWebViewActivity, as MenuActivity's own
+        /// OpenUrl does), or in the phone's browser when the
         /// internal browser is turned off or the caller asks for the external one.
         /// </summary>
         public static void OpenUrl(this Activity act, string url, string title, string id = null, bool forceToExternalBrowser = false)
@@ -71,11 +72,11 @@ namespace AmazonPriceChecker_mono
             if (string.IsNullOrEmpty(url)) return;
             if (PreferenceClass.InternalBrowser && !forceToExternalBrowser)
             {
-                var intent = new Intent(act, typeof(OfferBrowserActivity));
+                var intent = new Intent(act, typeof(CamelWebViewActivity));
                 intent.PutExtra("url", url);
                 intent.PutExtra("title", title);
                 if (id != null)
-                    intent.PutExtra("asin", id);
+                    intent.PutExtra("id", id);
                 act.StartActivity(intent);
             }
             else

@@ -23,7 +23,7 @@ namespace AmazonPriceChecker_mono
             webView.Settings.JavaScriptEnabled = true;
             webView.SetWebViewClient(new WebViewClient());
             if (!string.IsNullOrEmpty(asin))
-                webView.LoadUrl(StaticHolder.Keepa[(int)PreferenceClass.CurrentCountry] + asin);
+                webView.LoadUrl(PreferenceClass.WithServerUrl(StaticHolder.Keepa[(int)PreferenceClass.CurrentCountry] + asin));
         }
     }
 }

@@ -51,7 +51,7 @@ namespace AmazonPriceChecker_mono
                 string url = Intent.Extras.GetString("url");
                 if (IsWebUrl(url))
                 {
-                    _webView.LoadUrl(url);
+                    _webView.LoadUrl(PreferenceClass.WithServerUrl(url));
                 }
             }
 

@@ -478,7 +478,7 @@ namespace Servers
         // ---- helpers ----
 
         /// <summary>The catalogue items found by this code: their ASIN or one of their barcodes (leading zeros aside).</summary>
-        private static IEnumerable<JsonObject> Find(string code)
+        internal static IEnumerable<JsonObject> Find(string code)
         {
             if (string.IsNullOrWhiteSpace(code)) return Enumerable.Empty<JsonObject>();
             code = code.Trim();

@@ -2,7 +2,8 @@
 // and raises the client's OnPageStarted / OnPageFinished (or OnReceivedError) on the UI queue; the page's HTML
 // is kept in Html. JavaScript is not run: "javascript:" URLs and EvaluateJavascript calls are recorded, and the
 // host answers them (SupplyJavascriptResult) or calls an added [JavascriptInterface] object itself
-// (InvokeJavascriptInterface).
+// (InvokeJavascriptInterface). One form is answered by the stand-in, as it holds the page: a scraper's capture of
+// the page's HTML, window.<interface>.<method>(quoted texts + document.getElementsByTagName('html')[0].innerHTML).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,6 +57,9 @@ namespace Android.Webkit
         {
         }
 
+        private const string CaptureParts = @"'([^']*)'|document\.getElementsByTagName\('html'\)\[0\]\.innerHTML|\+";
+        private static readonly Regex PageCapture = new Regex(@"^window\.(\w+)\.(\w+)\(((?:" + CaptureParts + @")*)\);?$");
+
         public WebSettings Settings { get; } = new WebSettings();
 
         public string Url { get; private set; }
@@ -90,6 +94,14 @@ namespace Android.Webkit
             {
                 lock (Scripts)
                     Scripts.Add(url.Substring("javascript:".Length));
+                var capture = PageCapture.Match(url.Substring("javascript:".Length));
+                if (capture.Success && interfaces.ContainsKey(capture.Groups[1].Value))
+                {
+                    var inner = Regex.Replace(Html ?? string.Empty, @"^\s*(<!DOCTYPE[^>]*>)?\s*<html[^>]*>|</html>\s*$", string.Empty, RegexOptions.IgnoreCase);
+                    var value = Regex.Replace(capture.Groups[3].Value, CaptureParts, part => part.Groups[1].Success ? part.Groups[1].Value : part.Value == "+" ? string.Empty : inner);
+                    // Android calls a page's interface on a thread of its own.
+                    System.Threading.Tasks.Task.Run(() => InvokeJavascriptInterface(capture.Groups[1].Value, capture.Groups[2].Value, value));
+                }
                 return;
             }
             Url = url;

@@ -58,7 +58,7 @@ namespace AmazonPriceChecker_mono.Utils.WebPageParser
             triedToLoad = 0;
             context.RunOnUiThread(() =>
             {
-                webView.LoadUrl(url);
+                webView.LoadUrl(PreferenceClass.WithServerUrl(url));
             });
 
             return completionSource.Task;
