@@ -2,7 +2,7 @@
 // activity), runs its UI thread, shows its screen as text and hands it the user's input. One command a line on
 // standard input; the screen is printed after each:
 //   dotnet run --project stubs/Device -- [--data <folder>] [--servers]
-//   screen | tap <id> | type <id> <text> | key <keycode> | scan <digits> | item <list-id> <n> | dialog <button text>
+//   screen | tap <id> | type <id> <text> (<id>#n: the n-th view with that id) | key <keycode> | scan <digits> | item <list-id> <n> | dialog <button text>
 //   back | menu <item> | start <ActivityName> [extra=value ...] | say <phrase> | camera <text>
 //   pref <file> <key> <value> | quit
 using System;
@@ -149,7 +149,28 @@ namespace Device
             }
         }
 
-        private static View View(string id) => ActivityHost.FindView(id) ?? throw new ArgumentException("no view " + id + " on the screen");
+        private static View View(string id)
+        {
+            // "<id>#n": the n-th view with that id on the screen, for rows that repeat their ids.
+            var at = id.LastIndexOf('#');
+            var view = at < 0 ? ActivityHost.FindView(id) : Nth(ActivityHost.TopView, ActivityHost.FindView(id.Substring(0, at))?.Id, int.Parse(id.Substring(at + 1)));
+            return view ?? throw new ArgumentException("no view " + id + " on the screen");
+        }
+
+        private static View Nth(View view, int? id, int n)
+        {
+            var found = new List<View>();
+            void Walk(View v)
+            {
+                if (v.Id == id)
+                    found.Add(v);
+                for (int i = 0; v is ViewGroup g && i < g.ChildCount; i++)
+                    Walk(g.GetChildAt(i));
+            }
+            if (view != null && id != null)
+                Walk(view);
+            return n >= 1 && n <= found.Count ? found[n - 1] : null;
+        }
 
         /// <summary>Stores a value as the type already stored under the key; a new key takes true/false as a flag, digits as a number.</summary>
         private static void SetPreference(string file, string key, string value)

@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using AmazonPriceChecker_mono;
+using Android.App;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using Interface;
+using Xunit;
+
+namespace Tests.App
+{
+    /// <summary>The menu's account and scanning screens: repeat scanning, account, achievements, Turbolister and the screens they start.</summary>
+    [Collection("device")]
+    public class AccountTests : PhoneTest
+    {
+        public AccountTests(ServerFixture servers, DeviceFixture device) : base(servers, device)
+        {
+        }
+
+        public override void Dispose()
+        {
+            PreferenceClass.CustomScanActionData = "";
+            base.Dispose();
+        }
+
+        private static async Task OpenMenuRowAsync(string row)
+        {
+            ActivityHost.Tap(View("ivMenu"));
+            await UntilAsync(() => ActivityHost.Current is MenuActivity);
+            var list = (ListView)View("list");
+            list.EnsureItemViews();
+            var position = Enumerable.Range(0, list.Count).First(i => list.GetItemAtPosition(i).ToString() == row);
+            Assert.True(ActivityHost.ClickItem(list, position));
+        }
+
+        [Fact]
+        public void Repeat_scanning_set_to_open_a_link_on_the_third_scan_opens_it_when_the_same_barcode_is_scanned_a_third_time()
+        {
+            OnPhone(async () =>
+            {
+                await SignInAsync();
+                await OpenMenuRowAsync("Repeat Scanning");
+                await UntilAsync(() => ActivityHost.Current is RepeatScanActionActivity);
+                // The rows ignore their controls' events for a moment after they are bound.
+                await Task.Delay(600);
+                var third = ((RecyclerView)View("rvRepeatScan")).ViewHolders[1].ItemView;
+                ActivityHost.Tap(third.FindViewById(Resource.Id.switchScanEnbled));
+                ActivityHost.Tap(third.FindViewById(Resource.Id.rbOpenUrl));
+                ActivityHost.ClickItem(third.FindViewById<Spinner>(Resource.Id.spCustomUrls), 3);
+                Assert.Equal("Action on the 3rd Scanning is Enabled", ((TextView)third.FindViewById(Resource.Id.tvScanLabel)).Text);
+                ActivityHost.Tap(View("btnRepeatScanSave"));
+                await UntilAsync(() => ActivityHost.Current is MenuActivity);
+                ActivityHost.Back();
+                await UntilAsync(() => ActivityHost.Current is MainActivity);
+
+                for (int scan = 1; scan <= 3; scan++)
+                {
+                    ActivityHost.KeyText(Toy);
+                    await UntilAsync(() => Text("txt_title") == "Brand Name Wooden Puzzle Box");
+                    await Task.Delay(300);
+                    Assert.Equal(scan == 3, ActivityHost.OutsideIntents.Any(i => i.DataString == "https://www.google.com/search?q=" + Toy));
+                }
+            });
+        }
+    }
+}
