@@ -18,6 +18,7 @@ using System.IO;
 using Java.IO;
 using Plugin.CurrentActivity;
 using AmazonPriceChecker_mono.Utils;
+using AmazonPriceChecker_mono.BackupRestore;
 using Android.Views;
 using static Android.Telephony.PhoneNumberUtils;
 using Color = Android.Graphics.Color;
@@ -378,8 +379,28 @@ namespace AmazonPriceChecker_mono
                     this.SendEmail(PreferenceClass.UserEmail, "Please download attached lic.txt and import to Data Downloader", 
                                    "Your Account Info lic.txt is Attached", lFilePathUri);
                     break;
+                case Resource.Id.btnBackup:
+                    await RunBackupRestore(BackupRestoreManager.Instance.BackupDataToRemoteServer, "Backup completed.");
+                    break;
+                case Resource.Id.btnRestore:
+                    await RunBackupRestore(BackupRestoreManager.Instance.RestoreFromRemoteServer, "Restore completed.");
+                    break;
 			}
 		}
+
+        /// <summary>Backs the settings up to the account, or restores them from it; says how it ended.</summary>
+        private async Task RunBackupRestore(Func<Task> job, string done)
+        {
+            try
+            {
+                await job();
+                this.ShowAlert(done, "Backup/Restore");
+            }
+            catch (Exception ex)
+            {
+                this.ShowAlert(ex.Message, "Backup/Restore");
+            }
+        }
 
 		private bool ValidateAccount()
 		{
@@ -438,6 +459,8 @@ namespace AmazonPriceChecker_mono
 			_register = FindViewById<Button>(Resource.Id.register_btn);
 			_check = FindViewById<Button>(Resource.Id.check_btn);
             _btnEmail = FindViewById<Button>(Resource.Id.btnEmail);
+            btnBackup = FindViewById<Button>(Resource.Id.btnBackup);
+            btnRestore = FindViewById<Button>(Resource.Id.btnRestore);
 
 			_statusLayout = FindViewById<LinearLayout>(Resource.Id.statusLayout);
 
@@ -498,6 +521,8 @@ namespace AmazonPriceChecker_mono
             _register.SetOnClickListener(this);
             _check.SetOnClickListener(this);
             _btnEmail.SetOnClickListener(this);
+            btnBackup.SetOnClickListener(this);
+            btnRestore.SetOnClickListener(this);
         }
 
 		private void InitiateFields()

@@ -18,6 +18,7 @@ namespace Servers
     public static class LiveQuery
     {
         public const string InvalidAccountMessage = "Invalid user ID or password.";
+        public const string UnpaidPlanMessage = "No paid plan: database download and live lookup are not subscribed.";
 
         private static readonly XNamespace T = Soap.Tempuri;
         private static readonly string[] UsedConditions = { "LN", "VG", "G", "A" };
@@ -417,13 +418,13 @@ namespace Servers
 
         // ---- accounts ----
 
-        /// <summary>The account check: sign-in, and plans that are all unpaid.</summary>
+        /// <summary>The account check: sign-in, and plans that are all unpaid (said in its message).</summary>
         private static object ExistingLogin(XElement request)
         {
             var signedIn = SignedIn(request);
             return new[]
             {
-                E("IsAuthen", signedIn), E("Msg", signedIn ? string.Empty : InvalidAccountMessage),
+                E("IsAuthen", signedIn), E("Msg", signedIn ? UnpaidPlanMessage : InvalidAccountMessage),
                 E("IsDbDownloadSubscribed", false), E("DaysLeftOnDbDownload", 0),
                 E("IsLiveLookupSubscribed", false), E("ScanLeftForLiveLookup", 0),
             };

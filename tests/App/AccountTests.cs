@@ -63,5 +63,54 @@ namespace Tests.App
                 }
             });
         }
+        [Fact]
+        public void Account_check_shows_the_servers_unpaid_plan_and_a_restore_puts_the_backed_up_settings_back()
+        {
+            OnPhone(async () =>
+            {
+                await SignInAsync();
+                await OpenMenuRowAsync("Account");
+                await UntilAsync(() => ActivityHost.Current is AccountActivity);
+                Assert.Equal("seller@example.com", Text("userid_et"));
+                Assert.Equal(PreferenceClass.DeviceKey, Text("license_tv"));
+                Assert.True(((CompoundButton)View("rbUs")).Checked);
+
+                ActivityHost.Tap(View("check_btn"));
+                Assert.Equal("Success", Text("status_tv"));
+                Assert.Equal(Servers.LiveQuery.UnpaidPlanMessage, Text("error_tv"));
+
+                ActivityHost.Tap(View("btnBackup"));
+                Assert.Equal("Backup completed.", (await AlertAsync()).Message);
+                Assert.True(ActivityHost.PressDialogButton("OK"));
+                ActivityHost.Tap(View("rbUk"));
+                Assert.Equal(StaticHolder.SupportedCountry.UnitedKingdom, PreferenceClass.CurrentCountry);
+
+                ActivityHost.Tap(View("btnRestore"));
+                Assert.Equal("Restore completed.", (await AlertAsync()).Message);
+                Assert.Equal(StaticHolder.SupportedCountry.UnitedStates, PreferenceClass.CurrentCountry);
+            });
+        }
+
+        [Fact]
+        public void Registration_from_the_account_screen_makes_the_account_on_the_server_and_fills_in_its_password()
+        {
+            OnPhone(async () =>
+            {
+                await SignInAsync();
+                await OpenMenuRowAsync("Account");
+                await UntilAsync(() => ActivityHost.Current is AccountActivity);
+                ActivityHost.Tap(View("register_btn"));
+                await UntilAsync(() => ActivityHost.Current is RegistrationActivity);
+
+                var user = "new" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+                ActivityHost.TypeText(View("txtRegisterUserId"), user);
+                ActivityHost.TypeText(View("txtRegisterEmail"), user);
+                ActivityHost.Tap(View("btnRegister"));
+                Assert.Equal("Account created.", (await AlertAsync()).Message);
+                Assert.True(ActivityHost.PressDialogButton("OK"));
+                await UntilAsync(() => ActivityHost.Current is AccountActivity && Text("userid_et") == user);
+                Assert.Equal((string)Servers.Catalog.FindUser(user)["password"], Text("password_et"));
+            });
+        }
     }
 }

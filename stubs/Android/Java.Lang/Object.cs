@@ -1,5 +1,6 @@
 // Stands in for Java.Lang.Object (Mono.Android): the base of every class handed to the Android API.
 // Here it is a plain .NET object; Handle and the JniHandleOwnership constructor exist so subclasses compile.
+// The peer's own members (Handle, Class) are no data of a subclass: serializers skip them.
 using System;
 using Android.Runtime;
 
@@ -16,6 +17,7 @@ namespace Java.Lang
             Handle = handle;
         }
 
+        [System.Runtime.Serialization.IgnoreDataMember]
         public IntPtr Handle { get; private set; }
 
         public void Dispose()
@@ -29,6 +31,7 @@ namespace Java.Lang
             Handle = IntPtr.Zero;
         }
 
+        [System.Runtime.Serialization.IgnoreDataMember]
         public Class Class => new Class(GetType());
 
         public static implicit operator Object(string value) => value == null ? null : new String(value);
