@@ -112,5 +112,36 @@ namespace Tests.App
                 Assert.Equal((string)Servers.Catalog.FindUser(user)["password"], Text("password_et"));
             });
         }
+        [Fact]
+        public void The_trip_summary_counts_looked_up_items_and_accepted_buys_and_its_tap_opens_the_levels()
+        {
+            OnPhone(async () =>
+            {
+                await SignInAsync();
+                ActivityHost.Tap(View("imageView1"));
+                Assert.Equal("Reset trip summary?", (await AlertAsync()).Message);
+                Assert.True(ActivityHost.PressDialogButton("OK"));
+                Assert.Equal("0", Text("textView9"));
+                var total = PreferenceClass.TotalItems;
+
+                await LookUpAsync(Book, "Field Guide to Sample Data");
+                await UntilAsync(() => Text("textView9") == "1");
+                Assert.Equal("0", Text("textView4"));
+                await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");
+                await UntilAsync(() => Text("textView4") == "1");
+                Assert.Equal("2", Text("textView9"));
+                Assert.Equal("50%", Text("textView12"));
+                Assert.Equal((total + 2).ToString("N0"), Text("textView14"));
+
+                ActivityHost.Tap(View("tvAchievementsTxt"));
+                await UntilAsync(() => ActivityHost.Current is AchievementsActivity);
+                var badges = (ListView)View("listView");
+                badges.EnsureItemViews();
+                Assert.Equal(8, badges.Count);
+                Assert.Equal("Rookie", ((TextView)badges.GetChildAt(0).FindViewById(Resource.Id.tvName)).Text);
+                Assert.Equal("LEVEL 1", ((TextView)badges.GetChildAt(1).FindViewById(Resource.Id.tvLevel)).Text);
+            });
+        }
+
     }
 }

@@ -3,7 +3,7 @@ using Interface;
 namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
 {
     /// <summary>
-    /// Adds an accepted scan to the trip and running totals.
+    /// Adds a scanned item, and an accepted one as a buy, to the trip and running totals.
     /// </summary>
     public class SummaryHelper
     {
@@ -12,6 +12,8 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
         /// </summary>
         public static void Calculate(ItemReturnInfo returnInfo)
         {
+            PreferenceClass.TripItems += 1;
+            PreferenceClass.TotalItems += 1;
             if (returnInfo.Result == LookupReturnValue.AcceptLookupResult ||
                 returnInfo.Result == LookupReturnValue.NotLoaded ||
                 returnInfo.Result == LookupReturnValue.AcceptLookupResult)
