@@ -4,7 +4,7 @@
 //   dotnet run --project stubs/Device -- [--data <folder>] [--servers]
 //   screen | tap <id> | type <id> <text> (<id>#n: the n-th view with that id) | key <keycode> | scan <digits> | item <list-id> <n> | dialog <button text>
 //   back | menu <item> | start <ActivityName> [extra=value ...] | say <phrase> | camera <text>
-//   pref <file> <key> <value> | quit
+//   pref <file> <key> <value> | turbolister on|off | quit
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -143,10 +143,36 @@ namespace Device
                 case "pref":
                     SetPreference(words[0], words[1], string.Join(" ", words.Skip(2)));
                     break;
+                case "turbolister":
+                    Turbolister(arg == "on");
+                    break;
                 default:
                     Screen.WriteLine("! unknown command " + parts[0]);
                     break;
             }
+        }
+
+        /// <summary>Turbolister on the user's computer: a hub client of the signed-in user that says whether it runs.</summary>
+        private static WebApiLib.SignalR.HubClient computer;
+        private static readonly System.Collections.Concurrent.ConcurrentQueue<string> computerGot = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+        private static void Turbolister(bool run)
+        {
+            if (computer == null)
+            {
+                computer = new WebApiLib.SignalR.HubClient { OnNewMessage = computerGot.Enqueue };
+                System.Threading.Tasks.Task.Run(() => computer.Initialize(PreferenceClass.UserID)).Wait();
+            }
+            var ping = new WebApiLib.SignalRClient.TurbolisterMessagingDetails
+            {
+                MsgType = WebApiLib.SignalRClient.TurbolisterMessagingType.Pinging,
+                PingMessage = run ? WebApiLib.SignalRClient.PingMessage.TurbolisterRun : WebApiLib.SignalRClient.PingMessage.TurbolisterNotRun,
+            };
+            computer.SendMessage(Newtonsoft.Json.JsonConvert.SerializeObject(new WebApiLib.SignalRClient.MessagingDetails
+            {
+                MessageType = WebApiLib.SignalRClient.MessageType.TurbolisterMessaging,
+                TurbolisterMobileMessages = ping,
+            }));
         }
 
         private static View View(string id)
@@ -248,6 +274,8 @@ namespace Device
             }
             foreach (var toast in ActivityHost.TakeToasts())
                 Screen.WriteLine("-- toast " + Quote(toast));
+            while (computerGot.TryDequeue(out var message))
+                Screen.WriteLine("-- computer got " + message);
         }
 
         /// <summary>The visible views that have an id or show text, one a line; a table row as one line of its cells.</summary>

@@ -196,7 +196,7 @@ namespace Servers
             else if (!string.Equals(method, "SM_PostNewMessage", StringComparison.OrdinalIgnoreCase) || args.Count != 1)
                 error = $"'{method}' method could not be resolved.";
             else
-                SendToUser(connection.Name, args[0]?.ToString(), exceptConnectionId: connection.Id);
+                Console.WriteLine($"HubServer: {connection.Name} to {SendToUser(connection.Name, args[0]?.ToString(), exceptConnectionId: connection.Id)} connection(s): {args[0]}");
             var answer = new JsonObject { ["I"] = id };
             if (error != null)
                 answer["E"] = error;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using AmazonPriceChecker_mono;
+using AmazonPriceChecker_mono.Activities;
 using Android.App;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
@@ -140,6 +141,40 @@ namespace Tests.App
                 Assert.Equal(8, badges.Count);
                 Assert.Equal("Rookie", ((TextView)badges.GetChildAt(0).FindViewById(Resource.Id.tvName)).Text);
                 Assert.Equal("LEVEL 1", ((TextView)badges.GetChildAt(1).FindViewById(Resource.Id.tvLevel)).Text);
+            });
+        }
+
+        [Fact]
+        public void Turbolister_says_not_running_until_the_computer_pings_then_sends_a_barcode_to_it_over_the_hub()
+        {
+            OnPhone(async () =>
+            {
+                await SignInAsync();
+                await OpenMenuRowAsync("Turbolister");
+                await UntilAsync(() => ActivityHost.Current is TurbolisterActivity);
+                Assert.StartsWith("Turbolister is not running", Text("tvTurbolisterStatus"));
+
+                var computer = new WebApiLib.SignalR.HubClient();
+                var got = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+                computer.OnNewMessage = m => got.TrySetResult(m);
+                await computer.Initialize("seller@example.com");
+                string Ping(int message) => "{\"MessageType\":1,\"TurbolisterMobileMessages\":{\"PingMessage\":" + message + ",\"MsgType\":1}}";
+                // The phone's own hub connection is made after sign-in: ping until it hears.
+                for (int i = 0; i < 50 && !Text("tvTurbolisterStatus").StartsWith("Turbolister is running"); i++)
+                {
+                    computer.SendMessage(Ping(1));
+                    await Task.Delay(200);
+                }
+                Assert.StartsWith("Turbolister is running", Text("tvTurbolisterStatus"));
+
+                ActivityHost.TypeText(View("txtTurbolisterBarcode"), Book);
+                ActivityHost.Tap(View("btnTurbolisterSend"));
+                Assert.Same(got.Task, await Task.WhenAny(got.Task, Task.Delay(10000)));
+                Assert.Contains("\"Barcode\":\"" + Book + "\"", got.Task.Result);
+
+                computer.SendMessage(Ping(2));
+                await UntilAsync(() => Text("tvTurbolisterStatus").StartsWith("Turbolister is not running"));
+                computer.CloseConnection();
             });
         }
 
