@@ -178,5 +178,66 @@ namespace Tests.App
             });
         }
 
+        [Fact]
+        public void The_manuals_choices_open_the_tutorial_the_email_input_and_whats_new_and_listing_opens_its_screen()
+        {
+            OnPhone(async () =>
+            {
+                await SignInAsync();
+                await OpenMenuRowAsync("Listing");
+                await UntilAsync(() => ActivityHost.Current is ListingActivity);
+                ActivityHost.Back();
+
+                async Task ManualAsync(int choice)
+                {
+                    await UntilAsync(() => ActivityHost.Current is MenuActivity || ActivityHost.Current is MainActivity);
+                    if (ActivityHost.Current is MainActivity)
+                        await OpenMenuRowAsync("Manual");
+                    else
+                        Assert.True(ActivityHost.ClickItem((ListView)View("list"), 18));
+                    await AlertAsync();
+                    Assert.True(ActivityHost.PressDialogItem(choice));
+                }
+
+                await ManualAsync(2);
+                await UntilAsync(() => ActivityHost.Current is Intro);
+                ActivityHost.Tap(View("btnIntroClose"));
+
+                await ManualAsync(1);
+                await UntilAsync(() => ActivityHost.Current is InputEmailActivity);
+                ActivityHost.TypeText(View("txtInputEmail"), "manual@example.com");
+                ActivityHost.Tap(View("btnInputEmailOk"));
+                await UntilAsync(() => ActivityHost.Current is MenuActivity);
+                Assert.Equal("manual@example.com", PreferenceClass.UserEmail);
+
+                await ManualAsync(3);
+                await UntilAsync(() => ActivityHost.Current is WhatsNewActivity);
+                Assert.StartsWith("  1. " + StaticHolder.WhatisNew()[0], Text("dialogMessage"));
+            });
+        }
+
+        [Fact]
+        public void Confirm_answers_yes_to_its_message_and_the_tutorials_end_keeps_do_not_show_again()
+        {
+            OnPhone(async () =>
+            {
+                await SignInAsync();
+                ActivityHost.StartActivity("ConfirmActivity", new System.Collections.Generic.Dictionary<string, string> { ["message"] = "Delete the list?" });
+                await UntilAsync(() => ActivityHost.Current is ConfirmActivity);
+                Assert.Equal("Delete the list?", Text("txtConfirmMessage"));
+                Assert.Equal("Yes", Text("btnConfirmDone"));
+                ActivityHost.Tap(View("btnConfirmDone"));
+                await UntilAsync(() => ActivityHost.Current is MainActivity);
+
+                PreferenceClass.DontDisplayIntro = false;
+                ActivityHost.StartActivity("IntroEnd");
+                await UntilAsync(() => ActivityHost.Current is IntroEnd);
+                ActivityHost.Tap(View("introCheckBox"));
+                Assert.True(PreferenceClass.DontDisplayIntro);
+                ActivityHost.Tap(View("finalCloseButton"));
+                await UntilAsync(() => ActivityHost.Current is MainActivity);
+            });
+        }
+
     }
 }
