@@ -2,9 +2,10 @@
 // activity), runs its UI thread, shows its screen as text and hands it the user's input. One command a line on
 // standard input; the screen is printed after each:
 //   dotnet run --project stubs/Device -- [--data <folder>] [--servers]
-//   screen | tap <id> | type <id> <text> | key <keycode> | scan <digits> | item <list-id> <n> | dialog <button text>
-//   hold <list-id> <n> | back | menu <item> | start <ActivityName> [extra=value ...] | say <phrase> | camera <text>
-//   pref <file> <key> <value> | quit
+//   screen | tap <id> | type <id> <text> (<id>#n: the n-th view with that id) | key <keycode> | scan <digits>
+//   item <list-id> <n> | hold <list-id> <n> | dialog <button text> | back | menu <item>
+//   start <ActivityName> [extra=value ...] | say <phrase> | camera <text> | pref <file> <key> <value>
+//   turbolister on|off | quit
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -147,13 +148,60 @@ namespace Device
                 case "pref":
                     SetPreference(words[0], words[1], string.Join(" ", words.Skip(2)));
                     break;
+                case "turbolister":
+                    Turbolister(arg == "on");
+                    break;
                 default:
                     Screen.WriteLine("! unknown command " + parts[0]);
                     break;
             }
         }
 
-        private static View View(string id) => ActivityHost.FindView(id) ?? throw new ArgumentException("no view " + id + " on the screen");
+        /// <summary>Turbolister on the user's computer: a hub client of the signed-in user that says whether it runs.</summary>
+        private static WebApiLib.SignalR.HubClient computer;
+        private static readonly System.Collections.Concurrent.ConcurrentQueue<string> computerGot = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+        private static void Turbolister(bool run)
+        {
+            if (computer == null)
+            {
+                computer = new WebApiLib.SignalR.HubClient { OnNewMessage = computerGot.Enqueue };
+                System.Threading.Tasks.Task.Run(() => computer.Initialize(PreferenceClass.UserID)).Wait();
+            }
+            var ping = new WebApiLib.SignalRClient.TurbolisterMessagingDetails
+            {
+                MsgType = WebApiLib.SignalRClient.TurbolisterMessagingType.Pinging,
+                PingMessage = run ? WebApiLib.SignalRClient.PingMessage.TurbolisterRun : WebApiLib.SignalRClient.PingMessage.TurbolisterNotRun,
+            };
+            computer.SendMessage(Newtonsoft.Json.JsonConvert.SerializeObject(new WebApiLib.SignalRClient.MessagingDetails
+            {
+                MessageType = WebApiLib.SignalRClient.MessageType.TurbolisterMessaging,
+                TurbolisterMobileMessages = ping,
+            }));
+        }
+
+        private static View View(string id)
+        {
+            // "<id>#n": the n-th view with that id on the screen, for rows that repeat their ids.
+            var at = id.LastIndexOf('#');
+            var view = at < 0 ? ActivityHost.FindView(id) : Nth(ActivityHost.TopView, ActivityHost.FindView(id.Substring(0, at))?.Id, int.Parse(id.Substring(at + 1)));
+            return view ?? throw new ArgumentException("no view " + id + " on the screen");
+        }
+
+        private static View Nth(View view, int? id, int n)
+        {
+            var found = new List<View>();
+            void Walk(View v)
+            {
+                if (v.Id == id)
+                    found.Add(v);
+                for (int i = 0; v is ViewGroup g && i < g.ChildCount; i++)
+                    Walk(g.GetChildAt(i));
+            }
+            if (view != null && id != null)
+                Walk(view);
+            return n >= 1 && n <= found.Count ? found[n - 1] : null;
+        }
 
         /// <summary>Stores a value as the type already stored under the key; a new key takes true/false as a flag, digits as a number.</summary>
         private static void SetPreference(string file, string key, string value)
@@ -234,6 +282,8 @@ namespace Device
             foreach (var intent in ActivityHost.OutsideIntents.Skip(outsideShown))
                 Screen.WriteLine("-- outside " + intent.Action + " " + intent.DataString);
             outsideShown = ActivityHost.OutsideIntents.Count;
+            while (computerGot.TryDequeue(out var message))
+                Screen.WriteLine("-- computer got " + message);
         }
 
         private static int outsideShown;
