@@ -91,7 +91,7 @@ namespace AmazonPriceChecker_mono
                             lockScreenHelper.ProcessLockViewTouching(); // Get focus even if tvlayoutApp area touched
                         }
                         return true;
-                    case Resource.Id.tvBarCode:
+                    case Resource.Id.cogs_view:
                         // While blocked or in hidden mode the touch is consumed, so the field can
                         // neither gain focus nor open the keyboard.
                         if (_ma.IsBlocked || PreferenceClass.HiddenMode)
@@ -115,7 +115,7 @@ namespace AmazonPriceChecker_mono
                         // touch themselves after the gesture detector has seen it.
                         _ma._gestureDetector.OnTouchEvent(e);
                         return false;
-                    case Resource.Id.popupText:
+                    case Resource.Id.textView_Buy:
                         if (_ma.IsBlocked)
                         {
                             return true;

@@ -52,13 +52,14 @@ namespace AmazonPriceChecker_mono
                     // progress. Actions after the IsBlocked check are suppressed during that time.
                     switch (v.Id)
                     {
-                        case Resource.Id.relativelayout_1:
-                            // Tapping outside the preset purchase-cost buttons dismisses them.
+                        case Resource.Id.btn_Dismiss:
+                            // The Dismiss button under the preset purchase-cost buttons hides them.
                             _mPriceButtons.Visibility = ViewStates.Gone;
                             break;
-                        case Resource.Id.mainLayout:
-                            // A tap on the main layout closes any title search detail, shows the
-                            // numpad and re-runs the price check in the current operation mode. A
+                        case Resource.Id.btn_search_txt:
+                            // The text search's Search closes any title search detail, toggles the
+                            // numpad and runs the price check of the box's text (a text that is no
+                            // code is a title search) in the current operation mode. A
                             // failure here is reported and swallowed so the outer handler is not
                             // reached.
                             _ma.HideTitleSearchDetails();
@@ -77,7 +78,7 @@ namespace AmazonPriceChecker_mono
                             }
 
                             break;
-                        case AmazonPriceChecker_mono.Resource.Id.btnXclearBarcode:
+                        case AmazonPriceChecker_mono.Resource.Id.btn_Abc:
                             // The box is cleared only when it holds a barcode-like digit string.
                             // Typed title text is kept and carried into the multiline search box.
                             if (StaticHolder.IsDigitsOnly(_txtBarCode.Text))
@@ -113,7 +114,7 @@ namespace AmazonPriceChecker_mono
                             // than appending it.
                             _txtBarCode.Text = "978";
                             break;
-                        case AmazonPriceChecker_mono.Resource.Id.btnXKeyboard:
+                        case AmazonPriceChecker_mono.Resource.Id.btn_cancel_txt:
                             _ma.ToggleNumPadVisibility(true);
                             break;
                         case AmazonPriceChecker_mono.Resource.Id.btnMic:
@@ -192,12 +193,12 @@ namespace AmazonPriceChecker_mono
 
                     switch (cmd)
                     {
-                        case Resource.Id.tvToReturnBought:
-                        case Resource.Id.tvToReturnSold:
-                        case Resource.Id.tvSalesRank:
-                        case Resource.Id.tvSalesRank2:
-                        case Resource.Id.tvLowestUsedPriceTitle:
-                        case Resource.Id.tvLowestUsedPrice:
+                        case Resource.Id.tv_Profit:
+                        case Resource.Id.tv_FBAProfit:
+                        case Resource.Id.tv_MfProfit:
+                        case Resource.Id.topProfitlayout:
+                        case Resource.Id.topFbaProfitlayout:
+                        case Resource.Id.topMfProfitlayout:
                         case Resource.Id.tvLowestNewPrice:
                         case Resource.Id.tvSellerBoughtIt:
                         case Resource.Id.tvSellerBoughtItTitle:
@@ -287,7 +288,7 @@ namespace AmazonPriceChecker_mono
                         case Resource.Id.btnBuyProductInfo:
                             _ma.BuyItem(_ma._itemReturnInfo);
                             break;
-                        case Resource.Id.tvNumberSold:
+                        case Resource.Id.btn_multiple:
                         {
                             var globalTheme = _ma;
                             if (globalTheme is null)
@@ -583,7 +584,7 @@ namespace AmazonPriceChecker_mono
                 _ma = ma;
             }
             /// <summary>
-            /// Handles the purchase-cost buttons. btnWhichPrice switches between the two sets of
+            /// Handles the purchase-cost buttons. The last button (e) switches between the two sets of
             /// preset prices. Any other button is treated as a price preset whose label is the
             /// amount.
             /// </summary>
@@ -592,7 +593,7 @@ namespace AmazonPriceChecker_mono
                 switch (v.Id)
                 {
 
-                    case Resource.Id.btnWhichPrice:
+                    case Resource.Id.e:
                         if (firstPriceView)
                         {
                             ChangeToSecondPriceView();

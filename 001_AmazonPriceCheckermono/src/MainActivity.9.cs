@@ -625,23 +625,24 @@ namespace AmazonPriceChecker_mono
 			}
 			else
 			{
-				// In four-column mode column 1 is non-FBA used and column 2 is FBA used; every
-				// other column keeps the FBA default.
+				// In four-column mode the columns are as AddRows fills them: column 0 is non-FBA
+				// used, column 1 FBA used, column 2 FBA new and column 3 new.
 				if (index == 0)
 				{
-					return ItemOfferType.New;
+					fbaType = FBAItemOfferType.MFNMarketPlace;
+					return ItemOfferType.Used;
 				}
 				else if (index == 1 || index == 2)
 				{
 					if (index == 1)
 					{
-						fbaType = FBAItemOfferType.MFNMarketPlace;
+						fbaType = FBAItemOfferType.Used;
 					}
 					else
 					{
-						fbaType = FBAItemOfferType.FBA;
+						fbaType = FBAItemOfferType.New;
 					}
-					return ItemOfferType.Used;
+					return ItemOfferType.FBA;
 				}
 				else
 				{

@@ -2,7 +2,7 @@
 // activity), runs its UI thread, shows its screen as text and hands it the user's input. One command a line on
 // standard input; the screen is printed after each:
 //   dotnet run --project stubs/Device -- [--data <folder>] [--servers]
-//   screen | tap <id> | type <id> <text> | key <keycode> | scan <digits> | item <list-id> <n> | dialog <button text>
+//   screen | tap <id> [<row> <cell>] | type <id> <text> | key <keycode> | scan <digits> | item <list-id> <n> | dialog <button text>
 //   back | menu <item> | start <ActivityName> [extra=value ...] | say <phrase> | camera <text>
 //   pref <file> <key> <value> | quit
 using System;
@@ -102,7 +102,8 @@ namespace Device
                 case "screen":
                     break;
                 case "tap":
-                    ActivityHost.Tap(View(arg));
+                    // tap <table-id> <row> <cell>: a cell of a table's row (cells have no ids).
+                    ActivityHost.Tap(words.Length == 3 ? ((ViewGroup)((ViewGroup)View(words[0])).GetChildAt(int.Parse(words[1]))).GetChildAt(int.Parse(words[2])) : View(arg));
                     break;
                 case "type":
                     ActivityHost.TypeText(View(words.FirstOrDefault()), words.Length > 0 ? arg.Substring(words[0].Length).Trim() : "");

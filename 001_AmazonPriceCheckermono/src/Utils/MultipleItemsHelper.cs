@@ -85,8 +85,9 @@ namespace AmazonPriceChecker_mono.Utils
                 {
                     container.RemoveAllViews();
                     container.Visibility = ViewStates.Gone;
-                    view = null;
                 }
+                // The next list is built afresh (a dismissed dialog still holds this one).
+                view = null;
                 dialog?.Dismiss();
                 dialog = null;
             });
@@ -118,6 +119,9 @@ namespace AmazonPriceChecker_mono.Utils
             var count = listView?.Adapter?.Count ?? 0;
             // The callers put this text into their reports when an index does not fit their list.
             var extraMsg = $"{caller} titleSearch={titleSearch} barcodeSearch={barcodeSearch} count={count}";
+            // A pick closes the picker, as Cancel's callers do.
+            if (index >= 0)
+                HideMultipleView();
             onSelected?.Invoke(index, extraMsg);
         }
     }
