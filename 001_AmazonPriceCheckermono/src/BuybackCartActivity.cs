@@ -9,7 +9,7 @@ namespace AmazonPriceChecker_mono
 {
     /// <summary>
     /// The buyback cart: the chosen offers with their total; Checkout sends each vendor's items
-    /// through the engine and takes the accepted ones out of the cart.
+    /// through the engine, takes them out of the cart and opens the vendor's cart pages.
     /// </summary>
     [Activity(Label = "Buyback Cart", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class BuybackCartActivity : BaseActivity
@@ -48,10 +48,15 @@ namespace AmazonPriceChecker_mono
             foreach (var vendor in BuyBackCart.Instance.Items.Select(i => i.VendorType).Distinct().ToList())
             {
                 var vendorItems = BuyBackCart.Instance.GetItems(vendor);
-                var (success, message, _) = await StaticHolder.Engine.CheckoutBuybackCartAsync(vendor, vendorItems,
+                var (success, message, checkoutUrls) = await StaticHolder.Engine.CheckoutBuybackCartAsync(vendor, vendorItems,
                     (accepted, status, item) => RunOnUiThread(() => Toast.MakeText(this, status, ToastLength.Short).Show()));
                 if (success)
+                {
                     BuyBackCart.Instance.RemoveItems(vendorItems);
+                    // The vendor's cart pages finish the sale in the browser.
+                    foreach (var url in checkoutUrls ?? new System.Collections.Generic.List<string>())
+                        this.OpenWebBrowser(url);
+                }
                 else
                     this.ShowAlert(message, "Checkout " + vendor.DescriptionAttr());
             }

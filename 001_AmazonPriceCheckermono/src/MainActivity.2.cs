@@ -398,6 +398,9 @@ namespace AmazonPriceChecker_mono
 
                 bookScouterWebParser = new Utils.WebPageParser.BookScouterParser(this);
 
+                // The restricted-item pages (Settings and the sign-in check use it) open in this screen's web view.
+                restrictedItemHelper = new Utils.RestrictedItemHelper(FindViewById<RelativeLayout>(Resource.Id.restrictedItemLayout), this);
+
                 ProfitTriggerSyncManager.Instance.RemoteUserMemberUpdated += Instance_RemoteUserMemberUpdated;
                 ProfitTriggerSyncManager.Instance.RemoteDefaultTriggerSetUpdated += Instance_RemoteDefaultTriggerSetUpdated;
 

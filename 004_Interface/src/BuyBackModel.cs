@@ -66,10 +66,10 @@ namespace Interface
         public bool BuyBackFromDatabase;
 
         /// <summary>
-        /// The vendor's name as the buyback blocks label it: the vendor list's name for a known
-        /// VendorCode, else the name the quote came with.
+        /// The vendor's name as the buyback blocks label it: the vendor list's name for the vendor
+        /// set on the quote or a known VendorCode, else the name the quote came with.
         /// </summary>
         public string ShortVendorName =>
-            Enum.IsDefined(typeof(BsVendorEnum), VendorCode) ? StaticHolder.DescriptionAttr((BsVendorEnum)VendorCode) : VendorName;
+            _vendorType.HasValue || Enum.IsDefined(typeof(BsVendorEnum), VendorCode) ? StaticHolder.DescriptionAttr(VendorType) : VendorName;
     }
 }

@@ -200,6 +200,8 @@ namespace Device
             }
         }
 
+        private static int outsideShown;
+
         private static void PrintScreen()
         {
             var activity = ActivityHost.Current;
@@ -228,6 +230,11 @@ namespace Device
             }
             foreach (var toast in ActivityHost.TakeToasts())
                 Screen.WriteLine("-- toast " + Quote(toast));
+            // What the app handed outside itself since the last screen (a browser page, an e-mail...).
+            var outside = ActivityHost.OutsideIntents;
+            foreach (var intent in outside.Skip(Math.Min(outsideShown, outside.Count)))
+                Screen.WriteLine("-- outside " + intent.Action + " " + intent.Data);
+            outsideShown = outside.Count;
         }
 
         /// <summary>The visible views that have an id or show text, one a line; a table row as one line of its cells.</summary>
@@ -255,6 +262,10 @@ namespace Device
                 line.Add("disabled");
             if (view.Background is ColorDrawable colour)
                 line.Add("bg=#" + colour.Color.ToArgb().ToString("X8"));
+            // A chart: each series by its axis, with its first and last (dated) points.
+            if (view is OxyPlot.Xamarin.Android.PlotView plot && plot.Model != null)
+                foreach (var series in plot.Model.Series.OfType<OxyPlot.Series.DataPointSeries>().Where(s => s.Points.Count > 0))
+                    line.Add("| " + series.YAxisKey + " " + series.Points.Count + " points " + Point(series.Points[0]) + " .. " + Point(series.Points[^1]));
             var group = view as ViewGroup;
             if (view is AdapterView list)
             {
@@ -280,6 +291,8 @@ namespace Device
                     .Where(c => c.Visibility == ViewStates.Visible).Select(Text).Where(s => s.Length > 0));
             return "";
         }
+
+        private static string Point(OxyPlot.DataPoint p) => OxyPlot.Axes.DateTimeAxis.ToDateTime(p.X).ToString("yyyy-MM-dd") + " " + p.Y.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         private static string Quote(string s) => s == null ? "\"\"" : "\"" + s.Replace("\n", "\\n") + "\"";
     }

@@ -188,7 +188,7 @@ namespace Servers
             };
             if (trend != null || withFairPrice)
                 answer.Trend = MakeTrend(history, trend);
-            if (withBuyBack && IsIsbn(code))
+            if (withBuyBack && IsIsbn(code) && BuyBackProcessed(item))
                 answer.BuyBack = new JsonArray(item["buyback"].AsArray().Select(q => (JsonNode)new JsonObject
                     { ["VendorCode"] = (int)q["vendor"], ["QuotePrice"] = (decimal)q["price"] }).OrderByDescending(q => (decimal)q["QuotePrice"]).ToArray());
             return answer;
@@ -318,8 +318,10 @@ namespace Servers
             if (item == null)
                 return ResultXml(false, signedIn ? "No buyback quotes for " + code : InvalidAccountMessage,
                     signedIn ? "BuybackInfoNotFound" : "InvalidAccount");
-            return ResultXml(true).Append(E("BuyBackResult", E("IsThisIsbnProcessed", true),
-                E("VendorOffers", item["buyback"].AsArray().OrderByDescending(q => (decimal)q["price"]).Select(q =>
+            // An ISBN the service has not gathered quotes for yet (buybackProcessed false) comes without offers.
+            var processed = BuyBackProcessed(item);
+            return ResultXml(true).Append(E("BuyBackResult", E("IsThisIsbnProcessed", processed),
+                E("VendorOffers", item["buyback"].AsArray().Where(q => processed).OrderByDescending(q => (decimal)q["price"]).Select(q =>
                     E("BuyBackInfo", E("VendorCode", (int)q["vendor"]), E("QuotePrice", (decimal)q["price"]))))));
         }
 
@@ -338,6 +340,7 @@ namespace Servers
                     foreach (var old in quotes.Where(q => (int)q["vendor"] == vendor).ToList()) quotes.Remove(old);
                     quotes.Add(new JsonObject { ["vendor"] = vendor, ["price"] = price });
                 }
+                item.Remove("buybackProcessed");
             }
             return "true";
         }
@@ -478,7 +481,7 @@ namespace Servers
         // ---- helpers ----
 
         /// <summary>The catalogue items found by this code: their ASIN or one of their barcodes (leading zeros aside).</summary>
-        private static IEnumerable<JsonObject> Find(string code)
+        internal static IEnumerable<JsonObject> Find(string code)
         {
             if (string.IsNullOrWhiteSpace(code)) return Enumerable.Empty<JsonObject>();
             code = code.Trim();
@@ -487,6 +490,8 @@ namespace Servers
             return Catalog.Items.OfType<JsonObject>().Where(i =>
                 Same((string)i["asin"]) || i["barcodes"].AsArray().Any(b => Same((string)b)));
         }
+
+        private static bool BuyBackProcessed(JsonObject item) => (bool?)item["buybackProcessed"] != false;
 
         private static bool IsIsbn(string code) =>
             code != null && ((code.Length == 10 && code.Take(9).All(char.IsDigit)) || (code.Length == 13 && (code.StartsWith("978") || code.StartsWith("979"))));

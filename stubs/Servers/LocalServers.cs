@@ -38,6 +38,7 @@ namespace Servers
             DownloadService.Map(app);
             LiveQuery.Map(app);
             MfStorage.Map(app);
+            Buyback.Map(app);
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             return new LocalServers(app, address.TrimEnd('/'));

@@ -2,7 +2,7 @@
 // and raises the client's OnPageStarted / OnPageFinished (or OnReceivedError) on the UI queue; the page's HTML
 // is kept in Html. JavaScript is not run: "javascript:" URLs and EvaluateJavascript calls are recorded, and the
 // host answers them (SupplyJavascriptResult) or calls an added [JavascriptInterface] object itself
-// (InvokeJavascriptInterface).
+// (InvokeJavascriptInterface); only a script that hands the page's own HTML to an added interface is answered here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,6 +90,7 @@ namespace Android.Webkit
             {
                 lock (Scripts)
                     Scripts.Add(url.Substring("javascript:".Length));
+                HandOverPage(url.Substring("javascript:".Length));
                 return;
             }
             Url = url;
@@ -153,6 +154,31 @@ namespace Android.Webkit
             Progress = 100;
             chromeClient?.OnProgressChanged(this, 100);
             client.OnPageFinished(this, url);
+        }
+
+        /// <summary>
+        /// The one script a browser answers here: a call that hands the page's own HTML to an added interface,
+        /// window.NAME.METHOD('...'+document.getElementsByTagName('html')[0].innerHTML+'...'), runs on the UI queue.
+        /// </summary>
+        private void HandOverPage(string script)
+        {
+            var call = Regex.Match(script, @"^\s*window\.(\w+)\.(\w+)\((.*)\);?\s*$", RegexOptions.Singleline);
+            if (!call.Success || !interfaces.ContainsKey(call.Groups[1].Value) || Html == null)
+                return;
+            var inner = Regex.Match(Html, "<html[^>]*>(.*)</html>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            var page = inner.Success ? inner.Groups[1].Value : Html;
+            var text = new System.Text.StringBuilder();
+            foreach (var part in Regex.Split(call.Groups[3].Value, @"\+(?=(?:[^']*'[^']*')*[^']*$)").Select(p => p.Trim()))
+            {
+                if (part == "document.getElementsByTagName('html')[0].innerHTML")
+                    text.Append(page);
+                else if (part.Length >= 2 && part[0] == '\'' && part[part.Length - 1] == '\'')
+                    text.Append(part, 1, part.Length - 2);
+                else
+                    return;
+            }
+            var value = text.ToString();
+            Android.OS.Looper.MainLooper.Enqueue(null, () => InvokeJavascriptInterface(call.Groups[1].Value, call.Groups[2].Value, value), 0);
         }
 
         /// <summary>Records the script; its callback waits for the host's answer (SupplyJavascriptResult).</summary>

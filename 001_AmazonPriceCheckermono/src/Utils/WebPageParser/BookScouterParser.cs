@@ -29,7 +29,7 @@ namespace AmazonPriceChecker_mono.Utils.WebPageParser
 
         public async Task<List<BuyBackModel>> CheckBookScouter(string isbn)
         {
-            return await GetItems($"https://bookscouter.com/book/{isbn}?type=sell", isbn);
+            return await GetItems(PreferenceClass.WithServerUrl($"https://bookscouter.com/book/{isbn}?type=sell"), isbn);
         }
 
         protected override bool HasRequiredTag(string html)
