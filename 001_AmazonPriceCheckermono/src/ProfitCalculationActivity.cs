@@ -33,6 +33,9 @@ namespace AmazonPriceChecker_mono
             FindViewById<TextView>(Resource.Id.tvProfitCalcTitle).Text = item.Title;
             var sb = new StringBuilder();
             sb.AppendLine($"ASIN: {item.ASIN}");
+            // The price the profit is worked out at: the offer selected on the main screen.
+            StaticHolder.GetProfit(MainActivity.LastSelectedItemType, MainActivity.SelectedCellIndexToHighlight, MainActivity.LastSelectedFbaType, out var price, out _);
+            sb.AppendLine($"Price: {currency}{price:0.00}");
             sb.AppendLine($"Referral fee: {currency}{item.ReferralFeeAmount:0.00}");
             sb.AppendLine($"Closing fee: {currency}{item.VariableClosingFee:0.00}");
             sb.AppendLine($"FBA fulfillment fee: {currency}{item.FBAFullFillFee:0.00}");
