@@ -232,7 +232,7 @@ namespace Tests.App
                 await UntilAsync(() => ActivityHost.Current is BuybackCartActivity);
                 Assert.Equal("1 items, " + StaticHolder.CurrencySymbol + "2.10", Text("tvBuybackCartTotal"));
                 ActivityHost.Tap(View("btnBuybackCheckout"));
-                await UntilAsync(() => Text("tvBuybackCartTotal").StartsWith("0 items"));
+                await UntilAsync(() => Text("tvBuybackCartTotal").StartsWith("0 items") && ActivityHost.OutsideIntents.Any());
                 Assert.Contains("allbookstores.php?isbn=" + Book, ActivityHost.OutsideIntents.Last().Data.ToString());
             });
         }
@@ -273,9 +273,8 @@ namespace Tests.App
 
                 await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");
                 ActivityHost.Tap(View("btn_restriction"));
-                await UntilAsync(() => StaticHolder.ReturnInfos[0].RestrictedItem == RestrictionType.Restricted);
+                await UntilAsync(() => StaticHolder.ReturnInfos[0].RestrictedItem == RestrictionType.Restricted && !View("btn_restriction_bottom").IsShown);
                 Assert.Equal("Accept", Decision());
-                Assert.False(View("btn_restriction_bottom").IsShown);
             });
         }
 
