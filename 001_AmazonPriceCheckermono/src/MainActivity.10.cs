@@ -432,6 +432,7 @@ namespace AmazonPriceChecker_mono
             _productImageView.SetOnClickListener(_onClickTouchListener);
             _bottomProductImageView.SetOnClickListener(_onClickTouchListener);
             _txtBuy.SetOnTouchListener(_onClickTouchListener);
+            FindViewById(Resource.Id.btnBuyProductInfo).SetOnClickListener(_onClickTouchListener);
 
             // The same listener object handles clicks, touches, gestures and double taps, so its
             // handlers must tell the views apart.

@@ -366,6 +366,7 @@ namespace AmazonPriceChecker_mono {
     }
 
     private void SetBuyVisibility(bool visible) {
+      FindViewById(Resource.Id.btnBuyProductInfo).Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
     }
 
     private void ClearResult() {

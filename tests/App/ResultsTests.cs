@@ -279,11 +279,12 @@ namespace Tests.App
         }
 
         [Fact]
-        public void An_accepted_item_goes_to_the_buy_list_on_lookup_unless_that_is_turned_off()
+        public void An_accepted_item_goes_to_the_buy_list_on_lookup_else_the_Buy_button_adds_it_and_hides_for_the_item_just_added()
         {
             OnPhone(async () =>
             {
                 await SignInAsync();
+                BuyItemManager.Instance.LoadItems();
                 BuyItemManager.Instance.RemoveItem(Toy);
 
                 await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");
@@ -294,6 +295,12 @@ namespace Tests.App
                 await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");
                 await Task.Delay(500);
                 Assert.DoesNotContain(BuyItemManager.Instance.LoadItems(), i => i.Barcode == Toy);
+
+                Assert.True(View("btnBuyProductInfo").IsShown);
+                ActivityHost.Tap(View("btnBuyProductInfo"));
+                Assert.Equal(Toy, BuyItemManager.Instance.GetLastAddedItem()?.Barcode);
+                await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");
+                Assert.False(View("btnBuyProductInfo").IsShown);
             });
         }
     }
