@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using AmazonPriceChecker_mono;
@@ -284,8 +285,7 @@ namespace Tests.App
             OnPhone(async () =>
             {
                 await SignInAsync();
-                BuyItemManager.Instance.LoadItems();
-                BuyItemManager.Instance.RemoveItem(Toy);
+                BuyItemManager.Instance.SaveItems(new List<AmazonPriceChecker_mono.Models.Item>());
 
                 await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");
                 await UntilAsync(() => BuyItemManager.Instance.GetLastAddedItem()?.Barcode == Toy);
