@@ -2,7 +2,7 @@
 // activity), runs its UI thread, shows its screen as text and hands it the user's input. One command a line on
 // standard input; the screen is printed after each:
 //   dotnet run --project stubs/Device -- [--data <folder>] [--servers]
-//   screen | tap <id> | type <id> <text> (<id>#n: the n-th view with that id) | key <keycode> | scan <digits>
+//   screen | tap <id> [<row> <cell>] | type <id> <text> (<id>#n: the n-th view with that id) | key <keycode> | scan <digits>
 //   item <list-id> <n> | hold <list-id> <n> | dialog <button text> | back | menu <item>
 //   start <ActivityName> [extra=value ...] | say <phrase> | camera <text> | pref <file> <key> <value>
 //   turbolister on|off | quit
@@ -103,7 +103,8 @@ namespace Device
                 case "screen":
                     break;
                 case "tap":
-                    ActivityHost.Tap(View(arg));
+                    // tap <table-id> <row> <cell>: a cell of a table's row (cells have no ids).
+                    ActivityHost.Tap(words.Length == 3 ? ((ViewGroup)((ViewGroup)View(words[0])).GetChildAt(int.Parse(words[1]))).GetChildAt(int.Parse(words[2])) : View(arg));
                     break;
                 case "type":
                     ActivityHost.TypeText(View(words.FirstOrDefault()), words.Length > 0 ? arg.Substring(words[0].Length).Trim() : "");
@@ -251,6 +252,8 @@ namespace Device
             }
         }
 
+        private static int outsideShown;
+
         private static void PrintScreen()
         {
             var activity = ActivityHost.Current;
@@ -318,6 +321,10 @@ namespace Device
                 line.Add("disabled");
             if (view.Background is ColorDrawable colour)
                 line.Add("bg=#" + colour.Color.ToArgb().ToString("X8"));
+            // A chart: each series by its axis, with its first and last (dated) points.
+            if (view is OxyPlot.Xamarin.Android.PlotView plot && plot.Model != null)
+                foreach (var series in plot.Model.Series.OfType<OxyPlot.Series.DataPointSeries>().Where(s => s.Points.Count > 0))
+                    line.Add("| " + series.YAxisKey + " " + series.Points.Count + " points " + Point(series.Points[0]) + " .. " + Point(series.Points[^1]));
             var group = view as ViewGroup;
             if (view is AdapterView list)
             {
@@ -343,6 +350,8 @@ namespace Device
                     .Where(c => c.Visibility == ViewStates.Visible).Select(Text).Where(s => s.Length > 0));
             return "";
         }
+
+        private static string Point(OxyPlot.DataPoint p) => OxyPlot.Axes.DateTimeAxis.ToDateTime(p.X).ToString("yyyy-MM-dd") + " " + p.Y.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         private static string Quote(string s) => s == null ? "\"\"" : "\"" + s.Replace("\n", "\\n") + "\"";
     }

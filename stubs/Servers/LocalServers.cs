@@ -39,6 +39,7 @@ namespace Servers
             LiveQuery.Map(app);
             MfStorage.Map(app);
             Pages.Map(app);
+            Buyback.Map(app);
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             return new LocalServers(app, address.TrimEnd('/'));

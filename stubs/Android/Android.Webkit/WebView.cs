@@ -167,6 +167,10 @@ namespace Android.Webkit
             client.OnPageFinished(this, url);
         }
 
+        /// <summary>
+        /// The one script a browser answers here: a call that hands the page's own HTML to an added interface,
+        /// window.NAME.METHOD('...'+document.getElementsByTagName('html')[0].innerHTML+'...'), runs on the UI queue.
+        /// </summary>
         /// <summary>Records the script; its callback waits for the host's answer (SupplyJavascriptResult).</summary>
         public void EvaluateJavascript(string script, IValueCallback resultCallback)
         {
