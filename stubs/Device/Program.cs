@@ -232,7 +232,15 @@ namespace Device
             foreach (var toast in ActivityHost.TakeToasts())
                 Screen.WriteLine("-- toast " + Quote(toast));
             foreach (var intent in ActivityHost.OutsideIntents.Skip(outsideShown))
+            {
                 Screen.WriteLine("-- outside " + intent.Action + " " + intent.DataString);
+                // An e-mail (in a chooser): its address, subject and attached file(s).
+                var mail = intent.Extras?.Get("android.intent.extra.INTENT") as Android.Content.Intent ?? intent;
+                var file = mail.Extras?.Get(Android.Content.Intent.ExtraStream);
+                if (mail.HasExtra(Android.Content.Intent.ExtraEmail))
+                    Screen.WriteLine("   " + mail.Action + " to " + Quote(string.Join(",", mail.GetStringArrayExtra(Android.Content.Intent.ExtraEmail) ?? new string[0]))
+                                     + " subject " + Quote(mail.GetStringExtra(Android.Content.Intent.ExtraSubject)) + " file " + (file is System.Collections.IEnumerable files && !(file is string) ? string.Join(" ", files.Cast<object>()) : file));
+            }
             outsideShown = ActivityHost.OutsideIntents.Count;
         }
 

@@ -192,14 +192,15 @@ namespace Android.App
                 foreach (var a in Stack)
                     a.IsFinishing = true;
             }
-            else if ((intent.Flags & ActivityFlags.ClearTop) != 0)
+            else if ((intent.Flags & ActivityFlags.ClearTop) != 0 || attribute?.LaunchMode == LaunchMode.SingleTask || attribute?.LaunchMode == LaunchMode.SingleInstance)
             {
+                // A single-task or single-instance activity that exists is brought back with the new intent, as with ClearTop and SingleTop.
                 var existing = Stack.LastOrDefault(a => a.GetType() == type && !a.IsFinishing);
                 if (existing != null)
                 {
                     foreach (var a in Stack.SkipWhile(a => a != existing).Skip(1))
                         a.IsFinishing = true;
-                    if ((intent.Flags & ActivityFlags.SingleTop) != 0 || attribute?.LaunchMode == LaunchMode.SingleTop)
+                    if ((intent.Flags & ActivityFlags.SingleTop) != 0 || (attribute != null && attribute.LaunchMode != LaunchMode.Multiple))
                     {
                         if (previous != existing)
                             previous?.Pause();
@@ -465,8 +466,25 @@ namespace Android.App
             var id = ResourceTable.IdOf("id", idName);
             if (id == 0)
                 return null;
-            var found = TopView?.FindViewById(id);
+            // A view that is shown comes first (a list row's button before the same id in a row that is hidden).
+            var found = Shown(TopView, id) ?? TopView?.FindViewById(id);
             return found ?? Current?.FindViewById(id);
+        }
+
+        private static View Shown(View view, int id)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+                return null;
+            if (view.Id == id)
+                return view;
+            (view as AdapterView)?.EnsureItemViews();
+            for (int i = 0; view is ViewGroup group && i < group.ChildCount; i++)
+            {
+                var found = Shown(group.GetChildAt(i), id);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         public static string IdName(View view) => view.Id == View.NoId ? null : ResourceTable.NameOf(view.Id);
@@ -521,6 +539,9 @@ namespace Android.App
                 return true;
             }
             var view = list.GetChildAt(position);
+            // A row that takes its own clicks (its adapter's handler on the row view) gets the tap, not the list, as on Android.
+            if (view != null && view.HasOnClickListeners)
+                return view.PerformClick();
             return list.PerformItemClick(view, position, list.GetItemIdAtPosition(position));
         }
 
