@@ -160,7 +160,7 @@ namespace AmazonPriceChecker_mono
                 // BackToMain can end without setting Instance (the ClearTop path), and then the
                 // barcode is not passed on.
                 if (MainActivity.Instance == null) return;
-                MainActivity.Instance.OnMessageRecieved("history_watch_item_barcode", barcode);
+                MainActivity.Instance.OnMessageRecieved(MainActivity.Buy_Item_Barcode, barcode);
             }
 
             catch (Exception ex)
