@@ -252,8 +252,6 @@ namespace Device
             }
         }
 
-        private static int outsideShown;
-
         private static void PrintScreen()
         {
             var activity = ActivityHost.Current;
