@@ -261,6 +261,16 @@ namespace AmazonPriceChecker_mono
                     // Keeps the picked color position for SaveChanges.
                     selectedColorIndex = e;
                 };
+
+                // The toggles and boxes whose state SaveChanges reads, and Copy Trigger, which loads the trigger picked
+                // in ddTriggers into the form; a typed rank is read when its box loses focus.
+                btnUseOnlyRank.Click += (s, e) => { useSalesRankOnly = !useSalesRankOnly; SelectionLayout.SetButtonColor(btnUseOnlyRank, useSalesRankOnly ? ButtonColor.SelectedColor : ButtonColor.UnselectedColor); txtSalesDays.Enabled = !useSalesRankOnly; };
+                btnSkipBB.Click += (s, e) => UpdateBBDiscountUI(skipBB = !skipBB);
+                cbNoSalesRank.CheckedChange += (s, e) => { if (e.IsChecked) DisableFirstStep(); else EnableFirstStep(); };
+                cbHasMinMFPrice.CheckedChange += (s, e) => txtMinPrice.Enabled = e.IsChecked;
+                btnCopyTrigger.Click += (s, e) => SetTriggerToUI(selectedCategory.ProfitTriggerList[ddTriggers.Selection1]);
+                ddSalesRank.EditText1.FocusChange += (s, e) => { if (!e.HasFocus) FormatRank(ddSalesRank.EditText1, ref salesRankValue1); };
+                ddSalesRank.EditText2.FocusChange += (s, e) => { if (!e.HasFocus) FormatRank(ddSalesRank.EditText2, ref salesRankValue2); };
             }
             SetThemeColor();
             // Waits 50 ms, then hides the system keyboard.
@@ -481,6 +491,7 @@ namespace AmazonPriceChecker_mono
         /// </summary>
         public void SaveChanges()
         {
+            EndEditing();
             ProfitTrigger trigger = null;
             if (triggerIndex != -1)
             {
