@@ -262,11 +262,12 @@ namespace Interface.Models
         }
 
         /// <summary>
-        /// Drops all sets in favour of a single default set and overwrites the file with it.
+        /// Drops all sets in favour of a single default set, selects it and overwrites the file with it.
         /// </summary>
         public void Reset()
         {
             _setList = DefaultList();
+            SelectedSet = _setList[0];
             Save();
         }
 
