@@ -93,9 +93,8 @@ namespace Interface
             _tripProfit = _totalProfit = -1;
             _totalBuy = _totalItems = -1;
             _totalProfit = -1;
-            // This starts as true, not null, so UseProfitTrigger never reads storage until
-            // something sets it. PersistValues then writes this value back.
-            _useProfitTrigger = true;
+            // Null until UseProfitTrigger first reads the stored choice (true when none is stored).
+            _useProfitTrigger = null;
             _currentCountry = _originalCountry = -1;
             _LastCheckedDays = -1;
         }
