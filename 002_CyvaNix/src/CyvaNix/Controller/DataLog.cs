@@ -319,9 +319,10 @@ namespace CyvaNix.Controller
 
             void ConsiderList(ProfitTriggerTargetOfferType type, List<OfferType> offers, int position, bool usedFba = false)
             {
-                if (offers == null || offers.Count == 0 || position <= 0) return;
+                // No position with UseLastUsedOffer is the editor's "Last" (the last offer listed).
+                if (offers == null || offers.Count == 0 || (position <= 0 && !trigger.UseLastUsedOffer)) return;
                 var index = position - 1;
-                if (index >= offers.Count)
+                if (index < 0 || index >= offers.Count)
                 {
                     if (!trigger.UseLastUsedOffer) return;
                     index = offers.Count - 1;
