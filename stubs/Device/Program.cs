@@ -149,7 +149,9 @@ namespace Device
             }
         }
 
-        private static View View(string id) => ActivityHost.FindView(id) ?? throw new ArgumentException("no view " + id + " on the screen");
+        /// <summary>The view with this id; "parent/child" names a view inside another (the boxes of a DoubleEditBox).</summary>
+        private static View View(string id) => (id.Contains('/') ? View(id.Substring(0, id.LastIndexOf('/'))).FindViewById(Application.Context.Resources.GetIdentifier(id.Substring(id.LastIndexOf('/') + 1), "id", null))
+            : ActivityHost.FindView(id)) ?? throw new ArgumentException("no view " + id + " on the screen");
 
         /// <summary>Stores a value as the type already stored under the key; a new key takes true/false as a flag, digits as a number.</summary>
         private static void SetPreference(string file, string key, string value)
