@@ -265,11 +265,14 @@ namespace Servers
         private static IEnumerable<JsonObject> Family(string owner) =>
             Catalog.Users.OfType<JsonObject>().Where(u => string.Equals(Owner(u), owner, StringComparison.OrdinalIgnoreCase));
 
-        /// <summary>The owner's saved sets, or the one default set the app builds before anything is saved.</summary>
+        /// <summary>The owner's saved sets, or before anything is saved the sets the catalogue names for the account (the first its default), else the one default set the app builds; all with default rules.</summary>
         private JsonArray Sets(string owner)
         {
             if (!_triggerSets.TryGetValue(owner, out var sets))
-                _triggerSets[owner] = sets = new JsonArray(DefaultSet(++_lastSetId));
+            {
+                var names = (Catalog.FindUser(owner)?["triggerSets"] as JsonArray)?.Select(n => (string)n).ToList() ?? new List<string> { DefaultSetName };
+                _triggerSets[owner] = sets = new JsonArray(names.Select((n, i) => (JsonNode)DefaultSet(++_lastSetId, n, i == 0)).ToArray());
+            }
             return sets;
         }
 
@@ -320,11 +323,11 @@ namespace Servers
         private static readonly string[] RuleFields =
             DefaultTrigger(DefaultRules[0], 0).Select(p => p.Key).Where(k => k != "RecordVersion").ToArray();
 
-        private static JsonObject DefaultSet(int id) => new JsonObject
+        private static JsonObject DefaultSet(int id, string name, bool isDefault) => new JsonObject
         {
             ["ProfitTriggerSetID"] = id,
-            ["IsDefault"] = true,
-            ["Name"] = DefaultSetName,
+            ["IsDefault"] = isDefault,
+            ["Name"] = name,
             ["ShippingCostPerLb"] = DefaultShippingCostPerLb,
             ["PurchaseCost"] = 0m,
             ["CategoryList"] = new JsonArray(DefaultMediaIds.Select(m => (JsonNode)new JsonObject
