@@ -163,7 +163,7 @@ namespace CyvaNix.Controller
 
         private static bool IsAccept(LookupReturnValue result)
         {
-            return result == LookupReturnValue.AcceptLookupResult || Util.IsItemasBuy(result);
+            return result == LookupReturnValue.AcceptLookupResult || result == LookupReturnValue.ProfitablePassedAdvancedTrigger || Util.IsItemasBuy(result);
         }
 
         public bool VerifyValidCode(string toString)
@@ -183,7 +183,8 @@ namespace CyvaNix.Controller
         #region Triggers
 
         /// <summary>
-        /// Profit triggers when the setting asks for them, the basic price/rank criteria otherwise.
+        /// Profit triggers when the setting asks for them; otherwise the advanced triggers first when the
+        /// advanced-and-basic setting is on, and the basic price/rank criteria when none of them accepts.
         /// </summary>
         private void ApplyTriggers(ItemReturnInfo info)
         {
@@ -191,10 +192,33 @@ namespace CyvaNix.Controller
             {
                 ApplyProfitTriggers(info);
             }
-            else
+            else if (!PreferenceClass.AdvAndBasicTriggers || !ApplyAdvancedTriggers(info))
             {
                 ApplyBasicTriggers(info);
             }
+        }
+
+        /// <summary>
+        /// The advanced triggers of the item's category (TriggerManager): the first enabled one whose rank limit
+        /// (No Rank: an item without rank), most offers (All, Used or New) and minimum watched price the item
+        /// meets accepts it.
+        /// </summary>
+        private static bool ApplyAdvancedTriggers(ItemReturnInfo info)
+        {
+            foreach (var trigger in TriggerManager.Instance.GetCategory(info.MediaType)?.Triggers.Where(t => t.Enabled) ?? Enumerable.Empty<TriggerModel>())
+            {
+                var rank = trigger.UseAvgSalesRank && info.AvgSalesRank > 0 ? info.AvgSalesRank : info.SalesRank;
+                var offers = trigger.MaxOfferType == 1 ? info.TotalUsed : trigger.MaxOfferType == 2 ? info.TotalNew : info.TotalUsed + info.TotalNew;
+                var price = WatchedPrice(info, trigger.OfferType, trigger.EnableIgnoreFBAOffers, trigger.EnableIgnoreNewFBAOffers);
+                if ((trigger.SalesRankValue == 0 ? rank == 0 : rank > 0 && rank <= trigger.SalesRankValue)
+                    && offers <= trigger.MaxOfferValue && price > 0 && price >= trigger.MinimumPriceValue)
+                {
+                    info.ItemResult.TriggerUsed = trigger;
+                    info.Result = LookupReturnValue.ProfitablePassedAdvancedTrigger;
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
