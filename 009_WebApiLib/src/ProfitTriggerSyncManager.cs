@@ -144,7 +144,7 @@ namespace WebApiLib
 					// with no local match are skipped.
 					if (response.IsDefaultTriggerChange)
 					{
-						await UpdateTriggers();
+						await UpdateTriggers(response.NewTriggerSetID);
 					}
 					else if (response.IsTriggersChange)
 					{
@@ -179,12 +179,13 @@ namespace WebApiLib
 		}
 
 		/// <summary>
-		/// The event carries the selected set's costs after the download, and it fires whatever
-		/// text the download returns.
+		/// The portal's new default set is selected once downloaded. The event carries the selected set's
+		/// costs after the download, and it fires whatever text the download returns.
 		/// </summary>
-		private async Task UpdateTriggers()
+		private async Task UpdateTriggers(int newTriggerSetId)
 		{
 			await ProfitTriggerDownloader.Instance.DownloadFromServer();
+			ProfitTriggerSetManager.Instance.SelectedSet = ProfitTriggerSetManager.Instance.SetList.FirstOrDefault(s => s.ID == newTriggerSetId);
 			RemoteDefaultTriggerSetUpdated?.Invoke(this,
 				new DefaultTriggerChangeDetails
 				{

@@ -86,7 +86,7 @@ namespace Tests.App
         }
 
         [Fact]
-        public void A_child_account_gets_its_parents_triggers_and_hidden_mode_at_start_then_a_portal_change_through_the_hub()
+        public void A_child_account_gets_its_parents_triggers_and_hidden_mode_at_start_then_portal_changes_through_the_hub()
         {
             OnPhone(async () =>
             {
@@ -105,6 +105,18 @@ namespace Tests.App
                 BookRule(sets).Profit = 5m;
                 await SaveOnPortalAsync(sets);
                 await UntilAsync(() => SavedProfit(1) == 5m);
+
+                // The portal makes the second set the default: the phone downloads the sets and uses it.
+                sets[0].IsDefault = false;
+                sets[1].IsDefault = true;
+                await SaveOnPortalAsync(sets);
+                await UntilAsync(() => PreferenceClass.SelectedTriggerSet == 1);
+                await BackToMainAsync();
+                await OpenProfitTriggersAsync();
+                Assert.Equal("Second trigger Set", ((Spinner)View("spinnerTriggerSet")).SelectedItem.ToString());
+                sets[0].IsDefault = true;
+                sets[1].IsDefault = false;
+                await SaveOnPortalAsync(sets);
             });
         }
 
