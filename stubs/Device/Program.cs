@@ -183,9 +183,12 @@ namespace Device
 
         private static View View(string id)
         {
-            // "<id>#n": the n-th view with that id on the screen, for rows that repeat their ids.
+            // "<id>#n": the n-th view with that id on the screen, for rows that repeat their ids; "parent/child": a
+            // view inside another (the boxes of a DoubleEditBox).
+            var slash = id.LastIndexOf('/');
             var at = id.LastIndexOf('#');
-            var view = at < 0 ? ActivityHost.FindView(id) : Nth(ActivityHost.TopView, ActivityHost.FindView(id.Substring(0, at))?.Id, int.Parse(id.Substring(at + 1)));
+            var view = slash > 0 ? View(id.Substring(0, slash)).FindViewById(Application.Context.Resources.GetIdentifier(id.Substring(slash + 1), "id", null))
+                : at < 0 ? ActivityHost.FindView(id) : Nth(ActivityHost.TopView, ActivityHost.FindView(id.Substring(0, at))?.Id, int.Parse(id.Substring(at + 1)));
             return view ?? throw new ArgumentException("no view " + id + " on the screen");
         }
 
