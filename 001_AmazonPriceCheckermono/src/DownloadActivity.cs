@@ -33,6 +33,9 @@ namespace AmazonPriceChecker_mono
             cbTitle = FindViewById<CheckBox>(Resource.Id.cbDownloadTitle);
             btnStart = FindViewById<Button>(Resource.Id.btnStartDownload);
             btnStop = FindViewById<Button>(Resource.Id.btnStopDownload);
+            // The engine and its file list ask for the kinds stored in the preferences.
+            cbBook.Checked = PreferenceClass.BookOtherMedia;
+            cbNonMedia.Checked = PreferenceClass.NonMedia;
 
             engine = new Download.DownloadEngine();
             engine.EvtDownloadProgress += Engine_EvtDownloadProgress;
@@ -60,6 +63,8 @@ namespace AmazonPriceChecker_mono
             btnStop.Enabled = true;
             pbDownload.Progress = 0;
             tvStatus.Text = "Starting download...";
+            PreferenceClass.BookOtherMedia = cbBook.Checked;
+            PreferenceClass.NonMedia = cbNonMedia.Checked;
             engine.DownloadFiles(PreferenceClass.UserID, PreferenceClass.Password, PreferenceClass.DeviceKey,
                 cbTitle.Checked, cbBook.Checked, cbNonMedia.Checked);
         }
@@ -80,7 +85,8 @@ namespace AmazonPriceChecker_mono
                 downloading = false;
                 btnStart.Enabled = true;
                 btnStop.Enabled = false;
-                tvStatus.Text = output;
+                if (!string.IsNullOrEmpty(output))
+                    tvStatus.Text = output;
                 if (success)
                 {
                     pbDownload.Progress = 100;

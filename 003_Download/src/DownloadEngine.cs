@@ -18,6 +18,7 @@ namespace Download
     private readonly ClassGetServerFile _serverFile;			// Get content of manifest file
     private readonly LicenseChecker _licenseChecker; 			// Manage subscription and trial
     private bool _stopDownloading;
+    private bool _title;
 		
     public DownloadEngine()
     {
@@ -37,7 +38,7 @@ namespace Download
     /// <summary>
     /// Callback from the license check. The new device key is always stored, even on failure. The
     /// download only goes on when isdevicekeyupdate is true, and then it uses the stored
-    /// preferences with title forced to false.
+    /// preferences and the title choice given to DownloadFiles.
     /// </summary>
     void HandleLicenseKeyChange (bool operation, bool result, bool isdevicekeyupdate, string errormsg, string newdevicekey)
     {
@@ -46,7 +47,7 @@ namespace Download
         if (EvtDownloadComplete != null) EvtDownloadComplete (false, errormsg);
         return;
       }
-      StartDownload (PreferenceClass.UserID, PreferenceClass.Password, PreferenceClass.DeviceKey, false, PreferenceClass.BookOtherMedia, PreferenceClass.NonMedia);
+      StartDownload (PreferenceClass.UserID, PreferenceClass.Password, PreferenceClass.DeviceKey, _title, PreferenceClass.BookOtherMedia, PreferenceClass.NonMedia);
     }
 
     public void DownloadFiles(string userId, string password, string deviceKey,
@@ -64,6 +65,7 @@ namespace Download
       }
 				
       // Check license key change
+      _title = title;
       string devicekey_combined = StaticHolder.GetDeviceKey_Combined ();
       // The download does not start here. It carries on in HandleLicenseKeyChange once the license
       // check reports back.
