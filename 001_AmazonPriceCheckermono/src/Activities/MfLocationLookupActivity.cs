@@ -171,7 +171,7 @@ namespace AmazonPriceChecker_mono.Activities
         private void LoadTable()
         {
             tableController = new MfLocationTableController(this, new List<MfLocationReviewItem>());
-            tableController.Init(false, false, false, -1, "", "", "", false);
+            tableController.Init(false, true, false, -1, "", "", "", false);
             // Removing a row clears all of that location's quantity on the server. The row leaves
             // the local list only after the server reports success, so a failed call leaves it
             // shown.

@@ -72,6 +72,8 @@ namespace AmazonPriceChecker_mono.Activities
                     var lastRemoved = DeletedMfLocationList.Last();
                     LocationList.Add(lastRemoved);
                     DeletedMfLocationList.Remove(lastRemoved);
+                    MFLocationDataManager.Instance.SaveLocationList();
+                    MFLocationDataManager.Instance.SaveDeletedLocationList();
                     ShowLastDeleted();
                     tableController.UpdateList(LocationList);
                 }
@@ -183,6 +185,7 @@ namespace AmazonPriceChecker_mono.Activities
                 {
                     LocationList.RemoveAll(s => !response.FailedItems.Any(f => f.MfTicketNumber == s.MfTicket));
                 }
+                MFLocationDataManager.Instance.SaveLocationList();
                 tableController.UpdateList(LocationList);
             }
             else

@@ -478,7 +478,9 @@ namespace Android.App
             var now = System.Environment.TickCount;
             var down = MotionEvent.Obtain(now, now, MotionEventActions.Down, view.Width / 2f, view.Height / 2f, 0);
             var up = MotionEvent.Obtain(now, now + 50, MotionEventActions.Up, view.Width / 2f, view.Height / 2f, 0);
-            view.DispatchTouchEvent(down);
+            // As on a phone, a touch that the view does not take (an icon inside a clickable row cell) goes to the view around it.
+            while (!view.DispatchTouchEvent(down) && view.Parent is View parent)
+                view = parent;
             view.DispatchTouchEvent(up);
         }
 
