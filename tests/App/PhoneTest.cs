@@ -101,6 +101,18 @@ namespace Tests.App
 
         protected static string Text(string id) => ((TextView)View(id)).Text;
 
+        /// <summary>The texts each item of a list shows (its visible text views' texts, space-separated), as the device prints them.</summary>
+        protected static List<string> Rows(string listId)
+        {
+            var list = (AdapterView)View(listId);
+            list.EnsureItemViews();
+            return Enumerable.Range(0, list.Count).Select(i => Texts(list.GetChildAt(i))).ToList();
+        }
+
+        private static string Texts(View view) => view is TextView text ? text.Text ?? ""
+            : view is ViewGroup group ? string.Join(" ", Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt)
+                .Where(c => c.Visibility == ViewStates.Visible).Select(Texts).Where(t => t.Length > 0)) : "";
+
         protected static async Task<AlertDialog> AlertAsync()
         {
             await UntilAsync(() => ActivityHost.Dialogs.OfType<AlertDialog>().Any());
