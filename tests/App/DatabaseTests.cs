@@ -76,6 +76,8 @@ namespace Tests.App
                 var download = await DatabaseDownloadTests.DownloadAsync(_servers);
                 var (ok, message) = await DatabaseDownloadTests.UnpackAsync(download.Files);
                 Assert.True(ok, message);
+                // The main screen's pause stores the last mirror used, after which the next download starts: this one leaves none.
+                PreferenceClass.Lasturl = string.Empty;
                 await OpenMenuItemAsync(5);
                 Assert.True(ActivityHost.PressDialogItem((int)OperationModeType.DB));
                 await UntilAsync(() => ActivityHost.Current is MainActivity && Text("btn_operation_mode") == "DB");
