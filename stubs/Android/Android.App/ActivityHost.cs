@@ -520,6 +520,9 @@ namespace Android.App
                 spinner.SetSelection(position);
                 return true;
             }
+            // A list does not click a row that its adapter disables.
+            if (list.RawAdapter is IListAdapter adapter && !adapter.IsEnabled(position))
+                return false;
             var view = list.GetChildAt(position);
             return list.PerformItemClick(view, position, list.GetItemIdAtPosition(position));
         }

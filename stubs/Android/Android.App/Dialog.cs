@@ -164,7 +164,13 @@ namespace Android.App
 
         /// <summary>The list items the dialog shows (SetItems, single/multi choice, or an adapter's items).</summary>
         public IList<string> ItemTexts =>
-            Items ?? (ItemsAdapter == null ? new string[0] : Enumerable.Range(0, ItemsAdapter.Count).Select(i => ItemsAdapter.GetItem(i)?.ToString()).ToArray());
+            Items ?? (ItemsAdapter == null ? new string[0] : Enumerable.Range(0, ItemsAdapter.Count).Select(i => ItemsAdapter.GetItem(i)?.ToString() ?? ShownText(ItemsAdapter.GetView(i, null, ListView))).ToArray());
+
+        /// <summary>The first text a row view shows (an adapter whose items are not its texts).</summary>
+        private static string ShownText(View view) =>
+            view is TextView text ? text.Text
+            : view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).Select(i => ShownText(group.GetChildAt(i))).FirstOrDefault(t => !string.IsNullOrEmpty(t))
+            : null;
 
         public int CheckedItemIndex => CheckedItem;
 
