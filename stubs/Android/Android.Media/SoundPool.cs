@@ -89,14 +89,21 @@ namespace Android.Media
 
     public class MediaPlayer : Java.Lang.Object
     {
-        public static MediaPlayer Create(Context context, int resid) => new MediaPlayer();
+        /// <summary>The names of the raw sounds started so far, oldest first; the host may read and clear it.</summary>
+        public static readonly List<string> Played = new List<string>();
+
+        private string sound;
+
+        public static MediaPlayer Create(Context context, int resid) => new MediaPlayer { sound = Android.Content.Res.ResourceTable.NameOf(resid) };
 
         public bool IsPlaying { get; private set; }
 
         public void Start()
         {
             IsPlaying = true;
-            Android.Util.Log.Debug("MediaPlayer", "start");
+            lock (Played)
+                Played.Add(sound);
+            Android.Util.Log.Debug("MediaPlayer", "start " + sound);
             Android.OS.Looper.MainLooper.Enqueue(null, () =>
             {
                 IsPlaying = false;
