@@ -810,7 +810,7 @@ namespace AmazonPriceChecker_mono
                     _topPriceWeightLayout.Visibility = ViewStates.Visible;
                     _bottomPriceWeightLayout.Visibility = ViewStates.Gone;
 
-                    _profitRankLayout.SetBackgroundColor(AppColor.GetColor(AppColor.AppColorType.MainBG));
+                    _profitRankLayout.SetBackgroundColor(AppColor.GetColor(AppColor.AppColorType.ColumnMF));
                 }
                 else
                 {
@@ -820,7 +820,7 @@ namespace AmazonPriceChecker_mono
                     _captureGap.Visibility = ViewStates.Gone;
                     _topPriceWeightLayout.Visibility = ViewStates.Gone;
 
-                    _profitRankLayout.SetBackgroundColor(AppColor.GetColor(AppColor.AppColorType.MainBG));
+                    _profitRankLayout.SetBackgroundColor(AppColor.GetColor(AppColor.AppColorType.TitleProfitRow4));
 
                     // An out-of-range selected index is reported and then reset to 0 here. This is
                     // different from the clamp used in the rebuild above.

@@ -260,8 +260,9 @@ namespace Device
                 list.EnsureItemViews();
                 Screen.WriteLine(string.Join(" ", line) + " (" + list.Count + " items)");
                 for (int i = 0; i < list.Count; i++)
-                    Screen.WriteLine("   " + i + ": " + (list.GetChildAt(i) is View item ? Text(item) : list.GetItemAtPosition(i)?.ToString())
-                                      + (list.RawAdapter is IListAdapter adapter && !adapter.IsEnabled(i) ? " (disabled)" : ""));
+                    Screen.WriteLine("   " + i + ": " + (!(list is AbsSpinner) && list.GetChildAt(i) is View item ? Text(item) : list.GetItemAtPosition(i)?.ToString())
+                                      + (list.RawAdapter is IListAdapter adapter && !adapter.IsEnabled(i) ? " (disabled)" : "")
+                                      + (list is AbsSpinner && list.SelectedItemPosition == i ? " (selected)" : ""));
                 return;
             }
             if (group == null ? id != null || line.Count > 2 : id != null && line.Count > 2)

@@ -38,7 +38,9 @@ namespace Interface.Models
 			DarkRed = 23,
             MainText = 24,
             MainBG = 25,
-            Whie10Darken = 26
+            Whie10Darken = 26,
+            ColumnMF = 27,
+            TitleProfitRow4 = 28
 		}
 
 		/// <summary>
@@ -105,6 +107,12 @@ namespace Interface.Models
                 case AppColorType.Whie10Darken:
                     // Whie10Darken currently gives pure white, the same as White.
                     return Android.Graphics.Color.Rgb(255, 255, 255);
+                case AppColorType.ColumnMF:
+                    // The profit and rank row under a title shown on top.
+                    return Android.Graphics.Color.Rgb(255, 243, 224);
+                case AppColorType.TitleProfitRow4:
+                    // The profit and rank row with the title at the bottom.
+                    return Android.Graphics.Color.Rgb(227, 236, 245);
 				default:
 					return Android.Graphics.Color.White;
 			}
