@@ -16,6 +16,9 @@ namespace AmazonPriceChecker_mono
     [Activity(Label = "Sales Rank Color", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class SalesRankTypesList : BaseActivity
     {
+        /// <summary>The ids of the rank fields, band by band (the default bands are five).</summary>
+        private static readonly int[] RankFieldIds = { Resource.Id.etSalesRank1, Resource.Id.etSalesRank2, Resource.Id.etSalesRank3, Resource.Id.etSalesRank4, Resource.Id.etSalesRank5 };
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
@@ -34,6 +37,7 @@ namespace AmazonPriceChecker_mono
             {
                 layout.AddView(new TextView(this) { Text = $"{rankColor.Label} ({rankColor.ColorName}) up to rank:" });
                 var field = new EditText(this) { Text = rankColor.Rank.ToString(), InputType = InputTypes.ClassNumber };
+                field.Id = fields.Count < RankFieldIds.Length ? RankFieldIds[fields.Count] : Android.Views.View.NoId;
                 layout.AddView(field);
                 fields.Add((rankColor, field));
             }
