@@ -766,10 +766,8 @@ namespace AmazonPriceChecker_mono
                         ColumnDisplayCountChanged = false;
                         _trArray = new System.Collections.Generic.List<TableRow>();
                         _tableLayout.RemoveAllViews();
-                        OrderColumnHeader();
-
-
-                        AllocateMemoryForTable(this, _trArray, NumberOfPriceToDisplay, new Action<object, EventArgs>(PriceClicked), _tableLayout);
+                        // The rows are made again with their colours and cell map, and the headers ordered.
+                        InitTablePrice();
 
                         try
                         {
