@@ -23,6 +23,10 @@ namespace Tests.App
         {
             PreferenceClass.OperationMode = OperationModeType.LV;
             PreferenceClass.HiddenMode = false;
+            // The child account's portal session (messages, the sync manager's signed-in service) ends with the test's servers.
+            WebApiLib.SignalRClient.MessagingService.Instance.Dispose();
+            PreferenceClass.UserID = PreferenceClass.Password = "";
+            _ = WebApiLib.ProfitTriggerSyncManager.Instance.ProfitTriggerWebService;
             base.Dispose();
         }
 

@@ -581,9 +581,12 @@ namespace Android.App
             return true;
         }
 
-        /// <summary>Forgets every activity, dialog and popup (between tests).</summary>
+        /// <summary>Forgets every activity, dialog and popup (between tests); the activities are destroyed first, so that
+        /// none of an earlier run stays hooked to the app's singletons (the watch, the engine's events).</summary>
         public static void Reset()
         {
+            foreach (var a in Stack.Reverse())
+                a.Destroy();
             lock (stack)
                 stack.Clear();
             lock (dialogs)
