@@ -540,6 +540,9 @@ namespace Android.App
                 spinner.SetSelection(position);
                 return true;
             }
+            // A list does not click a row that its adapter disables.
+            if (list.RawAdapter is IListAdapter adapter && !adapter.IsEnabled(position))
+                return false;
             var view = list.GetChildAt(position);
             // A row that takes its own clicks (its adapter's handler on the row view) gets the tap, not the list, as on Android.
             if (view != null && view.HasOnClickListeners)
@@ -608,9 +611,12 @@ namespace Android.App
             return true;
         }
 
-        /// <summary>Forgets every activity, dialog and popup (between tests).</summary>
+        /// <summary>Forgets every activity, dialog and popup (between tests); the activities are destroyed first, so that
+        /// none of an earlier run stays hooked to the app's singletons (the watch, the engine's events).</summary>
         public static void Reset()
         {
+            foreach (var a in Stack.Reverse())
+                a.Destroy();
             lock (stack)
                 stack.Clear();
             lock (dialogs)
