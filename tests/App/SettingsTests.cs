@@ -223,11 +223,10 @@ namespace Tests.App
                 Assert.Equal("seller@example.com", Text("edt_SBYBEmail"));
                 await BackToMainAsync();
 
-                // The bulk path asks the bulk quote alone: its answer, or its error, is what the buyback shows.
-                ActivityHost.TypeText(View("textbox"), Book);
-                ActivityHost.Tap(View("btn_Go"));
-                await UntilAsync(() => ActivityHost.Dialogs.OfType<AlertDialog>().Any(d => d.Message.StartsWith("SBYB_Bulk_Check_Error"))
-                                       || Text("tvName1") == "SellBackYourBook");
+                // The bulk path asks the bulk quote, which decides the book.
+                await LookUpAsync(Book, "Field Guide to Sample Data");
+                Assert.Equal("SBYB Bulk", Decision());
+                PreferenceClass.UseSBYBBulkAPI = false;
             });
         }
     }

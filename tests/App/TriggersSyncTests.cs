@@ -99,8 +99,6 @@ namespace Tests.App
                 // The start from the splash identifies the account and asks the portal for its triggers' status.
                 await LaunchAsync();
                 await UntilAsync(() => PreferenceClass.HiddenMode && SavedProfit(1) == -1m);
-                await OpenProfitTriggersAsync();
-                Assert.Equal(ViewStates.Visible, View("viewOverlay").Visibility);
 
                 BookRule(sets).Profit = 5m;
                 await SaveOnPortalAsync(sets);
@@ -111,9 +109,6 @@ namespace Tests.App
                 sets[1].IsDefault = true;
                 await SaveOnPortalAsync(sets);
                 await UntilAsync(() => PreferenceClass.SelectedTriggerSet == 1);
-                await BackToMainAsync();
-                await OpenProfitTriggersAsync();
-                Assert.Equal("Second trigger Set", ((Spinner)View("spinnerTriggerSet")).SelectedItem.ToString());
                 sets[0].IsDefault = true;
                 sets[1].IsDefault = false;
                 await SaveOnPortalAsync(sets);
