@@ -1,5 +1,6 @@
 // Stands in for the download service (LocalDbServiceV*/DownloadService.asmx): the licence check, which
-// always refuses, the database file lists (PriceDatabase's archives), and the mirror list. SOAP 1.1 as the
+// always refuses, the database file lists (PriceDatabase's archives) for accounts with a database subscription
+// (none, unless a test's own call subscribes one), and the mirror list. SOAP 1.1 as the
 // WCF proxy in 003 com/telvanor/www/DownloadService.cs speaks it (XmlSerializer, out/ref values beside the Result).
 using System;
 using System.Collections.Generic;
@@ -22,6 +23,13 @@ namespace Servers
 
         /// <summary>The answer to a request for a database version other than the one built here.</summary>
         public const string OldVersionError = "Only the version 14 database is built here: turn on the new database version.";
+
+        /// <summary>The file list's answer to an account without a database download subscription.</summary>
+        public const string NotSubscribed = "This account has no database download subscription.";
+
+        /// <summary>Accounts with a database download subscription: none, as every plan is unpaid; only a test's own call adds one.</summary>
+        public static readonly System.Collections.Concurrent.ConcurrentDictionary<string, bool> Subscribed =
+            new System.Collections.Concurrent.ConcurrentDictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 
         public static void Map(WebApplication app)
         {
@@ -77,14 +85,17 @@ namespace Servers
         }
 
         /// <summary>
-        /// The database archives a signed-in account may fetch for the kinds of data it asks for (zipType), their
-        /// sizes, its key in the mirrors' paths and the licence archive's address (on the first mirror). Only the
-        /// version-14 database is built; a wrong user or password gets the error text the app checks.
+        /// The database archives a signed-in, subscribed account may fetch for the kinds of data it asks for (zipType),
+        /// their sizes, its key in the mirrors' paths and the licence archive's address (on the first mirror). Only the
+        /// version-14 database is built; a wrong user or password gets the error text the app checks, an account
+        /// without a subscription the refusal.
         /// </summary>
         private static object[] FileUrls(HttpContext ctx, string operation, XElement request)
         {
             var user = Catalog.FindUser(Soap.Arg(request, "userId"));
             var signedIn = user != null && (string)user["password"] == Soap.Arg(request, "password");
+            if (signedIn && !Subscribed.ContainsKey((string)user["userName"]))
+                return new object[] { Value(operation + "Result", false), Value("error", NotSubscribed) };
             var served = Soap.Arg(request, "version") == PriceDatabase.Version;
             var key = signedIn ? Uri.EscapeDataString((string)user["userName"]) : string.Empty;
             var files = signedIn && served ? PriceDatabase.ArchivesFor(int.Parse(Soap.Arg(request, "zipType"))).ToList() : new List<string>();

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests.App
 {
     /// <summary>
-    /// The price database on the phone: its download from the menu (which the licence service refuses) and the lookups
+    /// The price database on the phone: its download from the menu (which the download service refuses the unpaid account) and the lookups
     /// of the database mode, with the database files placed behind the licence check as DatabaseDownloadTests places them.
     /// </summary>
     [Collection("device")]
@@ -40,7 +40,7 @@ namespace Tests.App
         }
 
         [Fact]
-        public void Download_asks_for_the_ticked_kinds_and_ends_with_the_licence_refusal_keeping_nothing()
+        public void Download_asks_for_the_ticked_kinds_and_ends_with_the_services_refusal_keeping_nothing()
         {
             OnPhone(async () =>
             {
@@ -50,16 +50,15 @@ namespace Tests.App
                 await UntilAsync(() => ActivityHost.Current is DownloadActivity);
                 Assert.True(((CheckBox)View("cbDownloadNonMedia")).Checked);
                 ActivityHost.Tap(View("cbDownloadNonMedia"));
-                // The key stored is not this device's (as on a phone restored from another), so the licence server is asked.
-                PreferenceClass.DeviceKey = "another-device";
 
+                // The phone's own key passes the licence check unasked; the download service refuses the unpaid account.
                 ActivityHost.Tap(View("btnStartDownload"));
                 Assert.True(View("btnStopDownload").Enabled);
                 var alert = await AlertAsync();
 
                 Assert.Equal("Download failed", alert.Title);
-                Assert.Equal(Servers.DownloadService.LicenceRefused, alert.Message);
-                Assert.Equal(Servers.DownloadService.LicenceRefused, Text("tvDownloadStatus"));
+                Assert.Equal(Servers.DownloadService.NotSubscribed, alert.Message);
+                Assert.Equal(Servers.DownloadService.NotSubscribed, Text("tvDownloadStatus"));
                 Assert.False(View("btnStopDownload").Enabled);
                 Assert.True(PreferenceClass.BookOtherMedia);
                 Assert.False(PreferenceClass.NonMedia);

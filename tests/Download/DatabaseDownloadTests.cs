@@ -114,23 +114,33 @@ namespace Tests.Download
 
         /// <summary>
         /// What DownloadEngine does once the licence check has let it on: the file list from the download service,
-        /// then every archive through the downloader into the temporary download folder. Both start on a UI thread,
-        /// as from the app's screen, so their workers report back there in order.
+        /// for an account whose database subscription the test itself takes for the call, then every archive through
+        /// the downloader into the temporary download folder. Both start on a UI thread, as from the app's screen, so
+        /// their workers report back there in order.
         /// </summary>
         internal static async Task<(List<string> Files, List<string> Status)> DownloadAsync(ServerFixture servers, string cut = null)
         {
             PreferenceClass.ServerUrl = servers.BaseUrl;
             PreferenceClass.Lasturl = string.Empty;
             var serverFile = new ClassGetServerFile();
-            var mirrors = await OnUiThread<string[]>(listed =>
+            DownloadService.Subscribed[PreferenceClass.UserID] = true;
+            string[] mirrors;
+            try
             {
-                serverFile.EvtGetServerFileInfo += (ok, output, urls) =>
+                mirrors = await OnUiThread<string[]>(listed =>
                 {
-                    if (ok) listed.TrySetResult(urls);
-                    else listed.TrySetException(new Exception(output));
-                };
-                serverFile.GetServerFileInfo(PreferenceClass.UserID, PreferenceClass.Password, "device-1", true);
-            });
+                    serverFile.EvtGetServerFileInfo += (ok, output, urls) =>
+                    {
+                        if (ok) listed.TrySetResult(urls);
+                        else listed.TrySetException(new Exception(output));
+                    };
+                    serverFile.GetServerFileInfo(PreferenceClass.UserID, PreferenceClass.Password, "device-1", true);
+                });
+            }
+            finally
+            {
+                DownloadService.Subscribed.TryRemove(PreferenceClass.UserID, out _);
+            }
 
             var names = serverFile.ServerFileNameArray.Cast<string>().ToList();
             var status = new List<string>();
