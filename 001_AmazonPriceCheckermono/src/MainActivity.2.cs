@@ -687,7 +687,7 @@ namespace AmazonPriceChecker_mono
             // The bird page copies the values already shown on the main page, so this must run
             // after those values are updated.
             tvBirdCogs.Text = _txtPurchase.Text;
-            tvBirdProfit.Text = profitValue.ValueDisplay;
+            tvBirdProfit.Text = tvProfit.Text;
             tvBirdTargetPrice.Text = _tvHighlightPrice.Text;
             tvBirdProfitLabel.Text = tvProfitLabel.Text;
         }
