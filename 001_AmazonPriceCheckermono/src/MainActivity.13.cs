@@ -273,6 +273,8 @@ namespace AmazonPriceChecker_mono
                                         if (!(thisText.Length == 10 && !thisText.Contains(" ") && Util.DoVerifyIsbn(ref thisText)) && !StaticHolder.IsASIN(thisText))
                                             isTitle = true;
                                     }
+                                    if (!isTitle)
+                                        _ma.HideTitleSearchDetails();
                                     // Manual entry always uses live search, whatever the stored
                                     // operation mode is.
                                     _ma?.CheckPrice(OperationModeType.LV, isTitle);

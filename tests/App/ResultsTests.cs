@@ -72,6 +72,13 @@ namespace Tests.App
                 await UntilAsync(() => Text("txt_title") == "Building Blocks Classic Set, 250 Pieces" && Decision() == "Accept");
                 Assert.False(Listed(2));
 
+                // A barcode looked up with Go after a title search lists the barcode's own items.
+                ActivityHost.TypeText(View("textbox"), Blocks);
+                ActivityHost.Tap(View("btn_Go"));
+                await UntilAsync(() => Listed(2));
+                ActivityHost.ClickItem((ListView)View("lvMultipleResults"), 0);
+                await UntilAsync(() => Text("txt_title") == "Building Blocks Classic Set, 100 Pieces");
+
                 // An empty text searches nothing; a title typed in the box is searched by the text Search.
                 ActivityHost.TypeText(View("textbox"), "");
                 ActivityHost.Tap(View("btn_search_txt"));
