@@ -36,17 +36,6 @@ namespace Tests.App
             base.Dispose();
         }
 
-        /// <summary>The texts of a list's rows, each row's texts joined.</summary>
-        private static string[] Rows(string listId)
-        {
-            var list = (ListView)View(listId);
-            list.EnsureItemViews();
-            return Enumerable.Range(0, list.Count).Select(i => Texts(list.GetChildAt(i))).ToArray();
-        }
-
-        private static string Texts(View view) => view is TextView t ? t.Text
-            : view is ViewGroup g ? string.Join(" ", Enumerable.Range(0, g.ChildCount).Select(i => Texts(g.GetChildAt(i)))) : "";
-
         private static bool Listed(int count) => ActivityHost.FindView("lvMultipleResults") is ListView list && list.IsShown && list.Count == count;
 
         private static TextView Cell(int row, int column) =>
