@@ -116,10 +116,10 @@ namespace AmazonPriceChecker_mono
                         case AmazonPriceChecker_mono.Resource.Id.btnXKeyboard:
                             _ma.ToggleNumPadVisibility(true);
                             break;
-                        case AmazonPriceChecker_mono.Resource.Id.btnMic:
+                        case AmazonPriceChecker_mono.Resource.Id.vr_CancelVoiceRecognition:
                             _ma.ToggleVoiceRecogView();
                             break;
-                        case AmazonPriceChecker_mono.Resource.Id.btnMicStart:
+                        case AmazonPriceChecker_mono.Resource.Id.vr_ClearTextVoiceRecognition:
                             // Both result fields are cleared before a new session starts, so stale
                             // words are not combined with the new recognition result.
                             _ma._voiceRecogResult.Text = string.Empty;
@@ -127,7 +127,7 @@ namespace AmazonPriceChecker_mono
                             _ma.googleVoiceFeature.IsRecognitionSessionActive = true;
                             _ma.googleVoiceFeature.StartVoiceRecognitionActivity();
                             break;
-                        case AmazonPriceChecker_mono.Resource.Id.btnKeyboard:
+                        case AmazonPriceChecker_mono.Resource.Id.vr_EditTextFromVoiceRecognition:
                             {
                                 // Spoken digits often come back with spaces, hyphens or plus
                                 // signs. For example "978 0 13 110362 7" becomes "9780131103627".
@@ -148,7 +148,7 @@ namespace AmazonPriceChecker_mono
 
                             }
                             break;
-                        case AmazonPriceChecker_mono.Resource.Id.btnSearch:
+                        case AmazonPriceChecker_mono.Resource.Id.vr_SearchFromVoiceRecognition:
 
                             // An empty voice result does nothing, and the voice view stays open.
                             if (!string.IsNullOrEmpty(_ma._voiceRecogResult.Text))
@@ -410,6 +410,7 @@ namespace AmazonPriceChecker_mono
                             break;
 
                         case Resource.Id.btnCapture:
+                        case Resource.Id.btn_capture:
 
                             const string permission = Android.Manifest.Permission.Camera;
 

@@ -4,7 +4,7 @@
 //   dotnet run --project stubs/Device -- [--data <folder>] [--servers]
 //   screen | tap <id> | type <id> <text> | key <keycode> | scan <digits> | item <list-id> <n> | dialog <button text>
 //   back | menu <item> | start <ActivityName> [extra=value ...] | say <phrase> | camera <text>
-//   pref <file> <key> <value> | quit
+//   pref <file> <key> <value> | shake | ble <name> | ble-scan <digits> | watch <key> <message> | quit
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -143,11 +143,30 @@ namespace Device
                 case "pref":
                     SetPreference(words[0], words[1], string.Join(" ", words.Skip(2)));
                     break;
+                case "shake":
+                    Android.Hardware.SensorManager.Shake();
+                    break;
+                case "ble":
+                    // A BLE scanner with this name comes in range: one service whose characteristic sends the codes it scans.
+                    BleAdapter.DevicesInRange.Add(new Plugin.BLE.Device(arg, new Plugin.BLE.Service(new Plugin.BLE.Characteristic())));
+                    break;
+                case "ble-scan":
+                    foreach (var device in BleAdapter.DevicesInRange.OfType<Plugin.BLE.Device>())
+                        foreach (var characteristic in device.Services.OfType<Plugin.BLE.Service>().SelectMany(s => s.Characteristics).OfType<Plugin.BLE.Characteristic>())
+                            characteristic.Update(System.Text.Encoding.ASCII.GetBytes(arg));
+                    break;
+                case "watch":
+                    // The watch app's message: a Msg (key and text) under the messages' path, as WearManager reads it.
+                    var msg = new WearHelperLib.Msg { Key = words[0], Message = arg.Substring(words[0].Length).Trim() };
+                    Android.Gms.Wearable.PairedWatch.SendMessage("MsgKey", System.Text.Encoding.ASCII.GetBytes(WearHelperLib.Extensions.Serialize(msg)));
+                    break;
                 default:
                     Screen.WriteLine("! unknown command " + parts[0]);
                     break;
             }
         }
+
+        private static Plugin.BLE.Adapter BleAdapter => (Plugin.BLE.Adapter)Plugin.BLE.CrossBluetoothLE.Current.Adapter;
 
         private static View View(string id) => ActivityHost.FindView(id) ?? throw new ArgumentException("no view " + id + " on the screen");
 

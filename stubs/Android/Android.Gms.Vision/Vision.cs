@@ -1,7 +1,7 @@
 // Stands in for Google Play services vision (Android.Gms.Vision, .Texts, .Barcodes): detectors, frames, the
 // camera source and the processors/trackers that get detections. There is no camera: the host supplies a
 // frame's text (CameraSource.SupplyFrameText), which the running camera source hands to its detector; a text
-// recogniser finds one text block per line of it, a barcode detector one barcode with the text as value.
+// recogniser finds one text block per line of it, a barcode detector one barcode when the text is a barcode's digits.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -368,7 +368,7 @@ namespace Android.Gms.Vision.Barcodes
         {
             var result = new SparseArray();
             var text = frame?.SuppliedText?.Trim();
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(text) && text.All(char.IsDigit))
             {
                 var format = text.All(char.IsDigit) && text.Length == 13 ? BarcodeFormat.Ean13
                     : text.All(char.IsDigit) && text.Length == 12 ? BarcodeFormat.UpcA : BarcodeFormat.Code128;

@@ -469,7 +469,7 @@ namespace CyvaNix.Controller
             return StaticHolder.FormatPriceValue(itemReturnInfo.LowestOfferPrice);
         }
 
-        /// <summary>What the voice says after a lookup: the decision, the rank and the lowest price.</summary>
+        /// <summary>What the voice says after a lookup: the decision, then what the Settings voice boxes select (title, rank, lowest prices).</summary>
         public string StartVoicePrompt(ItemReturnInfo itemInfo)
         {
             if (itemInfo == null) return string.Empty;
@@ -480,10 +480,18 @@ namespace CyvaNix.Controller
             var decision = itemInfo.Result == LookupReturnValue.AcceptLookupResult && itemInfo.ItemResult.TriggerUsed != null
                 ? itemInfo.ItemResult.TriggerUsed.Info
                 : itemInfo.Result.GetDescription();
-            var prompt = string.Format(CultureInfo.CurrentCulture, "{0}. Rank {1}.", decision,
-                ItemReturnInfo.WithThousandSeparator(itemInfo.SalesRank));
-            var lowest = GetLowestPrice(itemInfo);
-            return string.IsNullOrEmpty(lowest) ? prompt : prompt + " Lowest price " + lowest + ".";
+            var prompt = new System.Text.StringBuilder(decision + ".");
+            void Say(bool selected, string label, string value)
+            {
+                if (selected && !string.IsNullOrEmpty(value))
+                    prompt.Append(' ').Append(label).Append(value).Append('.');
+            }
+            Say(PreferenceClass.VoiceTitle, "", itemInfo.Title);
+            Say(PreferenceClass.VoiceSalesRank, "Rank ", ItemReturnInfo.WithThousandSeparator(itemInfo.SalesRank));
+            Say(PreferenceClass.VoiceLowest, "Lowest price ", GetLowestPrice(itemInfo));
+            Say(PreferenceClass.VoiceLowestFBA, "Lowest FBA price ", StaticHolder.FormatPriceValue(itemInfo.FBAOffers?.FirstOrDefault()?.LandedPrice ?? 0));
+            Say(PreferenceClass.VoiceLowestNew, "Lowest new price ", StaticHolder.FormatPriceValue(itemInfo.NewOffers?.FirstOrDefault()?.LandedPrice ?? 0));
+            return prompt.ToString();
         }
 
         public string GetOperationModeName(OperationModeType operationMode)
