@@ -4,7 +4,7 @@
 //   dotnet run --project stubs/Device -- [--data <folder>] [--servers]
 //   screen | tap <id> | type <id> <text> | key <keycode> | scan <digits> | item <list-id> <n> | dialog <button text>
 //   back | menu <item> | start <ActivityName> [extra=value ...] | say <phrase> | camera <text>
-//   pref <file> <key> <value> | shake | ble <name> | ble-scan <digits> | watch <key> <message> | quit
+//   pref <file> <key> <value> | drag <id> <dx> <dy> | shake | ble <name> | ble-scan <digits> | watch <key> <message> | quit
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -142,6 +142,15 @@ namespace Device
                     break;
                 case "pref":
                     SetPreference(words[0], words[1], string.Join(" ", words.Skip(2)));
+                    break;
+                case "drag":
+                    // A finger put on the view, moved by dx, dy (pixels) and lifted there.
+                    var target = View(words[0]);
+                    float x = target.Width / 2f, y = target.Height / 2f, dx = float.Parse(words[1]), dy = float.Parse(words[2]);
+                    var now = System.Environment.TickCount;
+                    target.DispatchTouchEvent(MotionEvent.Obtain(now, now, MotionEventActions.Down, x, y, 0));
+                    target.DispatchTouchEvent(MotionEvent.Obtain(now, now + 50, MotionEventActions.Move, x + dx, y + dy, 0));
+                    target.DispatchTouchEvent(MotionEvent.Obtain(now, now + 100, MotionEventActions.Up, x + dx, y + dy, 0));
                     break;
                 case "shake":
                     Android.Hardware.SensorManager.Shake();

@@ -192,14 +192,15 @@ namespace Android.App
                 foreach (var a in Stack)
                     a.IsFinishing = true;
             }
-            else if ((intent.Flags & ActivityFlags.ClearTop) != 0)
+            else if ((intent.Flags & ActivityFlags.ClearTop) != 0 || attribute?.LaunchMode == LaunchMode.SingleTask || attribute?.LaunchMode == LaunchMode.SingleInstance)
             {
+                // A single-task or single-instance activity that exists is brought back with the new intent, as with ClearTop and SingleTop.
                 var existing = Stack.LastOrDefault(a => a.GetType() == type && !a.IsFinishing);
                 if (existing != null)
                 {
                     foreach (var a in Stack.SkipWhile(a => a != existing).Skip(1))
                         a.IsFinishing = true;
-                    if ((intent.Flags & ActivityFlags.SingleTop) != 0 || attribute?.LaunchMode == LaunchMode.SingleTop)
+                    if ((intent.Flags & ActivityFlags.SingleTop) != 0 || (attribute != null && attribute.LaunchMode != LaunchMode.Multiple))
                     {
                         if (previous != existing)
                             previous?.Pause();
