@@ -130,6 +130,8 @@ namespace WebApiLib
                     {
                         response.IsHidden = false;
                     }
+					// Kept, as for a parent account, so a screen that starts after this answer shows it too.
+					Interface.PreferenceClass.HiddenMode = response.IsHidden;
 					RemoteUserMemberUpdated?.Invoke(this,
 						new AccountDataUpdateEventArgs
 						{

@@ -288,7 +288,8 @@ namespace Device
                 list.EnsureItemViews();
                 Screen.WriteLine(string.Join(" ", line) + " (" + list.Count + " items)");
                 for (int i = 0; i < list.Count; i++)
-                    Screen.WriteLine("   " + i + ": " + (list.GetChildAt(i) is View item ? Text(item) : list.GetItemAtPosition(i)?.ToString()));
+                    Screen.WriteLine("   " + i + ": " + (list.GetChildAt(i) is View item ? Text(item) : list.GetItemAtPosition(i)?.ToString())
+                                     + (list.RawAdapter is IListAdapter rows && !rows.IsEnabled(i) ? " (disabled)" : ""));
                 return;
             }
             if (group == null ? id != null || line.Count > 2 : id != null && line.Count > 2)

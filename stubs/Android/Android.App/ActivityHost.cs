@@ -521,6 +521,9 @@ namespace Android.App
                 spinner.SetSelection(position);
                 return true;
             }
+            // A row its list adapter disables takes no click, as on Android.
+            if (list.RawAdapter is IListAdapter rows && !rows.IsEnabled(position))
+                return false;
             var view = list.GetChildAt(position);
             return list.PerformItemClick(view, position, list.GetItemIdAtPosition(position));
         }
