@@ -27,6 +27,8 @@ namespace Device
         /// <summary>The screen goes to standard output; what the app itself writes there goes to standard error, with its log.</summary>
         private static TextWriter Screen;
 
+        private static int watchMessagesShown;
+
         public static int Main(string[] args)
         {
             Screen = Console.Out;
@@ -255,6 +257,25 @@ namespace Device
             }
             foreach (var toast in ActivityHost.TakeToasts())
                 Screen.WriteLine("-- toast " + Quote(toast));
+            // What the phone sent the paired watch since the last command: each message's key and text; for data, its kind (and a product's title and decision).
+            var sent = Android.Gms.Wearable.PairedWatch.Messages;
+            foreach (var m in sent.Skip(watchMessagesShown))
+            {
+                var msg = WearHelperLib.Extensions.Deserialize<WearHelperLib.Msg>(System.Text.Encoding.ASCII.GetString(m.Value));
+                var text = Quote(msg.Message);
+                if (msg.Key == WearHelperLib.WearManager.Phone_Data)
+                {
+                    var data = WearHelperLib.Extensions.Deserialize<WearHelperLib.WearIncomingMessage>(msg.Message);
+                    text = ((WearHelperLib.IncomingMessageType)data.Code).ToString();
+                    if (data.Code == (int)WearHelperLib.IncomingMessageType.ProductData)
+                    {
+                        var product = WearHelperLib.Extensions.Deserialize<WearHelperLib.ProductData>(data.Data);
+                        text += " " + Quote(product.Title) + " " + Quote(product.Decision);
+                    }
+                }
+                Screen.WriteLine("-- watch " + msg.Key + " " + text);
+            }
+            watchMessagesShown = sent.Count;
         }
 
         /// <summary>The visible views that have an id or show text, one a line; a table row as one line of its cells.</summary>
