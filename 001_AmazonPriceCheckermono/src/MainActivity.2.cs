@@ -401,6 +401,8 @@ namespace AmazonPriceChecker_mono
                 ProfitTriggerSyncManager.Instance.RemoteUserMemberUpdated += Instance_RemoteUserMemberUpdated;
                 ProfitTriggerSyncManager.Instance.RemoteDefaultTriggerSetUpdated += Instance_RemoteDefaultTriggerSetUpdated;
 
+                // The start-up screens: the intro, then the popups (What's New, the update check).
+                DisplayIntro();
             }
             catch (Exception er)
             {

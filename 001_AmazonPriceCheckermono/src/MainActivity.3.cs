@@ -392,6 +392,7 @@ namespace AmazonPriceChecker_mono
                 Intent intent = new Intent(this, typeof(WhatsNewActivity));
                 intent.PutExtra("data", item.ToString());
                 ResumeBeforeStop();
+                WhatsNewActivity.WhatsClosed += WhatsNewActivity_WhatsClosed;
                 StartActivity(intent);
             }
             else

@@ -344,6 +344,7 @@ namespace AmazonPriceChecker_mono {
         }
 
         private void HandleEvtCheckVersion (string version, string message) {
+            RunOnUiThread (() => _ivUpdate.Visibility = ViewStates.Visible);
             // Both the upgrade and the decline paths go on to LaunchPopups, so the update prompt
             // never stops the other popups.
             this.ShowAlert (message, $"{version} is available. Do you want to upgrade ?", () => {

@@ -30,6 +30,9 @@ namespace Tests.App
         protected readonly string _folder;
         protected readonly List<Exception> _crashes = new List<Exception>();
 
+        /// <summary>True (the default): the phone has already shown this version's start-up screens (intro, What's New, update check), so the app starts on the screen a test drives.</summary>
+        protected bool SeenStartUpScreens = true;
+
         protected PhoneTest(ServerFixture servers, DeviceFixture device)
         {
             _servers = servers;
@@ -62,6 +65,12 @@ namespace Tests.App
             Application.DataFolder = _folder;
             PreferenceClass.ApplicationContext = Application.Context;
             PreferenceClass.ServerUrl = _servers.BaseUrl;
+            if (SeenStartUpScreens)
+            {
+                PreferenceClass.DontDisplayIntro = true;
+                PreferenceClass.WhatisNewVersion = typeof(MainApplication).Assembly.GetName().Version.ToString(3);
+                PreferenceClass.LastCheckedDays = (int)(DateTime.Now - new DateTime(1973, 1, 1)).TotalDays;
+            }
             Looper.UnhandledException = _crashes.Add;
             ActivityHost.StartApp(typeof(MainApplication).Assembly);
             ActivityHost.StartLauncher();

@@ -594,6 +594,7 @@ namespace Android.App
             lock (outside)
                 outside.Clear();
             services.Clear();
+            Android.Hardware.SensorManager.Reset();
             PendingOutsideRequest = null;
         }
     }

@@ -94,6 +94,13 @@ namespace Android.Hardware
                 listeners.RemoveAll(l => l.Listener == listener && l.Sensor.Type == sensor.Type);
         }
 
+        /// <summary>The app is started afresh (ActivityHost.Reset): its old listeners are gone.</summary>
+        internal static void Reset()
+        {
+            lock (Instance.listeners)
+                Instance.listeners.Clear();
+        }
+
         /// <summary>Sends a reading to the listeners of that sensor type.</summary>
         public static void Send(SensorType type, params float[] values)
         {
