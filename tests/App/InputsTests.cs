@@ -36,6 +36,11 @@ namespace Tests.App
             PreferenceClass.CameraByShake = false;
             PreferenceClass.HiddenMode = false;
             PreferenceClass.CurrentCommonLinkIndex = MainActivity.RequestCodeForBasicTrigger;
+            // 009 keeps the portal token of the account it last synced (the child's here), and the next test class has
+            // servers of its own: the parent's service is made anew, to sign in where it is next used.
+            PreferenceClass.UserID = "seller@example.com";
+            PreferenceClass.Password = "secret1";
+            _ = WebApiLib.ProfitTriggerSyncManager.Instance.ProfitTriggerWebService;
             base.Dispose();
         }
 
