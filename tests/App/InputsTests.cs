@@ -251,11 +251,8 @@ namespace Tests.App
         {
             OnPhone(async () =>
             {
-                Assert.IsType<LoginActivity>(await LaunchAsync());
-                ActivityHost.TypeText(View("txtUser"), "helper@example.com");
-                ActivityHost.TypeText(View("txtPassword"), "secret2");
-                ActivityHost.Tap(View("btnLogin"));
-                await UntilAsync(() => ActivityHost.Current is MainActivity && View("layout_hidden").IsShown);
+                await SignInAsync("helper@example.com", "secret2");
+                await UntilAsync(() => View("layout_hidden").IsShown);
                 Assert.False(View("textbox").IsShown);
                 Assert.False(View("btn_link").IsShown);
 

@@ -116,11 +116,11 @@ namespace Tests.App
             return ActivityHost.Dialogs.OfType<AlertDialog>().Last();
         }
 
-        protected async Task SignInAsync()
+        protected async Task SignInAsync(string user = "seller@example.com", string password = "secret1")
         {
             Assert.IsType<LoginActivity>(await LaunchAsync());
-            ActivityHost.TypeText(View("txtUser"), "seller@example.com");
-            ActivityHost.TypeText(View("txtPassword"), "secret1");
+            ActivityHost.TypeText(View("txtUser"), user);
+            ActivityHost.TypeText(View("txtPassword"), password);
             ActivityHost.Tap(View("btnLogin"));
             await UntilAsync(() => ActivityHost.Current is MainActivity);
         }
