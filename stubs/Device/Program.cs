@@ -5,7 +5,7 @@
 //   screen | tap <id> [<row> <cell>] | type <id> <text> (<id>#n: the n-th view with that id) | key <keycode> | scan <digits>
 //   item <list-id> <n> | hold <list-id> <n> | dialog <button text> | back | menu <item>
 //   start <ActivityName> [extra=value ...] | say <phrase> | camera <text> | pref <file> <key> <value>
-//   turbolister on|off | quit
+//   drag <id> <dx> <dy> | shake | ble <name> | ble-scan <digits> | watch <key> <message> | turbolister on|off | quit
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -27,6 +27,8 @@ namespace Device
     {
         /// <summary>The screen goes to standard output; what the app itself writes there goes to standard error, with its log.</summary>
         private static TextWriter Screen;
+
+        private static int watchMessagesShown;
 
         public static int Main(string[] args)
         {
@@ -152,6 +154,32 @@ namespace Device
                 case "turbolister":
                     Turbolister(arg == "on");
                     break;
+                case "drag":
+                    // A finger put on the view, moved by dx, dy (pixels) and lifted there.
+                    var target = View(words[0]);
+                    float x = target.Width / 2f, y = target.Height / 2f, dx = float.Parse(words[1]), dy = float.Parse(words[2]);
+                    var now = System.Environment.TickCount;
+                    target.DispatchTouchEvent(MotionEvent.Obtain(now, now, MotionEventActions.Down, x, y, 0));
+                    target.DispatchTouchEvent(MotionEvent.Obtain(now, now + 50, MotionEventActions.Move, x + dx, y + dy, 0));
+                    target.DispatchTouchEvent(MotionEvent.Obtain(now, now + 100, MotionEventActions.Up, x + dx, y + dy, 0));
+                    break;
+                case "shake":
+                    Android.Hardware.SensorManager.Shake();
+                    break;
+                case "ble":
+                    // A BLE scanner with this name comes in range: one service whose characteristic sends the codes it scans.
+                    BleAdapter.DevicesInRange.Add(new Plugin.BLE.Device(arg, new Plugin.BLE.Service(new Plugin.BLE.Characteristic())));
+                    break;
+                case "ble-scan":
+                    foreach (var device in BleAdapter.DevicesInRange.OfType<Plugin.BLE.Device>())
+                        foreach (var characteristic in device.Services.OfType<Plugin.BLE.Service>().SelectMany(s => s.Characteristics).OfType<Plugin.BLE.Characteristic>())
+                            characteristic.Update(System.Text.Encoding.ASCII.GetBytes(arg));
+                    break;
+                case "watch":
+                    // The watch app's message: a Msg (key and text) under the messages' path, as WearManager reads it.
+                    var msg = new WearHelperLib.Msg { Key = words[0], Message = arg.Substring(words[0].Length).Trim() };
+                    Android.Gms.Wearable.PairedWatch.SendMessage("MsgKey", System.Text.Encoding.ASCII.GetBytes(WearHelperLib.Extensions.Serialize(msg)));
+                    break;
                 default:
                     Screen.WriteLine("! unknown command " + parts[0]);
                     break;
@@ -206,6 +234,8 @@ namespace Device
                 Walk(view);
             return n >= 1 && n <= found.Count ? found[n - 1] : null;
         }
+
+        private static Plugin.BLE.Adapter BleAdapter => (Plugin.BLE.Adapter)Plugin.BLE.CrossBluetoothLE.Current.Adapter;
 
         /// <summary>Stores a value as the type already stored under the key; a new key takes true/false as a flag, digits as a number.</summary>
         private static void SetPreference(string file, string key, string value)
@@ -296,6 +326,25 @@ namespace Device
             outsideShown = ActivityHost.OutsideIntents.Count;
             while (computerGot.TryDequeue(out var message))
                 Screen.WriteLine("-- computer got " + message);
+            // What the phone sent the paired watch since the last command: each message's key and text; for data, its kind (and a product's title and decision).
+            var sent = Android.Gms.Wearable.PairedWatch.Messages;
+            foreach (var m in sent.Skip(watchMessagesShown))
+            {
+                var msg = WearHelperLib.Extensions.Deserialize<WearHelperLib.Msg>(System.Text.Encoding.ASCII.GetString(m.Value));
+                var text = Quote(msg.Message);
+                if (msg.Key == WearHelperLib.WearManager.Phone_Data)
+                {
+                    var data = WearHelperLib.Extensions.Deserialize<WearHelperLib.WearIncomingMessage>(msg.Message);
+                    text = ((WearHelperLib.IncomingMessageType)data.Code).ToString();
+                    if (data.Code == (int)WearHelperLib.IncomingMessageType.ProductData)
+                    {
+                        var product = WearHelperLib.Extensions.Deserialize<WearHelperLib.ProductData>(data.Data);
+                        text += " " + Quote(product.Title) + " " + Quote(product.Decision);
+                    }
+                }
+                Screen.WriteLine("-- watch " + msg.Key + " " + text);
+            }
+            watchMessagesShown = sent.Count;
         }
 
         private static int outsideShown;
