@@ -25,23 +25,13 @@ namespace Tests.App
             base.Dispose();
         }
 
-        private static async Task OpenMenuRowAsync(string row)
-        {
-            ActivityHost.Tap(View("ivMenu"));
-            await UntilAsync(() => ActivityHost.Current is MenuActivity);
-            var list = (ListView)View("list");
-            list.EnsureItemViews();
-            var position = Enumerable.Range(0, list.Count).First(i => list.GetItemAtPosition(i).ToString() == row);
-            Assert.True(ActivityHost.ClickItem(list, position));
-        }
-
         [Fact]
         public void Repeat_scanning_set_to_open_a_link_on_the_third_scan_opens_it_when_the_same_barcode_is_scanned_a_third_time()
         {
             OnPhone(async () =>
             {
                 await SignInAsync();
-                await OpenMenuRowAsync("Repeat Scanning");
+                await MenuRowAsync(MenuType.RepeatScanning);
                 await UntilAsync(() => ActivityHost.Current is RepeatScanActionActivity);
                 // The rows ignore their controls' events for a moment after they are bound.
                 await Task.Delay(600);
@@ -70,7 +60,7 @@ namespace Tests.App
             OnPhone(async () =>
             {
                 await SignInAsync();
-                await OpenMenuRowAsync("Account");
+                await MenuRowAsync(MenuType.Account);
                 await UntilAsync(() => ActivityHost.Current is AccountActivity);
                 Assert.Equal("seller@example.com", Text("userid_et"));
                 Assert.Equal(PreferenceClass.DeviceKey, Text("license_tv"));
@@ -98,7 +88,7 @@ namespace Tests.App
             OnPhone(async () =>
             {
                 await SignInAsync();
-                await OpenMenuRowAsync("Account");
+                await MenuRowAsync(MenuType.Account);
                 await UntilAsync(() => ActivityHost.Current is AccountActivity);
                 ActivityHost.Tap(View("register_btn"));
                 await UntilAsync(() => ActivityHost.Current is RegistrationActivity);
@@ -150,7 +140,7 @@ namespace Tests.App
             OnPhone(async () =>
             {
                 await SignInAsync();
-                await OpenMenuRowAsync("Turbolister");
+                await MenuRowAsync(MenuType.Turbolister);
                 await UntilAsync(() => ActivityHost.Current is TurbolisterActivity);
                 Assert.StartsWith("Turbolister is not running", Text("tvTurbolisterStatus"));
 
@@ -184,7 +174,7 @@ namespace Tests.App
             OnPhone(async () =>
             {
                 await SignInAsync();
-                await OpenMenuRowAsync("Listing");
+                await MenuRowAsync(MenuType.Listing);
                 await UntilAsync(() => ActivityHost.Current is ListingActivity);
                 ActivityHost.Back();
 
@@ -192,7 +182,7 @@ namespace Tests.App
                 {
                     await UntilAsync(() => ActivityHost.Current is MenuActivity || ActivityHost.Current is MainActivity);
                     if (ActivityHost.Current is MainActivity)
-                        await OpenMenuRowAsync("Manual");
+                        await MenuRowAsync(MenuType.Manual);
                     else
                         Assert.True(ActivityHost.ClickItem((ListView)View("list"), 18));
                     await AlertAsync();

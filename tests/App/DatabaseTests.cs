@@ -32,13 +32,6 @@ namespace Tests.App
             base.Dispose();
         }
 
-        private static async Task OpenMenuItemAsync(int row)
-        {
-            ActivityHost.Tap(View("ivMenu"));
-            await UntilAsync(() => ActivityHost.Current is MenuActivity);
-            ActivityHost.ClickItem((ListView)View("list"), row);
-        }
-
         [Fact]
         public void Download_asks_for_the_ticked_kinds_and_ends_with_the_services_refusal_keeping_nothing()
         {
@@ -46,7 +39,7 @@ namespace Tests.App
             {
                 await SignInAsync();
                 Util.DeleteDirectory(StaticHolder.TmpDownloadPath);
-                await OpenMenuItemAsync(1);
+                await MenuRowAsync(MenuType.Download);
                 await UntilAsync(() => ActivityHost.Current is DownloadActivity);
                 Assert.True(((CheckBox)View("cbDownloadNonMedia")).Checked);
                 ActivityHost.Tap(View("cbDownloadNonMedia"));
@@ -77,7 +70,7 @@ namespace Tests.App
                 Assert.True(ok, message);
                 // The main screen's pause stores the last mirror used, after which the next download starts: this one leaves none.
                 PreferenceClass.Lasturl = string.Empty;
-                await OpenMenuItemAsync(5);
+                await MenuRowAsync(MenuType.Mode);
                 Assert.True(ActivityHost.PressDialogItem((int)OperationModeType.DB));
                 await UntilAsync(() => ActivityHost.Current is MainActivity && Text("btn_operation_mode") == "DB");
 

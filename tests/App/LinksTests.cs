@@ -78,15 +78,6 @@ namespace Tests.App
         /// <summary>The address the link of that name, picked in the link list, hands to the phone's browser.</summary>
         private static Task<string> LinkAsync(string name) => OutsideAsync(async () => await PickAsync(await LinkListAsync(), name));
 
-        private static async Task<string> ToastAsync(Action act)
-        {
-            ActivityHost.TakeToasts();
-            act();
-            string toast = null;
-            await UntilAsync(() => (toast = ActivityHost.TakeToasts().LastOrDefault()) != null);
-            return toast;
-        }
-
         private static int Icon() => ((ImageView)View("ivSelectedLink")).ImageResource;
 
         private static async Task<WebView> PageAsync(string id)

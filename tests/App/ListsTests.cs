@@ -19,7 +19,6 @@ namespace Tests.App
     [Collection("device")]
     public class ListsTests : PhoneTest
     {
-        private const int HistoryRow = 2, BuyListRow = 3;
 
         public ListsTests(ServerFixture servers, DeviceFixture device) : base(servers, device)
         {
@@ -42,14 +41,6 @@ namespace Tests.App
         }
 
         /// <summary>Opens the menu's row and waits for its screen.</summary>
-        private static async Task OpenAsync<T>(int menuRow)
-        {
-            ActivityHost.Tap(View("ivMenu"));
-            await UntilAsync(() => ActivityHost.Current is MenuActivity);
-            Assert.True(ActivityHost.ClickItem((ListView)View("list"), menuRow));
-            await UntilAsync(() => ActivityHost.Current is T);
-        }
-
         private static View Row(string listId, int n)
         {
             var list = (ListView)View(listId);
@@ -74,15 +65,6 @@ namespace Tests.App
             return (Intent)ActivityHost.OutsideIntents.Last().Extras.Get("android.intent.extra.INTENT");
         }
 
-        private static async Task<string> ToastAsync(Action act)
-        {
-            ActivityHost.TakeToasts();
-            act();
-            string toast = null;
-            await UntilAsync(() => (toast = ActivityHost.TakeToasts().LastOrDefault()) != null);
-            return toast;
-        }
-
         [Fact]
         public void History_lists_lookups_newest_first_opens_a_tapped_item_with_a_way_back_emails_its_file_and_clears_after_asking()
         {
@@ -93,7 +75,7 @@ namespace Tests.App
                 await LookUpAsync(Book, "Field Guide to Sample Data");
                 await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");
 
-                await OpenAsync<HistoryAndFavorites>(HistoryRow);
+                await OpenFromMenuAsync<HistoryAndFavorites>(MenuType.History);
                 Assert.Equal(new[] { Toy, Book }, Rows("lvHistory", Resource.Id.list_item_number));
                 Assert.Equal(new[] { "Brand Name Wooden Puzzle Box (Toys)", "Field Guide to Sample Data  (PB) (Books)" }, Rows("lvHistory", Resource.Id.list_item_title));
                 Assert.Equal("2", Text("tvHistoryCount"));
@@ -127,7 +109,7 @@ namespace Tests.App
             {
                 await SignInWithEmptyListsAsync();
                 await LookUpAsync(Book, "Field Guide to Sample Data");
-                await OpenAsync<HistoryAndFavorites>(HistoryRow);
+                await OpenFromMenuAsync<HistoryAndFavorites>(MenuType.History);
 
                 ActivityHost.Tap(Row("lvHistory", 0).FindViewById(Resource.Id.btnStar));
                 Assert.Contains($"ItemNumber=\"{Book}\"", File.ReadAllText(StaticHolder.WatchFile));
@@ -145,7 +127,7 @@ namespace Tests.App
                 ActivityHost.Tap(View("btn_Go"));
                 await UntilAsync(() => Decision() == "Watch List");
 
-                await OpenAsync<HistoryAndFavorites>(HistoryRow);
+                await OpenFromMenuAsync<HistoryAndFavorites>(MenuType.History);
                 ActivityHost.Tap(View("rbWatch"));
                 ActivityHost.Tap(View("btnEdit"));
                 Assert.Equal("Done", Text("btnEdit"));
@@ -169,7 +151,7 @@ namespace Tests.App
                 await LookUpAsync(Book, "Field Guide to Sample Data");
 
                 // The accepted toy was added; the rejected book was not.
-                await OpenAsync<BuyItemsActivity>(BuyListRow);
+                await OpenFromMenuAsync<BuyItemsActivity>(MenuType.BuyItemsList);
                 Assert.Equal(new[] { Toy }, Rows("buyItemsList", Resource.Id.barcode));
                 Assert.Equal(new[] { "Brand Name Wooden Puzzle Box (Toys)" }, Rows("buyItemsList", Resource.Id.title));
                 Assert.Equal(new[] { "29.99" }, Rows("buyItemsList", Resource.Id.minimum_price));
@@ -191,7 +173,7 @@ namespace Tests.App
                 await UntilAsync(() => !ActivityHost.Stack.Any(a => a is BuyItemsActivity));
 
                 await LaunchAsync();
-                await OpenAsync<BuyItemsActivity>(BuyListRow);
+                await OpenFromMenuAsync<BuyItemsActivity>(MenuType.BuyItemsList);
                 Assert.Empty(Rows("buyItemsList", Resource.Id.barcode));
                 Assert.False(View("btnClear").Enabled);
 
@@ -200,7 +182,7 @@ namespace Tests.App
                 ActivityHost.Back();
                 await UntilAsync(() => ActivityHost.Current is MainActivity);
                 await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");
-                await OpenAsync<BuyItemsActivity>(BuyListRow);
+                await OpenFromMenuAsync<BuyItemsActivity>(MenuType.BuyItemsList);
                 Assert.Single(Rows("buyItemsList", Resource.Id.barcode));
                 ActivityHost.Tap(View("btnClear"));
                 await AlertAsync();
@@ -219,13 +201,12 @@ namespace Tests.App
                 await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");
 
                 PreferenceClass.UserEmail = "seller.example.com";
-                await OpenAsync<BuyItemsActivity>(BuyListRow);
+                await OpenFromMenuAsync<BuyItemsActivity>(MenuType.BuyItemsList);
                 Assert.Equal("ERROR: email address is not of correct format", await ToastAsync(() => ActivityHost.Tap(View("btnSave"))));
                 await UntilAsync(() => ActivityHost.Current is MenuActivity);
 
                 PreferenceClass.UserEmail = "seller@example.com";
-                Assert.True(ActivityHost.ClickItem((ListView)View("list"), BuyListRow));
-                await UntilAsync(() => ActivityHost.Current is BuyItemsActivity);
+                await OpenFromMenuAsync<BuyItemsActivity>(MenuType.BuyItemsList);
                 var mail = await EmailAsync(() => ActivityHost.Tap(View("btnSave")));
                 Assert.Equal(Intent.ActionSendMultiple, mail.Action);
                 Assert.Equal(new[] { "seller@example.com" }, mail.GetStringArrayExtra(Intent.ExtraEmail));
@@ -236,8 +217,7 @@ namespace Tests.App
                 await UntilAsync(() => ActivityHost.Current is MenuActivity);
 
                 PreferenceClass.UserEmail = "";
-                Assert.True(ActivityHost.ClickItem((ListView)View("list"), BuyListRow));
-                await UntilAsync(() => ActivityHost.Current is BuyItemsActivity);
+                await OpenFromMenuAsync<BuyItemsActivity>(MenuType.BuyItemsList);
                 Assert.Equal("Email address is empty!.", await ToastAsync(() => ActivityHost.Tap(View("btnSave"))));
                 await UntilAsync(() => ActivityHost.Current is AccountActivity);
             });

@@ -33,16 +33,6 @@ namespace Tests.App
         private static ListView Menu() => (ListView)View("list");
 
         /// <summary>Opens the menu from the main screen (unless it is open) and taps row n.</summary>
-        private static async Task RowAsync(MenuType row)
-        {
-            if (!(ActivityHost.Current is MenuActivity))
-            {
-                ActivityHost.Tap(View("ivMenu"));
-                await UntilAsync(() => ActivityHost.Current is MenuActivity);
-            }
-            Assert.True(ActivityHost.ClickItem(Menu(), (int)row));
-        }
-
         private static async Task<T> OpensAsync<T>() where T : Activity
         {
             await UntilAsync(() => ActivityHost.Current is T);
@@ -67,7 +57,7 @@ namespace Tests.App
                 };
                 foreach (var (row, screen) in screens)
                 {
-                    await RowAsync(row);
+                    await MenuRowAsync(row);
                     await UntilAsync(() => screen.IsInstanceOfType(ActivityHost.Current));
                     ActivityHost.Back();
                     await UntilAsync(() => ActivityHost.Current is MenuActivity || ActivityHost.Current is MainActivity);
@@ -75,15 +65,15 @@ namespace Tests.App
                 // Back from Turbolister (cancelled) closes the menu too.
                 await OpensAsync<MainActivity>();
 
-                await RowAsync(MenuType.Purchase);
+                await MenuRowAsync(MenuType.Purchase);
                 await UntilAsync(() => ActivityHost.OutsideIntents.Any(i => i.DataString == "https://www.vendor.example/pricing.html"));
 
-                await RowAsync(MenuType.Manual);
+                await MenuRowAsync(MenuType.Manual);
                 Assert.Equal(new[] { "Online Manual", "Feedback", "Reset Tutorial", "What's new" }, (await AlertAsync()).ItemTexts.Take(4));
                 Assert.True(ActivityHost.PressDialogItem(1));
                 await OpensAsync<InputEmailActivity>();
                 ActivityHost.Back();
-                await RowAsync(MenuType.Manual);
+                await MenuRowAsync(MenuType.Manual);
                 Assert.True(ActivityHost.PressDialogItem(3));
                 await OpensAsync<WhatsNewActivity>();
                 Assert.StartsWith("What is new in version", Text("dialogTitle"));
@@ -92,7 +82,7 @@ namespace Tests.App
 
                 ActivityHost.Tap(View("layoutBack"));
                 await OpensAsync<MainActivity>();
-                await RowAsync(MenuType.Manual);
+                await MenuRowAsync(MenuType.Manual);
                 Assert.True(ActivityHost.PressDialogItem(2));
                 await OpensAsync<Intro>();
             });
@@ -121,7 +111,7 @@ namespace Tests.App
                 Assert.False(ActivityHost.ClickItem(Menu(), (int)MenuType.Settings));
                 await Task.Delay(300);
                 Assert.IsType<MenuActivity>(ActivityHost.Current);
-                await RowAsync(MenuType.Account);
+                await MenuRowAsync(MenuType.Account);
                 await OpensAsync<AccountActivity>();
             });
         }
@@ -160,7 +150,7 @@ namespace Tests.App
             OnPhone(async () =>
             {
                 await SignInAsync();
-                await RowAsync(MenuType.Mode);
+                await MenuRowAsync(MenuType.Mode);
                 var picker = await AlertAsync();
                 Assert.Equal("Select Mode", picker.Title);
                 Assert.Equal("DB (Database Only)", picker.ItemTexts[0]);
@@ -183,7 +173,7 @@ namespace Tests.App
             OnPhone(async () =>
             {
                 await SignInAsync();
-                await RowAsync(MenuType.LogOut);
+                await MenuRowAsync(MenuType.LogOut);
                 var confirm = await AlertAsync();
                 Assert.Equal("Please confirm that you want to log out?", confirm.Message);
                 Assert.True(ActivityHost.PressDialogButton("OK"));

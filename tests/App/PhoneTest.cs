@@ -128,6 +128,34 @@ namespace Tests.App
             return ActivityHost.Dialogs.OfType<AlertDialog>().Last();
         }
 
+        /// <summary>The toast that the action makes the app show.</summary>
+        protected static async Task<string> ToastAsync(Action act)
+        {
+            ActivityHost.TakeToasts();
+            act();
+            string toast = null;
+            await UntilAsync(() => (toast = ActivityHost.TakeToasts().LastOrDefault()) != null);
+            return toast;
+        }
+
+        /// <summary>Opens the main screen's menu (unless it is open) and taps the row.</summary>
+        protected static async Task MenuRowAsync(MenuType row)
+        {
+            if (!(ActivityHost.Current is MenuActivity))
+            {
+                ActivityHost.Tap(View("ivMenu"));
+                await UntilAsync(() => ActivityHost.Current is MenuActivity);
+            }
+            Assert.True(ActivityHost.ClickItem((ListView)View("list"), (int)row));
+        }
+
+        /// <summary>Opens the screen of a menu row.</summary>
+        protected static async Task OpenFromMenuAsync<T>(MenuType row) where T : Activity
+        {
+            await MenuRowAsync(row);
+            await UntilAsync(() => ActivityHost.Current is T);
+        }
+
         protected async Task SignInAsync(string user = "seller@example.com", string password = "secret1")
         {
             Assert.IsType<LoginActivity>(await LaunchAsync());

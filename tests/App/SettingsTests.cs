@@ -36,10 +36,7 @@ namespace Tests.App
 
         private static async Task OpenAsync<T>(MenuType row) where T : Activity
         {
-            ActivityHost.Tap(View("ivMenu"));
-            await UntilAsync(() => ActivityHost.Current is MenuActivity);
-            Assert.True(ActivityHost.ClickItem((ListView)View("list"), (int)row));
-            await UntilAsync(() => ActivityHost.Current is T);
+            await OpenFromMenuAsync<T>(row);
             // Spinners report their first selection once laid out.
             await Task.Delay(200);
         }
