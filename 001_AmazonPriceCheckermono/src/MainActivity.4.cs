@@ -528,8 +528,8 @@ namespace AmazonPriceChecker_mono {
 
         /// <summary>
         /// Does nothing outside hidden mode. Profitable, advanced-trigger and script-passed results
-        /// show xicon_hidden, and NotProfitable shows icon_hidden. Every other result, including
-        /// the basic-trigger and lock outcomes, shows neither.
+        /// show xicon_hidden, and NotProfitable and a trigger's Reject show icon_hidden. Every other
+        /// result, including the basic-trigger accept and lock outcomes, shows neither.
         /// </summary>
         private void SetHiddenIcon(LookupReturnValue lookupReturnValue) {
             if (!PreferenceClass.HiddenMode)
@@ -545,6 +545,7 @@ namespace AmazonPriceChecker_mono {
                     CenterHiddenIconInScreen(xMarkIcon);
                     break;
                 case LookupReturnValue.NotProfitable:
+                case LookupReturnValue.Reject:
                     checkIcon.Visibility = ViewStates.Visible;
                     xMarkIcon.Visibility = ViewStates.Invisible;
                     CenterHiddenIconInScreen(checkIcon);

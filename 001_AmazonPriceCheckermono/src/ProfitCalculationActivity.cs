@@ -8,7 +8,7 @@ namespace AmazonPriceChecker_mono
 {
     /// <summary>
     /// The profit breakdown of the item shown on the main screen: the price the profit is
-    /// worked out from, the fees, shipping and purchase cost, and the profit.
+    /// worked out from, the fees (storage among them), shipping and purchase cost, and the profit.
     /// </summary>
     [Activity(Label = "Profit Calculation", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class ProfitCalculationActivity : BaseActivity
@@ -39,6 +39,7 @@ namespace AmazonPriceChecker_mono
             sb.AppendLine($"Referral fee: {currency}{item.ReferralFeeAmount:0.00}");
             sb.AppendLine($"Closing fee: {currency}{item.VariableClosingFee:0.00}");
             sb.AppendLine($"FBA fulfillment fee: {currency}{item.FBAFullFillFee:0.00}");
+            sb.AppendLine($"Storage fee: {currency}{item.GetStorageCost(PreferenceClass.StorageOption, out _):0.00}");
             sb.AppendLine($"Shipping: {currency}{item.CalculatedShipping:0.00}");
             sb.AppendLine($"Weight: {item.ItemWeight:0.00} lb");
             sb.AppendLine($"Purchase cost: {currency}{PreferenceClass.PurchaseCost:0.00}");

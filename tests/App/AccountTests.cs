@@ -115,7 +115,7 @@ namespace Tests.App
                 Assert.Equal("0", Text("textView9"));
                 var total = PreferenceClass.TotalItems;
 
-                await LookUpAsync(Book, "Field Guide to Sample Data");
+                await LookUpAsync(Workbook, "Sample Statistics Workbook");
                 await UntilAsync(() => Text("textView9") == "1");
                 Assert.Equal("0", Text("textView4"));
                 await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");

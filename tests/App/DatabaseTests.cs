@@ -78,7 +78,7 @@ namespace Tests.App
                 ActivityHost.KeyText(Book);
                 await UntilAsync(() => Text("txt_title") == "Field gu" && Text("txt_saleRank") != "" && Decision() != "");
                 Assert.Equal("85K/62K", Text("txt_saleRank"));
-                Assert.Equal("Reject", Decision());
+                Assert.Equal("Accept", Decision());
 
                 Util.DeleteDirectory(StaticHolder.DataPath);
                 ActivityHost.KeyText(Toy);

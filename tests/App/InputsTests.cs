@@ -111,7 +111,7 @@ namespace Tests.App
 
                 await LookUpAsync(Book, "Field Guide to Sample Data");
                 await UntilAsync(() => TextToSpeech.Spoken.Count == 1);
-                Assert.StartsWith("Reject. Rank 85", TextToSpeech.Spoken[0]);
+                Assert.StartsWith("Accept. Rank 85", TextToSpeech.Spoken[0]);
                 Assert.EndsWith("Lowest price 4.98.", TextToSpeech.Spoken[0]);
 
                 PreferenceClass.VoiceSalesRank = false;
@@ -257,8 +257,11 @@ namespace Tests.App
                 Assert.False(View("btn_link").IsShown);
 
                 ActivityHost.KeyText(Toy);
-                await UntilAsync(() => View("icon_hidden").IsShown || View("xicon_hidden").IsShown);
+                await UntilAsync(() => View("xicon_hidden").IsShown);
                 Assert.False(View("txt_title").IsShown);
+                // A trigger's reject shows the other icon.
+                ActivityHost.KeyText(Workbook);
+                await UntilAsync(() => View("icon_hidden").IsShown && !View("xicon_hidden").IsShown);
 
                 ActivityHost.Tap(View("ivMenu"));
                 await UntilAsync(() => ActivityHost.Current is MenuActivity);

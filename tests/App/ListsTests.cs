@@ -148,9 +148,9 @@ namespace Tests.App
             {
                 await SignInWithEmptyListsAsync();
                 await LookUpAsync(Toy, "Brand Name Wooden Puzzle Box");
-                await LookUpAsync(Book, "Field Guide to Sample Data");
+                await LookUpAsync(Workbook, "Sample Statistics Workbook");
 
-                // The accepted toy was added; the rejected book was not.
+                // The accepted toy was added; the rejected workbook was not.
                 await OpenFromMenuAsync<BuyItemsActivity>(MenuType.BuyItemsList);
                 Assert.Equal(new[] { Toy }, Rows("buyItemsList", Resource.Id.barcode));
                 Assert.Equal(new[] { "Brand Name Wooden Puzzle Box (Toys)" }, Rows("buyItemsList", Resource.Id.title));

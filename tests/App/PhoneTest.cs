@@ -26,6 +26,8 @@ namespace Tests.App
     {
         protected const string Book = "0306406152";
         protected const string Toy = "042100005264";
+        /// <summary>A book its default trigger (the first, to rank 50,000) rejects: 0.77 profit at 8.99.</summary>
+        protected const string Workbook = "123456789X";
         protected readonly ServerFixture _servers;
         protected readonly string _folder;
         protected readonly List<Exception> _crashes = new List<Exception>();

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using AmazonPriceChecker_mono;
 using Android.App;
@@ -138,7 +140,7 @@ namespace Tests.App
                 Assert.True(View("llPriceButtons").IsShown);
                 Assert.Equal("1", Text("three"));
                 ActivityHost.Tap(View("three"));
-                await UntilAsync(() => Text("tv_FBAProfit") == "-1.35");
+                await UntilAsync(() => Text("tv_FBAProfit") == "1.60");
                 Assert.Equal(1m, PreferenceClass.PurchaseCost);
                 Assert.False(View("llPriceButtons").IsShown);
 
@@ -165,10 +167,15 @@ namespace Tests.App
                 ActivityHost.Tap(View("tv_FBAProfit"));
                 await UntilAsync(() => ActivityHost.Current is ProfitCalculationActivity);
                 var details = Text("tvProfitCalcDetails");
-                Assert.Contains("Price: 6.49", details);
+                Assert.Contains("Price: 9.95", details);
                 Assert.Contains("FBA fulfillment fee: 3.22", details);
+                Assert.Contains("Storage fee: 0.45", details);
                 Assert.Contains("Purchase cost: 0.00", details);
                 Assert.Contains("FBA profit: " + shown, details);
+                // The lines add up to the profit shown, but for the cent each line is rounded to.
+                decimal Line(string name) => decimal.Parse(Regex.Match(details, name + @": \D*([\d.]+)").Groups[1].Value, CultureInfo.InvariantCulture);
+                var left = Line("Price") - Line("Referral fee") - Line("Closing fee") - Line("FBA fulfillment fee") - Line("Storage fee") - Line("Shipping") - Line("Purchase cost");
+                Assert.InRange(decimal.Parse(shown, CultureInfo.InvariantCulture) - left, -0.01m, 0.01m);
             });
         }
 

@@ -122,7 +122,7 @@ namespace Tests.App
 
                     lock (MediaPlayer.Played)
                         MediaPlayer.Played.Clear();
-                    await LookUpAsync(Book, "Field Guide to Sample Data");
+                    await LookUpAsync(Workbook, "Sample Statistics Workbook");
                     Assert.Equal("Reject", Decision());
                     await UntilAsync(() => { lock (MediaPlayer.Played) return MediaPlayer.Played.Contains("cash"); });
 

@@ -85,15 +85,15 @@ namespace Tests.App
                 Assert.Equal("4.98 (A)", ((TextView)((TableRow)((TableLayout)View("mainTableLayout")).GetChildAt(0)).GetChildAt(0)).Text);
                 Assert.Equal("6.49", Text("txtUsedBuyBox"));
                 Assert.Equal("85K/62K", Text("txt_saleRank"));
-                Assert.Equal("-0.35", Text("tvBirdProfit"));
-                Assert.Equal("Reject", Decision());
-                Assert.Equal(AppColor.GetColor(AppColor.AppColorType.DarkRed).ToArgb(), DecisionColour());
+                Assert.Equal("2.60", Text("tvBirdProfit"));
+                Assert.Equal("Accept", Decision());
+                Assert.Equal(TriggerColour(), DecisionColour());
                 await UntilAsync(() => File.Exists(StaticHolder.HistoryFile) && File.ReadAllText(StaticHolder.HistoryFile).Contains($"ItemNumber=\"{Book}\""));
 
-                ActivityHost.TypeText(View("textbox"), Toy);
+                ActivityHost.TypeText(View("textbox"), Workbook);
                 ActivityHost.Key(Keycode.Enter);
-                await UntilAsync(() => Text("txt_title") == "Brand Name Wooden Puzzle Box" && Decision() == "Accept");
-                Assert.Equal(TriggerColour(), DecisionColour());
+                await UntilAsync(() => Text("txt_title").StartsWith("Sample Statistics Workbook") && Text("tvBirdProfit") == "0.77" && Decision() == "Reject");
+                Assert.Equal(AppColor.GetColor(AppColor.AppColorType.DarkRed).ToArgb(), DecisionColour());
 
                 ActivityHost.TypeText(View("textbox"), "9780000000002");
                 ActivityHost.Tap(View("btn_Go"));

@@ -34,11 +34,11 @@ namespace Tests.App
                 await SignInFreshAsync();
                 await OpenProfitTriggersAsync();
                 Assert.Equal("Finish downloading profit triggers", await TransferAsync());
-                await EditBookTriggerAsync(1, "-1.5");
-                var version = BookTrigger(1).Attribute("RecordVersion").Value;
+                await EditBookTriggerAsync(0, "-1.5");
+                var version = BookTrigger(0).Attribute("RecordVersion").Value;
                 Assert.Equal("Finish uploading profit triggers", await TransferAsync("btnUpload"));
                 // The portal tells the account's phones through the hub; this one takes the trigger's new version.
-                await UntilAsync(() => BookTrigger(1)?.Attribute("RecordVersion").Value is string v && v != version);
+                await UntilAsync(() => BookTrigger(0)?.Attribute("RecordVersion").Value is string v && v != version);
 
                 ActivityHost.ClickItem((ListView)View("android:list"), 0);
                 await UntilAsync(() => ActivityHost.Current is ProfitTriggerActivity2);
@@ -46,14 +46,14 @@ namespace Tests.App
                 await AlertAsync();
                 Assert.True(ActivityHost.PressDialogButton("OK"));
                 await BackToMainAsync();
-                await LookUpAsync(Book, "Field Guide");
+                await LookUpAsync(Workbook, "Sample Statistics");
                 Assert.Equal("Reject", Decision());
 
                 await OpenProfitTriggersAsync();
                 Assert.Equal("Finish downloading profit triggers", await TransferAsync());
-                Assert.Equal(-1.5m, SavedProfit(1));
+                Assert.Equal(-1.5m, SavedProfit(0));
                 await BackToMainAsync();
-                await LookUpAsync(Book, "Field Guide");
+                await LookUpAsync(Workbook, "Sample Statistics");
                 Assert.Equal("Accept", Decision());
             });
         }

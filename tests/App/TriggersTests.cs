@@ -18,7 +18,7 @@ namespace Tests.App
 {
     /// <summary>
     /// Profit trigger sets, the trigger editor and its reset, and the basic and advanced trigger screens: each edit
-    /// decides the next lookup of the book (its default triggers reject it).
+    /// decides the next lookup of a book that its default triggers reject.
     /// </summary>
     [Collection("device")]
     public class TriggersTests : TriggerTest
@@ -40,9 +40,9 @@ namespace Tests.App
                 Assert.Equal(2, sets.Count);
 
                 ActivityHost.ClickItem(sets, 1);
-                await EditBookTriggerAsync(1, "-1");
+                await EditBookTriggerAsync(0, "-1");
                 await BackToMainAsync();
-                await LookUpAsync(Book, "Field Guide");
+                await LookUpAsync(Workbook, "Sample Statistics");
                 Assert.Equal("Accept", Decision());
 
                 await LaunchAsync();
@@ -50,7 +50,7 @@ namespace Tests.App
                 Assert.Equal("Second trigger Set", ((Spinner)View("spinnerTriggerSet")).SelectedItem.ToString());
                 ActivityHost.ClickItem((Spinner)View("spinnerTriggerSet"), 0);
                 await BackToMainAsync();
-                await LookUpAsync(Book, "Field Guide");
+                await LookUpAsync(Workbook, "Sample Statistics");
                 Assert.Equal("Reject", Decision());
 
                 // Cloud Triggers hands the web portal to the phone's browser.
@@ -70,18 +70,18 @@ namespace Tests.App
             {
                 await SignInFreshAsync();
                 await OpenProfitTriggersAsync();
-                await EditBookTriggerAsync(1, "3");
-                Assert.Equal(3m, SavedProfit(1));
+                await EditBookTriggerAsync(0, "3");
+                Assert.Equal(3m, SavedProfit(0));
                 await BackToMainAsync();
-                await LookUpAsync(Book, "Field Guide");
+                await LookUpAsync(Workbook, "Sample Statistics");
                 Assert.Equal("Reject", Decision());
 
                 await OpenProfitTriggersAsync();
-                await EditBookTriggerAsync(1, "2.5");
-                await EditBookTriggerAsync(1, "");
-                Assert.Equal(2.5m, SavedProfit(1));
+                await EditBookTriggerAsync(0, "0.5");
+                await EditBookTriggerAsync(0, "");
+                Assert.Equal(0.5m, SavedProfit(0));
                 await BackToMainAsync();
-                await LookUpAsync(Book, "Field Guide");
+                await LookUpAsync(Workbook, "Sample Statistics");
                 Assert.Equal("Accept", Decision());
 
                 await OpenProfitTriggersAsync();
@@ -90,10 +90,32 @@ namespace Tests.App
                 ActivityHost.Tap(View("btnReset"));
                 await AlertAsync();
                 Assert.True(ActivityHost.PressDialogButton("OK"));
-                Assert.Equal(2m, SavedProfit(1));
+                Assert.Equal(2m, SavedProfit(0));
+                await BackToMainAsync();
+                await LookUpAsync(Workbook, "Sample Statistics");
+                Assert.Equal("Reject", Decision());
+            });
+        }
+
+        [Fact]
+        public void A_trigger_saved_unchanged_and_a_restart_leave_the_decision_as_it_was()
+        {
+            OnPhone(async () =>
+            {
+                await SignInFreshAsync();
+                await LookUpAsync(Book, "Field Guide");
+                Assert.Equal(("Accept", "9.95"), (Decision(), Text("tvBirdTargetPrice")));
+
+                // The book's trigger (FBA offer 4, the last used offer, new offer 2) opened and left as it is.
+                await OpenProfitTriggersAsync();
+                await EditBookTriggerAsync(1, "2");
                 await BackToMainAsync();
                 await LookUpAsync(Book, "Field Guide");
-                Assert.Equal("Reject", Decision());
+                Assert.Equal(("Accept", "9.95"), (Decision(), Text("tvBirdTargetPrice")));
+
+                await LaunchAsync();
+                await LookUpAsync(Book, "Field Guide");
+                Assert.Equal(("Accept", "9.95"), (Decision(), Text("tvBirdTargetPrice")));
             });
         }
 
@@ -110,7 +132,10 @@ namespace Tests.App
                 await LookUpAsync(Book, "Field Guide");
                 Assert.Equal("Reject", Decision());
 
-                // Basic: the second step (to rank 90,000) buys from 4 instead of 8.
+                // Basic: the second step (to rank 90,000) buys from 4 instead of 8; the trip summary counts the buy.
+                ActivityHost.Tap(View("imageView1"));
+                await AlertAsync();
+                Assert.True(ActivityHost.PressDialogButton("OK"));
                 ActivityHost.StartActivity(nameof(BasicTriggerActivity));
                 await OpenRowAsync<CriteriaActivity>("android:list", "Book");
                 ActivityHost.ClickItem((Spinner)View("spinner_price_two"), 9);
@@ -118,6 +143,7 @@ namespace Tests.App
                 await BackToMainAsync();
                 await LookUpAsync(Book, "Field Guide");
                 Assert.Equal("Accept", Decision());
+                await UntilAsync(() => Text("textView4") == "1");
 
                 // Advanced, with the advanced-and-basic choice on: a Book trigger up to rank 100,000 from 4.
                 PreferenceClass.AdvAndBasicTriggers = true;

@@ -70,13 +70,14 @@ namespace Tests.CyvaNix
             Assert.Equal(5, info.UsedOffers.Count);
             Assert.Equal(0.99m + 3.99m, info.UsedOffers[0].LandedPrice);
             // Rank 85,210 falls in the default book trigger for 50,000-125,000 (profit 2). Its target is the
-            // lowest chosen offer (the first used one, 4.98) raised to the higher used buy box, 6.49; the FBA
-            // fee (3.22), referral (0.98) and closing fee leave less than 2 of that.
+            // lowest chosen offer: the last used one (9.95; its FBA position 4 and new position 2 are past
+            // their lists), above the used buy box (6.49, taken only when higher); the FBA fee (3.22),
+            // referral, closing fee, storage and shipping leave 2.60 of that.
             var trigger = Assert.IsType<ProfitTrigger>(info.ItemResult.TriggerUsed);
             Assert.Equal(50000ul, trigger.SaleRank);
-            Assert.Equal(ProfitTriggerTargetOfferType.IsUsedBb, info.ItemResult.TargetOffer.OfferType);
-            Assert.Equal(6.49m, info.ItemResult.TargetOffer.Price);
-            Assert.Equal(LookupReturnValue.Reject, info.Result);
+            Assert.Equal(ProfitTriggerTargetOfferType.IsUsedOffer, info.ItemResult.TargetOffer.OfferType);
+            Assert.Equal(9.95m, info.ItemResult.TargetOffer.Price);
+            Assert.Equal(LookupReturnValue.AcceptLookupResult, info.Result);
         }
 
         [Fact]

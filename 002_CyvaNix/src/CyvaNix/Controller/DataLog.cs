@@ -323,10 +323,10 @@ namespace CyvaNix.Controller
         }
 
         /// <summary>
-        /// The price the trigger expects to sell at: the lowest of its chosen offers (the FBA,
-        /// used and new offers at its positions, or the last one when fewer are listed and it asks
-        /// for that), the used buy box when it is lower or higher as the trigger asks, and the new
-        /// buy box and Amazon prices less their discounts.
+        /// The price the trigger expects to sell at, reading its offer choices as the trigger editor
+        /// shows them: the lowest of the FBA, used and new offers at its positions (for the used
+        /// offers the last one listed when it uses the last), the used buy box when it is lower or
+        /// higher as the trigger asks, and the new buy box and Amazon prices less their discounts.
         /// </summary>
         private static ProfitTriggerTargetOffer TargetOffer(ItemReturnInfo info, ProfitTrigger trigger)
         {
@@ -341,32 +341,28 @@ namespace CyvaNix.Controller
                 }
             }
 
-            void ConsiderList(ProfitTriggerTargetOfferType type, List<OfferType> offers, int position, bool usedFba = false)
+            void ConsiderList(ProfitTriggerTargetOfferType type, List<OfferType> offers, int position, bool usedFba = false, bool last = false)
             {
-                // No position with UseLastUsedOffer is the editor's "Last" (the last offer listed).
-                if (offers == null || offers.Count == 0 || (position <= 0 && !trigger.UseLastUsedOffer)) return;
-                var index = position - 1;
-                if (index < 0 || index >= offers.Count)
-                {
-                    if (!trigger.UseLastUsedOffer) return;
-                    index = offers.Count - 1;
-                }
+                if (offers == null || offers.Count == 0) return;
+                var index = last ? offers.Count - 1 : position - 1;
+                if (index < 0 || index >= offers.Count) return;
                 Consider(type, index, offers[index].LandedPrice, usedFba);
             }
 
-            if (trigger.UseFBAOffer || trigger.FBAOfferIndex > 0)
+            if (trigger.UseFBAOffer)
             {
                 var fba = trigger.IgnoreNewFBAOffers ? info.FBAOffers?.Where(o => o.Condition != "N").ToList() : info.FBAOffers;
-                ConsiderList(ProfitTriggerTargetOfferType.IsFBA, fba, Math.Max(trigger.FBAOfferIndex, 1),
+                ConsiderList(ProfitTriggerTargetOfferType.IsFBA, fba, trigger.FBAOfferIndex,
                     fba != null && fba.Any(o => o.Condition != "N"));
             }
-            if (trigger.UseUsedOffer)
+            // The editor shows "Last" whenever UseLastUsedOffer is set, whatever the index holds.
+            if (trigger.UseUsedOffer || trigger.UseLastUsedOffer)
             {
-                ConsiderList(ProfitTriggerTargetOfferType.IsUsedOffer, info.UsedOffers, trigger.UsedOfferIndex);
+                ConsiderList(ProfitTriggerTargetOfferType.IsUsedOffer, info.UsedOffers, trigger.UsedOfferIndex, last: trigger.UseLastUsedOffer);
             }
-            if (trigger.UseNewOffer || trigger.NewOfferIndex > 0)
+            if (trigger.UseNewOffer)
             {
-                ConsiderList(ProfitTriggerTargetOfferType.IsNewOffer, info.NewOffers, Math.Max(trigger.NewOfferIndex, 1));
+                ConsiderList(ProfitTriggerTargetOfferType.IsNewOffer, info.NewOffers, trigger.NewOfferIndex);
             }
 
             var usedBb = info.UsedBuyBoxPrice;

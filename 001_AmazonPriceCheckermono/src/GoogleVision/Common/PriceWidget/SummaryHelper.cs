@@ -8,13 +8,14 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
     public class SummaryHelper
     {
         /// <summary>
-        /// Only Success, NotLoaded and Triggered count as accepted.
+        /// Only the basic triggers' accept (Buy), NotLoaded and a profit trigger's accept count as
+        /// accepted.
         /// </summary>
         public static void Calculate(ItemReturnInfo returnInfo)
         {
             PreferenceClass.TripItems += 1;
             PreferenceClass.TotalItems += 1;
-            if (returnInfo.Result == LookupReturnValue.AcceptLookupResult ||
+            if (returnInfo.Result == LookupReturnValue.Buy ||
                 returnInfo.Result == LookupReturnValue.NotLoaded ||
                 returnInfo.Result == LookupReturnValue.AcceptLookupResult)
             {
