@@ -6,8 +6,9 @@ using Interface;
 namespace AmazonPriceChecker_mono
 {
     /// <summary>
-    /// The app's start: a signed-in user goes straight to the main screen, which is told it comes
-    /// from here (fromSplashScreen); anyone else signs in first.
+    /// The app's start: a signed-in user gets the Dashboard, or the main screen when the Dashboard's
+    /// "Do not show again" is ticked, either told it comes from here (fromSplashScreen); anyone else
+    /// signs in first.
     /// </summary>
     [Activity(MainLauncher = true, NoHistory = true)]
     public class SplashActivity : Activity
@@ -19,7 +20,8 @@ namespace AmazonPriceChecker_mono
             PreferenceClass.ApplicationContext = ApplicationContext;
 
             var intent = PreferenceClass.IsLogIn
-                ? new Intent(this, typeof(MainActivity)).PutExtra(BaseActivity.FromSplashScreenKey, true)
+                ? new Intent(this, PreferenceClass.HideDashboardNextTime ? typeof(MainActivity) : typeof(DashboardActivity))
+                    .PutExtra(BaseActivity.FromSplashScreenKey, true)
                 : new Intent(this, typeof(LoginActivity));
             StartActivity(intent);
             Finish();

@@ -136,9 +136,6 @@ namespace Tests.App
                     ActivityHost.Back();
                     await OpensAsync<DashboardActivity>();
                 }
-                ActivityHost.Tap(View("cbNotShowAgain"));
-                Assert.True(PreferenceClass.HideDashboardNextTime);
-                ActivityHost.Tap(View("cbNotShowAgain"));
                 ActivityHost.Tap(View("btnScout"));
                 await OpensAsync<MainActivity>();
             });

@@ -41,6 +41,8 @@ namespace Tests.App
             PreferenceClass.ApplicationContext = Application.Context;
             PreferenceClass.IsLogIn = false;
             PreferenceClass.UserID = PreferenceClass.Password = "";
+            // The Dashboard's "Do not show again" is ticked, so a signed-in start opens the main screen; a test may untick it.
+            PreferenceClass.HideDashboardNextTime = true;
         }
 
         public virtual void Dispose()

@@ -59,12 +59,21 @@ namespace Tests.App
         }
 
         [Fact]
-        public void A_signed_in_user_restarting_the_app_goes_straight_to_the_main_screen()
+        public void A_signed_in_user_restarting_the_app_gets_the_Dashboard_whose_Scout_opens_the_main_screen_until_Do_not_show_again_is_ticked()
         {
             OnPhone(async () =>
             {
+                PreferenceClass.HideDashboardNextTime = false;
                 await SignInAsync();
 
+                Assert.IsType<DashboardActivity>(await LaunchAsync());
+                Assert.False(((CheckBox)View("cbNotShowAgain")).Checked);
+                ActivityHost.Tap(View("btnScout"));
+                await UntilAsync(() => ActivityHost.Current is MainActivity);
+                Assert.True(ActivityHost.Current.Intent.GetBooleanExtra(MainActivity.FromSplashScreenKey, false));
+
+                Assert.IsType<DashboardActivity>(await LaunchAsync());
+                ActivityHost.Tap(View("cbNotShowAgain"));
                 var main = Assert.IsType<MainActivity>(await LaunchAsync());
                 Assert.True(main.Intent.GetBooleanExtra(MainActivity.FromSplashScreenKey, false));
             });
