@@ -331,10 +331,11 @@ namespace AmazonPriceChecker_mono
 
         /// <summary>
         /// Builds the data from the current checkbox states and writes it through the same path
-        /// used by other callers of SaveSettings.
+        /// used by other callers of SaveSettings; the scanner choice is kept too.
         /// </summary>
         public void Save()
         {
+            PreferenceClass.ScannerType = _scannerType;
             SettingData st = GetSettingFromUI();
             SaveSettings(st);
         }

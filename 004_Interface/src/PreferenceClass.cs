@@ -1631,6 +1631,8 @@ namespace Interface
                         return ScannerTypeEnum.Zxing;
                     case "1":
                         return ScannerTypeEnum.Redlaser;
+                    case "2":
+                        return ScannerTypeEnum.UnAbile;
                     default:
                         return ScannerTypeEnum.Zxing;
                 }
@@ -1645,6 +1647,9 @@ namespace Interface
                         break;
                     case ScannerTypeEnum.Redlaser:
                         iMode = 1;
+                        break;
+                    case ScannerTypeEnum.UnAbile:
+                        iMode = 2;
                         break;
                     default:
                         iMode = 0;

@@ -84,6 +84,24 @@ namespace Tests.App
         }
 
         [Fact]
+        public void The_scanner_picked_in_Settings_is_ticked_again_when_Settings_reopens()
+        {
+            OnPhone(async () =>
+            {
+                await SignInAsync();
+                foreach (var scanner in new[] { "RBCamera", "cbUnableToUnderstand" })
+                {
+                    await OpenAsync<SettingsActivity>(MenuType.Settings);
+                    ActivityHost.Tap(View(scanner));
+                    await BackToMainAsync();
+                    await OpenAsync<SettingsActivity>(MenuType.Settings);
+                    Assert.True(Checked(scanner));
+                    await BackToMainAsync();
+                }
+            });
+        }
+
+        [Fact]
         public void Picking_UK_sets_the_country_its_flag_and_the_site_the_eBay_link_opens()
         {
             OnPhone(async () =>
