@@ -1,7 +1,8 @@
 // Stands in for the live price service (LiveQuery.asmx): price lookups, title search, rank/price charts,
-// restriction checks, buyback quotes and the account calls, all computed from the catalogue. SOAP 1.1 in the
-// XmlSerializer form that the WCF proxy in 002 com/syvovia3/www/LiveQuery.cs speaks; the operations that
-// answer a JSON string (LivePriceQuery5AbbrJson, LiveChartInfoRed) carry the proxy's types as JSON.
+// restriction checks, buyback quotes, the account calls and the manual's e-mail (logged, not sent), all
+// computed from the catalogue. SOAP 1.1 in the XmlSerializer form that the WCF proxy in 002
+// com/syvovia3/www/LiveQuery.cs speaks; the operations that answer a JSON string (LivePriceQuery5AbbrJson,
+// LiveChartInfoRed) carry the proxy's types as JSON.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -53,6 +54,7 @@ namespace Servers
                 "RemoveUserPlan" => "This account has no active plan.",
                 "HasAcitveIosSubscription" => "false",
                 "GetLatestAppVersion" => (string)Catalog.Root["app"]?["latestVersion"],
+                "EmailManual" => EmailManual(request),
                 "InsertNotFound" => InsertNotFound(request),
                 _ => throw new InvalidOperationException("unknown operation " + operation),
             });
@@ -469,6 +471,14 @@ namespace Servers
             var hash = Hash(Hash(Hash(Hash(key, date.ToString("yyyyMMddTHHmmssZ", CultureInfo.InvariantCulture)), userId),
                 "SubscriptionByiOS"), userId + "||");
             return Convert.ToHexString(hash).ToLowerInvariant();
+        }
+
+        /// <summary>The manual for a catalogue account, to the address given: the mail is logged, not sent; empty when done.</summary>
+        private static object EmailManual(XElement request)
+        {
+            if (!SignedIn(request)) return InvalidAccountMessage;
+            Console.WriteLine($"LiveQuery: the manual mailed to {Soap.Arg(request, "email")} for {Soap.Arg(request, "userId")}");
+            return string.Empty;
         }
 
         private static object Plan(bool ok, string message) => new[] { E("IsSuccessful", ok), E("ErrorMsg", ok ? string.Empty : message) };

@@ -169,7 +169,7 @@ namespace Tests.App
         }
 
         [Fact]
-        public void The_manuals_choices_open_the_tutorial_the_email_input_and_whats_new_and_listing_opens_its_screen()
+        public void The_manuals_choices_open_the_tutorial_the_email_input_whose_OK_has_the_live_service_mail_the_manual_and_whats_new_and_listing_opens_its_screen()
         {
             OnPhone(async () =>
             {
@@ -193,12 +193,22 @@ namespace Tests.App
                 await UntilAsync(() => ActivityHost.Current is Intro);
                 ActivityHost.Tap(View("btnIntroClose"));
 
-                await ManualAsync(1);
-                await UntilAsync(() => ActivityHost.Current is InputEmailActivity);
-                ActivityHost.TypeText(View("txtInputEmail"), "manual@example.com");
-                ActivityHost.Tap(View("btnInputEmailOk"));
-                await UntilAsync(() => ActivityHost.Current is MenuActivity);
-                Assert.Equal("manual@example.com", PreferenceClass.UserEmail);
+                // The engine reports the live service's answer; an account the service does not know is refused.
+                foreach (var (password, answer) in new[] { ("secret1", (true, "The manual was sent to manual@example.com.")), ("wrong", (false, Servers.LiveQuery.InvalidAccountMessage)) })
+                {
+                    PreferenceClass.Password = password;
+                    (bool, string)? reported = null;
+                    DelegateClass.DelReportStatus report = (ok, status) => reported = (ok, status);
+                    StaticHolder.Engine.EvtFinishSendingEmail += report;
+                    await ManualAsync(1);
+                    await UntilAsync(() => ActivityHost.Current is InputEmailActivity);
+                    ActivityHost.TypeText(View("txtInputEmail"), "manual@example.com");
+                    ActivityHost.Tap(View("btnInputEmailOk"));
+                    await UntilAsync(() => reported != null && ActivityHost.Current is MenuActivity);
+                    StaticHolder.Engine.EvtFinishSendingEmail -= report;
+                    Assert.Equal(answer, reported);
+                    Assert.Equal("manual@example.com", PreferenceClass.UserEmail);
+                }
 
                 await ManualAsync(3);
                 await UntilAsync(() => ActivityHost.Current is WhatsNewActivity);

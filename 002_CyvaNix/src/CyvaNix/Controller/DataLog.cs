@@ -626,10 +626,15 @@ namespace CyvaNix.Controller
             }
         }
 
-        /// <summary>The manual has no mail service behind it; the app is told so.</summary>
+        /// <summary>The live service e-mails the manual to the address entered (UserEmail) for the signed-in user; its answer is reported.</summary>
         public void EmailManual()
         {
-            EvtFinishSendingEmail?.Invoke(false, "Emailing the manual is not available.");
+            Task.Run(() =>
+            {
+                var email = PreferenceClass.UserEmail;
+                var error = _server.EmailManual(email);
+                EvtFinishSendingEmail?.Invoke(string.IsNullOrEmpty(error), string.IsNullOrEmpty(error) ? "The manual was sent to " + email + "." : error);
+            });
         }
 
         public void WriteLicenseFiles()

@@ -2242,6 +2242,18 @@ namespace CyvaNix.Controller
                 return string.Empty;
             }
         }
+        public string EmailManual(string email)
+        {
+            try
+            {
+                return Service.EmailManual(PreferenceClass.UserID, PreferenceClass.Password, email);
+            }
+            catch (Exception ex)
+            {
+                StaticHolder.ReportCrash("EmailManual: " + Service.Url, ex);
+                return ex.Message;
+            }
+        }
         public bool isActiveiOSSubscriber(string userID)
         {
             try

@@ -102,6 +102,9 @@ namespace CyvaNix.com.syvovia3.www
 
         [OperationContract(Action = "http://tempuri.org/GetLatestAppVersion", ReplyAction = "*")]
         string GetLatestAppVersion(byte programTypeId);
+
+        [OperationContract(Action = "http://tempuri.org/EmailManual", ReplyAction = "*")]
+        string EmailManual(string userId, string password, string email);
     }
 
     public class LiveQuery : LiveQuerySoap
@@ -211,6 +214,9 @@ namespace CyvaNix.com.syvovia3.www
 
         /// <summary>The newest version of the program the service knows (DataLog.CheckForUpdate).</summary>
         public string GetLatestAppVersion(byte programTypeId) => Call(c => c.GetLatestAppVersion(programTypeId));
+
+        /// <summary>E-mails the manual to the address for the account: empty when sent, else why not (DataLog.EmailManual).</summary>
+        public string EmailManual(string userId, string password, string email) => Call(c => c.EmailManual(userId, password, email));
 
         private T Call<T>(Func<LiveQuerySoap, T> call)
         {
