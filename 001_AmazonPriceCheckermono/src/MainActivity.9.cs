@@ -409,11 +409,20 @@ namespace AmazonPriceChecker_mono
 			row.AddView(cell3);
 		}
 
+		/// <summary>
+		/// The offers table's price cells get the size that fits the table (EvaluateFontSize: six rows, nine with
+		/// Larger Pricing Row); the app shows no ad, so its row is as long as with the ad closed. A table not laid
+		/// out yet has no size (0): the cells keep the size they were made with.
+		/// </summary>
 		private void SetMainViewFontSize()
 		{
 			int closeGraphLength = 35;
 			int dateTextViewLength = 31;
 			int closeAddLength = 40;
+			PriceFontSize = EvaluateFontSize(_tableLayout.Height, _tableLayout.Width, closeAddLength);
+			if (PriceFontSize > 0)
+				foreach (var cell in _trArray.SelectMany(row => Enumerable.Range(0, row.ChildCount).Select(row.GetChildAt)).OfType<TextView>())
+					cell.SetTextSize(ComplexUnitType.Dip, PriceFontSize);
 		}
 		public static void AllocateMemoryForTable(Android.App.Activity activity, List<TableRow> array, int rowsCount, Action<object, EventArgs> PriceClicked, TableLayout _tableLayout = null, bool hasDynamicFontSize = true)
 		{

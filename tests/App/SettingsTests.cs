@@ -84,6 +84,27 @@ namespace Tests.App
         }
 
         [Fact]
+        public void Larger_Pricing_Row_sizes_the_offers_tables_prices_to_fit_nine_rows_instead_of_six()
+        {
+            OnPhone(async () =>
+            {
+                await SignInAsync();
+                // The stand-in lays nothing out: the table gets the size a phone's layout would give it, 1080 x 200 px.
+                var table = (TableLayout)View("mainTableLayout");
+                table.Layout(0, 0, 1080, 200);
+                float PriceSize() => ((TextView)((TableRow)table.GetChildAt(0)).GetChildAt(0)).TextSize;
+                // 1080 px over 3 columns of 40 is 9, doubled 18 (dip, 3 px each), whose 6 rows fit; 9 rows fit at 13.
+                await OpenAsync<SettingsActivity>(MenuType.Settings);
+                await BackToMainAsync();
+                Assert.Equal(18 * 3f, PriceSize());
+                await OpenAsync<SettingsActivity>(MenuType.Settings);
+                ActivityHost.Tap(View("s101_LargerPricingRow"));
+                await BackToMainAsync();
+                Assert.Equal(13 * 3f, PriceSize());
+            });
+        }
+
+        [Fact]
         public void The_scanner_picked_in_Settings_is_ticked_again_when_Settings_reopens()
         {
             OnPhone(async () =>
