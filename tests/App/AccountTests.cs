@@ -194,7 +194,7 @@ namespace Tests.App
                 ActivityHost.Tap(View("btnIntroClose"));
 
                 // The engine reports the live service's answer; an account the service does not know is refused.
-                foreach (var (password, answer) in new[] { ("secret1", (true, "The manual was sent to manual@example.com.")), ("wrong", (false, Servers.LiveQuery.InvalidAccountMessage)) })
+                foreach (var (password, answer) in new[] { ("wrong", (false, Servers.LiveQuery.InvalidAccountMessage)), ("secret1", (true, "The manual was sent to manual@example.com.")) })
                 {
                     PreferenceClass.Password = password;
                     (bool, string)? reported = null;
