@@ -410,9 +410,9 @@ namespace AmazonPriceChecker_mono
 		}
 
 		/// <summary>
-		/// The offers table's price cells get the size that fits the table (EvaluateFontSize: six rows, nine with
-		/// Larger Pricing Row); the app shows no ad, so its row is as long as with the ad closed. A table not laid
-		/// out yet has no size (0): the cells keep the size they were made with.
+		/// The offers table's price cells get the Pricing Column Order's font size (SetTableCellFonts), or with
+		/// Larger Pricing Row the size that fits nine rows in the table (EvaluateFontSize); the app shows no ad, so
+		/// its row is as long as with the ad closed. A table not laid out yet has no size (0) to fit.
 		/// </summary>
 		private void SetMainViewFontSize()
 		{
@@ -420,9 +420,13 @@ namespace AmazonPriceChecker_mono
 			int dateTextViewLength = 31;
 			int closeAddLength = 40;
 			PriceFontSize = EvaluateFontSize(_tableLayout.Height, _tableLayout.Width, closeAddLength);
-			if (PriceFontSize > 0)
-				foreach (var cell in _trArray.SelectMany(row => Enumerable.Range(0, row.ChildCount).Select(row.GetChildAt)).OfType<TextView>())
+			foreach (var cell in _trArray.SelectMany(row => Enumerable.Range(0, row.ChildCount).Select(row.GetChildAt)).OfType<TextView>())
+			{
+				if (PreferenceClass.LargerPricingRow && PriceFontSize > 0)
 					cell.SetTextSize(ComplexUnitType.Dip, PriceFontSize);
+				else
+					this.SetTableCellFonts(cell, true);
+			}
 		}
 		public static void AllocateMemoryForTable(Android.App.Activity activity, List<TableRow> array, int rowsCount, Action<object, EventArgs> PriceClicked, TableLayout _tableLayout = null, bool hasDynamicFontSize = true)
 		{

@@ -84,7 +84,7 @@ namespace Tests.App
         }
 
         [Fact]
-        public void Larger_Pricing_Row_sizes_the_offers_tables_prices_to_fit_nine_rows_instead_of_six()
+        public void Larger_Pricing_Row_sizes_the_offers_tables_prices_to_fit_nine_rows()
         {
             OnPhone(async () =>
             {
@@ -93,10 +93,11 @@ namespace Tests.App
                 var table = (TableLayout)View("mainTableLayout");
                 table.Layout(0, 0, 1080, 200);
                 float PriceSize() => ((TextView)((TableRow)table.GetChildAt(0)).GetChildAt(0)).TextSize;
-                // 1080 px over 3 columns of 40 is 9, doubled 18 (dip, 3 px each), whose 6 rows fit; 9 rows fit at 13.
+                // Unticked, the Pricing Column Order's size (dip, 3 px each); ticked, the size 9 rows fit: 1080 px over
+                // 3 columns of 40 is 9, doubled 18, down to 13.
                 await OpenAsync<SettingsActivity>(MenuType.Settings);
                 await BackToMainAsync();
-                Assert.Equal(18 * 3f, PriceSize());
+                Assert.Equal(PreferenceClass.PriceFontSize * 3f, PriceSize());
                 await OpenAsync<SettingsActivity>(MenuType.Settings);
                 ActivityHost.Tap(View("s101_LargerPricingRow"));
                 await BackToMainAsync();
