@@ -361,7 +361,8 @@ namespace Android.Gms.Vision.Barcodes
         public Rect BoundingBox { get; } = new Rect();
     }
 
-    /// <summary>Reads the frame's text as one barcode: EAN-13 for 13 digits, UPC-A for 12, else Code 128.</summary>
+    /// <summary>Reads the frame's text as one barcode: EAN-13 for 13 digits, UPC-A for 12, else Code 128. Its id comes
+    /// from its value, so a different code is a new item to the trackers.</summary>
     public class BarcodeDetector : Detector
     {
         public override SparseArray Detect(Frame frame)
@@ -372,7 +373,7 @@ namespace Android.Gms.Vision.Barcodes
             {
                 var format = text.All(char.IsDigit) && text.Length == 13 ? BarcodeFormat.Ean13
                     : text.All(char.IsDigit) && text.Length == 12 ? BarcodeFormat.UpcA : BarcodeFormat.Code128;
-                result.Put(0, new Barcode(text, format));
+                result.Put(text.GetHashCode(), new Barcode(text, format));
             }
             return result;
         }
