@@ -293,8 +293,8 @@ namespace AmazonPriceChecker_mono
                     var item = scannedTextAdapter.GetItem(selected);
                     _txtBarCode.Text = item.ToString();
                     // Picking a scanned string replaces the field text and runs a price check with
-                    // the current mode and mute setting.
-                    CheckPrice(PreferenceClass.OperationMode, true, MediaType2.Max, PreferenceClass.ShouldMuteScannerPage);
+                    // the current mode, as a search from the scan.
+                    CheckPrice(PreferenceClass.OperationMode, true, MediaType2.Max, true);
                 }
                 else
                 {

@@ -176,7 +176,7 @@ namespace AmazonPriceChecker_mono
                             // Scanned text is always looked up as a book title search.
                             var mode = MediaType2.Books;
 
-                            CheckPrice(PreferenceClass.OperationMode, true, mode, PreferenceClass.ShouldMuteScannerPage);
+                            CheckPrice(PreferenceClass.OperationMode, true, mode, true);
                         }
                         else if (!string.IsNullOrEmpty(barcode))
                         {
@@ -785,7 +785,7 @@ namespace AmazonPriceChecker_mono
         /// identical scan is not counted as a repeat. Title searches and ASIN searches need a mode
         /// other than Off.
         /// </summary>
-        void CheckPrice(OperationModeType operationMode, bool titleSearch = false, MediaType2 mediaType = MediaType2.Max, bool muteSound = false)
+        void CheckPrice(OperationModeType operationMode, bool titleSearch = false, MediaType2 mediaType = MediaType2.Max, bool fromScan = false)
         {
             Android.Util.Log.Debug(StaticHolder.PerformanceLog, "Start CheckPrice ");
             PrepareForPriceResult();
@@ -811,7 +811,7 @@ namespace AmazonPriceChecker_mono
                 }
                 RunOnUiThread(() =>
                 {
-                    ShowTitleSearchResult(true, muteSound, mediaType);//Loading local results then start searching from amazon
+                    ShowTitleSearchResult(true, fromScan, mediaType);//Loading local results then start searching from amazon
                 });
                 return;
             }

@@ -48,7 +48,9 @@ namespace AmazonPriceChecker_mono
             priceLookupHelper.SubscribeToEvents();
             priceLookupHelper.OnResult += (s, result) =>
             {
-                lastResult = result;
+                // A result that comes in after another code was scanned is not that code's.
+                if (result?.InputBarcode == lastBarcode)
+                    lastResult = result;
                 IsPriceDisplayed = true;
             };
 
@@ -58,10 +60,14 @@ namespace AmazonPriceChecker_mono
             barcodeDetector.SetProcessor(new MultiProcessor.Builder(new GraphicBarcodeTrackerFactory(OnScanResult)).Build());
             ocrProcessor = new OcrProcessor(true);
             ocrProcessor.OnScanResult += OnScanResult;
-            ocrProcessor.OnTextResult += (s, e) => lastTexts = e.Result?.ToList();
             var textRecognizer = new TextRecognizer.Builder(this).Build();
             textRecognizer.SetProcessor(ocrProcessor);
-            var detector = new MultiDetector.Builder().Add(barcodeDetector).Add(textRecognizer).Build();
+            // The same frames read in the title mode: the candidate titles for a title search.
+            var titleProcessor = new OcrProcessor(false);
+            titleProcessor.OnTextResult += (s, e) => lastTexts = e.Result?.ToList();
+            var titleRecognizer = new TextRecognizer.Builder(this).Build();
+            titleRecognizer.SetProcessor(titleProcessor);
+            var detector = new MultiDetector.Builder().Add(barcodeDetector).Add(textRecognizer).Add(titleRecognizer).Build();
             cameraSource = new CameraSource.Builder(this, detector)
                 .SetFacing(CameraFacing.Back)
                 .SetAutoFocusEnabled(true)
