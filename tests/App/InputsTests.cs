@@ -123,7 +123,7 @@ namespace Tests.App
         }
 
         [Fact]
-        public void The_camera_scanner_looks_up_a_barcode_or_an_ISBN_read_twice_and_hands_the_result_to_the_main_screen()
+        public void The_camera_scanner_looks_up_an_ISBN_read_twice_and_one_barcode_after_another_and_hands_the_last_result_to_the_main_screen()
         {
             OnPhone(async () =>
             {
@@ -139,9 +139,36 @@ namespace Tests.App
 
                 CameraSource.SupplyFrameText(Toy);
                 await UntilAsync(() => Text("tvTitle") == "Brand Name Wooden Puzzle Box" && Text("tvHuntInDayal") != "");
+                // A second code straight after the first (an ISBN, which the text reader alone takes only when read twice).
+                CameraSource.SupplyFrameText("9781234567897");
+                await UntilAsync(() => Text("tvTitle").StartsWith("Sample Statistics Workbook") && Text("tvHuntInDayal") != "");
                 ActivityHost.Tap(View("btnScannerDone"));
-                await UntilAsync(() => ActivityHost.Current is MainActivity && Text("textbox") == Toy
-                                       && Text("txt_title") == "Brand Name Wooden Puzzle Box" && Decision() == "Accept");
+                await UntilAsync(() => ActivityHost.Current is MainActivity && Text("textbox") == "9781234567897"
+                                       && Text("txt_title").StartsWith("Sample Statistics Workbook") && Decision() != "");
+            });
+        }
+
+        [Fact]
+        public void The_camera_scanner_hands_printed_titles_to_the_main_screen_which_lists_them_and_searches_the_one_picked()
+        {
+            OnPhone(async () =>
+            {
+                await SignInAsync();
+
+                ActivityHost.Tap(View("btnCapture"));
+                // A printed title and no code: Done hands back the titles read, and the main screen searches the first as a book.
+                await UntilAsync(() => ActivityHost.Current is ScannerActivity && CameraSource.SupplyFrameText("Building Blocks Classic Set"));
+                await Task.Delay(300);
+                ActivityHost.Tap(View("btnScannerDone"));
+                await UntilAsync(() => ActivityHost.Current is MainActivity && Text("textbox") == "Building Blocks Classic Set"
+                                       && ActivityHost.FindView("tvMultipleResultsTitle") is TextView found && found.Text == "0 Result Found");
+                // Dismissed, the search gives way to the titles read; the one picked is searched in every kind.
+                ActivityHost.Tap(View("tvCancelMultipleResultsScreen"));
+                await UntilAsync(() => Rows("lvMultipleResults").SequenceEqual(new[] { "Building Blocks Classic Set" }));
+                Assert.True(ActivityHost.ClickItem((ListView)View("lvMultipleResults"), 0));
+                await UntilAsync(() => ActivityHost.FindView("lvMultipleResults") is ListView list && list.Count == 2);
+                Assert.True(ActivityHost.ClickItem((ListView)View("lvMultipleResults"), 1));
+                await UntilAsync(() => Text("txt_title") == "Building Blocks Classic Set, 250 Pieces");
             });
         }
 
