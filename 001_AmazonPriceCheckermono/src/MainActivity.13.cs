@@ -427,8 +427,8 @@ namespace AmazonPriceChecker_mono
                                 break;
                             }
 
-                            var scannerIntent = new Intent(_ma, typeof(ScannerActivity));
-                            _ma.StartActivityForResult(scannerIntent, RequestCodeForBarcodeScanner);
+                            // As the other ways in: the main screen leaves the scanner's lookups to it.
+                            _ma.LaunchScanner();
                             break;
                         case Resource.Id.ivSelectedLink:
 

@@ -145,6 +145,18 @@ namespace Tests.App
                 ActivityHost.Tap(View("btnScannerDone"));
                 await UntilAsync(() => ActivityHost.Current is MainActivity && Text("textbox") == "9781234567897"
                                        && Text("txt_title").StartsWith("Sample Statistics Workbook") && Decision() != "");
+
+                // Again, with another code first: the main screen shows the workbook's own two offer rows, none of the book's.
+                ActivityHost.Tap(View("btnCapture"));
+                await UntilAsync(() => ActivityHost.Current is ScannerActivity && CameraSource.SupplyFrameText(Book));
+                await UntilAsync(() => Text("tvTitle").StartsWith("Field Guide to Sample Data"));
+                CameraSource.SupplyFrameText("9781234567897");
+                await UntilAsync(() => Text("tvTitle").StartsWith("Sample Statistics Workbook"));
+                ActivityHost.Tap(View("btnScannerDone"));
+                await UntilAsync(() => ActivityHost.Current is MainActivity && Text("txt_title").StartsWith("Sample Statistics Workbook"));
+                var rows = (TableLayout)View("mainTableLayout");
+                Assert.Equal(2, Enumerable.Range(0, rows.ChildCount).Select(i => (TableRow)rows.GetChildAt(i))
+                    .Count(row => Enumerable.Range(0, row.ChildCount).Any(j => ((TextView)row.GetChildAt(j)).Text != "")));
             });
         }
 
