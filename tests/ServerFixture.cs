@@ -13,7 +13,10 @@ namespace Tests
 
         public async Task InitializeAsync() => Servers = await LocalServers.StartAsync();
 
-        public async Task DisposeAsync() => await Servers.DisposeAsync();
+        /// <summary>The servers stay up until the test run ends, as the device's do while the app runs: a hub client the app left
+        /// connected (its sign-in and its start may each make one, 009 MessagingService) reconnects without end once its server is
+        /// gone, and would starve the tests that follow.</summary>
+        public Task DisposeAsync() => Task.CompletedTask;
     }
 
     [CollectionDefinition("servers")]

@@ -125,6 +125,9 @@ namespace Tests.CyvaNix
         public async Task Barcodes_not_found_are_kept_and_sent_to_the_service_at_the_next_start()
         {
             var notFoundFile = System.IO.Path.Combine(StaticHolder.ApplicationPath, "isbn.txt");
+            // An upload an earlier start began (an app test's) ends first: until it does, its file is the one sent.
+            var uploading = System.IO.Path.Combine(StaticHolder.ApplicationPath, "tempupload.txt");
+            for (var i = 0; i < 100 && System.IO.File.Exists(uploading); i++) await Task.Delay(100);
             await LookupAsync("0679720200");
             for (var i = 0; i < 50 && !System.IO.File.Exists(notFoundFile); i++) await Task.Delay(100);
 

@@ -612,9 +612,12 @@ namespace Android.App
         }
 
         /// <summary>Forgets every activity, dialog and popup (between tests); the activities are destroyed first, so that
-        /// none of an earlier run stays hooked to the app's singletons (the watch, the engine's events).</summary>
+        /// none of an earlier run stays hooked to the app's singletons (the watch, the engine's events). The run's process
+        /// ends with it: its [Application] hears none of this, as work it would start (a delayed "gone to the background"
+        /// for the watch) would reach the next run's shared state.</summary>
         public static void Reset()
         {
+            Application = null;
             foreach (var a in Stack.Reverse())
                 a.Destroy();
             lock (stack)
