@@ -272,8 +272,8 @@ namespace AmazonPriceChecker_mono
             
             var isDifferentUser = PreferenceClass.UserID != newUserID || PreferenceClass.Password != newPassword;
             HideKeyBoard(null, true);//close keyboard
-            Task.Run(async () => {
-                SaveAccount();
+            SaveAccount();
+            await Task.Run(async () => {
                 if (!PreferenceClass.IsLogIn) {
                     var loginResult = await StaticHolder.Engine.UserLogin(PreferenceClass.UserID, PreferenceClass.Password, PreferenceClass.DeviceKey);
                     if (loginResult.status) {
