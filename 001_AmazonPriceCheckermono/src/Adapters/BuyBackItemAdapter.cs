@@ -102,9 +102,12 @@ namespace AmazonPriceChecker_mono.Adapters
             }
             if (!items[position].StillEligibleForBuyback)
             {
-                // The orange background is never reset, so a recycled view keeps it after it shows
-                // an item that is still eligible.
+                // Ineligible items are highlighted with the orange background.
                 view.SetBackgroundResource(Resource.Color.orange1);
+            }
+            else
+            {
+                view.SetBackgroundResource(0);
             }
             btnDelete.Click -= Delete_Click;
             btnDelete.Click += Delete_Click;
