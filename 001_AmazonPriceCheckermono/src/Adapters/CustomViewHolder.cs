@@ -224,8 +224,8 @@ namespace AmazonPriceChecker_mono.Adapters
         }
 
         /// <summary>
-        /// Last country button this holder checked; a repeat event from the same button is ignored,
-        /// which also stops the recursion from rb.Checked = true below.
+        /// Country button whose check is being handled; a repeat event from the same button is
+        /// ignored meanwhile, which stops the recursion from rb.Checked = true below.
         /// </summary>
         private RadioButton prviousRb;
 
@@ -248,6 +248,7 @@ namespace AmazonPriceChecker_mono.Adapters
                 UncheckCountry();
                 rb.Checked = true;
                 Items[tag].SelectedCountry = country;
+                prviousRb = null;
             }
         }
 
