@@ -43,7 +43,7 @@ namespace AmazonPriceChecker_mono.BackupRestore.Modules
         /// </summary>
         public async Task LoadData(bool throwOnNoData=false)
         {
-            DownloadedData = await WebManager.GetData<TModel>(GET_DATA_URL,false);
+            DownloadedData = await WebManager.GetData<TModel>(GET_DATA_URL,throwOnNoData);
         }
 
 
