@@ -145,7 +145,7 @@ namespace AmazonPriceChecker_mono
                 intent.PutExtra(FromSplashScreenKey, true);
                 var flags = ActivityFlags.ClearTask | ActivityFlags.NewTask;
                 intent.SetFlags(flags);
-                StartActivity(typeof(MainActivity));
+                StartActivity(intent);
                 // This loop has no timeout and ends only once MainActivity.Instance is non-null.
                 while (MainActivity.Instance == null)
                 {

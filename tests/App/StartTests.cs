@@ -72,6 +72,14 @@ namespace Tests.App
                 await UntilAsync(() => ActivityHost.Current is MainActivity);
                 Assert.True(ActivityHost.Current.Intent.GetBooleanExtra(MainActivity.FromSplashScreenKey, false));
 
+                // The menu's Lock Screen, opened from that Dashboard, also starts the main screen as the only one.
+                Assert.IsType<DashboardActivity>(await LaunchAsync());
+                ActivityHost.Tap(View("btnMenu"));
+                await UntilAsync(() => ActivityHost.Current is MenuActivity);
+                await MenuRowAsync(MenuType.LockScreen);
+                await UntilAsync(() => ActivityHost.Current is MainActivity);
+                Assert.Equal(new[] { typeof(MainActivity) }, ActivityHost.Stack.Select(a => a.GetType()));
+
                 Assert.IsType<DashboardActivity>(await LaunchAsync());
                 ActivityHost.Tap(View("cbNotShowAgain"));
                 var main = Assert.IsType<MainActivity>(await LaunchAsync());
