@@ -51,7 +51,7 @@ namespace AmazonPriceChecker_mono
 		ViewHolder holder;
 
 		/// <summary>
-		/// Keyed by item and created on the first GetView. Only the first holder bound for an item
+		/// Keyed by item and created on the first GetView. The latest holder bound for an item
 		/// is recorded.
 		/// </summary>
 		System.Collections.Generic.IDictionary<Item, ViewHolder> holders;
@@ -130,6 +130,7 @@ namespace AmazonPriceChecker_mono
 			}
 
 			// The download runs off the UI thread. The drawable is set in OnPostExecute.
+			// A newer task for the same ImageView supersedes older ones still running.
 			new DownloadImage (holder.image).Execute(item.ImageUrl);
 
 			var max = Interface.StaticHolder.MAX_TITLE_LENGTH;
@@ -161,10 +162,7 @@ namespace AmazonPriceChecker_mono
 				holders = new System.Collections.Generic.Dictionary<Item, ViewHolder>();
 			}
 
-			if (!holders.ContainsKey(items [position]))
-			{
-				holders.Add(items[position], holder);
-			}
+			holders[items[position]] = holder;
 
 			// Applies the adapter-wide delete visibility to this row. This relies on holders
 			// holding the item, which the lines above ensure.
@@ -301,15 +299,25 @@ namespace AmazonPriceChecker_mono
         {
             readonly ImageView _iv;
 
+            static readonly Dictionary<ImageView, DownloadImage> latestTasks = new Dictionary<ImageView, DownloadImage>();
+
             public DownloadImage(ImageView iv)
             {
                 _iv = iv;
+                latestTasks[iv] = this;
             }
 
             protected override void OnPostExecute(Drawable image)
             {
                 try
                 {
+                    DownloadImage latest;
+                    if (!latestTasks.TryGetValue(_iv, out latest) || !ReferenceEquals(latest, this))
+                    {
+                        return;
+                    }
+                    latestTasks.Remove(_iv);
+
                     // Null means no URL, no connection or a failed load. The ImageView then keeps
                     // whatever drawable it had.
                     if (image != null)
@@ -351,6 +359,10 @@ namespace AmazonPriceChecker_mono
                     if (System.Math.Max(opts.OutHeight, opts.OutWidth) > System.Math.Max(Interface.StaticHolder.MAX_WIDTH, Interface.StaticHolder.MAX_HEIGHT))
                     {
                         opts.InSampleSize = CalculateInSampleSize(opts, Interface.StaticHolder.MAX_WIDTH, Interface.StaticHolder.MAX_HEIGHT);
+                        opts.InJustDecodeBounds = false;
+
+                        conn.InputStream.Close();
+                        conn = GetImageStream(url);
                     }
                     else
                     {
