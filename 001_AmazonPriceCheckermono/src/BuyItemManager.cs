@@ -58,14 +58,14 @@ namespace AmazonPriceChecker_mono
 
 		/// <summary>
 		/// The new ID is one above the highest, so IDs 1, 2, 5 give 6. If nothing is cached yet,
-		/// the list holds only this item and the save writes just that. Every add rewrites both
+		/// the saved items are loaded from disk first. Every add rewrites both
 		/// files.
 		/// </summary>
 		public void AddItem(Item item)
 		{
 			if (_items == null)
 			{
-				_items = new List<Item>();
+				_items = LoadItems();
 			}
 
 			int ID;
