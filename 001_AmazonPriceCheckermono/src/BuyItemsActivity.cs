@@ -282,7 +282,7 @@ namespace AmazonPriceChecker_mono
                 var status = Android.App.ProgressDialog.Show(this, "", "Sending buy file", true);
                 // The address can hold several recipients separated by commas; every one is
                 // checked and gets its own email.
-                string[] emails = Regex.Split(address, ",");
+                string[] emails = Regex.Split(address, ",").Select(s => s.Trim()).ToArray();
                 foreach (var email in emails)
                 {
                     status.SetTitle("Sending buy file to " + email);
@@ -327,10 +327,10 @@ namespace AmazonPriceChecker_mono
                     try
                     {
                         IList<Android.OS.IParcelable> uris = new List<Android.OS.IParcelable>();
-                        // Up to Android 9 the file path is shared straight away; later versions
+                        // Before Android 7 the file path is shared straight away; later versions
                         // need a content URI, so the file is first copied into app storage and
                         // exposed through the package's FileProvider.
-                        if (Build.VERSION.SdkInt <= BuildVersionCodes.P)
+                        if (Build.VERSION.SdkInt < BuildVersionCodes.N)
                         {
                             var url = Android.Net.Uri.FromFile(new Java.IO.File(file));
                             uris.Add(url);

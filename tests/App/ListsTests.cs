@@ -205,15 +205,17 @@ namespace Tests.App
                 Assert.Equal("ERROR: email address is not of correct format", await ToastAsync(() => ActivityHost.Tap(View("btnSave"))));
                 await UntilAsync(() => ActivityHost.Current is MenuActivity);
 
-                PreferenceClass.UserEmail = "seller@example.com";
+                // Each of several addresses gets its own e-mail, also after a comma and a space.
+                PreferenceClass.UserEmail = "helper@example.com, seller@example.com";
                 await OpenFromMenuAsync<BuyItemsActivity>(MenuType.BuyItemsList);
                 var mail = await EmailAsync(() => ActivityHost.Tap(View("btnSave")));
                 Assert.Equal(Intent.ActionSendMultiple, mail.Action);
                 Assert.Equal(new[] { "seller@example.com" }, mail.GetStringArrayExtra(Intent.ExtraEmail));
                 Assert.Equal("Buy File: " + DateTime.Now.ToShortDateString(), mail.GetStringExtra(Intent.ExtraSubject));
                 var file = Assert.Single((IList<Android.OS.IParcelable>)mail.Extras.Get(Intent.ExtraStream));
-                Assert.Equal(StaticHolder.BuyFile, ((Android.Net.Uri)file).Path);
-                Assert.Equal(Toy, File.ReadAllText(StaticHolder.BuyFile).Trim());
+                var shared = Application.Context.GetFileStreamPath("buy.txt").AbsolutePath;
+                Assert.Equal(shared, ((Android.Net.Uri)file).Path);
+                Assert.Equal(Toy, File.ReadAllText(shared).Trim());
                 await UntilAsync(() => ActivityHost.Current is MenuActivity);
 
                 PreferenceClass.UserEmail = "";
