@@ -54,6 +54,7 @@ namespace AmazonPriceChecker_mono
 
         private RadioButton prviousRb;
         private RadioButton previousChb;
+        private int selectedSetPosition = -1;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -122,6 +123,9 @@ namespace AmazonPriceChecker_mono
                     operationType = OperationModeType.NF;
 
                 PreferenceClass.OperationMode = operationType;
+
+                if (selectedSetPosition > -1)
+                    ApplyTriggerSet(selectedSetPosition);
 
                 Finish();
             };
@@ -276,9 +280,13 @@ namespace AmazonPriceChecker_mono
         }
         void TriggerSetSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
+            selectedSetPosition = (int)e.Position;
+        }
+        private void ApplyTriggerSet(int position)
+        {
             // The spinner position indexes SetList directly, so the adapter list has to keep the
             // same order as SetList.
-            ProfitTriggerSetManager.Instance.SelectedSet = ProfitTriggerSetManager.Instance.SetList[(int)e.Position];
+            ProfitTriggerSetManager.Instance.SelectedSet = ProfitTriggerSetManager.Instance.SetList[position];
             PreferenceClass.PurchaseCost = ProfitTriggerSetManager.Instance.SelectedSet.PurchaseCost;
             // A zero shipping cost per pound is replaced with 0.14 and saved back into the set
             // before it is copied to the preferences.

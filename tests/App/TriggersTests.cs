@@ -53,6 +53,15 @@ namespace Tests.App
                 await LookUpAsync(Workbook, "Sample Statistics");
                 Assert.Equal("Reject", Decision());
 
+                // A set picked on the country screen is not taken when the screen is cancelled.
+                ActivityHost.Tap(View("imgFlag"));
+                await UntilAsync(() => ActivityHost.Current is CountrySelectionActivity);
+                ActivityHost.ClickItem((Spinner)View("spinnerTriggerSet"), 1);
+                ActivityHost.Tap(View("btnCancel"));
+                await UntilAsync(() => ActivityHost.Current is MainActivity);
+                await LookUpAsync(Workbook, "Sample Statistics");
+                Assert.Equal("Reject", Decision());
+
                 // Cloud Triggers hands the web portal to the phone's browser.
                 await OpenProfitTriggersAsync();
                 ActivityHost.Tap(View("btnCloudTrigger"));
