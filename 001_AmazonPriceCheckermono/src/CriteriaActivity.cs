@@ -95,8 +95,8 @@ namespace AmazonPriceChecker_mono
                 Finish();
             };
 
-            // Without a current category, Init never runs and the spinner lists stay null, so the
-            // binding below throws.
+            // Without a current category, Init cannot run, so the screen closes before the
+            // binding below.
             if (TriggerManager.Current != null)
             {
                 var txtTitle = FindViewById<TextView>(Resource.Id.activity_title);
@@ -104,6 +104,11 @@ namespace AmazonPriceChecker_mono
 
                 var mediaType = (MediaType)Enum.ToObject(typeof(MediaType), TriggerManager.Current.MediaTypeId);
                 Init(mediaType);
+            }
+            else
+            {
+                Finish();
+                return;
             }
 
             //Array Binding
