@@ -96,6 +96,7 @@ namespace AmazonPriceChecker_mono.DataGrid.MfLocation
                 LayoutInflater layoutInflater = (LayoutInflater)act.GetSystemService(Context.LayoutInflaterService);
                 View row = layoutInflater.Inflate(Resource.Layout.mf_location_row, null, false);
                 view = row.FindViewById<LinearLayout>(Resource.Id.grid_row_item);
+                (view.Parent as ViewGroup)?.RemoveView(view);
             }
 
             Color color;

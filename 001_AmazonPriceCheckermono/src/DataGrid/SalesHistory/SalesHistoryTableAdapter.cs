@@ -65,6 +65,7 @@ namespace AmazonPriceChecker_mono.DataGrid.SalesHistory
                 // The returned view is the inner grid_row_item layout, not the inflated root.
                 // Recycled views therefore already point at that layout.
                 view = row.FindViewById<LinearLayout>(Resource.Id.grid_row_item);
+                (view.Parent as ViewGroup)?.RemoveView(view);
             }
 
             Color color;
