@@ -895,6 +895,7 @@ namespace AmazonPriceChecker_mono.GoogleVision.Common.PriceWidget
                 return;
             HideLoading();
             UnSubscribeToEvents();
+            _engine.EvtPerformLive -= LoadingScreen;
 
             rankHelper.Dispose();
             buyHelper.Dispose();
