@@ -39,8 +39,8 @@ namespace AmazonPriceChecker_mono.GoogleVision
             for (int i = 0; i < blocks.Size(); i++)
             {
                 var item = blocks.ValueAt(i) as GMSTexts.TextBlock;
-                // item may be null here; the title branch below reads item.Value before its own
-                // null check.
+                // item may be null here; both branches below guard against it before reading
+                // item.Value.
                 if (IsOCRSearch)
                 {
                     if (item != null && item.Value != null)
@@ -50,7 +50,7 @@ namespace AmazonPriceChecker_mono.GoogleVision
                 }
                 else
                 {
-                    Log.Debug("ReceiveDetections", $"item.Value={item.Value}");
+                    Log.Debug("ReceiveDetections", $"item.Value={item?.Value}");
 
                     if (item != null && item.Value != null)
                     {
