@@ -39,7 +39,7 @@ namespace AmazonPriceChecker_mono.GoogleVision
                 latestImage = data;
                 latestImageMetaData = frameMetadata;
                 // Starts work only when idle; otherwise the frame waits in latestImage for the
-                // success callback.
+                // success or failure callback.
                 if (processingImage == null && processingMetaData == null)
                 {
                     processLatestImage(graphicOverlay);
@@ -107,14 +107,14 @@ namespace AmazonPriceChecker_mono.GoogleVision
             DetectInImage(image).AddOnSuccessListener(new OnSuccesListener(results =>
                           {
                               OnSuccess(originalCameraImage, results.JavaCast<T>(), metadata, graphicOverlay);
-                              // Runs only on success; a failure does not call processLatestImage,
-                              // so the processing slot stays filled and later frames are not
-                              // started.
+                              // Runs on success; the failure listener also calls
+                              // processLatestImage, so later frames are started either way.
                               processLatestImage(graphicOverlay);
                           }))
                          .AddOnFailureListener(new OnFailureListener(e =>
                          {
                              OnFailure(e);
+                             processLatestImage(graphicOverlay);
                          }));
         }
     }
