@@ -79,9 +79,10 @@ namespace AmazonPriceChecker_mono
 
 		public static void ShowPrev(Activity act)
 		{
-			current = GetPrev();
-			if (current != null)
+			LinkedListNode<Type> prev = GetPrev();
+			if (prev != null)
 			{
+				current = prev;
 				Intent intent = new Intent(act, current.Value);
 				act.StartActivity(intent);
 				act.Finish();
