@@ -123,6 +123,10 @@ namespace Tests.App
                 Assert.Equal("2", Text("textView9"));
                 Assert.Equal("50%", Text("textView12"));
                 Assert.Equal((total + 2).ToString("N0"), Text("textView14"));
+                // A seller past the top threshold has the top level.
+                PreferenceClass.TotalItems = 99999;
+                await LookUpAsync(Book, "Field Guide to Sample Data");
+                await UntilAsync(() => Text("tvBadgeName") == "Level 7");
 
                 ActivityHost.Tap(View("tvAchievementsTxt"));
                 await UntilAsync(() => ActivityHost.Current is AchievementsActivity);

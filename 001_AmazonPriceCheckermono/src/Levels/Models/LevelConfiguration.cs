@@ -22,23 +22,25 @@ namespace AmazonPriceChecker_mono.Levels.Models
 
         /// <summary>
         /// Index of the last badge whose ScanCount is at most scanCount; e.g. thresholds 0,100,500
-        /// with 150 scans gives 1. Past the top threshold FindIndex returns -1, so the result is
-        /// -2.
+        /// with 150 scans gives 1. Past the top threshold the result is the last badge's
+        /// index.
         /// </summary>
         public static int GetBadgeIndexFromScan (int scanCount)
         {
             var bagde = Badges.FindIndex (s => s.ScanCount > scanCount);
+            if (bagde < 0) bagde = Badges.Count;
 
             return bagde -1;
         }
      
 
         /// <summary>
-        /// Past the highest threshold, or below the first, the index is -1 and the indexer throws.
+        /// Below the first threshold the index is -1 and the indexer throws.
         /// </summary>
         public static LevelType GetLevelFromScan ( int scanCount )
         {
             var bagdeIndex = Badges.FindIndex(s => s.ScanCount > scanCount);
+            if (bagdeIndex < 0) bagdeIndex = Badges.Count;
             var badge = Badges [ bagdeIndex - 1 ];
             return badge.LevelType;
         }
