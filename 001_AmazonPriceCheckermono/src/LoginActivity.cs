@@ -57,9 +57,9 @@ namespace AmazonPriceChecker_mono
                     return;
                 }
 
-                // SaveChanges runs on a worker thread while the login request runs here, so the
-                // two are not ordered against each other, and its exceptions are only reported.
-                Task.Run(() => {
+                // SaveChanges runs on the UI thread before the login request is sent, and its
+                // exceptions are only reported.
+                RunOnUiThread(() => {
 
                     try
                     {

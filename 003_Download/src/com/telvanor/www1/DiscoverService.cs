@@ -2,6 +2,7 @@
 // generated DiscoverServiceSoapClient with a settable Url and plain array results.
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using MFStorageWebApiProxy.DiscoverService;
 
 namespace Download.com.telvanor.www1
@@ -34,7 +35,9 @@ namespace Download.com.telvanor.www1
             var client = new DiscoverServiceSoapClient(DiscoverServiceSoapClient.EndpointConfiguration.DiscoverServiceSoap, Url);
             try
             {
-                var result = call(client);
+                // Off the calling thread's context: WCF's blocking call waits on continuations that a
+                // UI thread's context would queue behind the wait itself.
+                var result = Task.Run(() => call(client)).GetAwaiter().GetResult();
                 client.Close();
                 return result;
             }
