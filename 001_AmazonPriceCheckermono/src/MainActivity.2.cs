@@ -612,7 +612,7 @@ namespace AmazonPriceChecker_mono
 
                 multiItemHelper?.HideMultipleView();
 
-                if (LastTitleSearchResult != null)
+                if (LastTitleSearchResult != null && resultIndex >= 0 && resultIndex < LastTitleSearchResult.Count)
                 {
                     var asin = LastTitleSearchResult[resultIndex].ASIN;
                     StartSearch(asin);

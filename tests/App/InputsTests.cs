@@ -334,6 +334,19 @@ namespace Tests.App
                 var pick = new Msg { Key = WearManager.SELECTED_RESULT, Message = "1:" };
                 PairedWatch.SendMessage("MsgKey", Encoding.ASCII.GetBytes(pick.Serialize()));
                 await UntilAsync(() => Text("txt_title") == "Building Blocks Classic Set, 250 Pieces");
+
+                // A title pick past the list, from a watch still showing an earlier one, is ignored.
+                ActivityHost.Tap(View("btn_Abc"));
+                await UntilAsync(() => ActivityHost.Current is MultilineSearchBoxActivity);
+                ActivityHost.TypeText(View("txtMultilineSearch"), "Building Blocks");
+                ActivityHost.Tap(View("btnMultilineSearch"));
+                await UntilAsync(() => ActivityHost.Current is MainActivity && ActivityHost.FindView("lvMultipleResults") is ListView titles && titles.Count == 2);
+                foreach (var index in new[] { "9:", "0:" })
+                {
+                    var titlePick = new Msg { Key = "selected_title_result", Message = index };
+                    PairedWatch.SendMessage("MsgKey", Encoding.ASCII.GetBytes(titlePick.Serialize()));
+                }
+                await UntilAsync(() => Text("txt_title") == "Building Blocks Classic Set, 100 Pieces");
             });
         }
 
