@@ -984,8 +984,8 @@ namespace AmazonPriceChecker_mono
             }
         }
         /// <summary>
-        /// Hides previous result panels and keeps the screen awake for five minutes on a background
-        /// task. Highlight removal is optional because some callers keep the selected price cell.
+        /// Hides previous result panels and keeps the screen awake for five minutes on the UI
+        /// thread. Highlight removal is optional because some callers keep the selected price cell.
         /// </summary>
         private void PrepareForPriceResult(bool forceToClearHighlightPriceCell = false)
         {
@@ -998,7 +998,7 @@ namespace AmazonPriceChecker_mono
                 RemoveHighlight();
             }
             Android.Util.Log.Debug(StaticHolder.PerformanceLog, "Start KeepScreenOnFor ");
-            Task.Run(() =>
+            RunOnUiThread(() =>
             {
                 try
                 {
