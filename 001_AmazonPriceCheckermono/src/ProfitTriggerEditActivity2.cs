@@ -335,7 +335,7 @@ namespace AmazonPriceChecker_mono
                 DisableFirstStep();
             }
 
-            txtMinPrice.LoadData(currentItem.MinMFPrice.ToString(), string.Empty, true, true, StaticHolder.CurrencySymbol);
+            txtMinPrice.LoadData(currentItem.MinMFPrice.ToString(CultureInfo.InvariantCulture), string.Empty, true, true, StaticHolder.CurrencySymbol);
 
             cbHasMinMFPrice.Checked = currentItem.CheckMinMFPrice;
             // The minimum price box is only editable while the minimum price check is on.
@@ -371,7 +371,7 @@ namespace AmazonPriceChecker_mono
             int percPos2 = PercantageList.FindIndex((item) => item.Value == currentItem.AmazonPriceDiscount);
             ddAmazonOff.LoadData(PercantageList.Select(s => s.Title).ToList(), Selection1: percPos2);
 
-            txtTargetPrice.LoadData(currentItem.Profit.ToString(), null, true, true, StaticHolder.CurrencySymbol);
+            txtTargetPrice.LoadData(currentItem.Profit.ToString(CultureInfo.InvariantCulture), null, true, true, StaticHolder.CurrencySymbol);
 
             rbCalcBasedOnFBA.Checked = currentItem.UseFBAFormulaForProfit;
             // The two radio buttons are set as a complementary pair.
