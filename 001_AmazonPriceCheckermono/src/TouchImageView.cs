@@ -76,6 +76,7 @@ namespace AmazonPriceChecker_mono
 			origHeight = viewHeight;
 
 			float scaleX = sc;
+			float origScale = saveScale;
 
 			saveScale *= scaleX;
 
@@ -83,18 +84,15 @@ namespace AmazonPriceChecker_mono
 			{
 				saveScale = maxScale;
 
-				scaleX = maxScale;
+				scaleX = maxScale / origScale;
 			}
 			else if (saveScale < minScale)
 			{
 				saveScale = minScale;
-				scaleX = minScale;
+				scaleX = minScale / origScale;
 			}
 
-			if (origWidth * saveScale <= viewWidth || origHeight * saveScale <= viewHeight)
-			{
-				matrix.PostScale(scaleX, scaleX, viewWidth/2, viewHeight/2);
-			}
+			matrix.PostScale(scaleX, scaleX, viewWidth/2, viewHeight/2);
 
 			FixTrans();
 		}
