@@ -198,8 +198,9 @@ namespace AmazonPriceChecker_mono.Utils
             int offset = (Interface.PreferenceClass.DisplayTitleOnTop == true) ? 0 : 110; //Product Title height of result_will_be_display_here is 30+80=110
 
             int topBarHeight = ConvertDpToPixel(150 + offset);//50(TopBar)+100(ProductInfo Panel)=150
-            // screenWidth and screenHeight are never assigned in this class, so they stay 0 unless
-            // set elsewhere.
+            // screenWidth and screenHeight are taken from the current display metrics.
+            screenWidth = activity.Resources.DisplayMetrics.WidthPixels;
+            screenHeight = activity.Resources.DisplayMetrics.HeightPixels;
             int remainHeight = screenHeight - _locationY - topBarHeight;
 
             // Half the remaining height per square, since the squares sit in two rows.
