@@ -71,9 +71,12 @@ namespace AmazonPriceChecker_mono.Utils
         /// </summary>
         public List<BuyBackModel> ShowBuyBackOptionWSAPI(IEngine engine, ItemReturnInfo itemInfo, ref List<VendorBuyBackType> buyBackVendorList, ref bool isThisIsbnProcessed)
         {
-            // A new result starts with nothing added to the cart, so the next tap is never treated
-            // as a swap with an offer for an earlier item.
-            LastAddedToCart = null;
+            // A result for another item starts with nothing added to the cart, so the next tap is
+            // never treated as a swap with an offer for an earlier item.
+            if (LastAddedToCart?.Model?.ASIN != itemInfo.ASIN)
+            {
+                LastAddedToCart = null;
+            }
             
             // try to keep consistency, once the local variable buyBackVendorList is assigned, use it going forward until new purchase is complete.
             // I noticed that pattern when a book is with BB and user press done button, it shows version without BB then back again to with BB
