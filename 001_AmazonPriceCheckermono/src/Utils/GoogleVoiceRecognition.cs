@@ -130,7 +130,7 @@ namespace AmazonPriceChecker_mono.Utils
                 voiceIntent.PutExtra(RecognizerIntent.ExtraPrompt, "Speak the product's name");
                 voiceIntent.PutExtra("calling_package", "this package");
                 voiceIntent.PutExtra(RecognizerIntent.ExtraMaxResults, 5);
-                voiceIntent.PutExtra(RecognizerIntent.ExtraLanguage, Java.Util.Locale.Default);
+                voiceIntent.PutExtra(RecognizerIntent.ExtraLanguage, CurrentLanguage);
 
 				// If no recognizer can be created, the intent is launched as an activity. Its
 				// result arrives with VoiceRecognitionRequestCode and is read by GetVoiceResult.
