@@ -72,10 +72,11 @@ namespace AmazonPriceChecker_mono.Utils.Keyboards
                 KeyEvent ekey = new KeyEvent(eventTime, eventTime, KeyEventActions.Down, e.PrimaryCode, 0, metaState, 0, 0, KeyEventFlags.SoftKeyboard | KeyEventFlags.KeepTouchMode);
                 act.DispatchKeyEvent(ekey);
 
-                // isDone is never reset, so every key press after Enter also raises
+                // isDone is reset once handled, so only the Enter press raises
                 // DoneButtonClicked.
                 if (isDone)
                 {
+                    isDone = false;
                     DoneButtonClicked?.Invoke(null, EventArgs.Empty);
                 }
             };
