@@ -70,6 +70,7 @@ namespace AmazonPriceChecker_mono.Utils
                 textBox.EditorAction += (s,e) => {
                     if (e.ActionId == Android.Views.InputMethods.ImeAction.Previous)
                     {
+                        FocusedControl = textBox;
                         if (!BlEScannerIsConnected)
                         {
                             HideABCKeyBoard();
@@ -183,8 +184,8 @@ namespace AmazonPriceChecker_mono.Utils
         }
 
         /// <summary>
-        /// Removes the character just before the cursor, or the first one when the cursor is at 0.
-        /// The cursor position is not restored after the text is set.
+        /// Removes the character just before the cursor, or the first one when the cursor is at 0,
+        /// and puts the cursor back where the removed character was.
         /// </summary>
         void backButton_Clicked(object sender, EventArgs e)
         {
@@ -211,7 +212,7 @@ namespace AmazonPriceChecker_mono.Utils
                     moveCursorTo = 0;
 
                 FocusedControl.Text = Val1;
-                var fragmentLength = FocusedControl.Text.Length;
+                (FocusedControl as EditText)?.SetSelection(moveCursorTo);
             }
             else if (text.Length == 1)
             {
@@ -272,7 +273,7 @@ namespace AmazonPriceChecker_mono.Utils
 
             FocusedControl.Text = newStr;
             var fraglength = FocusedControl.Text.Length;
-
+            (FocusedControl as EditText)?.SetSelection(fraglength);
         }
         void HideABCKeyBoard(View focusedView = null)
         {
