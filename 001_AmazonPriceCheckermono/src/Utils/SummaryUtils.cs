@@ -19,7 +19,7 @@ namespace AmazonPriceChecker_mono.Utils
             this.uiLayout = uiLayout;
             this.activity = act;
 
-            var btnResetTripSummary = (ImageView)uiLayout.FindViewById(Resource.Id.imageView1);
+            var btnResetTripSummary = this.FindViewById<ImageView>(Resource.Id.imageView1);
             btnResetTripSummary.Click += (s, e) =>
             {
                 Extensions.ShowAlert(act, "Reset trip summary?", () =>
