@@ -73,7 +73,7 @@ namespace AmazonPriceChecker_mono.Utils.WebPageParser
                 var shippingNode = node.QuerySelector("span .s-item__shipping .s-item__logisticsCost");
                 if (shippingNode != null)
                 {
-                    var shippingSpan = shippingNode.QuerySelector("span .s-item__shipping .s-item__logisticsCost");
+                    var shippingSpan = shippingNode;
                     var shippingRaw = shippingSpan.InnerText;
                     // "shipping" is stripped so TotalPrice can parse the remaining amount.
                     item.ShippingPrice = shippingRaw.Replace("shipping", string.Empty).Trim();
