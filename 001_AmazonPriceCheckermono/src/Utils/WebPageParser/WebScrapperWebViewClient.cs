@@ -103,9 +103,9 @@ namespace AmazonPriceChecker_mono.Utils.WebPageParser
 
                     if (pgValidated == false) //load again  
                     {
-                        // Equality check: with 6 attempts the HTML is captured again up to 6
+                        // Limit check: with 6 attempts the HTML is captured again up to 6
                         // times, 200 ms apart, before the empty result is set.
-                        if (triedToLoad != AttemptsToWaitLoading)
+                        if (triedToLoad < AttemptsToWaitLoading)
                         {
                             await Task.Delay(200);
                             triedToLoad++;
