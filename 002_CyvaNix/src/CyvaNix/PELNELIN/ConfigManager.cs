@@ -200,6 +200,7 @@ internal class ConfigManager
             }
             catch (Exception ex)
             {
+                dataFiles = null;
                 throw new ConfigFileInvalidException(ex.Message);
             }
 
@@ -293,11 +294,13 @@ internal class ConfigManager
         ScaleDoc = null;
         DataFiles = null;
         ConditionTexts = null;
+        titleFiles = null;
         FileVersion = str;
     }
 
     internal static void ValidateFileCacheAfterDownload()
     {
+        titleFiles = null;
         ScaleDoc = null;
         DataFiles = null;
         ConditionTexts = null;
@@ -417,7 +420,7 @@ internal class ConfigManager
                 }
             }
 
-            var num = new Random().Next(10);
+            var num = new Random().Next(weightedUrls.Count);
             var chosenUrl = (ServerUrl)weightedUrls[num];
             serviceUrls.Add(chosenUrl.AmazonServiceUrl);
             urls.Add(chosenUrl);
