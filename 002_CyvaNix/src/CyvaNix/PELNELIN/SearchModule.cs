@@ -204,6 +204,9 @@ namespace CyvaNix.PELNELIN
                 }
                 results.Add(r);
             }
+            brSup.Close();
+            brVal.Close();
+            if (brValNew != null) brValNew.Close();
         }
 
         internal Interface.ItemResult Search(String isbnOrUPC)
