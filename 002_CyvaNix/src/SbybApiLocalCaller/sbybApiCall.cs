@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using RestSharp;
 using BuyBackApiUpdateDbInterfaces.Types;
 
@@ -65,7 +66,7 @@ namespace SbybApiLocalCaller
                     decimal priceDouble = 0.0m;
                     // A quote with a price node counts as successful even when its text does not
                     // parse; Price then stays 0.
-                    if (Decimal.TryParse(priceNode.InnerText, out priceDouble))
+                    if (Decimal.TryParse(priceNode.InnerText, NumberStyles.Number, CultureInfo.InvariantCulture, out priceDouble))
                         resultPriceQuote.Price = priceDouble;
 
                     var linkNode = xml_doc.SelectSingleNode("quote/link");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Content;
@@ -98,7 +99,7 @@ namespace AmazonPriceChecker_mono.Utils.WebPageParser
                 foreach (var price2 in priceNode.ChildNodes)
                 {
 
-                    if (decimal.TryParse(price2.InnerText, out price))
+                    if (decimal.TryParse(price2.InnerText, NumberStyles.Number, CultureInfo.InvariantCulture, out price))
                     {
                         bbItem.PriceRaw = price.ToString();
                         break;
