@@ -132,7 +132,7 @@ namespace Download
                     {
                         EvtDownloadStatus.Invoke("Finish downloading " + Path.GetFileName(_writeFileName)) ;
                         _currentDownloadFileIndex++;
-                        DoDownloadOneFile();
+                        DoDownloadOneFile().GetAwaiter().GetResult();
                     }
                     else
                     {
@@ -184,9 +184,9 @@ namespace Download
 
                 _currentDownloadFileIndex = 0;
 
-                // This is not awaited, so exceptions thrown inside DoDownloadOneFile are not
-                // caught by this try.
-                DoDownloadOneFile();
+                // The task's result is observed here, so exceptions thrown inside DoDownloadOneFile
+                // are caught by this try.
+                DoDownloadOneFile().GetAwaiter().GetResult();
                 
             }
             catch (Exception ex)
