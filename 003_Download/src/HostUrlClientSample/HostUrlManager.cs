@@ -64,6 +64,7 @@ namespace HostUrlClientSample
 		{
 			// Tries each discovery service in order and stops at the first that returns a
 			// non-empty list.
+			_downloadUrls = null;
 			foreach (var url in DiscoverUrls) {
 				var webService = new DiscoverService () {
 					Url = Interface.PreferenceClass.WithServerUrl (url)
