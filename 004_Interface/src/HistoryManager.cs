@@ -248,10 +248,11 @@ namespace Interface
                 return;
             }
 
-            // History is written before UpdateWatchList runs, so IsFavorite flags it clears reach
-            // the history file only on the next save.
+            // History is written before UpdateWatchList runs and again after it, so IsFavorite
+            // flags it clears reach the history file in the same save.
             SaveData(filePath, HistoryItems);
 
+            var historyFilePath = filePath;
             filePath = StaticHolder.WatchFile;
 
             if (string.IsNullOrEmpty(filePath))
@@ -261,6 +262,7 @@ namespace Interface
 
             UpdateWatchList();
 
+            SaveData(historyFilePath, HistoryItems);
             SaveData(filePath, FavoriteItems);
         }
 

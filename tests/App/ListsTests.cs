@@ -127,6 +127,8 @@ namespace Tests.App
                 ActivityHost.Tap(View("btn_Go"));
                 await UntilAsync(() => Decision() == "Watch List");
 
+                // As after the app's process ends: both lists are read again from their files.
+                HistoryManager.Instance.LoadData();
                 await OpenFromMenuAsync<HistoryAndFavorites>(MenuType.History);
                 ActivityHost.Tap(View("rbWatch"));
                 ActivityHost.Tap(View("btnEdit"));
@@ -136,8 +138,9 @@ namespace Tests.App
                 Assert.True(ActivityHost.PressDialogButton("OK"));
                 Assert.Empty(Rows("lvWatch", Resource.Id.list_item_number));
                 Assert.DoesNotContain("<Item ", File.ReadAllText(StaticHolder.WatchFile));
-                // The item stays in the history, unstarred.
+                // The item stays in the history, unstarred also in its file, so a restart does not star it again.
                 Assert.Equal(new[] { Book }, HistoryManager.Instance.HistoryItems.Select(i => i.ItemNumber));
+                Assert.Contains("IsFavorite=\"False\"", File.ReadAllText(StaticHolder.HistoryFile));
             });
         }
 
