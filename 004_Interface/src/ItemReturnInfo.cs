@@ -48,7 +48,7 @@ namespace Interface
             {
                 // The old list is cleared before it is replaced, so any other holder of the
                 // previous reference sees it empty.
-                if(_historyList != null) _historyList.Clear();
+                if(_historyList != null && !ReferenceEquals(_historyList, value)) _historyList.Clear();
                 _historyList = value;
             }
         }
@@ -1160,7 +1160,6 @@ namespace Interface
                                                         LandedPrice = NewBuyBoxPrice,
                                                         ShippingCost = 0 
                                                     };
-                        newContributor.Add(newBuyBoxOfferCreated);
                         NewOffers.Add(newBuyBoxOfferCreated);
                         NewOffers = NewOffers.OrderBy(c => c.LandedPrice).ToList();
                     }
