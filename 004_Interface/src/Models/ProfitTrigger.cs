@@ -30,9 +30,8 @@ namespace Interface.Models
 
         /// <summary>
         /// Copies the rule fields named below onto a new instance. UseSaleCount is forced to true
-        /// rather than copied. SalesCount2, SaleRank2, NoSalesRank, CheckMinMFPrice, MinMFPrice,
-        /// SkipNewBBDiscount, TriggerIndex and RecordVersion are not assigned here, so they keep
-        /// their defaults.
+        /// rather than copied. SkipNewBBDiscount, TriggerIndex and RecordVersion are not assigned
+        /// here, so they keep their defaults.
         /// </summary>
         public ProfitTrigger(ProfitTrigger model)
         {
@@ -40,7 +39,12 @@ namespace Interface.Models
 
             UseSaleCount = true;
             SalesCount = model.SalesCount;
+            SalesCount2 = model.SalesCount2;
+            NoSalesRank = model.NoSalesRank;
             SaleRank = model.SaleRank;
+            SaleRank2 = model.SaleRank2;
+            CheckMinMFPrice = model.CheckMinMFPrice;
+            MinMFPrice = model.MinMFPrice;
             UseOnlySalesRank = model.UseOnlySalesRank;
             UseAvgRank = model.UseAvgRank;
             RequireBothCountAndRank = model.RequireBothCountAndRank;
@@ -240,7 +244,7 @@ namespace Interface.Models
             triggerNode.Attributes.Append(attribute);
 
             attribute = document.CreateAttribute("MinMFPrice");
-            attribute.Value = MinMFPrice.ToString(_applicationCulture);
+            attribute.Value = MinMFPrice.ToString(CultureInfo.InvariantCulture);
             triggerNode.Attributes.Append(attribute);
 
             attribute = document.CreateAttribute("UseFBAOffer");
@@ -313,7 +317,7 @@ namespace Interface.Models
 
 
             attribute = document.CreateAttribute("Profit");
-            attribute.Value = Profit.ToString(_applicationCulture);
+            attribute.Value = Profit.ToString(CultureInfo.InvariantCulture);
             triggerNode.Attributes.Append(attribute);
 
 
