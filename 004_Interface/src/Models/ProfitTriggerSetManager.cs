@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml;
@@ -143,6 +144,16 @@ namespace Interface.Models
             catch (Exception e)
             {
                 errorMsg = "Read Trigger File Fail, use default list: " + e.Message;
+                StaticHolder.ReportCrash(errorMsg, e);
+                try
+                {
+                    // Keep the unreadable file aside so the next Save does not lose its sets.
+                    File.Copy(filePath, filePath + ".bak", true);
+                }
+                catch (Exception copyError)
+                {
+                    StaticHolder.ReportCrash("Copy Trigger File Fail: ", copyError);
+                }
                 triggerSetList = DefaultList();
             }
 
