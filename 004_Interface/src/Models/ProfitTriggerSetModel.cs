@@ -66,15 +66,14 @@ namespace Interface.Models
         {
             get
             {
-                // The fallback reads the manager's selected set, not this instance, and picks its
-                // first category.
+                // The fallback reads this set's own list and picks its first category.
                 if (_selectedCategory == null)
                 {
 
-                    if (ProfitTriggerSetManager.Instance.SelectedSet.CategoryList != null &&
-                        ProfitTriggerSetManager.Instance.SelectedSet.CategoryList.Count > 0)
+                    if (CategoryList != null &&
+                        CategoryList.Count > 0)
                     {
-                        _selectedCategory = ProfitTriggerSetManager.Instance.SelectedSet.CategoryList[0];
+                        _selectedCategory = CategoryList[0];
                     }
                     else
                     {
