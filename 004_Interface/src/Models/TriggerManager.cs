@@ -271,6 +271,7 @@ namespace Interface.Models
                     if (loop == 0)
                     {
                         loop++;
+                        categories.Clear();
                         StaticHolder.ReportCrash("LoadCategories:", e);
                         if (File.Exists(filePath))
                         {
