@@ -44,6 +44,8 @@ namespace Interface.Models
             _enableIgnoreNewFBAOffers = model._enableIgnoreNewFBAOffers;
             Info = model.Info; 
             Id = model.Id;
+            MaxOfferType = model.MaxOfferType;
+            MaxOfferValue = model.MaxOfferValue;
         }
 
         [JsonProperty("UseAvgSalesRank")]
@@ -125,15 +127,15 @@ namespace Interface.Models
         public Guid Id { get; set; }
 
         /// <summary>
-        /// Numbers are written with the current culture, but LoadFromXml parses Price, SalesRank,
-        /// OfferType and AudioSound with the invariant culture, so a culture that groups or marks
-        /// decimals differently can write values that do not read back.
+        /// Price is written with the invariant culture, as LoadFromXml parses it; SalesRank, OfferType
+        /// and AudioSound are whole numbers, written with no separators in any culture, so they read
+        /// back too.
         /// </summary>
         public XmlElement SaveToXml(XmlDocument document)
         {
             var root = document.CreateElement("Trigger");
             var attribute = document.CreateAttribute("Price");
-            attribute.Value = MinimumPriceValue.ToString(ApplicationCulture);
+            attribute.Value = MinimumPriceValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
             root.Attributes.Append(attribute);
 
             attribute = document.CreateAttribute("SalesRank");
