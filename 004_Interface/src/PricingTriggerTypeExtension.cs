@@ -40,9 +40,8 @@ namespace Interface
 
         public static string GetAnnotation(string type)
         {
-            // The buffer is five chars but only the first two are filled, so the result is two
-            // letters followed by three '\0' chars, not a two-char string.
-            char[] val = new char[5];
+            // The buffer is two chars and both are filled, so the result is the two-letter code.
+            char[] val = new char[2];
             // Copies the two chars that sit just before the last char; throws if type is shorter
             // than three chars or null.
             type.CopyTo(type.Length - 3, val, 0, 2);
