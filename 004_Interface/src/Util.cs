@@ -316,7 +316,7 @@ namespace Interface
                             }
                             else
                             {
-                                return string.Empty;
+                                continue;
                             }
                         }
 
