@@ -125,9 +125,9 @@ namespace WearHelperLib
 			var msg = new Msg { Key = key, Message = message };
 
 			var msgXml = msg.Serialize();
-			// ASCII encoding turns any non-ASCII character, such as an accented title, into '?'.
-			// The receiving side decodes with ASCII as well.
-			var bytes = System.Text.Encoding.ASCII.GetBytes(msgXml);
+			// UTF-8 encoding keeps non-ASCII characters, such as an accented title, intact.
+			// The receiving side decodes with UTF-8 as well.
+			var bytes = System.Text.Encoding.UTF8.GetBytes(msgXml);
 
 			var mapRequest = PutDataMapRequest.Create(CountPath);
 			mapRequest.DataMap.PutByteArray(MSG_KEY, bytes);
@@ -171,7 +171,7 @@ namespace WearHelperLib
 
 			if (bytes != null && bytes.Length > 0)
 			{
-				var s = System.Text.Encoding.ASCII.GetString(bytes);
+				var s = System.Text.Encoding.UTF8.GetString(bytes);
 				try
 				{
 					var newMsg = s.Deserialize<Msg>();
@@ -235,7 +235,7 @@ namespace WearHelperLib
 
 		private async Task SendMessageInternal(INode node, string key, string message)
 		{
-			var bytes = System.Text.Encoding.ASCII.GetBytes(message);
+			var bytes = System.Text.Encoding.UTF8.GetBytes(message);
 			// The message path is always MSG_KEY. The key travels only inside the serialized text,
 			// and here it is used just for logging.
 			var sendMsgResult = await WearableClass.MessageApi.SendMessageAsync(mGoogleApiClient, node.Id, MSG_KEY, bytes);
@@ -258,7 +258,7 @@ namespace WearHelperLib
 
 				if (bytes != null && bytes.Length > 0)
 				{
-					var s = System.Text.Encoding.ASCII.GetString(bytes);
+					var s = System.Text.Encoding.UTF8.GetString(bytes);
 					var newMsg = s.Deserialize<Msg>();
 					// Crash reports from the watch are forwarded only on the phone side. On the
 					// watch they are dropped and not raised as messages.
