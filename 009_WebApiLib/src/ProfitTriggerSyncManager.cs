@@ -107,6 +107,8 @@ namespace WebApiLib
 			if (ProfitTriggerSetManager.Instance.SetList != null && ProfitTriggerSetManager.Instance.SetList.Count > 0)
 			{
 				var currentSet = ProfitTriggerSetManager.Instance.SelectedSet;
+				if (currentSet == null)
+					return;
 				var request = new DeviceTriggerStatusRequest
 				{
 					CurrentUserName = ProfitTriggerWebService.UserID,
@@ -188,6 +190,8 @@ namespace WebApiLib
 		{
 			await ProfitTriggerDownloader.Instance.DownloadFromServer();
 			ProfitTriggerSetManager.Instance.SelectedSet = ProfitTriggerSetManager.Instance.SetList.FirstOrDefault(s => s.ID == newTriggerSetId);
+			if (ProfitTriggerSetManager.Instance.SelectedSet == null)
+				return;
 			RemoteDefaultTriggerSetUpdated?.Invoke(this,
 				new DefaultTriggerChangeDetails
 				{
