@@ -70,9 +70,9 @@ namespace WebApiLib.SignalR
 
         public void CloseConnection()
         {
-            // IsDisposed is set only when the connection is not already Disconnected; closing an
-            // idle client leaves OnConnectionClosed able to run its reconnect loop.
-            if (connection != null && connection.State != ConnectionState.Disconnected)
+            // IsDisposed is set whenever a connection exists, so OnConnectionClosed does not
+            // reconnect a client that was closed.
+            if (connection != null)
             {
                 AppLoger.TrackEvent("HubClient: User forced to dispose connection");
                 IsDisposed = true;
@@ -95,7 +95,7 @@ namespace WebApiLib.SignalR
             {
                 // Throws NullReferenceException if no connection was ever created, which the catch
                 // logs as a failed send; that message is not queued.
-                if (connection.State != ConnectionState.Disconnected)
+                if (connection.State == ConnectionState.Connected)
                 {
                     AppLoger.TrackEvent("HubClient: Sending message", new Dictionary<string, string>() { { "Message", message } });
                     await serverHub.Invoke("SM_PostNewMessage", message);
@@ -149,17 +149,20 @@ namespace WebApiLib.SignalR
                     if (!IsDisposed)
                     {
                         IsConnected = true;
+                        SendScheduledMessages();
                     }
 
                     AppLoger.TrackEvent("HubClient: CONNECTED!");
                 }
                 catch (HttpRequestException)
                 {
-
+                    signalRFailedToReconnect = true;
+                    OnConnectionClosed();
                 }
                 catch (TimeoutException)
                 {
-
+                    signalRFailedToReconnect = true;
+                    OnConnectionClosed();
                 }
                 catch (Exception ex)
                 {
@@ -222,9 +225,9 @@ namespace WebApiLib.SignalR
 
                 IsConnected = false;
                 var index = 1;
-                // Retries every 2 seconds with no attempt limit, ending only when Start succeeds;
-                // CloseConnection does not stop a loop that is already running.
-                while (!IsConnected)
+                // Retries every 2 seconds with no attempt limit, ending when Start succeeds or
+                // CloseConnection marks the client disposed.
+                while (!IsConnected && !IsDisposed)
                 {
                     try
                     {
