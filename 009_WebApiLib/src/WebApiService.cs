@@ -163,9 +163,10 @@ namespace WebApiLib
             }
             #endregion
 
-            // The response body is returned even when every attempt failed, so callers may receive
+            // An exception is thrown when every attempt failed, so callers do not receive
             // error text instead of the JSON they expect.
             var answr = await GetWithRetry(BaseApiUrl + resource);
+            answr.EnsureSuccessStatusCode();
             return await answr.Content.ReadAsStringAsync();
         }
 
