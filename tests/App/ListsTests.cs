@@ -127,6 +127,8 @@ namespace Tests.App
                 ActivityHost.Tap(View("btn_Go"));
                 await UntilAsync(() => Decision() == "Watch List");
 
+                // As after the app's process ends: both lists are read again from their files.
+                HistoryManager.Instance.LoadData();
                 await OpenFromMenuAsync<HistoryAndFavorites>(MenuType.History);
                 ActivityHost.Tap(View("rbWatch"));
                 ActivityHost.Tap(View("btnEdit"));
@@ -136,8 +138,9 @@ namespace Tests.App
                 Assert.True(ActivityHost.PressDialogButton("OK"));
                 Assert.Empty(Rows("lvWatch", Resource.Id.list_item_number));
                 Assert.DoesNotContain("<Item ", File.ReadAllText(StaticHolder.WatchFile));
-                // The item stays in the history, unstarred.
+                // The item stays in the history, unstarred also in its file, so a restart does not star it again.
                 Assert.Equal(new[] { Book }, HistoryManager.Instance.HistoryItems.Select(i => i.ItemNumber));
+                Assert.Contains("IsFavorite=\"False\"", File.ReadAllText(StaticHolder.HistoryFile));
             });
         }
 
@@ -205,15 +208,17 @@ namespace Tests.App
                 Assert.Equal("ERROR: email address is not of correct format", await ToastAsync(() => ActivityHost.Tap(View("btnSave"))));
                 await UntilAsync(() => ActivityHost.Current is MenuActivity);
 
-                PreferenceClass.UserEmail = "seller@example.com";
+                // Each of several addresses gets its own e-mail, also after a comma and a space.
+                PreferenceClass.UserEmail = "helper@example.com, seller@example.com";
                 await OpenFromMenuAsync<BuyItemsActivity>(MenuType.BuyItemsList);
                 var mail = await EmailAsync(() => ActivityHost.Tap(View("btnSave")));
                 Assert.Equal(Intent.ActionSendMultiple, mail.Action);
                 Assert.Equal(new[] { "seller@example.com" }, mail.GetStringArrayExtra(Intent.ExtraEmail));
                 Assert.Equal("Buy File: " + DateTime.Now.ToShortDateString(), mail.GetStringExtra(Intent.ExtraSubject));
                 var file = Assert.Single((IList<Android.OS.IParcelable>)mail.Extras.Get(Intent.ExtraStream));
-                Assert.Equal(StaticHolder.BuyFile, ((Android.Net.Uri)file).Path);
-                Assert.Equal(Toy, File.ReadAllText(StaticHolder.BuyFile).Trim());
+                var shared = Application.Context.GetFileStreamPath("buy.txt").AbsolutePath;
+                Assert.Equal(shared, ((Android.Net.Uri)file).Path);
+                Assert.Equal(Toy, File.ReadAllText(shared).Trim());
                 await UntilAsync(() => ActivityHost.Current is MenuActivity);
 
                 PreferenceClass.UserEmail = "";
