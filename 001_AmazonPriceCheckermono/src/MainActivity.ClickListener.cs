@@ -432,10 +432,10 @@ namespace AmazonPriceChecker_mono
                             break;
                         case Resource.Id.ivSelectedLink:
 
-                            // When the current common-link slot equals RequestCodeForBasicTrigger,
+                            // When the current common-link slot is 11 (the BLE scanner's link),
                             // this button works as the Bluetooth scanner connect/disconnect toggle
                             // instead of opening a link.
-                            if (PreferenceClass.CurrentCommonLinkIndex == RequestCodeForBasicTrigger)
+                            if (PreferenceClass.CurrentCommonLinkIndex == 11)
                             {
                                 if (_ma.BlEScannerIsConnected)
                                 {

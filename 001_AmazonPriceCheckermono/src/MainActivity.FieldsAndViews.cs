@@ -356,11 +356,9 @@ namespace AmazonPriceChecker_mono
             _tvHighlightPrice = (TextView)FindViewById(Resource.Id.btn_profit);
             btnCheckRestriction = FindViewById<ImageView>(Resource.Id.btn_restriction);
 
-            // Mykeys is indexed by request code, so each of these views is tied to the request
-            // code it is stored under.
-            Mykeys[RequestCodeForDownloadingUpdate] = FindViewById(Resource.Id.j);
-            Mykeys[RequestCodeForBasicTrigger] = FindViewById(Resource.Id.h);
-            Mykeys[RequestCodeForAdvancedTrigger] = FindViewById(Resource.Id.g);
+            Mykeys[10] = FindViewById(Resource.Id.j);
+            Mykeys[11] = FindViewById(Resource.Id.h);
+            Mykeys[12] = FindViewById(Resource.Id.g);
 
             customKeyboardHelper = new NumpadKeyboardHelper(this,
                 null,

@@ -358,10 +358,10 @@ namespace AmazonPriceChecker_mono
             ((_cogsButtonArray[7] as Button)).Text = "2";
             ((_cogsButtonArray[8] as Button)).Text = CreateDecimalValue("2", "5");
             ((_cogsButtonArray[9] as Button)).Text = "3";
-            ((_cogsButtonArray[RequestCodeForDownloadingUpdate] as Button)).Text = CreateDecimalValue("3", "5");
-            ((_cogsButtonArray[RequestCodeForBasicTrigger] as Button)).Text = "4";
-            ((_cogsButtonArray[RequestCodeForAdvancedTrigger] as Button)).Text = "5";
-            ((_cogsButtonArray[RequestCodeForLock] as Button)).Text = "0";
+            ((_cogsButtonArray[10] as Button)).Text = CreateDecimalValue("3", "5");
+            ((_cogsButtonArray[11] as Button)).Text = "4";
+            ((_cogsButtonArray[12] as Button)).Text = "5";
+            ((_cogsButtonArray[13] as Button)).Text = "0";
         }
 
         /// <summary>
@@ -393,10 +393,10 @@ namespace AmazonPriceChecker_mono
             ((_cogsButtonArray[7] as Button)).Text = "13";
             ((_cogsButtonArray[8] as Button)).Text = "14";
             ((_cogsButtonArray[9] as Button)).Text = "15";
-            ((_cogsButtonArray[RequestCodeForDownloadingUpdate] as Button)).Text = "16";
-            ((_cogsButtonArray[RequestCodeForBasicTrigger] as Button)).Text = "17";
-            ((_cogsButtonArray[RequestCodeForAdvancedTrigger] as Button)).Text = "18";
-            ((_cogsButtonArray[RequestCodeForLock] as Button)).Text = "19";
+            ((_cogsButtonArray[10] as Button)).Text = "16";
+            ((_cogsButtonArray[11] as Button)).Text = "17";
+            ((_cogsButtonArray[12] as Button)).Text = "18";
+            ((_cogsButtonArray[13] as Button)).Text = "19";
         }
 
         /// <summary>
@@ -453,9 +453,9 @@ namespace AmazonPriceChecker_mono
 
             _viewCogs.SetOnTouchListener(_onClickTouchListener);
 
-            Mykeys[RequestCodeForDownloadingUpdate].SetOnClickListener(_onClickTouchListener);
-            Mykeys[RequestCodeForBasicTrigger].SetOnClickListener(_onClickTouchListener);
-            ((Button)Mykeys[RequestCodeForAdvancedTrigger]).Click += (s, e) => { _txtBarCode.Text += ((Button)s).Text; };
+            Mykeys[10].SetOnClickListener(_onClickTouchListener);
+            Mykeys[11].SetOnClickListener(_onClickTouchListener);
+            ((Button)Mykeys[12]).Click += (s, e) => { _txtBarCode.Text += ((Button)s).Text; };
 
             _btnSearchText.SetOnClickListener(_onClickTouchListener);
             _btnCancelText.SetOnClickListener(_onClickTouchListener);
@@ -470,9 +470,8 @@ namespace AmazonPriceChecker_mono
             topFbaProfitView.SetOnClickListener(_onClickTouchListener);
             topMfProfitView.SetOnClickListener(_onClickTouchListener);
 
-            // RequestCodeForProfitBox serves as the count of cost buttons; each gets its own
-            // listener instance.
-            for (int i = 0; i < RequestCodeForProfitBox; i++)
+            // Each cost button gets its own listener instance.
+            for (int i = 0; i < _cogsButtonArray.Length; i++)
             {
                 _cogsButtonArray[i].SetOnClickListener(new CogsBtnClickListener(this));
             }

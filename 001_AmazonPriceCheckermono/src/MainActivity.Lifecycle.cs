@@ -90,7 +90,7 @@ namespace AmazonPriceChecker_mono
 
                     if (Add != null)
                     {
-                        if (newPosition == RequestCodeForOCRScanner)
+                        if (newPosition == 19)
                         {
                             // change Add color to color of New, in column order setting
                             Add.SetTextColor(Activities.PricingColumnOrder.UIColorList[newPosition]);

@@ -235,9 +235,7 @@ namespace AmazonPriceChecker_mono {
             } else {
                 _txtBuy.Visibility = ViewStates.Gone;
 
-                // NumberOfPriceToDisplay is used directly as an AppColorType value, so its range
-                // must match that enum.
-                _decisionLayout.SetBackgroundColor (AppColor.GetColor ((AppColor.AppColorType) NumberOfPriceToDisplay));
+                _decisionLayout.SetBackgroundColor (AppColor.GetColor (AppColor.AppColorType.MainBG));
                 ChangeDecisionTextColor ();
             }
         }

@@ -221,7 +221,7 @@ namespace AmazonPriceChecker_mono
 
 			//this must be cached because it is so slow
 			int sdkInt = (int)global::Android.OS.Build.VERSION.SdkInt;
-			if (sdkInt < RequestCodeForHistoryAndWatch)
+			if (sdkInt < (int)BuildVersionCodes.JellyBean)
 			{
 				LastSelectedPriceLabel.SetBackgroundDrawable(_drawable);
 			}
@@ -237,7 +237,7 @@ namespace AmazonPriceChecker_mono
 		{
 			Drawable drawable = null;
 			int sdk = (int)global::Android.OS.Build.VERSION.SdkInt;
-			if (sdk >= RequestForDashboard)
+			if (sdk >= (int)BuildVersionCodes.LollipopMr1)
 			{
 				drawable = Resources.GetDrawable(resource, this.Theme);
 			}
@@ -251,7 +251,7 @@ namespace AmazonPriceChecker_mono
 		{
 			Drawable drawable;
 			int sdk = (int)global::Android.OS.Build.VERSION.SdkInt;
-			if (sdk >= RequestForDashboard)
+			if (sdk >= (int)BuildVersionCodes.LollipopMr1)
 			{
 				drawable = Resources.GetDrawable(resource, this.Theme);
 			}
@@ -264,7 +264,7 @@ namespace AmazonPriceChecker_mono
 		private void SetBkgDrawable(TextView view, Drawable drawable, int lastSelectedPriceColor)
 		{
 			int sdkInt = (int)global::Android.OS.Build.VERSION.SdkInt;
-			if (sdkInt < RequestCodeForHistoryAndWatch)
+			if (sdkInt < (int)BuildVersionCodes.JellyBean)
 			{
 				view.SetBackgroundDrawable(drawable);
 			}
@@ -294,7 +294,7 @@ namespace AmazonPriceChecker_mono
 					selectedTextColor = this.GetColorFromResource(Resource.Color.holoOrange);
 					break;
 				case -8388608:
-					selectedTextColor = AppColor.GetColor((AppColor.AppColorType)RequestCodeForBarcodeScanner);
+					selectedTextColor = AppColor.GetColor(AppColor.AppColorType.DarkRed);
 					break;
 				default:
 					break;

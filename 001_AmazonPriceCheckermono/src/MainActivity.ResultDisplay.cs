@@ -132,7 +132,7 @@ namespace AmazonPriceChecker_mono {
                 ((decimal)PreferenceClass.SBYBBulkPercentage * lowestProfitBox / 100)) {
               // This overwrites the lookup result with the profit-box code, and the decision
               // display further down picks it up.
-              returnInfo.Result = (LookupReturnValue)RequestCodeForProfitBox;
+              returnInfo.Result = LookupReturnValue.SBYBBulk;
             } else if (returnInfo.Result == LookupReturnValue.Reject ||
                        returnInfo.Result == LookupReturnValue.NoTriggerSelected) {
               // Without a usable profit figure, a rejected or untriggered item still becomes a
@@ -140,18 +140,18 @@ namespace AmazonPriceChecker_mono {
               if (returnInfo.BuyBackVendorList[0].BuyBackPrice > 0 &&
                   returnInfo.BuyBackVendorList[0].BuyBackPrice > PreferenceClass.PurchaseCost)
               {
-                returnInfo.Result = (LookupReturnValue)RequestCodeForProfitBox;
+                returnInfo.Result = LookupReturnValue.SBYBBulk;
               }
             }
 
             //play audio sound case Profit Box
-            shouldPlayBuybackSound = returnInfo.Result == (LookupReturnValue)RequestCodeForProfitBox;
+            shouldPlayBuybackSound = returnInfo.Result == LookupReturnValue.SBYBBulk;
 
             // Every bulk quote with at least one vendor goes into the buyback cart, whether or not
             // it became a profit box.
             BuyBackModel buyback = new();
             buyback.PriceRaw = returnInfo.BuyBackVendorList[0].BuyBackPrice.ToString();
-            buyback.VendorType = (BsVendorEnum)NumberOfPriceToDisplay;
+            buyback.VendorType = BsVendorEnum.SellBackYourBook;
             buyback.SBYBBulkScanID = returnInfo.BuyBackVendorList[0].SBYBBulkScanID;
             BuyBackCart.Instance.AddBuybackItem(returnInfo, buyback);
           }
@@ -341,7 +341,7 @@ namespace AmazonPriceChecker_mono {
         case LookupReturnValue.NetworkError:
         case LookupReturnValue.ParsingError:
         case LookupReturnValue.NotFound:
-        case (LookupReturnValue)RequestCodeForBasicTrigger:
+        case LookupReturnValue.NoFBAOffer:
           SetBuyVisibility(true);
           break;
       }
@@ -457,7 +457,7 @@ namespace AmazonPriceChecker_mono {
 
             var vendorlist = new List<VendorBuyBackType>();
             var nextvendor = new VendorBuyBackType();
-            nextvendor.VendorId = NumberOfPriceToDisplay;
+            nextvendor.VendorId = (int)BsVendorEnum.SellBackYourBook;
             nextvendor.ASIN = quote.ISBN;
             nextvendor.BuyBackPrice = quote.Price;
             nextvendor.SBYBBulkScanID = quote.ScanId;
@@ -469,7 +469,7 @@ namespace AmazonPriceChecker_mono {
               var buybackoffers = new List<BuyBackModel>();
               BuyBackModel buybackoffer = new () {
                 VendorName = "SellBackYourBook",
-                VendorType = (BsVendorEnum)NumberOfPriceToDisplay,
+                VendorType = BsVendorEnum.SellBackYourBook,
                 ASIN = quote.ISBN,
                 SBYBBulkScanID = quote.ScanId,
                 PriceRaw = quote.Price.ToString()
@@ -639,7 +639,7 @@ namespace AmazonPriceChecker_mono {
         PriceRaw = "45",
         VendorName = "SellBackYourBook",
         Link = "https://google.com",
-        VendorType = (BsVendorEnum)NumberOfPriceToDisplay
+        VendorType = BsVendorEnum.SellBackYourBook
       });
       vendorsList.Add(new BuyBackModel() { PriceRaw = "9", VendorName = "Ziffit", Link = "https://google.com", VendorType = BsVendorEnum.Ziffit });
       vendorsList.Add(new BuyBackModel() {

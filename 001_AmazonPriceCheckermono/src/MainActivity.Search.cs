@@ -253,10 +253,10 @@ namespace AmazonPriceChecker_mono
                         if (!StaticHolder.IsDigitsOnly(partOfSpeak))
                         {
                             // Non-digit input is treated as a code, not a title, when it is either
-                            // an ASIN or a space-free string of length
-                            // RequestCodeForDownloadingUpdate that passes ISBN verification.
+                            // an ASIN or a space-free string of length 10 that passes ISBN
+                            // verification.
                             // DoVerifyIsbn may rewrite partOfSpeak through ref before it is shown.
-                            var digitiCheckFlag = partOfSpeak.Length == RequestCodeForDownloadingUpdate && !partOfSpeak.Contains(" ") && Util.DoVerifyIsbn(ref partOfSpeak) || StaticHolder.IsASIN(partOfSpeak);
+                            var digitiCheckFlag = partOfSpeak.Length == 10 && !partOfSpeak.Contains(" ") && Util.DoVerifyIsbn(ref partOfSpeak) || StaticHolder.IsASIN(partOfSpeak);
                             titleSearch = !digitiCheckFlag;
                         }
                         _voiceRecogResult.Text = partOfSpeak;
@@ -454,7 +454,7 @@ namespace AmazonPriceChecker_mono
             _voiceRecogResult.Text = string.Empty;
         }
         /// <summary>
-        /// Below the SDK level held in RequestCodeForBarcodeScanner the ringer is set directly.
+        /// Below Android 6 (API 23) the ringer is set directly.
         /// From that level on, do-not-disturb access is needed, so the path goes through the policy
         /// check instead. A SecurityException from the ringer change is ignored.
         /// </summary>
@@ -468,7 +468,7 @@ namespace AmazonPriceChecker_mono
             try
             {
                 
-                if ((int)Build.VERSION.SdkInt < RequestCodeForBarcodeScanner)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.M)
                 {
                     audioManager.RingerMode = RingerMode.Silent;
                 }
@@ -584,7 +584,7 @@ namespace AmazonPriceChecker_mono
                     Left = 0,
                     Top = (int)Math.Round(screenHeight * 0.15),
                     Right = screenWidth,
-                    Bottom = screenHeight / RequestCodeForMultilineSearch * RequestCodeForDownloadingUpdate
+                    Bottom = screenHeight / 20 * 10
                 };
 
                 var eventX = (int)ev.GetX();
@@ -657,8 +657,8 @@ namespace AmazonPriceChecker_mono
         }
 
         /// <summary>
-        /// An index of -1 shows the empty link icon. The index held in RequestCodeForBasicTrigger
-        /// selects the Bluetooth icon, which reflects whether the scanner is connected. Any other
+        /// An index of -1 shows the empty link icon. Index 11 (the BLE scanner's link) selects the
+        /// Bluetooth icon, which reflects whether the scanner is connected. Any other
         /// index loads the drawable named link_&lt;index&gt;, and an unmatched name gives resource
         /// id 0.
         /// </summary>
@@ -681,7 +681,7 @@ namespace AmazonPriceChecker_mono
                 return;
             }
             int resId;
-            if (iconIndex == RequestCodeForBasicTrigger)
+            if (iconIndex == 11)
             {
                 resId = BlEScannerIsConnected ? Resources.GetIdentifier("link_ble_enable", "drawable", PackageName) : Resources.GetIdentifier("link_ble", "drawable", PackageName);
             }
@@ -719,9 +719,9 @@ namespace AmazonPriceChecker_mono
                 var noDashResult = result.Replace("-", string.Empty).Replace("+", string.Empty).Replace(" ", string.Empty);
                 var titleSearch = true;
                 // Input is treated as a code rather than a title when it is all digits after
-                // dropping dashes, plus signs and spaces, or when it has the
-                // RequestCodeForDownloadingUpdate length, nine leading digits and a final X.
-                if (StaticHolder.IsDigitsOnly(noDashResult) || (noDashResult.Length == RequestCodeForDownloadingUpdate && noDashResult.ToUpper().EndsWith("X") && StaticHolder.IsDigitsOnly(noDashResult.Substring(0, 9))))
+                // dropping dashes, plus signs and spaces, or when it has length 10, nine leading
+                // digits and a final X.
+                if (StaticHolder.IsDigitsOnly(noDashResult) || (noDashResult.Length == 10 && noDashResult.ToUpper().EndsWith("X") && StaticHolder.IsDigitsOnly(noDashResult.Substring(0, 9))))
                 {
                     result = noDashResult;
                     titleSearch = false;

@@ -308,7 +308,7 @@ namespace AmazonPriceChecker_mono
                                     // keyword search. Because && binds tighter than ||, the ASIN
                                     // test alone is enough. DoVerifyIsbn may rewrite barcode
                                     // through ref.
-                                    if (barcode.Length == RequestCodeForDownloadingUpdate && !barcode.Contains(" ") && Util.DoVerifyIsbn(ref barcode) || StaticHolder.IsASIN(barcode))
+                                    if (barcode.Length == 10 && !barcode.Contains(" ") && Util.DoVerifyIsbn(ref barcode) || StaticHolder.IsASIN(barcode))
                                     {
                                         _ma.HideTitleSearchDetails();
                                         _ma.customKeyboardHelper.Hide();

@@ -135,7 +135,7 @@ namespace AmazonPriceChecker_mono
         int _originalLockY;
         public const string NA = "--";
 
-        private static readonly View[] _cogsButtonArray = new View[RequestCodeForProfitBox];
+        private static readonly View[] _cogsButtonArray = new View[15];
 
         Button dismissPriceButtons;
         private CheckBox cogsVoice;
@@ -223,7 +223,7 @@ namespace AmazonPriceChecker_mono
         private TextView _voiceRecogResult;
         private ImageView gifImageView;
         private Switch _voiceInstantSearch;
-        private static readonly View[] Mykeys = new View[RequestCodeForAdvancedTrigger + 1];
+        private static readonly View[] Mykeys = new View[13];
 
         private SpeechListener _speechListener;
         private Button _btnSearchText;
