@@ -272,8 +272,8 @@ namespace AmazonPriceChecker_mono
         /// </summary>
         public void OpenWebBrowser(Context ctx, string url)
         {
-            var inti = Android.Net.Uri.Parse(url);
-            var i = new Intent(Intent.ActionView, inti);
+            var uri = Android.Net.Uri.Parse(url);
+            var i = new Intent(Intent.ActionView, uri);
 
             //-- For older phone or fire phone that don't have internet browser located
             //-- We need to start browser from default package

@@ -458,17 +458,17 @@ namespace AmazonPriceChecker_mono
                                 }
                                 else
                                 {
-                                    // The result is read as follows. A non-null isCallJar means an
+                                    // The result is read as follows. A non-null isConnected means an
                                     // outcome with a message: false shows a blocking alert, true
-                                    // shows a short toast. A null isCallJar with devices found
+                                    // shows a short toast. A null isConnected with devices found
                                     // opens the picker. With no devices and no message, a help
                                     // alert is shown. With no devices but a message, nothing is
                                     // shown.
-                                    var (isCallJar, errorMessage, listBLE) = await _ma.HandleBtnBLEClickAsync();
+                                    var (isConnected, errorMessage, listBLE) = await _ma.HandleBtnBLEClickAsync();
 
-                                    if (isCallJar.HasValue)
+                                    if (isConnected.HasValue)
                                     {
-                                        if (isCallJar == false)
+                                        if (isConnected == false)
                                         {
                                             Extensions.ShowAlert(_ma, errorMessage);
                                         }

@@ -371,9 +371,7 @@ namespace AmazonPriceChecker_mono
         {
             string decimalSeparator = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
 
-            var count = firstPart + decimalSeparator + secondPart;
-
-            return count;
+            return firstPart + decimalSeparator + secondPart;
         }
 
         /// <summary>

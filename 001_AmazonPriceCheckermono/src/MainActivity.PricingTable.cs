@@ -709,18 +709,18 @@ namespace AmazonPriceChecker_mono
 			// for larger rows) at 1.6 times the size fit maxHeight. With width 400, length 10 and
 			// 4 columns, it starts at 20 and fits when maxHeight is 192 or more.
 			int fontSize = maxWidth / totalColumn;
-			int fontSageMultiply = fontSize * 2;
+			int evaluatedFontSize = fontSize * 2;
 			int heightMultipleValue = 6;
 
 			if (PreferenceClass.LargerPricingRow)
 			{
 				heightMultipleValue = 9;
 			}
-			while ((heightMultipleValue * fontSageMultiply) * 1.6 > maxHeight)
+			while ((heightMultipleValue * evaluatedFontSize) * 1.6 > maxHeight)
 			{
-				fontSageMultiply--;
+				evaluatedFontSize--;
 			}
-			return fontSageMultiply;
+			return evaluatedFontSize;
 		}
 		#endregion
 		private void SetTitleAndCategory(ItemReturnInfo returnInfo)

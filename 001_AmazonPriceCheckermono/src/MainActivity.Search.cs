@@ -770,9 +770,9 @@ namespace AmazonPriceChecker_mono
         {
             Task.Run( async () => 
             {
-                var (conectccesful, msg) = await _bluetoothService.ConnectToDeviceAsync(selectedItem);
+                var (connected, msg) = await _bluetoothService.ConnectToDeviceAsync(selectedItem);
                 RunOnUiThread(() => {
-                    if (conectccesful)
+                    if (connected)
                     {
                         _ivSelectedLinkIcon.SetImageResource(Resource.Drawable.link_ble_enable); 
                     }

@@ -22,7 +22,7 @@ namespace AmazonPriceChecker_mono
 	    public bool IsWatchNotifiedAboutBackground { get; set; }
 	    
 	    
-	    public MainApplication(IntPtr handle, Android.Runtime.JniHandleOwnership transer) : base(handle, transer)
+	    public MainApplication(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer)
         {
         }
 

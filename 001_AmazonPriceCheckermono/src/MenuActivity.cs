@@ -94,8 +94,8 @@ namespace AmazonPriceChecker_mono
                     break;
 
                 case MenuType.Download:
-                    var criteriaDownfownloedloadOK = await CheckStoragePermission();
-                    if (!criteriaDownfownloedloadOK) return;
+                    var criteriaDownloadOK = await CheckStoragePermission();
+                    if (!criteriaDownloadOK) return;
                     Intent downloadIntent = new Intent(this, typeof(DownloadActivity));
                     StartActivityForResult(downloadIntent, 8);
                     break;

@@ -116,8 +116,7 @@ namespace AmazonPriceChecker_mono
             holder.minimum_price.Text = string.Format("{0}{1}", StaticHolder.CurrencySymbol, item.MinimumPriceValue);
             holder.sales_rank.Text = Data.GetSalesRankString(item.SalesRankValue);
 
-            var ddd = item.OfferType.GetAnnotation();
-            holder.offer_to_use.Text = ddd;
+            holder.offer_to_use.Text = item.OfferType.GetAnnotation();
             holder.message.Text = item.Info;
 
             // Each bind replaces the button tags, so a recycled row always acts on the item it

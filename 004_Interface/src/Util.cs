@@ -811,12 +811,12 @@ namespace Interface
             //Quicksort
             int lf = left;
             int ri = right;
-            int morZ = pricingArray[left];
+            int pivot = pricingArray[left];
             while (left < right)
             {
                 // Elements equal to the pivot stay on either side. The hole moves between left and
                 // right until the two indexes meet.
-                while (pricingArray[right] >= morZ && left < right)
+                while (pricingArray[right] >= pivot && left < right)
                 {
                     right--;
                 }
@@ -825,7 +825,7 @@ namespace Interface
                     pricingArray[left] = pricingArray[right];
                     left++;
                 }
-                while (pricingArray[left] <= morZ && left < right)
+                while (pricingArray[left] <= pivot && left < right)
                 {
                     left++;
                 }
@@ -835,16 +835,16 @@ namespace Interface
                     right--;
                 }
             }
-            // left now marks the pivot's final slot. morZ is reused to hold that index for the two
+            // left now marks the pivot's final slot. pivot is reused to hold that index for the two
             // recursive calls.
-            pricingArray[left] = morZ;//plug
-            morZ = left;
+            pricingArray[left] = pivot;//plug
+            pivot = left;
             left = lf;
             right = ri;
-            if (left < morZ)
-                QSort(pricingArray, left, morZ - 1);
-            if (right > morZ)
-                QSort(pricingArray, morZ + 1, right);
+            if (left < pivot)
+                QSort(pricingArray, left, pivot - 1);
+            if (right > pivot)
+                QSort(pricingArray, pivot + 1, right);
         }
 
 

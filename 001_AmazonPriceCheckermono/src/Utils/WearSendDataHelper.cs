@@ -94,8 +94,8 @@ namespace AmazonPriceChecker_mono.Utils
 
             // Picks the smaller of used and new while skipping -1, e.g. used 12.50 and new -1
             // gives 12.50, and both -1 gives -1.
-            var minNoUsed = lowestUsed != -1 && (lowestNew == -1 || lowestUsed < lowestNew) ? lowestUsed : lowestNew;
-            var minAll = minNoUsed != -1 && (lowestFBA == -1 || minNoUsed < lowestFBA) ? minNoUsed : lowestFBA;
+            var minUsedOrNew = lowestUsed != -1 && (lowestNew == -1 || lowestUsed < lowestNew) ? lowestUsed : lowestNew;
+            var minAll = minUsedOrNew != -1 && (lowestFBA == -1 || minUsedOrNew < lowestFBA) ? minUsedOrNew : lowestFBA;
 
             productData.LowestOffer = minAll != -1 ? StaticHolder.CurrencySymbol + minAll.ToString(CultureInfo.CurrentCulture) : string.Empty;
 

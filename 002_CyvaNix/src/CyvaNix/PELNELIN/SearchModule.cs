@@ -508,11 +508,11 @@ namespace CyvaNix.PELNELIN
                             // The 7-byte fee record is a distinct layout, and Decode2 is told
                             // which layout it is reading.
                             bool isMediaFBA7Bytes = df.FbaSize == MEDIA_FBA_FILE_BYTE_SIZE;
-                            int tmpInt, sixMonthsStorageFee;
+                            int tmpInt, twelveMonthsStorageFee;
                             // The first new-offer price, still in tenths, is passed to Decode2 as
                             // the Amazon new price.
                             int amzNewPrice = newPrices.Length > 0 ? newPrices[0] : 0;
-                            encoderLib.EncodePrice.Decode2(isMediaFBA7Bytes, rawData, out feesDiv100, out storageDiv100, out weightDiv10, out isLUFPWOC, fbaIndex, out avgRank, amzNewPrice, out tmpInt, out var isAmzSellOn, out sixMonthsStorageFee);
+                            encoderLib.EncodePrice.Decode2(isMediaFBA7Bytes, rawData, out feesDiv100, out storageDiv100, out weightDiv10, out isLUFPWOC, fbaIndex, out avgRank, amzNewPrice, out tmpInt, out var isAmzSellOn, out twelveMonthsStorageFee);
                             // The Amazon price is reported only when Decode2 says Amazon sells the
                             // item; otherwise it is zero. Values are in tenths, so 199 becomes
                             // 19.90.
@@ -522,7 +522,7 @@ namespace CyvaNix.PELNELIN
                             // tenths; 12 becomes 1.2.
                             retValue.FbaFulfillFee = (decimal)feesDiv100 / 100;
                             retValue.FbaOneMonthStorage = (decimal)storageDiv100 / 100;
-                            retValue.FbaTwelveMonthsStorage = (decimal)sixMonthsStorageFee / 100;
+                            retValue.FbaTwelveMonthsStorage = (decimal)twelveMonthsStorageFee / 100;
                             retValue.FbaSixMonthsStorage = 0;
                             retValue.Weight = (decimal)(weightDiv10) / 10;
                             var barcode = isbnOrUPC;
@@ -966,14 +966,14 @@ namespace CyvaNix.PELNELIN
                             bool isLUFPWOC;
                             ulong avgRank;
                             bool isMediaFBA7Bytes = df.FbaSize == MEDIA_FBA_FILE_BYTE_SIZE;
-                            int tmpInt, sixMonthsStorageFee;
+                            int tmpInt, twelveMonthsStorageFee;
                             int amzNewPrice = newPrices.Length > 0 ? newPrices[0] : 0;
-                            encoderLib.EncodePrice.Decode2(isMediaFBA7Bytes, rawData, out feesDiv100, out storageDiv100, out weightDiv10, out isLUFPWOC, fbaIndex, out avgRank, amzNewPrice, out tmpInt, out var isAmzSellOn, out sixMonthsStorageFee);
+                            encoderLib.EncodePrice.Decode2(isMediaFBA7Bytes, rawData, out feesDiv100, out storageDiv100, out weightDiv10, out isLUFPWOC, fbaIndex, out avgRank, amzNewPrice, out tmpInt, out var isAmzSellOn, out twelveMonthsStorageFee);
                             retValue.AmazonPrice = isAmzSellOn ? (decimal)tmpInt / 10 : 0;
                             br2.BaseStream.Position = foundInd * df.FbaSize;
                             retValue.FbaFulfillFee = (decimal)feesDiv100 / 100;
                             retValue.FbaOneMonthStorage = (decimal)storageDiv100 / 100;
-                            retValue.FbaTwelveMonthsStorage = (decimal)sixMonthsStorageFee / 100;
+                            retValue.FbaTwelveMonthsStorage = (decimal)twelveMonthsStorageFee / 100;
                             // Six-month storage is taken as half the twelve-month figure; for
                             // example 2.40 gives 1.20.
                             retValue.FbaSixMonthsStorage = (decimal)retValue.FbaTwelveMonthsStorage / 2;
