@@ -280,7 +280,7 @@ namespace AmazonPriceChecker_mono
         }
         void TriggerSetSpinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            selectedSetPosition = (int)e.Position;
+            selectedSetPosition = e.Position;
         }
         private void ApplyTriggerSet(int position)
         {

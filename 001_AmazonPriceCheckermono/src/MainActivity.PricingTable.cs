@@ -190,8 +190,7 @@ namespace AmazonPriceChecker_mono
 
 			int visibaleHeight = r.Height();
 			int newCalculatedCellHeight = visibaleHeight / maxVisibleRows;
-			int newDesiredHeight2 = Math.Max(desiredCellHeight, newCalculatedCellHeight);
-			return newDesiredHeight2;
+			return Math.Max(desiredCellHeight, newCalculatedCellHeight);
 		}
 		void ClearPricingTable()
 		{

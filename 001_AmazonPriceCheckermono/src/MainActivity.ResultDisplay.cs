@@ -59,9 +59,8 @@ namespace AmazonPriceChecker_mono {
 
       // Both conditions must also hold: the restricted feature is on, and the result came from a
       // live lookup or the input is an ISBN.
-      var rlt = useISBN && PreferenceClass.UseRestrictedFeature &&
+      return useISBN && PreferenceClass.UseRestrictedFeature &&
                 (returnInfo.LiveOrLocalSearch == OperateModeType.Live || Util.DoVerifyIsbn(ref item));
-      return rlt;
     }
 
     #region ResultDisplaying

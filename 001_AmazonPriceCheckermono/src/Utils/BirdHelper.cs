@@ -49,10 +49,10 @@ namespace AmazonPriceChecker_mono.Utils
             LayoutInflater inflater = (LayoutInflater)activity.GetSystemService(Context.LayoutInflaterService);
 
             birdLayout = inflater.Inflate(Resource.Layout.item_info_ask_view, null);
-            boxViewLayout = birdLayout.FindViewById<LinearLayout>(Resource.Id.boxView) as LinearLayout;
-            barViewLayout = birdLayout.FindViewById<LinearLayout>(Resource.Id.barView) as LinearLayout;
-            topLabel_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.rankLabel) as LinearLayout;
-            bottomLabel_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.ratingLabel) as LinearLayout;
+            boxViewLayout = birdLayout.FindViewById<LinearLayout>(Resource.Id.boxView);
+            barViewLayout = birdLayout.FindViewById<LinearLayout>(Resource.Id.barView);
+            topLabel_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.rankLabel);
+            bottomLabel_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.ratingLabel);
             FindBarsView();
 
             if (Interface.StaticHolder.ReturnInfos != null)
@@ -64,12 +64,12 @@ namespace AmazonPriceChecker_mono.Utils
             }
 
             // These locals shadow the fields with the same names and are not used afterwards.
-            TextView txtARank = birdLayout.FindViewById<TextView>(Resource.Id.txtBarARank) as TextView;
-            TextView txtHistory = birdLayout.FindViewById<TextView>(Resource.Id.txtBarHistory) as TextView;
-            TextView txtLProfit = birdLayout.FindViewById<TextView>(Resource.Id.txtBarLProfit) as TextView;
-            TextView txtBBUsed = birdLayout.FindViewById<TextView>(Resource.Id.txtBarBBUsed) as TextView;
-            TextView txtAmazon = birdLayout.FindViewById<TextView>(Resource.Id.txtBarAmazon) as TextView;
-            TextView txtOffer = birdLayout.FindViewById<TextView>(Resource.Id.txtBarOffer) as TextView;
+            TextView txtARank = birdLayout.FindViewById<TextView>(Resource.Id.txtBarARank);
+            TextView txtHistory = birdLayout.FindViewById<TextView>(Resource.Id.txtBarHistory);
+            TextView txtLProfit = birdLayout.FindViewById<TextView>(Resource.Id.txtBarLProfit);
+            TextView txtBBUsed = birdLayout.FindViewById<TextView>(Resource.Id.txtBarBBUsed);
+            TextView txtAmazon = birdLayout.FindViewById<TextView>(Resource.Id.txtBarAmazon);
+            TextView txtOffer = birdLayout.FindViewById<TextView>(Resource.Id.txtBarOffer);
 
 
             if (bird)
@@ -238,12 +238,12 @@ namespace AmazonPriceChecker_mono.Utils
             v_Amazon.SetBackgroundResource(RatingToDrawable(bvMetrics.Amazon));
             v_Offer.SetBackgroundResource(RatingToDrawable(bvMetrics.TotalOffers));
 
-            txtARank = birdLayout.FindViewById<TextView>(Resource.Id.txtARank) as TextView;
-            txtHistory = birdLayout.FindViewById<TextView>(Resource.Id.txtHistory) as TextView;
-            txtLProfit = birdLayout.FindViewById<TextView>(Resource.Id.txtLProfit) as TextView;
-            txtBBUsed = birdLayout.FindViewById<TextView>(Resource.Id.txtBBUsed) as TextView;
-            txtAmazon = birdLayout.FindViewById<TextView>(Resource.Id.txtAmazon) as TextView;
-            txtOffer = birdLayout.FindViewById<TextView>(Resource.Id.txtOffer) as TextView;
+            txtARank = birdLayout.FindViewById<TextView>(Resource.Id.txtARank);
+            txtHistory = birdLayout.FindViewById<TextView>(Resource.Id.txtHistory);
+            txtLProfit = birdLayout.FindViewById<TextView>(Resource.Id.txtLProfit);
+            txtBBUsed = birdLayout.FindViewById<TextView>(Resource.Id.txtBBUsed);
+            txtAmazon = birdLayout.FindViewById<TextView>(Resource.Id.txtAmazon);
+            txtOffer = birdLayout.FindViewById<TextView>(Resource.Id.txtOffer);
 
             // Only params1 copies the bar's existing params. The rest are built as width 0 and
             // match_parent, so the weights alone decide the split.
@@ -316,23 +316,23 @@ namespace AmazonPriceChecker_mono.Utils
 
         private void FindBarsView()
         {
-            bar1Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lArankF) as LinearLayout;
-            bar1Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lArankE) as LinearLayout;
+            bar1Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lArankF);
+            bar1Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lArankE);
 
-            bar2Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lHistoryF) as LinearLayout;
-            bar2Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lHistoryE) as LinearLayout;
+            bar2Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lHistoryF);
+            bar2Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lHistoryE);
 
-            bar3Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lLProfitF) as LinearLayout;
-            bar3Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lLProfitE) as LinearLayout;
+            bar3Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lLProfitF);
+            bar3Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lLProfitE);
 
-            bar4Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lBBUsedF) as LinearLayout;
-            bar4Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lBBUsedE) as LinearLayout;
+            bar4Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lBBUsedF);
+            bar4Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lBBUsedE);
 
-            bar5Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lAmazonF) as LinearLayout;
-            bar5Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lAmazonE) as LinearLayout;
+            bar5Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lAmazonF);
+            bar5Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lAmazonE);
 
-            bar6Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lOfferF) as LinearLayout;
-            bar6Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lOfferE) as LinearLayout;
+            bar6Full_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lOfferF);
+            bar6Empty_View = birdLayout.FindViewById<LinearLayout>(Resource.Id.lOfferE);
         }
 
 

@@ -1140,7 +1140,7 @@ namespace encoderLib
 			if (oneMonthStorageFee > Math.Pow(2, 7) - 1) {
 				oneMonthStorageFee = (byte)(Math.Pow(2, 7) - 1);
 			}
-			AddBitsValueToOutput2(output, 9, 0, 6, (int)oneMonthStorageFee);
+			AddBitsValueToOutput2(output, 9, 0, 6, oneMonthStorageFee);
 		}
 		/// <summary>
 		/// 9 bits spread over three bytes: 7 + 1 + 1.

@@ -73,8 +73,7 @@ namespace AmazonPriceChecker_mono.Utils.WebPageParser
                 var shippingNode = node.QuerySelector("span .s-item__shipping .s-item__logisticsCost");
                 if (shippingNode != null)
                 {
-                    var shippingSpan = shippingNode;
-                    var shippingRaw = shippingSpan.InnerText;
+                    var shippingRaw = shippingNode.InnerText;
                     // "shipping" is stripped so TotalPrice can parse the remaining amount.
                     item.ShippingPrice = shippingRaw.Replace("shipping", string.Empty).Trim();
                 }

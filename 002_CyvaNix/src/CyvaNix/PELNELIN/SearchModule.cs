@@ -976,7 +976,7 @@ namespace CyvaNix.PELNELIN
                             retValue.FbaTwelveMonthsStorage = (decimal)twelveMonthsStorageFee / 100;
                             // Six-month storage is taken as half the twelve-month figure; for
                             // example 2.40 gives 1.20.
-                            retValue.FbaSixMonthsStorage = (decimal)retValue.FbaTwelveMonthsStorage / 2;
+                            retValue.FbaSixMonthsStorage = retValue.FbaTwelveMonthsStorage / 2;
                             retValue.Weight = (decimal)(weightDiv10) / 10;
                             retValue.IsLowestUsedFbaPriceWithoutCondition = isLUFPWOC;
                             retValue.AvgRank = avgRank;
