@@ -238,7 +238,7 @@ namespace AmazonPriceChecker_mono
                         case Resource.Id.ivMenu:
 
                             // Request code 9 is matched in the result handler for the menu screen.
-                            _ma.StartActivityForResult(new Intent(_ma, typeof(MenuActivity)), 9);
+                            _ma.StartActivityForResult(new Intent(_ma, typeof(MenuActivity)), RequestCodeForMenu);
                             break;
                         case Resource.Id.btnRefreshBarCode:
                         case Resource.Id.btnRefreshBarCode2:

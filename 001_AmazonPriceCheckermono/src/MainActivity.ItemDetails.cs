@@ -642,7 +642,7 @@ namespace AmazonPriceChecker_mono
             Log.Debug(StaticHolder.PerformanceLog, "Start AddRows(ItemReturnInfo returnInfo) ");
             // Scroll to the top first so a new result's table doesn't open at the previous scroll
             // position.
-            AddRows(this, returnInfo, PriceCellLocations, 7, _scoutScreenOffersTable);
+            AddRows(this, returnInfo, PriceCellLocations, MAX_VISABLE_ROWS_COUNT, _scoutScreenOffersTable);
             Log.Debug(StaticHolder.PerformanceLog, "End AddRows(ItemReturnInfo returnInfo) ");
             
             _txtUsedCount.Text = returnInfo.TotalUsed.ToString();

@@ -462,13 +462,13 @@ namespace AmazonPriceChecker_mono
 
                 // ignore shake events too close to each other (500ms)
 
-                if (mShakeTimestamp.AddMilliseconds(500) > now)
+                if (mShakeTimestamp.AddMilliseconds(SHAKE_SLOP_TIME_MS) > now)
                 {
                     return;
                 }
                 // reset the shake count after 3 seconds of no shakes
 
-                if (mShakeTimestamp.AddMilliseconds(3000) < now)
+                if (mShakeTimestamp.AddMilliseconds(SHAKE_COUNT_RESET_TIME_MS) < now)
                 {
                     mShakeCount = 0;
                     secondShake = false;

@@ -78,7 +78,7 @@ namespace AmazonPriceChecker_mono
                     // without stopping the Ok-result handling below. The default of -10 keeps a
                     // missing extra apart from -1, which SetSelectedLinkIcon treats as the empty
                     // icon; only indexes of zero or more reach it.
-                    if (requestCode == 2256)
+                    if (requestCode == CustomLinksHelper.OPEN_LINK_LIST_REQUEST)
                     {
                         if (data != null)
                         {
@@ -105,7 +105,7 @@ namespace AmazonPriceChecker_mono
                 // intent with Ok.
                 if (resultCode == Result.Ok)
                 {
-                    if (requestCode == 2256)
+                    if (requestCode == CustomLinksHelper.OPEN_LINK_LIST_REQUEST)
                     {
                         // A live-search command runs an automatic multi-category lookup instead of
                         // opening a custom link.
@@ -123,7 +123,7 @@ namespace AmazonPriceChecker_mono
                             
                         }
                     }
-                    else if (requestCode == 23)
+                    else if (requestCode == RequestCodeForBarcodeScanner)
                     {
                         var barcode = data.GetStringExtra("barcode");
                         var returnInfo = data.GetStringExtra("returnInfo");
@@ -208,7 +208,7 @@ namespace AmazonPriceChecker_mono
 
                         }
                     }
-                    else if (requestCode == 6)
+                    else if (requestCode == RequestCodeForDisplayingMultipleItems)
                     {
                         _ivMulti.Visibility = ViewStates.Visible;
                         _ivSelectedLinkIcon.Visibility = ViewStates.Visible;
@@ -218,7 +218,7 @@ namespace AmazonPriceChecker_mono
                         DoDisplayResult(StaticHolder.ReturnInfos[StaticHolder.SelectedWhichResultToDisplay], false);
                             
                     }
-                    else if (requestCode == 9 || requestCode == 22)
+                    else if (requestCode == RequestCodeForMenu || requestCode == RequestForDashboard)
                     {
                         
                         // Ok with no data means nothing else is to be done. Only an explicit
@@ -237,7 +237,7 @@ namespace AmazonPriceChecker_mono
                         ShouldExit = shouldExit;
                         Finish();
                     }
-                    else if (requestCode == 1234)
+                    else if (requestCode == GoogleVoiceRecognition.VoiceRecognitionRequestCode)
                     {
                         var speechRecogResult = googleVoiceFeature.GetVoiceResult(data);
                         var partOfSpeak = speechRecogResult.Trim();
@@ -270,7 +270,7 @@ namespace AmazonPriceChecker_mono
                             ToggleVoiceRecogView();
                         }
                     }
-                    else if (requestCode == 19)
+                    else if (requestCode == RequestCodeForOCRScanner)
                     {
                         // Extras.Get returns an object, so it is converted with ToString before
                         // the emptiness check.
@@ -281,7 +281,7 @@ namespace AmazonPriceChecker_mono
                             CheckPrice(PreferenceClass.OperationMode);
                         }
                     }
-                    else if (requestCode == 20)
+                    else if (requestCode == RequestCodeForMultilineSearch)
                     {
                         var requestText = data.Extras.GetString("search_text");
                         if (!string.IsNullOrEmpty(requestText))

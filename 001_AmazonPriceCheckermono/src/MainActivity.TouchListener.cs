@@ -265,9 +265,7 @@ namespace AmazonPriceChecker_mono
                 {
                     var intent = new Intent(PreferenceClass.ApplicationContext, typeof(MenuActivity));
 
-                    // The menu result comes back under request code 9, which the result handler
-                    // has to match.
-                    _ma.StartActivityForResult(intent, 9);
+                    _ma.StartActivityForResult(intent, RequestCodeForMenu);
                     return true;
                 }
                 if (e.Action == KeyEventActions.Down)
