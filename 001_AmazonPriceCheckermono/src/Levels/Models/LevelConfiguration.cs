@@ -39,9 +39,7 @@ namespace AmazonPriceChecker_mono.Levels.Models
         /// </summary>
         public static LevelType GetLevelFromScan ( int scanCount )
         {
-            var bagdeIndex = Badges.FindIndex(s => s.ScanCount > scanCount);
-            if (bagdeIndex < 0) bagdeIndex = Badges.Count;
-            var badge = Badges [ bagdeIndex - 1 ];
+            var badge = Badges [ GetBadgeIndexFromScan(scanCount) ];
             return badge.LevelType;
         }
     }
