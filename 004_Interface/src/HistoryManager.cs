@@ -248,15 +248,14 @@ namespace Interface
                 return;
             }
 
-            // History is written before UpdateWatchList runs and again after it, so IsFavorite
-            // flags it clears reach the history file in the same save.
-            SaveData(filePath, HistoryItems);
-
+            // History is written once, after UpdateWatchList, so IsFavorite flags it clears reach
+            // the history file in the same save; without a watch file it is written straight away.
             var historyFilePath = filePath;
             filePath = StaticHolder.WatchFile;
 
             if (string.IsNullOrEmpty(filePath))
             {
+                SaveData(historyFilePath, HistoryItems);
                 return;
             }
 
