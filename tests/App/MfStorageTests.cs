@@ -103,7 +103,12 @@ namespace Tests.App
                 Assert.Equal(new[] { "T-R2 B 2 2 2", "T-R1 A 1 1 1" }, Rows("lv_shipping_list"));
                 Assert.Equal(new[] { "T-R2", "T-R1" }, Saved("mflocations.json"));
 
+                // A row deleted from a ticket search leaves the pending list too.
+                ActivityHost.TypeText(View("txtTicket"), "T-R2");
+                ActivityHost.Key(Keycode.Enter);
+                Assert.Equal(new[] { "T-R2 B 2 2 2" }, Rows("lv_shipping_list"));
                 DeleteFirstRow();
+                Assert.Equal(new[] { "T-R1" }, Saved("mflocations.json"));
                 ActivityHost.Tap(View("btnReviewDeleted"));
                 await UntilAsync(() => ActivityHost.Current is MfLocationDelletedActivity);
                 Assert.Equal(new[] { "T-R2  B-2-2-2" }, Rows("lvDeletedLocations"));

@@ -112,8 +112,10 @@ namespace AmazonPriceChecker_mono.Activities
             tableController = new MfLocationTableController(this, LocationList);
             tableController.ItemRemoved += (s, item) =>
             {
-                // The table removes the row itself. This handler records the row as deleted and
-                // saves both lists so that the removal survives a restart.
+                // The table removes the row from the list it shows, which after a ticket search is
+                // a filtered copy. This handler removes it from the pending list too, records it
+                // as deleted and saves both lists so that the removal survives a restart.
+                LocationList.Remove(item);
                 DeletedMfLocationList.Add(item);
                 ShowLastDeleted();
                 MFLocationDataManager.Instance.SaveLocationList();
