@@ -568,10 +568,10 @@ namespace AmazonPriceChecker_mono
                 if (e.PrimaryCode.ToString() == "Enter")
                 {
                     mNumberKeyboardView.Visibility = ViewStates.Gone;
-                    // An empty field leaves the stored cost unchanged. Non-empty text must parse
-                    // as a decimal, or Convert.ToDecimal throws.
-                    if (!string.IsNullOrEmpty(_txtPurchase.Text))
-                        PreferenceClass.PurchaseCost = Convert.ToDecimal(_txtPurchase.Text);
+                    // An empty field, or text that is not a decimal such as a lone ".", leaves the
+                    // stored cost unchanged.
+                    if (decimal.TryParse(_txtPurchase.Text, out var purchaseCost))
+                        PreferenceClass.PurchaseCost = purchaseCost;
                     _txtBarCode.RequestFocus();
                     // Profit is recomputed only when offer results are already loaded. Otherwise
                     // the new cost just waits for the next lookup.

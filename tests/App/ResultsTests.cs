@@ -143,6 +143,10 @@ namespace Tests.App
                 await UntilAsync(() => Text("tv_FBAProfit") == "1.60");
                 Assert.Equal(1m, PreferenceClass.PurchaseCost);
                 Assert.False(View("llPriceButtons").IsShown);
+                // Enter on the number pad under a cost that is no number leaves the cost as it was.
+                ActivityHost.TypeText(View("txt_purchase"), ".");
+                ((Android.InputMethodServices.KeyboardView)View("keyboardview")).PressKey((int)Keycode.Enter);
+                Assert.Equal(1m, PreferenceClass.PurchaseCost);
 
                 // The last button switches to the second set and back; Dismiss hides them.
                 ActivityHost.Tap(View("cogs_view"));
