@@ -69,10 +69,10 @@ namespace AmazonPriceChecker_mono
 			if (numRows == 0)
 			{
 				// Row count is the longest of the lists in play; fbaUsed and fbaNew stay empty in
-				// three-column mode, so only new and used counts matter there. The result is
-				// capped at NumberOfPriceToDisplay, e.g. lists of 12, 5 and 3 with a cap of 10
+				// three-column mode, where the whole FBA list is a column of its own. The result
+				// is capped at NumberOfPriceToDisplay, e.g. lists of 12, 5 and 3 with a cap of 10
 				// give 10 rows.
-				numRows = Math.Max(Math.Max(Math.Max(fbaUsed.Count, firstArrayData.Count), secondArrayData.Count), fbaNew.Count);
+				numRows = Math.Max(Math.Max(Math.Max(Math.Max(fbaUsed.Count, firstArrayData.Count), secondArrayData.Count), fbaNew.Count), PreferenceClass.IsThreeColumn ? allFBAOffers.Count : 0);
 				numRows = Math.Min(numRows, NumberOfPriceToDisplay);
 			}
 

@@ -208,6 +208,11 @@ namespace Tests.App
                     await LookUpAsync(Book, "Field Guide to Sample Data");
                 }
                 Assert.Equal(AppColor.GetColor(AppColor.AppColorType.TitleProfitRow4).ToArgb(), Background("profitRankLayout"));
+
+                // The DVD's fourth FBA offer has a row, though it has only three new and three used offers.
+                await LookUpAsync("012345678905", "Sample Nature Documentary");
+                var fourth = (TableRow)((TableLayout)View("mainTableLayout")).GetChildAt(3);
+                Assert.Equal("19.49 (N)", ((TextView)fourth.GetChildAt(1)).Text);
             });
         }
 
