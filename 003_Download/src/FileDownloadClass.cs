@@ -227,11 +227,12 @@ namespace Download
                         }
 
                         Thread.Sleep(5000);
+                        continue;
                     }
 
-                    // This test is only reached after a pass without a WebException, since that
-                    // branch skips it with continue. A zero-length response sets both values to 0
-                    // and ends the loop.
+                    // This test is only reached after a pass without an exception, since both
+                    // catch branches skip it with continue. A zero-length response sets both
+                    // values to 0 and ends the loop.
                     if (currentDownloadSize >= totalSize)
                     {
                         break;
@@ -543,9 +544,9 @@ namespace Download
                             }
                             break;
                     }
-                    // A successful status is left to the DOWNLOAD_COMPLETE receiver. Paused and
-                    // Pending are reported as failures and stop polling.
-                    if (downloadStatus != (int)DownloadStatus.Successful)
+                    // A successful status is left to the DOWNLOAD_COMPLETE receiver. Only a failure
+                    // is reported and stops polling; a paused or pending download goes on.
+                    if (downloadStatus == (int)DownloadStatus.Failed)
                     {
                         ((Activity)_downloadActivity).RunOnUiThread(() =>
                         {
@@ -616,15 +617,15 @@ namespace Download
                             // For a resume, the response length plus the bytes held must equal the
                             // original total. For example, 4000000 held and 6000000 returned must
                             // give 10000000. On a mismatch, the overall counter is rolled back and
-                            // the request is retried from byte 0. Bytes already in the file are
-                            // not truncated here; the outer loop's size check handles that on the
-                            // next pass.
+                            // the caller starts again from byte 0 on the same host, with the file
+                            // truncated first, since this writer would append after the bytes
+                            // already held.
                             if (totalSize != response.ContentLength + currentSize)
                             {
                                 CurrentDownloadSize -= currentSize;
                                 currentSize = 0;
 
-                                continue;
+                                throw new ApplicationException("Download from start");
                             }
                         }
 
