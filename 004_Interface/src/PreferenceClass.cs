@@ -1237,12 +1237,12 @@ namespace Interface
             try
             {
                 Persist(nameof(TotalItems), _totalItems);
-                // Casting to long selects the float overload, because long has no implicit
-                // conversion to int. The cast drops the fraction, so 12.75 is stored as 12.
-                Persist(nameof(TotalProfit), (long)_totalProfit);
+                // Profits are stored as floats, which RetrieveValue reads back, so the cents
+                // are kept.
+                Persist(nameof(TotalProfit), (float)_totalProfit);
                 Persist(nameof(TotalBuy), _totalBuy);
                 Persist(nameof(TripItems), _tripItems);
-                Persist(nameof(TripProfit), (long)_tripProfit);
+                Persist(nameof(TripProfit), (float)_tripProfit);
                 Persist(nameof(TripBuy), _tripBuy);
                 // This goes through the getter, so an unloaded list is read from storage first and
                 // then written back.
