@@ -37,6 +37,17 @@ namespace AmazonPriceChecker_mono
 				_soundPool = new SoundPool(statusToRawResourceId.Count, Stream.Music, 0);
 			}
 
+			// A sample counts as loaded once its callback arrives, matched by sample id, whatever
+			// status value the callback reports. It is set before any load, since a load that
+			// finishes while no listener is set reports to no one.
+			_soundPool?.SetOnLoadCompleteListener(new SoundPoolLoadCompleteListener((sampleId, _) =>
+			{
+				foreach (var kvp in _soundIds.Where(kvp => kvp.Value == sampleId))
+				{
+					_soundLoaded[kvp.Key] = true;
+				}
+			}));
+
 			foreach (var (status, resourceId) in statusToRawResourceId)
 			{
 				if (_soundPool != null)
@@ -56,16 +67,6 @@ namespace AmazonPriceChecker_mono
 					_soundLoaded[status] = false;
 				}
 			}
-			
-			// A sample counts as loaded once its callback arrives, matched by sample id, whatever
-			// status value the callback reports.
-			_soundPool?.SetOnLoadCompleteListener(new SoundPoolLoadCompleteListener((sampleId, _) =>
-			{
-				foreach (var kvp in _soundIds.Where(kvp => kvp.Value == sampleId))
-				{
-					_soundLoaded[kvp.Key] = true;
-				}
-			}));
 		}
 
 		public void Play(AudioFilesType status) 
