@@ -69,6 +69,13 @@ namespace Tests.App
                 var web = ActivityHost.OutsideIntents.Last();
                 Assert.Equal(Intent.ActionView, web.Action);
                 Assert.Equal("https://www.vendorhub.example/Portal", web.DataString);
+
+                // With no set selected when the screen opens, the set picked in the spinner is taken.
+                await BackToMainAsync();
+                PreferenceClass.SelectedTriggerSet = 2;
+                await OpenProfitTriggersAsync();
+                ActivityHost.ClickItem((Spinner)View("spinnerTriggerSet"), 1);
+                await UntilAsync(() => ProfitTriggerSetManager.Instance.SelectedSet?.Name == "Second trigger Set");
             });
         }
 

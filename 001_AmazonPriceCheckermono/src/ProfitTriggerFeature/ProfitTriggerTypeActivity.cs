@@ -153,12 +153,11 @@ namespace AmazonPriceChecker_mono.ProfitTriggerFeature
                         this.triggerSetSpinner.SetSelection(selectedIndex);
                     else
                         this.triggerSetSpinner.SetSelection(0);
-
-                    // The handler is attached only when a set is already selected; removing it
-                    // first prevents a double subscription when the list reloads after a download.
-                    this.triggerSetSpinner.ItemSelected -= TriggerSetSpinner_ItemSelected;
-                    this.triggerSetSpinner.ItemSelected += TriggerSetSpinner_ItemSelected;
                 }
+                // Removing the handler first prevents a double subscription when the list reloads
+                // after a download.
+                this.triggerSetSpinner.ItemSelected -= TriggerSetSpinner_ItemSelected;
+                this.triggerSetSpinner.ItemSelected += TriggerSetSpinner_ItemSelected;
             });
         }
 
