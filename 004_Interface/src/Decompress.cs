@@ -79,7 +79,7 @@ namespace Interface
 
         private void FinishUnZip(BackgroundWorkerResultType result)
         {
-            EvtUnzipFinished?.Invoke(result.Success, result.Message);
+            StaticHolder.MainUI.RunOnUiThread(() => EvtUnzipFinished?.Invoke(result.Success, result.Message));
             StaticHolder.TotalSampleNumber = 0;
         }
 

@@ -193,13 +193,23 @@ namespace Tests.Download
             public void Dispose() => _queue.CompleteAdding();
         }
 
-        /// <summary>Decompress over the downloaded archives, as the app unpacks a finished download.</summary>
+        /// <summary>
+        /// Decompress over the downloaded archives, as the app unpacks a finished download: from the UI thread, where
+        /// its events are reported (the phone's, when the test runs on it, else one of its own).
+        /// </summary>
         internal static async Task<(bool, string)> UnpackAsync(IEnumerable<string> files)
         {
-            var decompress = new Decompress(files.Select(f => Path.Combine(StaticHolder.TmpDownloadPath, f)).ToArray());
             var done = new TaskCompletionSource<(bool, string)>(TaskCreationOptions.RunContinuationsAsynchronously);
-            decompress.EvtUnzipFinished += (ok, message) => done.TrySetResult((ok, message));
-            await decompress.UnZipAsync();
+            Func<Task> unpack = async () =>
+            {
+                var decompress = new Decompress(files.Select(f => Path.Combine(StaticHolder.TmpDownloadPath, f)).ToArray());
+                decompress.EvtUnzipFinished += (ok, message) => done.TrySetResult((ok, message));
+                await decompress.UnZipAsync();
+            };
+            if (Android.OS.Looper.MyLooper() != null)
+                await unpack();
+            else
+                _ = Task.Run(() => UiThread.Run(unpack));
             return await Within(done);
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
+using Android.OS;
 using ICSharpCode.SharpZipLib.Zip;
 using Interface;
 using Xunit;
@@ -60,10 +61,12 @@ namespace Tests
             var progress = new List<int>();
             bool? ok = null;
             string message = null;
+            var onUiThread = false;
             decompress.EvtProgressChanges += (percent, _) => progress.Add(percent);
-            decompress.EvtUnzipFinished += (success, msg) => { ok = success; message = msg; };
+            decompress.EvtUnzipFinished += (success, msg) => { ok = success; message = msg; onUiThread = Looper.MainLooper.IsCurrentThread; };
             await decompress.UnZipAsync();
             Assert.NotNull(ok);
+            Assert.True(onUiThread);
             return (ok.Value, message, progress);
         }
     }
