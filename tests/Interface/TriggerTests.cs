@@ -63,6 +63,9 @@ namespace Tests
             Assert.Equal(2m, set.CategoryList.Single(c => c.CategoryID == (int)MediaType.DVD).ProfitTriggerList[0].Profit);
             Assert.True(File.Exists(StaticHolder.TriggerSetFile));
             Assert.False(File.Exists(StaticHolder.ProfitTriggerFile));
+            // The categories that the migration saved keep the changed trigger when read again.
+            TriggerManager.Instance.CategoryList.Clear();
+            Assert.Equal(7.5m, TriggerManager.Instance.CategoryList.Single(c => c.Name == "Book").ProfitTriggers[0].Profit);
 
             set.Name = "Saved set";
             sets.Save();

@@ -406,6 +406,15 @@ namespace Interface.Models
                 }
 
                 categoryNode.AppendChild(salesRankColorsNode);
+
+                // After SalesRankColors, which the loader takes as the sibling right after Triggers.
+                var profitTriggersNode = document.CreateElement("ProfitTriggers");
+                foreach (var profitTrigger in category.ProfitTriggers)
+                {
+                    profitTriggersNode.AppendChild(profitTrigger.SaveToXml(document));
+                }
+
+                categoryNode.AppendChild(profitTriggersNode);
                 node.AppendChild(categoryNode);
             }
 
