@@ -96,10 +96,12 @@ namespace AmazonPriceChecker_mono.Utils
                 if (IsLastPage)
                 {
                     Stream filestream = new MemoryStream();
-                    FileOutputStream output = new FileOutputStream(fileNameWithPath, false);   
 
                     try
                     {
+                        // Opened inside the try, so a path that cannot be written is logged and the
+                        // awaited task still completes below.
+                        FileOutputStream output = new FileOutputStream(fileNameWithPath, false);
                         document.WriteTo(filestream);
 
                         output.Write(((MemoryStream)filestream).ToArray(), 0, (int)filestream.Length);
