@@ -50,8 +50,8 @@ namespace AmazonPriceChecker_mono
             // Crash reports are sent without asking the user for confirmation.
             Crashes.NotifyUserConfirmation(UserConfirmation.AlwaysSend);
 
-            // These handlers are attached to a shared engine each time the activity is created, so
-            // a recreated activity adds another set of subscriptions alongside the earlier ones.
+            // These handlers are attached to a shared engine each time the activity is created;
+            // OnDestroy takes them off again, with the other static handlers attached below.
             StaticHolder.Engine.EvtPerformLive += RespondToLive;
             StaticHolder.Engine.EvtFinishLookUp += FinishLookup;
             StaticHolder.Engine.EvtCheckVersion += HandleEvtCheckVersion;
@@ -100,7 +100,7 @@ namespace AmazonPriceChecker_mono
             // This flag is captured by the handler below so only one login alert is shown at a
             // time; it is cleared again only from the OK or cancel callback.
             bool invalidUserAlertDisplayed = false;
-            MessageCenter.AlertAppear += (object s, MessageAppearEventArgs args) =>
+            MessageCenter.AlertAppear += alertAppearHandler = (object s, MessageAppearEventArgs args) =>
             {
                 if (!invalidUserAlertDisplayed)
                 {

@@ -337,6 +337,10 @@ namespace AmazonPriceChecker_mono {
             WearManager.Instance.MessageReceived -= Instance_MessageReceived;
             ProfitTriggerSyncManager.Instance.RemoteUserMemberUpdated -= Instance_RemoteUserMemberUpdated;
             ProfitTriggerSyncManager.Instance.RemoteDefaultTriggerSetUpdated -= Instance_RemoteDefaultTriggerSetUpdated;
+            MessageCenter.AlertAppear -= alertAppearHandler;
+            AppDomain.CurrentDomain.UnhandledException -= CurrentDomainOnUnhandledException;
+            System.Threading.Tasks.TaskScheduler.UnobservedTaskException -= TaskSchedulerOnUnobservedTaskException;
+            Android.Runtime.AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironmentOnUnhandledException;
             _mts.Shutdown();
             _mts = null;
         }

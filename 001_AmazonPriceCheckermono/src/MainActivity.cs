@@ -245,6 +245,8 @@ namespace AmazonPriceChecker_mono
         private LinearLayout topBirdView;
         private TextView _tipTextView;
         private CustomLinksHelper customLink;
+        // Kept so that OnDestroy can take the handler off the static event again.
+        private EventHandler<MessageAppearEventArgs> alertAppearHandler;
         public bool CountDownAlertDisplayed;
         private Timer countDownTimer;
         int countDownAmount;

@@ -84,6 +84,12 @@ namespace Tests.App
                 ActivityHost.Tap(View("cbNotShowAgain"));
                 var main = Assert.IsType<MainActivity>(await LaunchAsync());
                 Assert.True(main.Intent.GetBooleanExtra(MainActivity.FromSplashScreenKey, false));
+
+                // The main screens that the restarts closed no longer answer the account alert: it shows once.
+                MessageCenter.SendAlert("Incorrect user ID or password");
+                await AlertAsync();
+                await Task.Delay(200);
+                Assert.Single(ActivityHost.Dialogs.OfType<AlertDialog>());
             });
         }
 
