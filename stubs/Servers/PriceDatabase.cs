@@ -40,6 +40,7 @@ namespace Servers
 
         private static readonly Lazy<Dictionary<string, byte[]>> _archives = new Lazy<Dictionary<string, byte[]>>(BuildArchives);
         private static readonly ConcurrentDictionary<string, long> _cuts = new ConcurrentDictionary<string, long>(StringComparer.OrdinalIgnoreCase);
+        private static readonly ConcurrentDictionary<string, bool> _wholeResumes = new ConcurrentDictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The archives by file name: license.zip, media.zip (books, music, video), nonmedia.zip, title.zip.</summary>
         public static IReadOnlyDictionary<string, byte[]> Archives => _archives.Value;
@@ -58,6 +59,9 @@ namespace Servers
         /// <summary>The next transfer of that file from its start is cut after so many bytes (a mirror that drops).</summary>
         public static void CutNextTransfer(string fileName, long afterBytes) => _cuts[fileName] = afterBytes;
 
+        /// <summary>The next range request for that file is answered 206 with the whole file (a mirror that ignores the range).</summary>
+        public static void AnswerNextResumeWhole(string fileName) => _wholeResumes[fileName] = true;
+
         public static void Map(WebApplication app)
         {
             foreach (var path in MirrorPaths)
@@ -70,19 +74,26 @@ namespace Servers
                 return Results.NotFound();
             if (!ctx.Request.Headers.ContainsKey("Range") && _cuts.TryRemove(file, out var cut))
                 return new CutResult(bytes, cut);
+            if (ctx.Request.Headers.ContainsKey("Range") && _wholeResumes.TryRemove(file, out _))
+                return new CutResult(bytes, bytes.Length, StatusCodes.Status206PartialContent);
             return Results.File(bytes, "application/zip", file, enableRangeProcessing: true);
         }
 
-        /// <summary>Announces the whole file, sends its first bytes and, once the client has had time to read them, drops the connection.</summary>
+        /// <summary>
+        /// Announces the whole file, sends its first bytes and, once the client has had time to read them, drops the
+        /// connection; with the status given and every byte sent, the client has the whole file under that status.
+        /// </summary>
         private sealed class CutResult : IResult
         {
             private readonly byte[] _bytes;
             private readonly long _cut;
+            private readonly int _status;
 
-            public CutResult(byte[] bytes, long cut) => (_bytes, _cut) = (bytes, cut);
+            public CutResult(byte[] bytes, long cut, int status = StatusCodes.Status200OK) => (_bytes, _cut, _status) = (bytes, cut, status);
 
             public async System.Threading.Tasks.Task ExecuteAsync(HttpContext ctx)
             {
+                ctx.Response.StatusCode = _status;
                 ctx.Response.ContentType = "application/zip";
                 ctx.Response.ContentLength = _bytes.Length;
                 await ctx.Response.Body.WriteAsync(_bytes, 0, (int)_cut);

@@ -80,6 +80,11 @@ namespace Tests.Download
             // media.zip was cut after 1000 bytes on the first mirror; the rest came from the second with a Range request.
             Assert.Contains(names.Status, s => s.StartsWith("Continue to download media.zip"));
             Assert.StartsWith(_servers.BaseUrl + "/Data125b/", PreferenceClass.Lasturl);
+
+            // A mirror that answers the resume with the whole file: the download starts that file again, and it is whole.
+            PriceDatabase.AnswerNextResumeWhole("media.zip");
+            await DownloadAsync(_servers, cut: "media.zip");
+            Assert.Equal(PriceDatabase.Archives["media.zip"], File.ReadAllBytes(Path.Combine(StaticHolder.TmpDownloadPath, "media.zip")));
         }
 
         [Fact]
